@@ -1,0 +1,225 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Linq;
+using System.Management;
+using System.Media;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using ICSharpCode.SharpZipLib.Zip;
+using iTunesLib;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Un4seen.Bass;
+using Image = System.Drawing.Image;
+using System.Security.Cryptography;
+using System.Net.Http;
+
+namespace PlayNow
+{
+    public partial class MainForm : Form
+    {
+        private void OnUserTypeChanged(object sender, EventArgs e) {
+            string currentItemName = ((ToolStripMenuItem)sender).Name;
+            foreach (ToolStripMenuItem item in userTypeMenu.DropDownItems) {
+                if(item.Name == currentItemName) {
+                    item.Checked = true;
+                } else {
+                    item.Checked = false;
+                }
+            }
+            string v = currentItemName.Substring(currentItemName.Length - 1);
+            int value = Get10BaseInt(v);
+            if (value != user_type) {
+                user_type = value;
+                GeneralSettings[StringDecoder.DecodeString("qŰɧͳ")] = user_type;
+                if(msg(33, StringDecoder.DecodeString("")) == DialogResult.Yes) {
+                    RestartMe(0);
+                }
+            }
+        }
+
+        private void OnMenuAllClicked(object s, EventArgs e) {
+            DispatchCommand(-1);
+        }
+
+        private void DispatchCommand(int type) {
+            if(isEditing) {
+                msg(35, StringDecoder.DecodeString(""));
+                return;
+            }
+            isEditing = true;
+            switch (type)
+            {
+                case 1:
+                    ChooseNextTrack();
+                    return;
+                case -1:
+                    AdvanceTrack();
+                    return;
+                case 0:
+                    PinFunction_Evaluate();
+                    return;
+            }
+        }
+
+        private void MoveTrack(int direction) {
+            int index = MarkerPositions.IndexOf(lastPosition);
+            if (direction == -1) {
+                long target = 0L;
+                if (index > 0) {
+                    int previous = index - 1;
+                    if (IsSeeking && previous > -1) {
+                        CheckBox[] boxes = checkBoxes.ToArray();
+                        do {
+                            if (boxes[previous + 1].Checked) {
+                                break;
+                            }
+                            previous--;
+                        } while (previous > -1);
+                    }
+                    if (previous == -1) {
+                        target = 0L;
+                    } else {
+                        target = MarkerPositions[previous];
+                    }
+                }
+                SeekToPosition(target);
+            } else if (direction == 1) {
+                if (index < MarkerPositions.Count - 2) {
+                    SeekToPosition(MarkerPositions[index + 1]);
+                }
+            } else {
+                SeekToPosition(lastPosition);
+            }
+            if (!IsPlaying()) {
+                TogglePlayback();
+            }
+        }
+
+        private void OnPreviousClicked(object s, EventArgs e) {
+            MoveTrack(-1);
+        }
+
+        private void OnNextClicked(object s, EventArgs e) {
+            MoveTrack(1);
+        }
+
+        private void OnPlayClicked2(object s, EventArgs e) {
+            MoveTrack(0);
+        }
+
+        private void OnShowInfoClicked(object s, EventArgs e) {
+            string songName = ReadSelectedValue(StringDecoder.DecodeString("qŭɷͮѤ"));
+            string artistName = ReadSelectedValue(StringDecoder.DecodeString(""));
+            if (dialogForm != null && dialogForm.Visible) {
+                dialogForm.Close();
+            }
+            dialogForm = new Form_Dialog();
+            dialogForm.Master = this;
+            dialogForm.mode = 0;
+            dialogForm.SongName = songName;
+            dialogForm.ArtistName = artistName;
+            dialogForm.ShowDialog(this);
+            dialogForm.Dispose();
+        }
+
+        private void OnSearchKeyDown(object s, PreviewKeyDownEventArgs e) {
+            if (searchBox.Text.Trim() == StringDecoder.DecodeString("")) {
+                return;
+            }
+            int mode = activeMode;
+            if (mode == 1) {
+                if (e.KeyData == (Keys.Shift | Keys.Enter)) {
+                    RunSearch(5);
+                    return;
+                }
+                if (e.KeyData == Keys.Enter) {
+                    RunSearch(0);
+                }
+                return;
+            }
+            if (mode == 2) {
+                if (e.KeyData == (Keys.Shift | Keys.Enter)) {
+                    DirectImportFromExplorer(true);
+                    return;
+                }
+                if (e.KeyData == Keys.Enter) {
+                    DirectImportFromExplorer(false);
+                }
+            }
+        }
+
+        private void OnRememberToggled(object s, EventArgs e) {
+            if (rememberMenu.Checked) {
+                activeMode = 1;
+                GeneralSettings[StringDecoder.DecodeString("iűɠͩѸ")] = 1;
+                resetMenu.Checked = false;
+            } else {
+                activeMode = 0;
+                GeneralSettings[StringDecoder.DecodeString("iűɠͩѸ")] = 0;
+            }
+        }
+
+        private void OnPickColorClicked(object s, EventArgs e) {
+            ColorDialog dialog = new ColorDialog();
+            dialog.Color = bkColor;
+            dialog.CustomColors = new int[] { 0x080808, 0x101010, 0x181818, 0x202020, 0x282828, 0x303030, 0x1c002b, 0x2d4600, 0x151530, 0x202040, 0x552025, 0x704525, 0x301515, 0x402020, 0x552525, 0x703030 };
+            DialogResult result = dialog.ShowDialog();
+            if (result == DialogResult.OK) {
+                bkColor = dialog.Color;
+                GeneralSettings[StringDecoder.DecodeString("`Ū")] = ColorToHex(bkColor);
+                ApplyColorScheme();
+            }
+        }
+
+        private void ApplyFontToControls(string fontName, double delta) {
+            object[] screen = GetAllControls(this);
+            for (int i = 0; i < screen.Length; i++) {
+                object sc = screen[i];
+                string f = (string)sc.GetType().GetProperty(StringDecoder.DecodeString("JŢɯͤ")).GetValue(sc);
+                if (f.Length < 3) {
+                    continue;
+                }
+                string[] markers = new string[] {
+                    StringDecoder.DecodeString("2Ń"), StringDecoder.DecodeString("@ś"), StringDecoder.DecodeString("Dń"),
+                    StringDecoder.DecodeString("GŒ"), StringDecoder.DecodeString("Cŋ"), StringDecoder.DecodeString("hŧɸ"),
+                    StringDecoder.DecodeString("gŦɬ͵"), StringDecoder.DecodeString("vŴɦͧѥ"), StringDecoder.DecodeString(""),
+                    StringDecoder.DecodeString("wŕɭͭ"), StringDecoder.DecodeString("Ař"), StringDecoder.DecodeString("GŇ"),
+                    StringDecoder.DecodeString("Gņ"), StringDecoder.DecodeString("Gś"), StringDecoder.DecodeString("Gō"),
+                    StringDecoder.DecodeString("CŔ"), StringDecoder.DecodeString("Gř"), StringDecoder.DecodeString("Gı"),
+                    StringDecoder.DecodeString("Gł"), StringDecoder.DecodeString(""), StringDecoder.DecodeString("Aŗ"),
+                    StringDecoder.DecodeString("AŃ"), StringDecoder.DecodeString("@Ņ"), StringDecoder.DecodeString("CŊ"),
+                    StringDecoder.DecodeString("Aś"), StringDecoder.DecodeString("Aō"), StringDecoder.DecodeString("AŊ")
+                };
+                bool apply = true;
+                foreach (var item in markers) {
+                    if (f.IndexOf(StringDecoder.DecodeString("^") + item) > 0 && f.IndexOf(item + StringDecoder.DecodeString("^")) == -1) {
+                        apply = false;
+                        break;
+                    }
+                }
+                if (!apply) {
+                    continue;
+                }
+                try {
+                    var fontProperty = sc.GetType().GetProperty(StringDecoder.DecodeString("BŬɬ͵"));
+                    Font _font = (Font)fontProperty.GetValue(sc);
+                    float size = _font.Size;
+                    if (size < 9f) size = 9f;
+                    if (f.IndexOf(StringDecoder.DecodeString("\\Łɂ")) == -1 || delta > 0) {
+                        size += (float)delta;
+                    }
+                    fontProperty.SetValue(sc, new Font(fontName, size, _font.Style, _font.Unit, _font.GdiCharSet, _font.GdiVerticalFont));
+                } catch(Exception) { }
+            }
+        }
+
+        private string ColorToHex(Color c) {
+            byte[] data = new byte[]{
+                c.R, c.G, c.B,
+            };
+            return BitConverter.ToString(data).Replace(StringDecoder.DecodeString(","), StringDecoder.DecodeString(""));
+        }
+    }
+}
