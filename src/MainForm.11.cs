@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SymbolicLinkSupport;
 using Un4seen.Bass;
 
 namespace PlayNow

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using SymbolicLinkSupport;
 using System;
 using System.Collections.Concurrent;
 using System.Drawing;

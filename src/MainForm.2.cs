@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Un4seen.Bass;
-using Un4seen.Bass.AddOn.Enc;
 using Newtonsoft.Json.Linq;
-using iTunesLib;
 using Shell32;
 
 namespace PlayNow

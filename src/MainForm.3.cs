@@ -7,15 +7,15 @@ namespace PlayNow
     {
         private void ApplyProfile(int profileIndex)
         {
-            string text = string.Format(TextResolver.Resolve(""), profileIndex);
+            string text = string.Format(StringDecoder.DecodeString(""), profileIndex);
             BackColor = bkColor;
             playlistGrid.RowsDefaultCellStyle.BackColor = bkColor;
             playlistGrid.BackgroundColor = bkColor;
             elems = ReadFileLines(text);
-            int num = Array.IndexOf(elems, TextResolver.Resolve("\\ŀɂ"));
+            int num = Array.IndexOf(elems, StringDecoder.DecodeString("\\ŀɂ"));
             if (num > -1)
             {
-                checkBoxHint = elems[num + 2].Replace(TextResolver.Resolve("^ů"), TextResolver.Resolve("\u000b"));
+                checkBoxHint = elems[num + 2].Replace(StringDecoder.DecodeString("^ů"), StringDecoder.DecodeString("\u000b"));
             }
             string[] array = BuildPairLabels(accumulatedText);
             var obj = 0;
@@ -58,12 +58,12 @@ namespace PlayNow
                         break;
                     }
                 }
-                while (text4.Substring(0, 1) == TextResolver.Resolve("^"));
+                while (text4.Substring(0, 1) == StringDecoder.DecodeString("^"));
                 string text5 = elems[num10];
-                string text6 = elems[num10 + 1].Replace(TextResolver.Resolve("^ů"), TextResolver.Resolve("\u000b"));
-                if (text5 != TextResolver.Resolve(""))
+                string text6 = elems[num10 + 1].Replace(StringDecoder.DecodeString("^ů"), StringDecoder.DecodeString("\u000b"));
+                if (text5 != StringDecoder.DecodeString(""))
                 {
-                    if (text5.IndexOf(TextResolver.Resolve(" ")) == 0)
+                    if (text5.IndexOf(StringDecoder.DecodeString(" ")) == 0)
                     {
                         if (isEncrypted)
                         {
@@ -74,55 +74,55 @@ namespace PlayNow
                             text5 = text5.Substring(1);
                         }
                     }
-                    value.Text = text5.Replace(TextResolver.Resolve("^ů"), TextResolver.Resolve("\u000b"));
+                    value.Text = text5.Replace(StringDecoder.DecodeString("^ů"), StringDecoder.DecodeString("\u000b"));
                     if (text3 != null && text3.Length == 3)
                     {
                         switch (text3[2])
                         {
                             case 'H':
-                                if (text3 == TextResolver.Resolve("\\Ńɉ"))
+                                if (text3 == StringDecoder.DecodeString("\\Ńɉ"))
                                 {
                                     buttonLabel = value.Text;
                                 }
-                                else if (text3 == TextResolver.Resolve("\\Ňɉ"))
+                                else if (text3 == StringDecoder.DecodeString("\\Ňɉ"))
                                 {
                                     primaryUnitLabel = value.Text.Split('/')[0];
                                 }
                                 break;
                             case 'J':
-                                if (text3 == TextResolver.Resolve("\\Ňɋ"))
+                                if (text3 == StringDecoder.DecodeString("\\Ňɋ"))
                                 {
                                     scaleLabel = value.Text;
                                 }
-                                else if (text3 == TextResolver.Resolve("\\Ńɋ"))
+                                else if (text3 == StringDecoder.DecodeString("\\Ńɋ"))
                                 {
                                     onesLabel = value.Text;
                                 }
                                 break;
                             case 'K':
-                                if (text3 == TextResolver.Resolve("\\ŇɊ"))
+                                if (text3 == StringDecoder.DecodeString("\\ŇɊ"))
                                 {
                                     tenthsLabel = value.Text;
                                 }
                                 break;
                             case 'E':
-                                if (text3 == TextResolver.Resolve("\\ĲɄ"))
+                                if (text3 == StringDecoder.DecodeString("\\ĲɄ"))
                                 {
                                     secondaryUnitLabel = value.Text.Split('/')[0];
                                 }
-                                else if (text3 == TextResolver.Resolve("\\ńɄ"))
+                                else if (text3 == StringDecoder.DecodeString("\\ńɄ"))
                                 {
                                     hundredsLabel = value.Text;
                                 }
                                 break;
                             case 'S':
-                                if (text3 == TextResolver.Resolve("\\Ňɒ"))
+                                if (text3 == StringDecoder.DecodeString("\\Ňɒ"))
                                 {
                                     tensLabel = value.Text;
                                 }
                                 break;
                             case 'O':
-                                if (text3 == TextResolver.Resolve("\\ŇɎ"))
+                                if (text3 == StringDecoder.DecodeString("\\ŇɎ"))
                                 {
                                     string[] array3 = value.Text.Split(',');
                                     LabelTexts[0] = array3[0];
@@ -130,7 +130,7 @@ namespace PlayNow
                                 }
                                 break;
                             case 'N':
-                                if (text3 == TextResolver.Resolve("\\ŉɏ"))
+                                if (text3 == StringDecoder.DecodeString("\\ŉɏ"))
                                 {
                                     string[] array4 = value.Text.Split(',');
                                     ButtonTexts[0] = array4[0];
@@ -157,12 +157,12 @@ namespace PlayNow
             }
             if (obj < 10)
             {
-                MessageBox.Show(TextResolver.Resolve(""), TextResolver.Resolve("@Ŗɑ͍ѓ"));
+                MessageBox.Show(StringDecoder.DecodeString(""), StringDecoder.DecodeString("@Ŗɑ͍ѓ"));
                 exitRequested = true;
             }
-            progressMessages[0] = elems[Array.IndexOf(elems, TextResolver.Resolve("\\ŋɌ")) + 1];
-            progressMessages[1] = elems[Array.IndexOf(elems, TextResolver.Resolve("\\ŋɍ")) + 1];
-            progressMessages[2] = elems[Array.IndexOf(elems, TextResolver.Resolve("\\ŋɑ")) + 1];
+            progressMessages[0] = elems[Array.IndexOf(elems, StringDecoder.DecodeString("\\ŋɌ")) + 1];
+            progressMessages[1] = elems[Array.IndexOf(elems, StringDecoder.DecodeString("\\ŋɍ")) + 1];
+            progressMessages[2] = elems[Array.IndexOf(elems, StringDecoder.DecodeString("\\ŋɑ")) + 1];
         }
     }
 }

@@ -7,7 +7,6 @@ using System.Management;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using iTunesLib;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PlayNow;

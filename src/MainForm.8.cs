@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Un4seen.Bass;
 using Un4seen.Bass.AddOn.Fx;
 using Un4seen.Bass.AddOn.Mix;
-using Un4seen.BassAsio;
 using Un4seen.BassWasapi;
 using System.Net.Http;
 using ICSharpCode.SharpZipLib.Zip;
@@ -23,7 +22,7 @@ namespace PlayNow
     {
         private void OnLyricsCheckChanged(object sender, EventArgs e)
         {
-            var fileName = ReadSelectedValue(TextResolver.DecodeString("kť"));
+            var fileName = ReadSelectedValue(StringDecoder.DecodeString("kť"));
             if (loadLyricsCheck.Checked)
             {
                 LoadLyricsFile(fileName);
@@ -39,10 +38,10 @@ namespace PlayNow
         }
         void LoadLyricsFile(string fileName)
         {
-            var path = TextResolver.DecodeString("") + fileName;
+            var path = StringDecoder.DecodeString("") + fileName;
             if (!System.IO.File.Exists(path))
             {
-                LyricsTextBox.Text = TextResolver.DecodeString("");
+                LyricsTextBox.Text = StringDecoder.DecodeString("");
                 return;
             }
             LyricsTextBox.Text = System.IO.File.ReadAllText(path);
@@ -72,7 +71,7 @@ namespace PlayNow
         {
             if (!IsBatchUpdating)
             {
-                if (PlayPauseButton.Text == TextResolver.DecodeString("▷"))
+                if (PlayPauseButton.Text == StringDecoder.DecodeString("▷"))
                     {
                         long pos = GetCurrentPosition();
                         if (pos >= 1)
@@ -89,14 +88,14 @@ namespace PlayNow
                         }
                         if (IsPlaying())
                         {
-                            PlayPauseButton.Text = TextResolver.DecodeString("❘♛");
+                            PlayPauseButton.Text = StringDecoder.DecodeString("❘♛");
                             return;
                         }
                     }
                     else
                     {
                         PausePlayback();
-                        PlayPauseButton.Text = TextResolver.DecodeString("▷");
+                        PlayPauseButton.Text = StringDecoder.DecodeString("▷");
                         ara();
                     }
             }
@@ -118,12 +117,12 @@ namespace PlayNow
         {
             if (autoOffsetValue < 0)
             {
-                actionButton.Text = string.Format(TextResolver.DecodeString("%┄ɷ͓Ḁҏᜇ᱑"), buttonLabel, autoOffsetValue * -1);
+                actionButton.Text = string.Format(StringDecoder.DecodeString("%┄ɷ͓Ḁҏᜇ᱑"), buttonLabel, autoOffsetValue * -1);
                 autoOffsetCheck.Checked = false;
             }
             else
             {
-                actionButton.Text = string.Format(TextResolver.DecodeString("%┫ɷ͓Ḁҏᜇ᱑"), buttonLabel, autoOffsetValue);
+                actionButton.Text = string.Format(StringDecoder.DecodeString("%┫ɷ͓Ḁҏᜇ᱑"), buttonLabel, autoOffsetValue);
                 autoOffsetCheck.Checked = true;
             }
             offsetTextBox.Text = savedOffset.ToString();
@@ -154,14 +153,14 @@ namespace PlayNow
                         return false;
                     }
 
-                    if (chunkId == TextResolver.DecodeString("bŮɶ̡") && chunkSize >= 16)
+                    if (chunkId == StringDecoder.DecodeString("bŮɶ̡") && chunkSize >= 16)
                     {
                         format = System.BitConverter.ToInt16(data, chunkStart);
                         channels = System.BitConverter.ToInt16(data, chunkStart + 2);
                         sampleRate = System.BitConverter.ToInt32(data, chunkStart + 4);
                         bitsPerSample = System.BitConverter.ToInt16(data, chunkStart + 14);
                     }
-                    else if (chunkId == TextResolver.DecodeString("`Ţɶ͠"))
+                    else if (chunkId == StringDecoder.DecodeString("`Ţɶ͠"))
                     {
                         dataOffset = chunkStart;
                         dataSize = chunkSize;
@@ -190,14 +189,14 @@ namespace PlayNow
                     System.Buffer.BlockCopy(data, dataOffset, output, start * blockAlign, count * blockAlign);
                 }
 
-                outputPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), TextResolver.DecodeString("") + System.Guid.NewGuid().ToString(TextResolver.DecodeString("O")) + TextResolver.DecodeString("*Ŵɣͷ"));
+                outputPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), StringDecoder.DecodeString("") + System.Guid.NewGuid().ToString(StringDecoder.DecodeString("O")) + StringDecoder.DecodeString("*Ŵɣͷ"));
                 using (var stream = new System.IO.FileStream(outputPath, System.IO.FileMode.CreateNew, System.IO.FileAccess.Write, System.IO.FileShare.Read))
                 using (var writer = new System.IO.BinaryWriter(stream, System.Text.Encoding.UTF8))
                 {
-                    writer.Write(System.Text.Encoding.ASCII.GetBytes(TextResolver.DecodeString("VŊɄ͇")));
+                    writer.Write(System.Text.Encoding.ASCII.GetBytes(StringDecoder.DecodeString("VŊɄ͇")));
                     writer.Write(36 + output.Length);
-                    writer.Write(System.Text.Encoding.ASCII.GetBytes(TextResolver.DecodeString("Słɔ̈́")));
-                    writer.Write(System.Text.Encoding.ASCII.GetBytes(TextResolver.DecodeString("bŮɶ̡")));
+                    writer.Write(System.Text.Encoding.ASCII.GetBytes(StringDecoder.DecodeString("Słɔ̈́")));
+                    writer.Write(System.Text.Encoding.ASCII.GetBytes(StringDecoder.DecodeString("bŮɶ̡")));
                     writer.Write(16);
                     writer.Write((short)1);
                     writer.Write(channels);
@@ -205,7 +204,7 @@ namespace PlayNow
                     writer.Write(sampleRate * blockAlign);
                     writer.Write((short)blockAlign);
                     writer.Write((short)16);
-                    writer.Write(System.Text.Encoding.ASCII.GetBytes(TextResolver.DecodeString("`Ţɶ͠")));
+                    writer.Write(System.Text.Encoding.ASCII.GetBytes(StringDecoder.DecodeString("`Ţɶ͠")));
                     writer.Write(output.Length);
                     writer.Write(output);
                 }
@@ -308,7 +307,7 @@ namespace PlayNow
         {
             ReleaseStream2();
             string wavPath;
-            if (!TryBuildOffsetWav(TextResolver.DecodeString(""), intervalMs, repeatCount, offsetMs, out wavPath))
+            if (!TryBuildOffsetWav(StringDecoder.DecodeString(""), intervalMs, repeatCount, offsetMs, out wavPath))
             {
                 return false;
             }
@@ -453,7 +452,7 @@ namespace PlayNow
                 {
                     negativeCheckBox.Checked = false;
                 }
-                msg(37, TextResolver.DecodeString("!"));
+                msg(37, StringDecoder.DecodeString("!"));
                 return -1;
             }
 
@@ -524,17 +523,17 @@ namespace PlayNow
                 value = 9999;
             }
 
-            if (text != TextResolver.DecodeString("") && text != TextResolver.DecodeString(",") && text != TextResolver.DecodeString("/ı"))
+            if (text != StringDecoder.DecodeString("") && text != StringDecoder.DecodeString(",") && text != StringDecoder.DecodeString("/ı"))
             {
                 offsetTextBox.Text = value.ToString();
 
                 if (Mode == 1)
                 {
-                    WriteNewValue(TextResolver.DecodeString(""), value.ToString(), 0);
+                    WriteNewValue(StringDecoder.DecodeString(""), value.ToString(), 0);
                 }
                 else
                 {
-                    WriteNewValue(TextResolver.DecodeString("dţɱ"), value.ToString(), 0);
+                    WriteNewValue(StringDecoder.DecodeString("dţɱ"), value.ToString(), 0);
                 }
                 savedOffset = value;
             }
@@ -554,16 +553,16 @@ namespace PlayNow
                 PrivateEQButton(true, false);
             }
             FocusStatusLabel();
-            priv_eq = ReadSelectedValue(TextResolver.DecodeString("gŰ"));
+            priv_eq = ReadSelectedValue(StringDecoder.DecodeString("gŰ"));
             eqForm = new FormEQ();
             eqForm.Master = this;
             if (sender.Equals(eqButton))
             {
-                eqForm.Text = TextResolver.DecodeString("ヘㆺɇ͐");
+                eqForm.Text = StringDecoder.DecodeString("ヘㆺɇ͐");
             }
             else
             {
-                eqForm.Text = TextResolver.DecodeString("倏匦ɇ͐");
+                eqForm.Text = StringDecoder.DecodeString("倏匦ɇ͐");
             }
             eqForm.Focus();
             eqForm.Show();
@@ -626,7 +625,7 @@ namespace PlayNow
         {
             using (var rng = RandomNumberGenerator.Create())
             {
-                var format = TextResolver.DecodeString("Y");
+                var format = StringDecoder.DecodeString("Y");
                 byte[] bytes = new byte[length / 2];
                 rng.GetBytes(bytes);
                 string result = string.Concat(bytes.Select(b => b.ToString(format)).ToArray());

@@ -7,7 +7,6 @@ using System.Media;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
-using iTunesLib;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Un4seen.Bass;

@@ -14,7 +14,6 @@ using Un4seen.Bass.AddOn.Fx;
 using BOOLEAN = System.Boolean;
 using FLOAT = System.Single;
 using INT = System.Int32;
-using iTunesLib;
 
 namespace PlayNow {
     public partial class MainForm: Form {
