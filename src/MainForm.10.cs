@@ -21,7 +21,7 @@ namespace PlayNow
 					searchBox.Focus();
 					break;
 				case Keys.I | Keys.Control:
-					agv();
+					ShowKeysInfo();
 					break;
 				case Keys.O | Keys.Control:
 					agq();
@@ -65,7 +65,7 @@ namespace PlayNow
 					// other guarded keys, which pass false.
 					if (Mode == 1 && !IsTextBoxFocused(true))
 					{
-						aov(true);
+						setMasterVol(true);
 					}
 					break;
 				case Keys.D1:
@@ -189,7 +189,7 @@ namespace PlayNow
 					if (privateEqCheck.Visible)
 					{
 						privateEqCheck.Checked = !privateEqCheck.Checked;
-						agl(false);
+						PrivateEQButton(privateEqCheck.Checked, false);
 					}
 					break;
 				case Keys.F4:
@@ -291,7 +291,7 @@ namespace PlayNow
 					if (bossEqCheck.Visible)
 					{
 						bossEqCheck.Checked = !bossEqCheck.Checked;
-						agl(true);
+						BossEQButton(bossEqCheck.Checked, false);
 					}
 					break;
 				case Keys.F9 | Keys.Shift:
@@ -368,13 +368,13 @@ namespace PlayNow
 					break;
 				case Keys.N | Keys.Control:
 					// Cycles through four channel modes: from 3 the next is (3 + 1) % 4 = 0.
-					SetChannelMode((hw + 1) % 4);
+					SetChannelMode((channelModeIndex + 1) % 4);
 					break;
 				case Keys.R | Keys.Control:
 					SaveSettingsCheckBox.Checked = !SaveSettingsCheckBox.Checked;
 					break;
 				case Keys.S | Keys.Control:
-					agc();
+					UpdatePlaylistSelection();
 					break;
 				case Keys.W | Keys.Control:
 					RestoreLastFile();

@@ -665,7 +665,7 @@ namespace PlayNow
 			{
 				dialogForm.Close();
 			}
-			bool flag3 = autoSaveEnabled;
+			bool flag3 = settingsDirty;
 			if (flag3)
 			{
 				long length = new FileInfo(currentFilePath).Length;
@@ -705,7 +705,7 @@ namespace PlayNow
 			}
 			SaveAllSettings();
 			lastSavedSize = new FileInfo(currentFilePath).Length;
-			autoSaveTimer.Enabled = autoSaveEnabled;
+			autoSaveTimer.Enabled = settingsDirty;
 		}
 
 		private void OnMainFormClosed(object sender, FormClosedEventArgs e)
@@ -786,7 +786,7 @@ namespace PlayNow
 
 		private void OnSearchButtonClick(object sender, EventArgs e)
 		{
-			SetCyclicItemText(ListModeButton, listModeNames, 0, true, listModePrefix);
+			SetCyclicItemText(ListModeButton, cz, 0, true, es);
 		}
 
 		private void OnSelectionIndexChanged(object sender, EventArgs e)
@@ -796,7 +796,7 @@ namespace PlayNow
 			{
 				return;
 			}
-			playMode = Array.IndexOf(listModeNames, ListModeButton.Text.Replace(listModePrefix, StringDecoder.DecodeString("")));
+			playMode = Array.IndexOf(cz, ListModeButton.Text.Replace(es, StringDecoder.DecodeString("")));
 			NeedsRefresh = true;
 			GeneralSettings[StringDecoder.DecodeString("jŶɧͧѳ")] = playMode;
 		}

@@ -139,7 +139,7 @@ namespace PlayNow
                         }
                         else if (IsRepeatEnabled2)
                         {
-                            gainValue = ParseGainValue(GainButton.Text);
+                            gainValue = ParseSignedValue(GainButton.Text.Replace(signPlaceholder, StringDecoder.DecodeString("-")));
                         }
                         else
                         {

@@ -632,13 +632,13 @@ namespace PlayNow
 
         private void OnPlayClicked(object sender, EventArgs e)
         {
-            Task.Run(() => ase());
+            Task.Run(() => asc());
         }
 
         private void OnPanelMouseUp(object sender, MouseEventArgs e)
         {
             int otherSong = this.Height;
-            int defSong = minHeight;
+            int defSong = compactHeight;
 
             if (otherSong != defSong)
             {

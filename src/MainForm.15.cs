@@ -412,7 +412,7 @@ namespace PlayNow
             var _oldSize = Mode;
             if (_oldSize == 1)
             {
-                var oo = GetChannelCheckBoxes();
+                var oo = srcsCB;
                 var k = SlotIndices.IndexOf(z);
                 if (k > -1)
                 {
@@ -425,7 +425,7 @@ namespace PlayNow
         private void OnChannelStateChanged(object q, EventArgs e)
         {
             AdjustTextColorAndHoverColorOnTheCheckbox(q, false);
-            System.Windows.Forms.CheckBox[] p = GetChannelCheckBoxes();
+            System.Windows.Forms.CheckBox[] p = srcsCB;
 
             if (!isRunning)
             {
@@ -434,7 +434,7 @@ namespace PlayNow
 
             string sep_0;
 
-            var l = GetVolumeLabels();
+            var l = srcuValList;
 
             int n = 0;
 
@@ -476,7 +476,7 @@ namespace PlayNow
                     }
                     else
                     {
-                        var bt = CountCheckedBoxes(p);
+                        var bt = CountBypass(p);
                         if (bt == 0)
                         {
                             p[n].Checked = true;
@@ -494,8 +494,8 @@ namespace PlayNow
                 }
                 n = n + 1;
             }
-            UpdateChannelCheckBoxes(p);
-            UpdateChannelControls(p);
+            SetBypassNotExitSrcs(p);
+            SetMergeButtonVisibility(p);
         }
         private bool IsPlayableStream(string q)
         {

@@ -227,7 +227,7 @@ namespace PlayNow
             if (source == null)
                 return;
 
-            CheckBox[] boxes = GetTrackCheckBoxes();
+            CheckBox[] boxes = srcsCB;
             for (int i = 0; i < boxes.Length; i++)
             {
                 if (source.Equals(boxes[i]))
@@ -289,7 +289,7 @@ namespace PlayNow
             if (source == null)
                 return;
 
-            CheckBox[] boxes = GetTrackCheckBoxes();
+            CheckBox[] boxes = srcsCB;
             for (int i = 0; i < boxes.Length; i++)
             {
                 if (!source.Equals(boxes[i]))
@@ -326,7 +326,7 @@ namespace PlayNow
             if (source == null)
                 return;
 
-            CheckBox[] boxes = GetTrackCheckBoxes();
+            CheckBox[] boxes = srcsCB;
             for (int i = 0; i < boxes.Length; i++)
             {
                 if (!source.Equals(boxes[i]))
@@ -472,7 +472,7 @@ namespace PlayNow
         {
             Label label = (Label)sender;
 
-            ShowItemChangeForm(label);
+            SetLabelClick(label);
         }
 
         private void OnLabelMenuOpening(object sender, CancelEventArgs e)

@@ -219,7 +219,7 @@ namespace PlayNow
                 return;
             }
 
-            this.PlayFile(this.isActive ? this.wDeviceDefault : this.currentFile);
+            this.PlayFile(this.isActive ? CFG.WasAPIDeviceDefault : this.currentFile);
         }
 
         /// <summary>
@@ -498,7 +498,7 @@ namespace PlayNow
             string locale_FLA = CFG.locale_file;
             if (File.Exists(string.Format(locale_FLA, locale_FLA, userType)) == true)
             {
-                locale_FLA = string.Format(this.local_file, locale_FLA, this.user_type);
+                locale_FLA = string.Format(locale_FLA, locale_FLA, this.user_type);
             }
 
             return this.ReadFileLines(locale_FLA);

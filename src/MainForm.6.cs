@@ -65,7 +65,7 @@ namespace PlayNow {
                 if (Mode == 1) {
                     Mode = 0;
                 }
-                mixer = (int)this.Invoke(new Func<int, int>(AddTracksToMixer), new object[]{mixer});
+                mixer = (int)this.Invoke(new Func<int, int>(InitAllBassPipes), new object[]{mixer});
                 if (ChannelHandles.Count > 0) {
                     channelHandle = mixer;
                     Mode = 1;
@@ -124,12 +124,12 @@ namespace PlayNow {
             this.Invoke(new Action(UpdateOffsetDisplay));
             string balanceText = ReadSelectedValue(StringDecoder.DecodeString("hŧɸ"));
             if (IsPaused2) {
-                balanceText = GenerateRandomCode();
+                balanceText = GenerateRandomKey(2);
             }
             string gainText = ReadSelectedValue(StringDecoder.DecodeString("gŦɬ͵"));
             string tempoText = ReadSelectedValue(StringDecoder.DecodeString("wųɝͱ"));
-            if (tempoOverridden) {
-                tempoText = tempoOverride.ToString();
+            if (tempoLocked) {
+                tempoText = lockedTempo.ToString();
             }
             string bpmText = ReadSelectedValue(StringDecoder.DecodeString("wųɝ͵"));
             string pitchText;
@@ -143,7 +143,7 @@ namespace PlayNow {
             this.Invoke(new Action(ApplyTempoSetting));
             this.Invoke(new Action(ApplyPitchReset));
             this.Invoke(new Action(ApplyRepeatCount));
-            ApplyEqualizerPreset(ActiveTabIndex, matrixLevel, true);
+            ApplyEqualizerPreset(ActiveTabIndex, ModeValue, true);
             ApplyVolumeSetting(GetIntSetting(StringDecoder.DecodeString("sţɯ")));
             string generalEq = GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString();
             priv_eq = ReadSelectedValue(StringDecoder.DecodeString("gŰ"));
@@ -225,7 +225,7 @@ namespace PlayNow {
             BalanceButton.Text = balanceText;
             if (gainText.IndexOf(StringDecoder.DecodeString("-")) > -1) {
                 SetGainMode(StringDecoder.DecodeString("JŻ"));
-                gainText = gainText.Replace(StringDecoder.DecodeString("-"), minusReplacement);
+                gainText = gainText.Replace(StringDecoder.DecodeString("-"), signPlaceholder);
             } else {
                 SetGainMode(StringDecoder.DecodeString("GŦɬ͵"));
                 if (gainText.IndexOf(StringDecoder.DecodeString("/")) == -1) {

@@ -347,7 +347,7 @@ namespace PlayNow
                         if (isSeeking)
                         {
                             if (FadeCheckBox.Checked)
-                                PlayNextTrack();
+                                aeg();
                             else
                             {
                                 SeekToPosition(0);
@@ -355,7 +355,7 @@ namespace PlayNow
                             }
                         }
                         else if (SavedCheckState == 1)
-                            PlayNextTrack();
+                            aeg();
                         else if (SavedCheckState == 0)
                             ChooseNextTrack();
                     }

@@ -96,7 +96,7 @@ namespace PlayNow
                     {
                         PausePlayback();
                         PlayPauseButton.Text = StringDecoder.DecodeString("▷");
-                        ara();
+                        ReleaseStream2();
                     }
             }
         }
@@ -234,7 +234,7 @@ namespace PlayNow
         }
         void OnSyncTriggered(int handle, int channel, int data, IntPtr user)
         {
-            _ = System.Threading.Tasks.Task.Run(ary);
+            _ = System.Threading.Tasks.Task.Run(ReleaseStream2);
         }
         void ReleaseStream2()
         {

@@ -139,7 +139,7 @@ namespace PlayNow
 		{
 			if (this.IsSeeking)
 			{
-				this.SetSeeking(false);
+				this.IsSeeking = false;
 				this.memoPending = true;
 			}
 			bool @checked = this.checkBoxes[index + 1].Checked;
@@ -170,7 +170,7 @@ namespace PlayNow
 		{
 			if (this.memoPending)
 			{
-				this.SetSeeking(true);
+				this.IsSeeking = true;
 				this.memoPending = false;
 			}
 			if (!string.IsNullOrEmpty(this.memoText))

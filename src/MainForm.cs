@@ -42,7 +42,7 @@ namespace PlayNow
                 StringDecoder.DecodeString("ヮ㇓㋾㎸"), StringDecoder.DecodeString("イㇹ㋂㎠㒻㗉"), StringDecoder.DecodeString("イㇹ㋅㏠㓗㗪")
             };
             playMode = -1;
-            db = new string[] { StringDecoder.DecodeString("ヮㇸ㋔隉巊"), StringDecoder.DecodeString("ヮㇸ㋔卞潣") };
+            LabelTexts = new string[] { StringDecoder.DecodeString("ヮㇸ㋔隉巊"), StringDecoder.DecodeString("ヮㇸ㋔卞潣") };
             ButtonTexts = new string[] { StringDecoder.DecodeString("朣睳鄵㏚㒺㗷㚑轪焻"), StringDecoder.DecodeString("朠睲鄺㏛㒹㗶㚖遝聪瀻") };
             currentTrack = 440;
             toggleState = 1;
@@ -75,7 +75,7 @@ namespace PlayNow
             progressMessages = new string[5];
             MaxRecords = 1;
             checkBoxes = new List<System.Windows.Forms.CheckBox>();
-            fr = Environment.GetCommandLineArgs();
+            commandLineArgs = Environment.GetCommandLineArgs();
             buttonsTable = new System.Windows.Forms.MessageBoxButtons[]
             {
                 System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxButtons.OKCancel,
@@ -112,8 +112,8 @@ namespace PlayNow
             MarkerPositions = new List<long>();
             columnIndexes = new int[] { -1, -1 };
             BaseVolume = 1f;
-            hw = 2;
-            hx = new string[]
+            channelModeIndex = 2;
+            channelModeLabels = new string[]
             {
                 StringDecoder.DecodeString("エ㇔"), StringDecoder.DecodeString("樛澗"),
                 StringDecoder.DecodeString("導"), StringDecoder.DecodeString("朂崎")
@@ -145,7 +145,7 @@ namespace PlayNow
             System.Windows.Forms.Control[] TN_w = new System.Windows.Forms.Control[] { SlotCheck1, SlotCheck2, SlotCheck3, SlotCheck4, SlotCheck5, SlotCheck6, SlotCheck7, SlotCheck8, SlotCheck9 };
             for (int dummy_iterator_for_autovar_nam = 0; dummy_iterator_for_autovar_nam < TN_w.Length; dummy_iterator_for_autovar_nam++)
             {
-                TN_w[dummy_iterator_for_autovar_nam].MouseWheel += new System.Windows.Forms.MouseEventHandler(aos);
+                TN_w[dummy_iterator_for_autovar_nam].MouseWheel += new System.Windows.Forms.MouseEventHandler(SrcCheckBox_MouseWheel);
             }
         }
 
@@ -212,7 +212,7 @@ namespace PlayNow
             }
             else if (sender.Equals(lp))
             {
-                int mode = hw - delta;
+                int mode = channelModeIndex - delta;
                 if (mode < 0)
                 {
                     mode = 0;

@@ -57,7 +57,7 @@ namespace PlayNow
                     AdvanceTrack();
                     return;
                 case 0:
-                    PinFunction_Evaluate();
+                    aeg();
                     return;
             }
         }

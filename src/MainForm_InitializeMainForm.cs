@@ -278,9 +278,9 @@ namespace PlayNow {
             string dd = modeMenuItem.Text;
             if (dd.IndexOf(StringDecoder.DecodeString(".")) >= 0) {
                 string[] dd1 = dd.Split('/')[1].Split(',');
-                for (INT ee = 0; ee < dd1.Length; ++ee) { modeNames[ee] = dd1[ee]; }
+                for (INT ee = 0; ee < dd1.Length; ++ee) { cz[ee] = dd1[ee]; }
             }
-            modeMenuItem.Text = modeMenuPrefix + modeNames[playMode];
+            modeMenuItem.Text = es + cz[playMode];
 
             channelModeIndex = GetIntSetting(StringDecoder.DecodeString(""));
             SetChannelMode(channelModeIndex);
@@ -293,11 +293,11 @@ namespace PlayNow {
             SaveSettingsCheckBox.Checked = CheckedStates[SavedCheckState];
 
             ActiveTabIndex = GetIntSetting(StringDecoder.DecodeString("nūɹ"));
-            tabSetting = -1;
-            if (ActiveTabIndex == 1) { tabSetting = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝ѹ")); }
-            else if (ActiveTabIndex == 4) { tabSetting = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝Ѣ")); }
-            else if (ActiveTabIndex == 5) { tabSetting = GetIntSetting(StringDecoder.DecodeString("")); }
-            else if (ActiveTabIndex == 6) { tabSetting = GetIntSetting(StringDecoder.DecodeString("")); }
+            ModeValue = -1;
+            if (ActiveTabIndex == 1) { ModeValue = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝ѹ")); }
+            else if (ActiveTabIndex == 4) { ModeValue = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝Ѣ")); }
+            else if (ActiveTabIndex == 5) { ModeValue = GetIntSetting(StringDecoder.DecodeString("")); }
+            else if (ActiveTabIndex == 6) { ModeValue = GetIntSetting(StringDecoder.DecodeString("")); }
             RefreshVolumeDisplay();
 
             LastSeenVolume = float.Parse(GeneralSettings[StringDecoder.DecodeString("uŭɭ")].ToString()) / 100;
