@@ -712,7 +712,7 @@ namespace PlayNow
             string dq = searchBox.Text;
             AddPresetMenuItem(dq);
             var myRow_X = SavedLists.NewRow();
-            myRow_X["column1"] = dq;
+            myRow_X[StringDecoder.DecodeString("p")] = dq;
             SavedLists.Rows.Add(myRow_X);
         }
     }
