@@ -386,6 +386,7 @@ namespace PlayNow
             playlistGrid.Dock = DockStyle.Left;
             playlistGrid.Width = 360;
             playlistGrid.MultiSelect = false;
+            playlistGrid.AllowUserToAddRows = false;
             playlistGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             playlistGrid.DataError += OnGridDataError;
             playlistGrid.CellClick += OnPlaylistCellClick;
