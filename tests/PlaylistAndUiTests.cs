@@ -1,0 +1,478 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using ICSharpCode.SharpZipLib.Zip;
+using Newtonsoft.Json.Linq;
+using PlayNow;
+using Un4seen.Bass;
+using Xunit;
+
+namespace PlayNow.Tests
+{
+    public class PlaylistAndUiTests : IDisposable
+    {
+        readonly List<string> files = new List<string>(), dirs = new List<string>();
+        MainForm form;
+
+        // The window with BASS started (MI:132) and tracks id0, id1... with the given "uŭɭ" values in the playlist (MI:372).
+        MainForm Open(params string[] volumes)
+        {
+            Bass.BASS_Free();
+            form = App.Open();
+            App.Call(form, "InitializeAudio", true);
+            App.Call(form, "FillTrackTable", volumes.Select((v, i) => (JToken)new JObject { { "kť", "id" + i }, { "qŭɷͮѤ", "song" + i }, { "uŭɭ", v }, { "gŰ", "eq" + i } }).ToArray(), false);
+            return form;
+        }
+
+        public void Dispose()
+        {
+            form?.Dispose();
+            files.ForEach(File.Delete);
+            dirs.ForEach(d => Directory.Delete(d, true));
+        }
+
+        T Get<T>(string name) => App.Get<T>(form, name);
+        ToolStripMenuItem Item(string name) => App.Get<ToolStripMenuItem>(form, name);
+        JToken Setting(string key) => form.GeneralSettings[key];
+        void Key(Keys keys) => App.Call(form, "OnKeyDown", new KeyEventArgs(keys));
+        void SearchKey(Keys keys) => App.Call(Get<TextBox>("searchBox"), "OnPreviewKeyDown", new PreviewKeyDownEventArgs(keys));
+        string Selected(string column) => (string)App.Call(form, "ReadSelectedValue", column);
+        int Rows => Get<DataGridView>("playlistGrid").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow);
+
+        string TempDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            dirs.Add(dir);
+            return dir;
+        }
+
+        // A MainForm without a window, for rules that read only the fields they are given.
+        static MainForm Bare(JObject settings = null)
+        {
+            var bare = (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
+            GC.SuppressFinalize(bare);
+            bare.GeneralSettings = settings;
+            return bare;
+        }
+
+        // Runs the action, closing each message box it shows; returns their titles.
+        static List<string> Answering(Action action)
+        {
+            var titles = new List<string>();
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray()) { titles.Add(box.Text); box.Close(); } };
+                timer.Start();
+                action();
+            }
+            return titles;
+        }
+
+        // J21: F4 shows the lyrics file named by the track id; F4 off with the text emptied hides it and deletes the file;
+        // leaving the box starts the hide timer, entering stops it (countdown 10), ticks stop it below 5.
+        [Fact]
+        public void J21_F4ShowsTheLyricsFileAndOffWithEmptyTextDeletesIt()
+        {
+            Open("50");
+            string dir = TempDir(), old = Environment.CurrentDirectory;
+            File.WriteAllText(Path.Combine(dir, "id0"), "la la");
+            var box = Get<TextBox>("LyricsTextBox");
+            try
+            {
+                Environment.CurrentDirectory = dir;
+                Key(Keys.F4);
+                Assert.True(Get<CheckBox>("loadLyricsCheck").Checked && box.Visible);
+                Assert.Equal("la la", box.Text);
+                box.Text = "";
+                Key(Keys.F4);
+                Assert.False(box.Visible);
+                Assert.False(File.Exists(Path.Combine(dir, "id0")));
+            }
+            finally { Environment.CurrentDirectory = old; }
+            var timer = Get<Timer>("hideTimer");
+            App.Call(box, "OnMouseLeave", EventArgs.Empty);
+            Assert.True(timer.Enabled);
+            App.Call(box, "OnMouseEnter", EventArgs.Empty);
+            Assert.False(timer.Enabled);
+            App.Call(box, "OnMouseLeave", EventArgs.Empty);
+            for (int i = 0; i < 5; i++) App.Call(form, "OnHideTimerTick", timer, EventArgs.Empty);
+            Assert.True(timer.Enabled);
+            Assert.Equal(5, Get<int>("hideCountdown"));
+            App.Call(form, "OnHideTimerTick", timer, EventArgs.Empty);
+            Assert.False(timer.Enabled);
+            Assert.Equal(0, Get<int>("hideCountdown"));
+        }
+
+        // J22: AddPageRecord adds a row for a playable .wav (title, path, peak, new id); refuses unplayable or missing files.
+        [Fact]
+        public void J22_AddPageRecordAddsAPlayableWavAndRefusesOthers()
+        {
+            Open();
+            string wav = App.Wav(0.3), text = Path.Combine(TempDir(), "x.wav");
+            files.Add(wav);
+            File.WriteAllText(text, "not audio");
+            Assert.Equal(wav, form.AddPageRecord(wav, "song"));
+            Assert.Null(form.AddPageRecord(text, null));
+            Assert.Null(form.AddPageRecord(text + ".missing", null));
+            Assert.Equal(1, Rows);
+            Assert.Equal("song", Selected("qŭɷͮѤ"));
+            Assert.Equal(wav, Selected("tŢɶͩ"));
+            Assert.InRange(int.Parse(Selected("tŦɣͪ")), 32000, 32767);
+            Assert.Equal(32, Selected("kť").Length);
+        }
+
+        // J22: Enter in mode 2 imports a folder with the pattern DS("+") (files named "+" only); ReportImportResults reports 1/1.
+        [Fact]
+        public void J22_FolderImportTakesOnlyFilesNamedPlusAndReportsTheCount()
+        {
+            Open();
+            string dir = TempDir(), wav = App.Wav(0.2);
+            File.Copy(wav, Path.Combine(dir, "a.wav"));
+            File.Move(wav, Path.Combine(dir, "+"));
+            App.Set(form, "activeMode", 2);
+            Get<TextBox>("searchBox").Text = dir;
+            Assert.Equal(new[] { "1/1" }, Answering(() => SearchKey(Keys.Enter)));
+            Assert.Equal(1, Rows);
+            Assert.Equal("+", Selected("qŭɷͮѤ"));
+            Assert.False(Get<Form>("importForm").Visible);
+            Assert.True(Get<Panel>("HeaderPanel").Visible);
+        }
+
+        // J23: Delete asks first (msg 26) and stops at the message table (a hidden file): no row goes.
+        [Fact]
+        public void J23_DeleteKeyStopsAtTheConfirmationMessage()
+        {
+            Open("50", "70");
+            Assert.Throws<ArgumentNullException>(() => Key(Keys.Delete));
+            Assert.Equal(2, Rows);
+        }
+
+        // J23: edit mode fixes the window at the compact size with multi-select; Done restores it.
+        [Fact]
+        public void J23_EditModeNarrowsTheWindowAndDoneRestoresIt()
+        {
+            Open("50", "70");
+            var grid = Get<DataGridView>("playlistGrid");
+            Size normal = form.Size;
+            Item("EditModeMenuItem").PerformClick();
+            Assert.True(Get<bool>("IsEditMode") && grid.MultiSelect && Item("DoneMenuItem").Available);
+            Assert.Equal(new Size(368, 600), form.MaximumSize);
+            Assert.False(Get<Panel>("PlaylistPanel").Visible);
+            Assert.Equal(Color.Crimson, Get<Panel>("HeaderPanel").BackColor);
+            Item("DoneMenuItem").PerformClick();
+            Assert.False(Get<bool>("IsEditMode") || grid.MultiSelect);
+            Assert.Equal(normal, form.MaximumSize);
+            Assert.True(Get<Panel>("PlaylistPanel").Visible && grid[0, 0].Selected);
+        }
+
+        // J23: sorting rebuilds the playlist as a copy and clears the search; "[column2]" finds the hidden Column2 (track arrays): order stays.
+        [Fact]
+        public void J23_SortRebuildsThePlaylistAsACopyAndClearsTheSearch()
+        {
+            Open("50", "70");
+            var before = Get<DataTable>("PlaylistTable");
+            Get<TextBox>("searchBox").Text = "x";
+            Item("EditMenuItem").DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Artist DESC").PerformClick();
+            var after = Get<DataTable>("PlaylistTable");
+            Assert.NotSame(before, after);
+            Assert.Equal(new[] { "id0", "id1" }, after.Rows.Cast<DataRow>().Select(r => (string)r["kť"]));
+            Assert.Same(after, Get<DataView>("PlaylistView").Table);
+            Assert.Equal("", Get<TextBox>("searchBox").Text);
+        }
+
+        // J23: a new display style is stored and rewrites each row's first grid cell ("kť": the grid shows no track arrays).
+        [Fact]
+        public void J23_DisplayStyleRewritesTheFirstCellOfEachRow()
+        {
+            Open("50", "70");
+            form.GeneralSettings["playerFavouritesVisibility"] = 0;
+            Item("DisplayStyleOne").PerformClick();
+            Assert.True(Item("DisplayStyleOne").Checked);
+            Assert.Equal("id0", Get<DataGridView>("playlistGrid").Rows[0].Cells[0].Value);
+            Item("DisplayStyleTwo").PerformClick();
+            Assert.Equal(new[] { false, true }, new[] { "DisplayStyleOne", "DisplayStyleTwo" }.Select(n => Item(n).Checked));
+            Assert.Equal(1, (int)Setting("playerFavouritesVisibility"));
+            Assert.Equal(new[] { "•eq0\uFEFF50", "•eq1\uFEFF70" }, Get<DataTable>("PlaylistTable").Rows.Cast<DataRow>().Select(r => (string)r["kť"]));
+            ((JObject)form.GeneralSettings).Remove("playerFavouritesVisibility");
+            Assert.Throws<NullReferenceException>(() => Item("DisplayStyleThree").PerformClick());
+        }
+
+        // J24: a group goes once into both menus; the row tag goes to the hidden column "" and is lost; removing stops in DeleteGroup.
+        [Fact]
+        public void J24_GroupsFillTheMenusAndFilterButRowTagsCannotBeStored()
+        {
+            Open("50");
+            form.AddToGroup("g1");
+            form.AddToGroup("g1");
+            var groups = Item("GroupsMenu").DropDownItems;
+            Assert.Equal(new[] { "g1" }, groups.Cast<ToolStripItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "g1" }, Item("AddToGroupMenu").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+            Assert.Equal("id0", Selected("kť"));
+            groups[0].PerformClick();
+            Assert.Equal("\uFEFFg1\u007F", Get<TextBox>("searchBox").Text);
+            Assert.Throws<InvalidCastException>(() => App.Call(form, "RemoveFromGroup", "g1"));
+            Assert.Equal(1, groups.Count);
+        }
+
+        // J24: Enter searches the hidden column 0 and stops; Shift+Enter filters column 5; a saved search comes back as a preset.
+        [Fact]
+        public void J24_SearchFiltersAndSavedSearchComesBackFromThePresetsMenu()
+        {
+            Open("50", "70");
+            var saved = new DataTable();
+            saved.Columns.Add("p");
+            App.Set(form, "SavedLists", saved);
+            var search = Get<TextBox>("searchBox");
+            Item("rememberMenu").PerformClick();
+            Assert.Equal(1, (int)Setting("iűɠͩѸ"));
+            search.Text = "7";
+            Assert.Throws<EvaluateException>(() => SearchKey(Keys.Enter));
+            Assert.Equal(2, Rows);
+            SearchKey(Keys.Shift | Keys.Enter);
+            Assert.Equal(1, Rows);
+            Assert.Equal("id1", Selected("kť"));
+            App.Call(form, "OnSaveListClick", null, EventArgs.Empty);
+            Assert.Equal("7", saved.Rows[0]["p"]);
+            search.Text = "";
+            Item("PresetsMenu").DropDownItems[0].PerformClick();
+            Assert.Equal("7", search.Text);
+        }
+
+        // J25: share/tool items named Format(DS(""),..) = "" stop at the empty link list / Name.Split('_')[1], before Process.Start.
+        [Fact]
+        public void J25_ShareAndToolItemsStopAtTheirHiddenNames()
+        {
+            Open("50");
+            Assert.Throws<ArgumentOutOfRangeException>(() => App.Call(form, "OnShareClick", new ToolStripMenuItem("x") { Name = "" }, EventArgs.Empty));
+            Assert.Throws<IndexOutOfRangeException>(() => App.Call(form, "OnGroupMenuClick", new ToolStripMenuItem("x") { Name = "" }, EventArgs.Empty));
+            Assert.Empty(Get<List<string>>("LinkTemplates"));
+        }
+
+        // J27: presets and Reset stop at ParseHexColor(DS("")); ApplyColors (where they lead) stores hex and recolours.
+        [Fact]
+        public void J27_PresetsStopAtTheHiddenColourAndApplyColorsStoresHex()
+        {
+            Open();
+            var view = Item("viewMenuItem").DropDownItems; // designer order: [15] Reset, [16] preset A
+            Assert.Throws<FormatException>(() => view[16].PerformClick());
+            Assert.Throws<FormatException>(() => view[15].PerformClick());
+            Assert.Null(Setting("`Ū"));
+            Color dark = Color.FromArgb(30, 30, 30);
+            App.Call(form, "ApplyColors", (object)new[] { dark, Color.FromArgb(40, 40, 40), Color.FromArgb(1, 171, 255), Color.White });
+            Assert.Equal(new[] { "1E-1E-1E", "28-28-28", "01-AB-FF", "FF-FF-FF", "FF-FF-FF" }, new[] { "`Ū", "dų", "pŷɣ", "`Šɹ", "gšɺ̳" }.Select(k => (string)Setting(k)));
+            Assert.Equal(dark.ToArgb(), form.BackColor.ToArgb());
+            Assert.Equal(Color.FromArgb(0xd9, 0xd9, 0xd9).ToArgb(), Get<CheckBox>("SaveSettingsCheckBox").ForeColor.ToArgb());
+        }
+
+        // J28: languages buttons set user_type 1/4/5; a userTypeMenu item reads the last char of its Name, stores it, asks (msg 33) and stops.
+        [Fact]
+        public void J28_LanguagesButtonsAndUserTypeMenuSetTheUserType()
+        {
+            Open();
+            foreach (var pick in new[] { Tuple.Create("buttonR", 4), Tuple.Create("buttonO", 5), Tuple.Create("buttonJ", 1) })
+            {
+                var dialog = new languages { Master = form };
+                dialog.Show();
+                App.Get<Button>(dialog, pick.Item1).PerformClick();
+                Assert.Equal(pick.Item2, form.user_type);
+                Assert.True(dialog.IsDisposed);
+            }
+            var items = Item("userTypeMenu").DropDownItems.Cast<ToolStripMenuItem>().ToArray();
+            Assert.Throws<ArgumentNullException>(() => items[1].PerformClick());
+            Assert.Equal(4, form.user_type);
+            Assert.Equal(4, (int)Setting("qŰɧͳ"));
+            Assert.Equal(new[] { false, true, false }, items.Select(i => i.Checked));
+            items[1].PerformClick();
+        }
+
+        // J28: ApplyProfile paints the window, then stops at the hidden profile path Format(TR(""),n) = "".
+        [Fact]
+        public void J28_ApplyProfileStopsAtTheHiddenProfilePath()
+        {
+            Open();
+            form.bkColor = Color.FromArgb(20, 20, 20);
+            Assert.Throws<ArgumentException>(() => App.Call(form, "ApplyProfile", 4));
+            Assert.Equal(form.bkColor, form.BackColor);
+            Assert.Null(form.elems);
+            Assert.Empty(Get<List<CheckBox>>("checkBoxes"));
+        }
+
+        // J29: Ctrl+I builds the key-info window (resources) and stops at the hidden keys file; given lines it shows 3 columns.
+        [Fact]
+        public void J29_CtrlIStopsAtTheHiddenKeysFileAndTheWindowShowsThreeColumns()
+        {
+            Open();
+            Assert.Throws<ArgumentException>(() => Key(Keys.I | Keys.Control));
+            using (var keys = Get<Form_ShowKeysInfo>("keysInfoForm"))
+            {
+                Assert.False(keys.Visible);
+                Assert.Equal("", App.Get<Label>(keys, "label_ParamValue").Text);
+                keys.lines = Enumerable.Range(0, 64).Select(i => i == 1 ? "solo" : "n" + i + "：v" + i).ToArray();
+                keys.copyStr = "c";
+                keys.Show();
+                Assert.StartsWith("n0\rsolo\rn2\r", App.Get<Label>(keys, "label_ParamName").Text);
+                Assert.StartsWith("v0\r\rv2\r", App.Get<Label>(keys, "label_ParamValue").Text);
+                Assert.Equal("n62\rn63\r", App.Get<Label>(keys, "label_ParamName3").Text);
+                Assert.Equal("v62\rv63\r", App.Get<Label>(keys, "label_ParamValue3").Text);
+                Assert.Equal("c", App.Get<Button>(keys, "button_Copy").Text);
+                Assert.Throws<IndexOutOfRangeException>(() => App.Call(keys, "divThreeLines", new[] { "a：b：c" }, 0, 1));
+            }
+        }
+
+        // J30: ShowImportProgress opens Form_Import centred, clears the search, hides the header; its hidden texts are "".
+        [Fact]
+        public void J30_ImportProgressWindowOpensCentred()
+        {
+            Open();
+            form.TopMost = true;
+            Get<TextBox>("searchBox").Text = "x";
+            App.Call(form, "ShowImportProgress", 3, 0, true, null);
+            using (var import = Get<Form_Import>("importForm"))
+            {
+                Assert.True(import.Visible);
+                Assert.Equal(form.Left + form.Width / 2 - import.Width / 2, import.Left);
+                Assert.Equal("", import.progress);
+                Assert.Equal("", Get<TextBox>("searchBox").Text);
+                Assert.False(Get<Panel>("HeaderPanel").Visible || form.TopMost);
+            }
+            Assert.Equal("", App.Call(form, "PickRandomProgressMessage"));
+        }
+
+        // J31: Ctrl+R stores "AutoPlayOnSave" (start-up reads ""), optionItem the collapsed key "", muteItem off "vŲɥ" = 0.
+        [Fact]
+        public void J31_CtrlRAndOptionMenusStoreTheirSettings()
+        {
+            Open("50");
+            Key(Keys.R | Keys.Control);
+            Assert.True(Get<CheckBox>("SaveSettingsCheckBox").Checked);
+            Assert.Equal(1, (int)Setting("AutoPlayOnSave"));
+            Key(Keys.R | Keys.Control);
+            Assert.Equal(0, (int)Setting("AutoPlayOnSave"));
+            Item("optionItem").PerformClick();
+            Assert.Equal(1, (int)Setting(""));
+            Assert.Equal(-1, Get<int>("toggleState"));
+            Item("optionItem").PerformClick();
+            Assert.Equal(0, (int)Setting(""));
+            Assert.Equal(1, Get<int>("toggleState"));
+            Item("muteItem").Checked = true;
+            Item("muteItem").PerformClick();
+            Assert.Equal(0, (int)Setting("vŲɥ"));
+        }
+
+        // J32: closing stops repeat, timers and player; SaveAllSettings stops at Columns.Remove(DS("")): the project stays.
+        [Fact]
+        public void J32_ClosingStopsThePlayerAndTheSaveStopsAtTheHiddenColumn()
+        {
+            Open("50");
+            string project = Path.Combine(TempDir(), "project");
+            File.WriteAllText(project, "{}");
+            App.Set(form, "currentFilePath", project);
+            Get<CheckBox>("RepeatCheck").Checked = true;
+            var error = Assert.Throws<ArgumentException>(() => App.Call(form, "OnMainFormClosing", form, new FormClosingEventArgs(CloseReason.UserClosing, false)));
+            Assert.Contains("SaveAllSettings", error.StackTrace);
+            Assert.False(Get<CheckBox>("RepeatCheck").Checked || Get<Timer>("refreshTimer").Enabled || Get<Timer>("autoSaveTimer").Enabled);
+            Assert.Equal("{}", File.ReadAllText(project));
+        }
+
+        // J32: WriteFileWithRetry never gets its hidden encoding: 31 tries 100 ms apart, then msg(36) stops; file untouched.
+        [Fact]
+        public void J32_WriteFileWithRetryWritesNothing()
+        {
+            Open();
+            string path = Path.Combine(TempDir(), "f");
+            File.WriteAllText(path, "old");
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            Assert.Throws<ArgumentNullException>(() => App.Call(form, "WriteFileWithRetry", "new", path));
+            Assert.InRange(watch.ElapsedMilliseconds, 3000, 10000);
+            Assert.Equal("old", File.ReadAllText(path));
+        }
+
+        // J33: CreateArchive zips every file of the program folder (here the runner's) into "<folder>.zip" beside it.
+        [Fact]
+        public void J33_CreateArchiveZipsTheProgramFolderBesideIt()
+        {
+            string dir = Application.StartupPath, zip = dir + ".zip";
+            Assert.False(File.Exists(zip));
+            try
+            {
+                App.Call(Bare(), "CreateArchive");
+                using (var archive = new ZipFile(zip))
+                    Assert.Equal(Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Select(f => f.Substring(dir.Length + 1).Replace('\\', '/')).OrderBy(n => n),
+                        archive.Cast<ZipEntry>().Select(e => e.Name).OrderBy(n => n));
+            }
+            finally { File.Delete(zip); }
+        }
+
+        // J34: "vŲɥ" defaults to 1; muteItem on stores 1 and stops at the version lookup in "C:\Windows\System32" (absent here);
+        // CheckVersionAsync asks only WebsiteUrl ("") and ignores the failure.
+        [Fact]
+        public void J34_VersionCheckStopsAtTheShellFolderAndIgnoresTheEmptyAddress()
+        {
+            Open();
+            Assert.True((bool)App.Call(form, "LoadMuteState"));
+            Assert.Equal(1, (int)Setting("vŲɥ"));
+            form.GeneralSettings["vŲɥ"] = 0;
+            Item("muteItem").Checked = false;
+            var error = Assert.Throws<NullReferenceException>(() => Item("muteItem").PerformClick());
+            Assert.Contains("LoadColumnIndexes", error.StackTrace);
+            Assert.Equal(1, (int)Setting("vŲɥ"));
+            Assert.Equal("", Get<string>("WebsiteUrl"));
+            App.Call(form, "CheckVersionAsync", "1003");
+        }
+
+        // Rules (§4): GetGeneralSettingValueToString writes a non-null default for a missing key; GetIntSetting parses or throws;
+        // GetTranslation picks by user type (to 3: the key; 4, 6+: DS(""); 5: third text).
+        [Fact]
+        public void SettingsAndTranslationRules()
+        {
+            var bare = Bare(new JObject { { "a", "7" } });
+            Assert.Equal("7", bare.GetGeneralSettingValueToString("a", 1));
+            Assert.Equal("", bare.GetGeneralSettingValueToString("b", null));
+            Assert.Null(bare.GeneralSettings["b"]);
+            Assert.Equal("-230", bare.GetGeneralSettingValueToString("", -230));
+            Assert.Equal(-230, bare.GetIntSetting(""));
+            Assert.Equal(7, bare.GetIntSetting("a"));
+            Assert.Throws<NullReferenceException>(() => bare.GetIntSetting("b"));
+            foreach (var pick in new[] { Tuple.Create(3, "グ㇖㋽"), Tuple.Create(4, ""), Tuple.Create(5, "夏匷"), Tuple.Create(7, "") })
+            {
+                bare.user_type = pick.Item1;
+                Assert.Equal(pick.Item2, bare.GetTranslation("グ㇖㋽"));
+            }
+            Assert.Equal("other", bare.GetTranslation("other"));
+        }
+
+        // Rules: group names, "[column]" names of a tool command, pair labels and the text after '!'.
+        [Fact]
+        public void GroupAndLabelTextRules()
+        {
+            var bare = Bare();
+            Assert.Equal(new[] { "a", "b" }, (string[])App.Call(bare, "SplitGroupNames", "b␇a␇b␇x"));
+            Assert.Equal(new[] { "␛" }, (string[])App.Call(bare, "SplitGroupNames", "⍢x"));
+            Assert.Throws<ArgumentOutOfRangeException>(() => App.Call(bare, "SplitGroupNames", ""));
+            Assert.Equal(new[] { "kť", "qŭɷͮѤ", "", "[a" }, (List<string>)App.Call(bare, "MatchGroupValues", "run [kť] -t [qŭɷͮѤ][] [[a]]"));
+            Assert.Equal(new[] { "/AB", "/CD" }, (string[])App.Call(bare, "BuildPairLabels", "ABCD"));
+            Assert.Throws<IndexOutOfRangeException>(() => App.Call(bare, "BuildPairLabels", "ABC"));
+            Assert.Equal("b!c", App.Call(bare, "GetTextAfterMarker", "a!b!c"));
+            Assert.Equal("abc", App.Call(bare, "GetTextAfterMarker", "abc"));
+        }
+
+        // Rules: ColorToHex keeps '-' (no round trip); GetContrastForeColor keeps a colour 90+ apart, else #262626 / #D9D9D9.
+        [Fact]
+        public void ColourRules()
+        {
+            var bare = Bare();
+            Assert.Equal("01-AB-FF", App.Call(bare, "ColorToHex", Color.FromArgb(1, 171, 255)));
+            Assert.Throws<FormatException>(() => App.Call(bare, "ParseHexColor", "01-AB-FF"));
+            Assert.Equal(Color.FromArgb(1, 171, 255), App.Call(bare, "ParseHexColor", "01ABFF"));
+            Assert.Equal(Color.Black, bare.GetContrastForeColor(Color.White, Color.Black));
+            Assert.Equal(Color.FromArgb(0x26, 0x26, 0x26), bare.GetContrastForeColor(Color.White, Color.FromArgb(200, 200, 200)));
+            Assert.Equal(Color.FromArgb(0xd9, 0xd9, 0xd9), bare.GetContrastForeColor(Color.Black, Color.FromArgb(60, 60, 60)));
+        }
+    }
+}
