@@ -31,6 +31,20 @@ namespace PlayNow.Tests
             return form;
         }
 
+        // A MainForm with no window and no fields set, for the rules that read only what a test gives them.
+        public static MainForm Bare() => (MainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainForm));
+
+        // The track's handles as PlayTrack makes them (M6:42-58, 108): a decode source stream and its tempo stream as channelHandle.
+        public static int Play(MainForm form, string wav)
+        {
+            int source = Un4seen.Bass.Bass.BASS_StreamCreateFile(wav, 0L, 0L, Un4seen.Bass.BASSFlag.BASS_STREAM_DECODE | Un4seen.Bass.BASSFlag.BASS_SAMPLE_FLOAT);
+            int channel = Un4seen.Bass.AddOn.Fx.BassFx.BASS_FX_TempoCreate(source, Un4seen.Bass.BASSFlag.BASS_SAMPLE_FLOAT);
+            Set(form, "sourceStream", source);
+            Set(form, "channelHandle", channel);
+            Set(form, "TrackLength", Un4seen.Bass.Bass.BASS_ChannelGetLength(channel));
+            return channel;
+        }
+
         public static JObject Fx() => new JObject { { "q", 0 }, { "0", 0 }, { "1", 0 }, { "2", 0 }, { "3", 0 } };
 
         public static T Get<T>(object target, string name)

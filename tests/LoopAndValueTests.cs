@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using PlayNow;
 using Un4seen.Bass;
-using Un4seen.Bass.AddOn.Fx;
 using Xunit;
 
 namespace PlayNow.Tests
@@ -29,11 +26,8 @@ namespace PlayNow.Tests
             public Track(JObject settings = null)
             {
                 Form = App.Open(settings);
-                Source = Bass.BASS_StreamCreateFile(wav, 0L, 0L, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT);
-                Channel = BassFx.BASS_FX_TempoCreate(Source, BASSFlag.BASS_SAMPLE_FLOAT);
-                App.Set(Form, "sourceStream", Source);
-                App.Set(Form, "channelHandle", Channel);
-                App.Set(Form, "TrackLength", Bass.BASS_ChannelGetLength(Channel));
+                Channel = App.Play(Form, wav);
+                Source = App.Get<int>(Form, "sourceStream");
                 App.Call(Form, "FillTrackTable", new JToken[] { new JObject { { "kť", "t1" }, { "tŢɶͩ", wav }, { "fŢɰͲ", "" } } }, false);
                 App.Set(Form, "isRunning", true);
             }
@@ -53,15 +47,9 @@ namespace PlayNow.Tests
         }
 
         // Raises a control's event through its On... method, as WinForms does; an exception comes out unwrapped.
-        static void Raise(Control control, string on, EventArgs e)
-        {
-            try { control.GetType().GetMethod(on, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e }); }
-            catch (TargetInvocationException x) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(x.InnerException).Throw(); }
-        }
+        static void Raise(Control control, string on, EventArgs e) => App.Call(control, on, e);
 
         static MouseEventArgs Click(MouseButtons button = MouseButtons.Left) => new MouseEventArgs(button, 1, 0, 0, 0);
-
-        static MainForm Bare() => (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
 
         // The 26 loop boxes A–Z in Controls order, as ApplyProfile collects them from the (hidden) profile file, which start-up
         // cannot read, so checkBoxes stays empty there; MaxRecords = their count, as InitializeMainForm sets it (MI:239).
@@ -302,7 +290,7 @@ namespace PlayNow.Tests
         [Fact]
         public void GainKernelsScaleTheSamples()
         {
-            var f = Bare();
+            var f = App.Bare();
             Func<string, float, float, int, float[]> run = (kernel, max, min, peak) =>
             {
                 App.Set(f, "MaxLevel", max);
@@ -323,7 +311,7 @@ namespace PlayNow.Tests
         [Fact]
         public void Base36And92TextsRoundTrip()
         {
-            var f = Bare();
+            var f = App.Bare();
             Assert.Equal("010", f.Get36baseStr(36, 3));
             Assert.Equal("z", f.Get36baseStr(35, 1));
             foreach (long v in new long[] { 0, 35, 1295, 46655, 123456789 })
@@ -347,7 +335,7 @@ namespace PlayNow.Tests
         [Fact]
         public void NumericTextStepsClampsAndWraps()
         {
-            var f = Bare();
+            var f = App.Bare();
             var b = new Button();
             Func<string, int, int, int, bool, string, string> step = (text, add, min, max, intOnly, prefix) =>
                 { b.Text = text; App.Call(f, "ApplyNumericText", b, add, min, max, intOnly, prefix); return b.Text; };
@@ -389,7 +377,7 @@ namespace PlayNow.Tests
         [Fact]
         public void CyclicTextStepsWrapsOrClamps()
         {
-            var f = Bare();
+            var f = App.Bare();
             var b = new Button();
             Func<string, int, bool, string, string> cycle = (text, amount, loop, prefix) =>
                 { b.Text = text; App.Call(f, "SetCyclicItemText", b, new[] { "a", "b", "c" }, amount, loop, prefix); return b.Text; };

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using PlayNow;
 using Un4seen.Bass;
-using Un4seen.Bass.AddOn.Fx;
 using Xunit;
 
 namespace PlayNow.Tests
@@ -36,10 +35,7 @@ namespace PlayNow.Tests
         // The track's handles as PlayTrack makes them (M6:42-58, 108), which it cannot reach the end of (see J2).
         int Load(int index = 0)
         {
-            int source = Bass.BASS_StreamCreateFile(files[index], 0, 0, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT);
-            int channel = BassFx.BASS_FX_TempoCreate(source, BASSFlag.BASS_SAMPLE_FLOAT);
-            App.Set(form, "channelHandle", channel);
-            App.Set(form, "TrackLength", Bass.BASS_ChannelGetLength(channel));
+            int channel = App.Play(form, files[index]);
             App.Set(form, "TotalSeconds", Bass.BASS_ChannelBytes2Seconds(channel, Bass.BASS_ChannelGetLength(channel)));
             return channel;
         }

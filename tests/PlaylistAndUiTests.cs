@@ -4,7 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json.Linq;
@@ -55,7 +54,7 @@ namespace PlayNow.Tests
         // A MainForm without a window, for rules that read only the fields they are given.
         static MainForm Bare(JObject settings = null)
         {
-            var bare = (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
+            var bare = App.Bare();
             GC.SuppressFinalize(bare);
             bare.GeneralSettings = settings;
             return bare;
