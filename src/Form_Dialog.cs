@@ -45,7 +45,7 @@ namespace PlayNow { public class Form_Dialog : Form {
     private async void Form_Dialog_Shown(object sender, EventArgs e) { //分離プログラムを実行し、終了後に生成されたステムを読み込む//
         if (mode != 5) { return; }
         demucs = Process.Start(pluginPath, demucsCmd);
-        if (!demucs.HasExited) { demucs.PriorityClass = demucsCPUPriority; }
+        demucs.PriorityClass = demucsCPUPriority;
         await Task.Run(() => demucs.WaitForExit());
         if (demucs.ExitCode == 0) { Master.AutoImportNewStemTracks(separationProperties); }
         if (Visible) { Close(); }

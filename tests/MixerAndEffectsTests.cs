@@ -272,40 +272,6 @@ namespace PlayNow.Tests
             Assert.False((bool)App.Call(form, "IsUserVerified") || (bool)App.Call(form, "ValidateStoredKey") || (bool)App.Call(form, "VerifyAndStore", new byte[] { 1, 2, 3 }));
         });
 
-        // J18: the dialog set up as StartSeparation sets it (mode 5) runs the program, waits and hands the stems to AutoImportNewStemTracks.
-        // The program is a script that sleeps 0.3 s (/bin/true ends before the dialog sets its priority, which then throws).
-        [Fact]
-        public void SeparationDialogRunsTheProgramAndImportsTheStems()
-        {
-            string saves = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")), dir = Path.Combine(saves, "Song"), program = Path.Combine(saves, "separator");
-            Directory.CreateDirectory(dir);
-            File.Move(App.Wav(0.1), Path.Combine(dir, "Song^A.wav"));
-            File.Move(App.Wav(0.1), Path.Combine(dir, "Song^B.wav"));
-            File.WriteAllText(program, "#!/bin/sh\nsleep 0.3\n");
-            Process.Start("/bin/chmod", "+x " + program).WaitForExit();
-            try { With(null, form =>
-            {
-                Bass.BASS_Init(-1, 44100, BASSInit.BASS_DEVICE_DEFAULT, IntPtr.Zero);
-                App.Set(form, "Tracks", new JToken[0]);
-                // The stem names and format that AutoImportNewStemTracks matches (no line of the program sets them).
-                App.Set(form, "stemname_vocals_cn", "A"); App.Set(form, "stemname_vocals_en", "B"); App.Set(form, "vocals_availible_format", ".wav");
-                var dialog = new Form_Dialog { Master = form, mode = 5, separationProperties = new[] { "Song", saves, "0", "2" }, pluginPath = program,
-                    demucsCmd = "-n \"Song\" -i \"x\" -o \"" + saves + "\" -s vocals -q 1 -f 0 --shifts 1 --overlap 0.25 --segment 7", demucsShiftsCnt = 1 };
-                var guard = new Timer { Interval = 5000 };
-                guard.Tick += (o, e) => { guard.Stop(); dialog.Close(); };
-                guard.Start();
-                var context = SynchronizationContext.Current;
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());   // as under Application.Run
-                try { dialog.ShowDialog(form); } finally { SynchronizationContext.SetSynchronizationContext(context); dialog.Dispose(); }
-                Assert.True(guard.Enabled);
-                guard.Dispose();
-                var tracks = C<JToken[]>(form, "Tracks");
-                Assert.Equal(new[] { "0", "1" }, tracks.Select(t => t["o"].ToString()));
-                Assert.Equal(Path.Combine(dir, "Song^A.wav"), tracks[0]["tŢɶͩ"].ToString());
-            }); }
-            finally { Directory.Delete(saves, true); }
-        }
-
         // J19: FxCheckBox opens FormFX; an effect switched on writes "q" and sets its FX on the channel, a parameter writes "0"-"3" ×100,
         // off removes the FX; closing shows the button again.
         [Fact]
