@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Un4seen.Bass;
 
@@ -465,6 +466,38 @@ namespace PlayNow
                 SelectionFlags[lastMarked + 1] = 0;
             if (GroupSizes[2] > 0 && lastChecked < limit)
                 SelectionFlags[lastChecked + 1] = GroupSizes[2];
+        }
+        void OnLoopChecksChanged(object sender, EventArgs e)
+        {
+            Button[] gaps = { hundredsButton, tensButton, onesButton };
+            for (int index = 0; index < gaps.Length; index++)
+                int.TryParse(gaps[index].Text.Substring(gaps[index].Text.Length - 1), out GroupSizes[index]);
+            CheckBox[] boxes = checkBoxes.ToArray();
+            IsSeeking = boxes.Any(box => box.Checked);
+            if (IsSeeking)
+                RebuildSelectionFlags(boxes, MarkerPositions.Count - 1);
+        }
+        void OnLoopTimerTick(object sender, EventArgs e)
+        {
+            if (!IsSeeking || !IsPlaying())
+                return;
+            CheckBox[] boxes = checkBoxes.ToArray();
+            long position = GetCurrentPosition();
+            int last = MarkerPositions.Count - 1;
+            int index = 0;
+            while (index < last && position >= MarkerPositions[index])
+                index++;
+            long start = index > 0 ? MarkerPositions[index - 1] : 0;
+            bool gap = !boxes[index].Checked && index < last && boxes[index + 1].Checked && ItemMarkers[index] > 0;
+            if (boxes[index].Checked || gap)
+            {
+                if (start != lastPosition)
+                    SetChannelVolume(gap ? 0 : BaseVolume);
+                lastPosition = start;
+                return;
+            }
+            long target = FindPositionBetweenChecks(boxes, index + 1, last, -1, -1);
+            SeekToPosition(target > -1 ? target : FindPositionBetweenChecks(boxes, 0, index, -1, -1));
         }
     }
 }

@@ -379,6 +379,7 @@ namespace PlayNow
             hideTimer.Tick += OnHideTimerTick;
             recordTimer.Tick += OnAutoEqualizeClick;
             refreshTimer.Tick += OnUpdateTimerTick;
+            updateTimer.Tick += OnLoopTimerTick;
             // playlistGrid
             playlistGrid.ContextMenuStrip = new ContextMenuStrip(components);
             playlistGrid.ContextMenuStrip.Items.AddRange(new ToolStripItem[] { DoneMenuItem, AddToGroupMenu });
@@ -528,6 +529,8 @@ namespace PlayNow
             tk.Appearance = Appearance.Button;
             tk.Text = "Z";
             tk.Click += OnChannelCheckChanged;
+            foreach (CheckBox box in new[] { FadeCheckBox, jg, jh, ji, jj, jk, jl, jm, jn, jo, kp, kq, kr, ks, kt, ku, tb, tc, td, te, tf, tg, th, ti, tj, tk })
+                box.CheckedChanged += OnLoopChecksChanged;
             VolumeFillLabel.Location = new Point(0, 68);
             VolumeFillLabel.Size = new Size(0, 16);
             VolumeFillLabel.BackColor = SystemColors.Highlight;
@@ -642,6 +645,9 @@ namespace PlayNow
             tensButton.Text = "0";
             onesButton.Name = StringDecoder.DecodeString("\\Ńɋ");
             onesButton.Text = "0";
+            hundredsButton.TextChanged += OnLoopChecksChanged;
+            tensButton.TextChanged += OnLoopChecksChanged;
+            onesButton.TextChanged += OnLoopChecksChanged;
             actionButton.Name = StringDecoder.DecodeString("\\Ńɉ");
             autoOffsetCheck.Name = "toggleAutoOffset";
             offsetTextBox.Leave += OnOffsetTextLeave;

@@ -20,11 +20,12 @@ namespace PlayNow.Tests
         {
             public readonly MainForm Form;
             public readonly int Source, Channel;
-            readonly string wav = App.Wav();
+            readonly string wav;
             readonly bool inited = Bass.BASS_Init(-1, 44100, BASSInit.BASS_DEVICE_DEFAULT, IntPtr.Zero);
 
-            public Track(JObject settings = null)
+            public Track(JObject settings = null, double seconds = 1)
             {
+                wav = App.Wav(seconds);
                 Form = App.Open(settings);
                 Channel = App.Play(Form, wav);
                 Source = App.Get<int>(Form, "sourceStream");
@@ -52,12 +53,14 @@ namespace PlayNow.Tests
         static MouseEventArgs Click(MouseButtons button = MouseButtons.Left) => new MouseEventArgs(button, 1, 0, 0, 0);
 
         // The 26 loop boxes A–Z in Controls order, as ApplyProfile collects them from the (hidden) profile file, which start-up
-        // cannot read, so checkBoxes stays empty there; MaxRecords = their count, as InitializeMainForm sets it (MI:239).
+        // cannot read, so checkBoxes stays empty there; MaxRecords and the flag arrays of their count, as InitializeMainForm sets them (MI:239-241).
         static List<CheckBox> LoopBoxes(MainForm form)
         {
             var boxes = App.Get<Panel>(form, "trackPanel").Controls.OfType<CheckBox>().ToList();
             App.Set(form, "checkBoxes", boxes);
             App.Set(form, "MaxRecords", boxes.Count);
+            App.Set(form, "SelectionFlags", new int[boxes.Count]);
+            App.Set(form, "ItemMarkers", new int[boxes.Count]);
             App.Call(form, "ResetLoopUi");
             return boxes;
         }
@@ -98,6 +101,60 @@ namespace PlayNow.Tests
                 Raise(t.Form, "OnKeyDown", new KeyEventArgs(Keys.C));
                 Assert.True(boxes[1].Checked);
                 Assert.False(boxes[2].Checked);
+            }
+        }
+
+        // J7 loops: with markers at 1 s and 2 s, the checked boxes (keys A–Z) loop while the track plays: the update tick seeks from
+        // an unchecked segment to the next checked one, wrapping to the first, and keeps lastPosition at the segment's start, from
+        // which F6/F7/F8 go to the previous checked segment, replay this one and go to the next; a gap size (Ctrl+J) plays the
+        // unchecked segment before a checked one muted; with no box checked the track plays through.
+        [Fact]
+        public void CheckedSegmentsLoopOnTheUpdateTick()
+        {
+            using (var t = new Track(seconds: 3))
+            {
+                LoopBoxes(t.Form);
+                long second = Bass.BASS_ChannelSeconds2Bytes(t.Channel, 1.0);
+                var play = t.Get<Button>("PlayPauseButton");
+                t.Form.ActiveControl = play;
+                Action<Keys> key = k => Raise(t.Form, "OnKeyDown", new KeyEventArgs(k));
+                // Seeks to the given second (none: -1), ticks the update timer and gives the play position in tenths of a second.
+                Func<double, long> tick = at =>
+                {
+                    if (at >= 0) Bass.BASS_ChannelSetPosition(t.Channel, (long)(at * second));
+                    App.Call(t.Get<System.Windows.Forms.Timer>("updateTimer"), "OnTick", EventArgs.Empty);
+                    return Bass.BASS_ChannelGetPosition(t.Channel) * 10 / second;
+                };
+                foreach (double at in new[] { 1.0, 2.0 })
+                {
+                    Bass.BASS_ChannelSetPosition(t.Channel, (long)(at * second));
+                    t.Get<Button>("resetButton").PerformClick();
+                }
+                key(Keys.B);
+                Bass.BASS_ChannelSetPosition(t.Channel, second / 10);
+                play.PerformClick();
+                Assert.Equal(new long[] { 10, 10, 10, 10 }, new[] { tick(-1), tick(-1), tick(2.05), tick(-1) });
+                Assert.Equal(second, t.Get<long>("lastPosition"));
+
+                key(Keys.A); key(Keys.C); key(Keys.B);
+                Assert.Equal(new long[] { 5, 20, 20 }, new[] { tick(0.5), tick(1.5), tick(-1) });
+                Assert.Equal(2 * second, t.Get<long>("lastPosition"));
+                key(Keys.F6);
+                Assert.Equal(0, tick(-1));
+                key(Keys.F8);
+                Assert.Equal(new long[] { 20, 20 }, new[] { tick(-1), tick(-1) });
+                Bass.BASS_ChannelSetPosition(t.Channel, 25 * second / 10);
+                key(Keys.F7);
+                Assert.Equal(20, tick(-1));
+
+                key(Keys.J | Keys.Control);
+                Assert.Equal(15, tick(1.5));
+                Assert.Equal(0f, t.Attr(BASSAttribute.BASS_ATTRIB_VOL));
+                Assert.Equal(22, tick(2.2));
+                Assert.Equal(1f, t.Attr(BASSAttribute.BASS_ATTRIB_VOL));
+
+                key(Keys.A); key(Keys.C);
+                Assert.Equal(15, tick(1.5));
             }
         }
 
