@@ -348,9 +348,19 @@ namespace PlayNow
             toggleMenuItem.CheckOnClick = true;
             secondOptionMenuItem.CheckOnClick = true;
             thirdOptionMenuItem.CheckOnClick = true;
+            resetMenu.CheckOnClick = true;
+            topMostMenuItem.CheckOnClick = true;
+            repeatItem.CheckOnClick = true;
+            autoSaveMenuItem.CheckOnClick = true;
+            bossKeyMenuItem.CheckOnClick = true;
             optionItem.Click += OnOptionToggled;
             muteItem.Click += OnRememberSettingsToggled;
             rememberMenu.Click += OnRememberToggled;
+            resetMenu.Click += OnImportModeToggled;
+            topMostMenuItem.Click += OnTopMostToggled;
+            repeatItem.Click += OnRepeatToggled;
+            autoSaveMenuItem.Click += OnAutoSaveToggled;
+            bossKeyMenuItem.Click += OnBossKeyToggled;
             toggleMenuItem.Click += OnToggleOption;
             secondOptionMenuItem.Click += OnToggleSetting;
             thirdOptionMenuItem.Click += GradientOnlyOneCheck;
@@ -380,6 +390,8 @@ namespace PlayNow
             recordTimer.Tick += OnAutoEqualizeClick;
             refreshTimer.Tick += OnUpdateTimerTick;
             updateTimer.Tick += OnLoopTimerTick;
+            autoSaveTimer.Tick += OnAutoSaveTimerTick;
+            selectionTimer.Tick += OnSelectionTimerTick;
             // playlistGrid
             playlistGrid.ContextMenuStrip = new ContextMenuStrip(components);
             playlistGrid.ContextMenuStrip.Items.AddRange(new ToolStripItem[] { DoneMenuItem, AddToGroupMenu });

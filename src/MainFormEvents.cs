@@ -160,6 +160,45 @@ namespace PlayNow
             }
         }
 
+        private void OnImportModeToggled(object s, EventArgs e) {
+            activeMode = resetMenu.Checked ? 2 : 0;
+            GeneralSettings[StringDecoder.DecodeString("iűɠͩѸ")] = activeMode;
+            if (resetMenu.Checked) {
+                rememberMenu.Checked = false;
+            }
+        }
+
+        private void OnTopMostToggled(object s, EventArgs e) {
+            TopMost = topMostMenuItem.Checked;
+            GeneralSettings[StringDecoder.DecodeString("wŭɱ")] = TopMost ? 1 : 0;
+        }
+
+        private void OnRepeatToggled(object s, EventArgs e) {
+            IsRepeatEnabled = repeatItem.Checked;
+            GeneralSettings[""] = IsRepeatEnabled ? 1 : 0;
+        }
+
+        private void OnAutoSaveToggled(object s, EventArgs e) {
+            settingsDirty = autoSaveMenuItem.Checked;
+            GeneralSettings[StringDecoder.DecodeString("")] = settingsDirty ? 1 : 0;
+        }
+
+        private void OnBossKeyToggled(object s, EventArgs e) {
+            IsPaused2 = bossKeyMenuItem.Checked;
+            GeneralSettings[StringDecoder.DecodeString("")] = (IsPaused2 ? 1 : 0) + "," + BossKeyVals[0] + "," + BossKeyVals[1];
+        }
+
+        private void OnAutoSaveTimerTick(object s, EventArgs e) {
+            UpdatePlaylistSelection();
+        }
+
+        private void OnSelectionTimerTick(object s, EventArgs e) {
+            selectionTimer.Stop();
+            MinimumSize = new Size(fullWidth, compactHeight);
+            Height = compactHeight;
+            MaximumSize = Size;
+        }
+
         private void OnPickColorClicked(object s, EventArgs e) {
             ColorDialog dialog = new ColorDialog();
             dialog.Color = bkColor;

@@ -126,7 +126,8 @@ namespace PlayNow.Tests
             Assert.Equal(32, Selected("kť").Length);
         }
 
-        // J22: Enter in mode 2 imports a folder with the pattern DS("+") (files named "+" only); ReportImportResults reports 1/1.
+        // J22: resetMenu chooses mode 2 ("iűɠͩѸ" = 2); Enter then imports a folder with the pattern DS("+") (files named "+" only);
+        // ReportImportResults reports 1/1.
         [Fact]
         public void J22_FolderImportTakesOnlyFilesNamedPlusAndReportsTheCount()
         {
@@ -134,7 +135,8 @@ namespace PlayNow.Tests
             string dir = TempDir(), wav = App.Wav(0.2);
             File.Copy(wav, Path.Combine(dir, "a.wav"));
             File.Move(wav, Path.Combine(dir, "+"));
-            App.Set(form, "activeMode", 2);
+            Item("resetMenu").PerformClick();
+            Assert.Equal(2, (int)Setting("iűɠͩѸ"));
             Get<TextBox>("searchBox").Text = dir;
             Assert.Equal(new[] { "1/1" }, Answering(() => SearchKey(Keys.Enter)));
             Assert.Equal(1, Rows);
@@ -362,6 +364,41 @@ namespace PlayNow.Tests
             Item("muteItem").Checked = true;
             Item("muteItem").PerformClick();
             Assert.Equal(0, (int)Setting("vŲɥ"));
+        }
+
+        // J31: the always-on-top, resume, boss-key and auto-save items toggle what start-up loads for them and write it back in the
+        // form it reads ("wŭɱ", the collapsed key "", the boss key as "flag,a,b"); the auto-save tick saves as UpdatePlaylistSelection
+        // does (stopping at the hidden column); Ctrl+T on and off gives the window its compact height back on selectionTimer's tick.
+        [Fact]
+        public void J31_OptionItemsToggleWhatStartUpLoadsAndTheLayoutAndAutoSaveTimersRun()
+        {
+            Open("50");
+            Item("topMostMenuItem").PerformClick();
+            Assert.True(form.TopMost);
+            Assert.Equal(1, (int)Setting("wŭɱ"));
+            Item("topMostMenuItem").PerformClick();
+            Assert.False(form.TopMost);
+            Assert.Equal(0, (int)Setting("wŭɱ"));
+            Item("repeatItem").PerformClick();
+            Assert.True(Get<bool>("IsRepeatEnabled"));
+            Assert.Equal(1, (int)Setting(""));
+            Item("bossKeyMenuItem").PerformClick();
+            Assert.True(Get<bool>("IsPaused2"));
+            Assert.Equal("1,0,0", (string)Setting(""));
+            Item("autoSaveMenuItem").PerformClick();
+            Assert.True(Get<bool>("settingsDirty"));
+            Assert.Equal(1, (int)Setting(""));
+            var error = Assert.Throws<ArgumentException>(() => App.Call(Get<Timer>("autoSaveTimer"), "OnTick", EventArgs.Empty));
+            Assert.Contains("UpdatePlaylistSelection", error.StackTrace);
+            Assert.Contains("SaveAllSettings", error.StackTrace);
+
+            Key(Keys.T | Keys.Control);
+            Assert.Equal(760, form.Height);
+            Key(Keys.T | Keys.Control);
+            var selection = Get<Timer>("selectionTimer");
+            App.Call(selection, "OnTick", EventArgs.Empty);
+            Assert.False(selection.Enabled);
+            Assert.Equal(600, form.Height);
         }
 
         // J32: closing stops repeat, timers and player; SaveAllSettings stops at Columns.Remove(DS("")): the project stays.
