@@ -8,6 +8,7 @@ using System.Text;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Un4seen.Bass;
+using Un4seen.Bass.AddOn.Fx;
 
 namespace PlayNow
 {
@@ -243,10 +244,49 @@ namespace PlayNow
             }
         }
 
-        // Effects: the 4 values go to the effect as they are (see stubs: BASS_FXSetParameters keeps what it is given).
+        // Effects: the window's 4 values go into 4 fields of the effect's own parameters; a null one stays as it is.
         public void UpdateFX(int fxIndex, float?[] values)
         {
-            Bass.BASS_FXSetParameters(new int[] { _fxChorus, _fxPhaser, _fxReverb, _fxComp }[fxIndex], values);
+            int fx = new int[] { _fxChorus, _fxPhaser, _fxReverb, _fxComp }[fxIndex];
+            switch (fxIndex)
+            {
+                case 0:
+                    BASS_BFX_CHORUS chorus = new BASS_BFX_CHORUS();
+                    Bass.BASS_FXGetParameters(fx, chorus);
+                    chorus.fDryMix = values[0] ?? chorus.fDryMix;
+                    chorus.fWetMix = values[1] ?? chorus.fWetMix;
+                    chorus.fFeedback = values[2] ?? chorus.fFeedback;
+                    chorus.fRate = values[3] ?? chorus.fRate;
+                    Bass.BASS_FXSetParameters(fx, chorus);
+                    break;
+                case 1:
+                    BASS_BFX_PHASER phaser = new BASS_BFX_PHASER();
+                    Bass.BASS_FXGetParameters(fx, phaser);
+                    phaser.fDryMix = values[0] ?? phaser.fDryMix;
+                    phaser.fWetMix = values[1] ?? phaser.fWetMix;
+                    phaser.fFeedback = values[2] ?? phaser.fFeedback;
+                    phaser.fRate = values[3] ?? phaser.fRate;
+                    Bass.BASS_FXSetParameters(fx, phaser);
+                    break;
+                case 2:
+                    BASS_BFX_FREEVERB reverb = new BASS_BFX_FREEVERB();
+                    Bass.BASS_FXGetParameters(fx, reverb);
+                    reverb.fDryMix = values[0] ?? reverb.fDryMix;
+                    reverb.fWetMix = values[1] ?? reverb.fWetMix;
+                    reverb.fRoomSize = values[2] ?? reverb.fRoomSize;
+                    reverb.fDamp = values[3] ?? reverb.fDamp;
+                    Bass.BASS_FXSetParameters(fx, reverb);
+                    break;
+                case 3:
+                    BASS_BFX_COMPRESSOR2 compressor = new BASS_BFX_COMPRESSOR2();
+                    Bass.BASS_FXGetParameters(fx, compressor);
+                    compressor.fGain = values[0] ?? compressor.fGain;
+                    compressor.fThreshold = values[1] ?? compressor.fThreshold;
+                    compressor.fRatio = values[2] ?? compressor.fRatio;
+                    compressor.fAttack = values[3] ?? compressor.fAttack;
+                    Bass.BASS_FXSetParameters(fx, compressor);
+                    break;
+            }
         }
 
         // Per-track state restored by PlayTrack: loop box flags, memo lines and comment.

@@ -468,12 +468,21 @@ namespace Un4seen.Bass
             return next;
         });
 
-        // FX are kept as handles with their parameters; they do not change the samples.
+        // FX are kept as handles with their parameters; they do not change the samples. Each type takes its own parameter class.
+        static readonly Dictionary<BASSFXType, Type> FxClasses = new Dictionary<BASSFXType, Type>
+        {
+            { BASSFXType.BASS_FX_BFX_PEAKEQ, typeof(AddOn.Fx.BASS_BFX_PEAKEQ) }, { BASSFXType.BASS_FX_BFX_CHORUS, typeof(AddOn.Fx.BASS_BFX_CHORUS) },
+            { BASSFXType.BASS_FX_BFX_PHASER, typeof(AddOn.Fx.BASS_BFX_PHASER) }, { BASSFXType.BASS_FX_BFX_FREEVERB, typeof(AddOn.Fx.BASS_BFX_FREEVERB) },
+            { BASSFXType.BASS_FX_BFX_COMPRESSOR2, typeof(AddOn.Fx.BASS_BFX_COMPRESSOR2) }
+        };
+        static readonly Dictionary<int, Type> FxClass = new Dictionary<int, Type>();
+
         public static int BASS_ChannelSetFX(int handle, BASSFXType type, int priority) => Do(() =>
         {
             Chan c = C(handle);
             if (c == null) return 0;
             c.Fx[++next] = new Dictionary<int, object>();
+            FxClass[next] = FxClasses[type];
             return next;
         });
 
@@ -485,7 +494,7 @@ namespace Un4seen.Bass
         public static bool BASS_FXSetParameters(int handle, object par) => Do(() =>
         {
             Dictionary<int, object> p = FxParams(handle);
-            if (p == null || par == null) return false;
+            if (p == null || par == null || par.GetType() != FxClass[handle]) return false;
             p[Band(par)] = par.GetType().GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(par, null);
             return true;
         });
@@ -494,7 +503,7 @@ namespace Un4seen.Bass
         {
             Dictionary<int, object> p = FxParams(handle);
             object o;
-            if (p == null || par == null || !p.TryGetValue(Band(par), out o) || o.GetType() != par.GetType()) return false;
+            if (p == null || par == null || par.GetType() != FxClass[handle] || !p.TryGetValue(Band(par), out o)) return false;
             foreach (FieldInfo f in par.GetType().GetFields()) f.SetValue(par, f.GetValue(o));
             return true;
         });

@@ -14,6 +14,14 @@ namespace Un4seen.Bass.AddOn.Fx
         public BASSFXChan lChannel = BASSFXChan.BASS_BFX_CHANALL;
     }
 
+    public class BASS_BFX_CHORUS { public float fDryMix, fWetMix, fFeedback, fRate; }
+
+    public class BASS_BFX_PHASER { public float fDryMix, fWetMix, fFeedback, fRate; }
+
+    public class BASS_BFX_FREEVERB { public float fDryMix, fWetMix, fRoomSize, fDamp; }
+
+    public class BASS_BFX_COMPRESSOR2 { public float fGain, fThreshold, fRatio, fAttack; }
+
     public static class BassFx
     {
         // The tempo stream reads its (decode) source, faster or slower by BASS_ATTRIB_TEMPO; its position and length are the source's.

@@ -289,9 +289,11 @@ namespace PlayNow.Tests
                 App.Get<CheckBox[]>(fx, "checkBox_Fx")[1].Checked = true;
                 int phaser = form._fxPhaser;
                 Assert.Equal(1, (int)form.FX_settings[1]["q"]);
-                Assert.True(Bass.BASS_FXGetParameters(phaser, new float?[4]));
                 App.Get<NumericUpDown[,]>(fx, "num_Param")[1, 2].Value = 2.5m;
                 Assert.Equal(250, (int)form.FX_settings[1]["2"]);
+                var parameters = new BASS_BFX_PHASER();
+                Assert.True(Bass.BASS_FXGetParameters(phaser, parameters));
+                Assert.Equal(new[] { 0f, 0f, 2.5f, 0f }, new[] { parameters.fDryMix, parameters.fWetMix, parameters.fFeedback, parameters.fRate });
                 App.Get<CheckBox[]>(fx, "checkBox_Fx")[1].Checked = false;
                 Assert.Equal(0, (int)form.FX_settings[1]["q"]);
                 Assert.False(Bass.BASS_ChannelRemoveFX(channel, phaser));
