@@ -311,12 +311,13 @@ namespace PlayNow
         {
             string eq = GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString().Replace(StringDecoder.DecodeString("^"), "");
             GeneralSettings[StringDecoder.DecodeString("gŰ")] = enable ? eq : StringDecoder.DecodeString("^") + eq;
+            priv_eq = ReadSelectedValue(StringDecoder.DecodeString("gŰ"));
             SetEqStatus(EQ_ButtonStatus % 10 + (enable ? 10 : 0), enable && fromEqForm, fromEqForm);
         }
 
         public void PrivateEQButton(bool enable, bool fromEqForm)
         {
-            string eq = priv_eq.Replace(StringDecoder.DecodeString("^"), "");
+            string eq = ReadSelectedValue(StringDecoder.DecodeString("gŰ")).Replace(StringDecoder.DecodeString("^"), "");
             priv_eq = enable ? eq : StringDecoder.DecodeString("^") + eq;
             WriteNewValue(StringDecoder.DecodeString("gŰ"), priv_eq, 0);
             SetEqStatus(EQ_ButtonStatus / 10 * 10 + (enable ? 1 : 0), enable && fromEqForm, fromEqForm);

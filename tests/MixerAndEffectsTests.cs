@@ -104,6 +104,32 @@ namespace PlayNow.Tests
             Assert.All(Gains(form), g => Assert.Equal(0f, g));
         });
 
+        // J14: the track's EQ window saves its gains into the row; Shift+F3 and F3 then build from the row, not from the copy taken
+        // when the window opened (priv_eq): the general EQ off gives the saved gains back, the track's EQ off marks the saved string.
+        [Fact]
+        public void TracksEqSavedByItsWindowSurvivesF3AndShiftF3() => WithEq("^" + Min, form =>
+        {
+            Func<object> cell = () => C<DataGridView>(form, "playlistGrid").SelectedRows[0].Cells["gŰ"].Value;
+            Action<Keys> key = k => App.Call(form, "HandleKeyDown", form, new KeyEventArgs(k));
+            C<Panel>(form, "PlaylistPanel").Visible = true;
+            Action<string> save = button =>
+            {
+                Assert.IsType<RuntimeBinderException>(Caught(C<Button>(form, "privateEqButton").PerformClick));
+                var eqForm = C<FormEQ>(form, "eqForm");
+                App.Call(eqForm, button, null, EventArgs.Empty);
+                eqForm.Close();
+            };
+            save("buttonMax_Click");
+            Assert.Equal(Max, cell());
+            key(Keys.Shift | Keys.F3);
+            key(Keys.Shift | Keys.F3);
+            Assert.Equal(1, form.EQ_ButtonStatus);
+            Assert.All(Gains(form), g => Assert.Equal(15f, g));
+            save("buttonMin_Click");
+            key(Keys.F3);
+            Assert.Equal("^" + Min, cell());
+        });
+
         // J14 rule: FormEQ's buttons set every band through UpdateEQ (clamped to ±15); closing saves the gains as base-36 characters.
         [Fact]
         public void FormEqButtonsSetTheBandsAndClosingSavesThem() => WithEq("^" + Min, form =>
