@@ -172,7 +172,7 @@ namespace PlayNow
 
             try
             {
-                playlistGrid[0, dgvIndex].Selected = true;
+                playlistGrid.CurrentCell = playlistGrid[0, dgvIndex];
 
                 Task.Run(() => asc());
                 

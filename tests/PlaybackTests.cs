@@ -98,7 +98,8 @@ namespace PlayNow.Tests
             Assert.True(Bass.BASS_ChannelGetPosition(channel) >= middle);
         }
 
-        // J4: PageDown (DispatchCommand(1) -> ChooseNextTrack, play order 0) marks the next row and reloads in the background up to J2's stop.
+        // J4: PageDown (DispatchCommand(1) -> ChooseNextTrack, play order 0) makes the next row the selected and current one and
+        // reloads it in the background up to J2's stop (which leaves isEditing on); the next track counts from that row.
         [Fact]
         public void J4_PageDownMarksTheNextTrackAndReloads()
         {
@@ -107,9 +108,14 @@ namespace PlayNow.Tests
             App.Set(form, "playMode", 0);
             Key(Keys.PageDown);
             Assert.Equal("id1", Get<string>("currentTrackId"));
-            Assert.True(Get<DataGridView>("playlistGrid")[0, 1].Selected);
+            var grid = Get<DataGridView>("playlistGrid");
+            Assert.Equal(new[] { 1, 1 }, new[] { grid.CurrentRow.Index, grid.SelectedRows[0].Index });
             WaitForReload();
             Assert.Equal(-1, Bass.BASS_ChannelGetLength(old));
+            Assert.Equal(2.0, Get<double>("TotalSeconds"));
+            App.Call(form, "ChooseNextTrack");
+            Assert.Equal("id0", Get<string>("currentTrackId"));
+            WaitForReload();
         }
 
         // J4 rule: while a command runs (isEditing) the next one is refused at msg(35) (messageTable comes from a hidden file) and nothing moves.
