@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Un4seen.Bass;
@@ -116,7 +117,7 @@ namespace PlayNow
         private void RunSearch(int column)
         {
             DataView view = new DataView(PlaylistTable);
-            view.RowFilter = string.Format("[{0}] LIKE '%{1}%'", PlaylistTable.Columns[column].ColumnName, searchBox.Text.Replace("'", "''"));
+            view.RowFilter = string.Format("[{0}] LIKE '%{1}%'", PlaylistTable.Columns[column].ColumnName, Regex.Replace(searchBox.Text.Replace("'", "''"), @"[\[\]*%]", "[$0]"));
             PlaylistView = view;
             ShowData(view);
         }

@@ -225,7 +225,7 @@ namespace PlayNow.Tests
         [Fact]
         public void J24_SearchFiltersAndSavedSearchComesBackFromThePresetsMenu()
         {
-            Open("50", "70");
+            Open("5*0", "70");
             var saved = new DataTable();
             saved.Columns.Add("p");
             App.Set(form, "SavedLists", saved);
@@ -243,6 +243,12 @@ namespace PlayNow.Tests
             search.Text = "";
             Item("PresetsMenu").DropDownItems[0].PerformClick();
             Assert.Equal("7", search.Text);
+            search.Text = "5*0";
+            SearchKey(Keys.Shift | Keys.Enter);
+            Assert.Equal("id0", Selected("kť"));
+            search.Text = "[live]";
+            SearchKey(Keys.Shift | Keys.Enter);
+            Assert.Equal(0, Rows);
         }
 
         // J25: share/tool items named Format(DS(""),..) = "" stop at the empty link list / Name.Split('_')[1], before Process.Start.
