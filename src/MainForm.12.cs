@@ -584,8 +584,8 @@ namespace PlayNow
 
                     File.Move(trackpath, theFilePlan);
                 }
-                // Remove Selected Rows (locally/in program-memory DataGrid)
-                playlistGrid.Rows.Remove(eachSelectedRow);
+                // Remove Selected Rows (their rows in the playlist table)
+                ((DataRowView)eachSelectedRow.DataBoundItem).Delete();
                 bool theRowXNotEmpty = theRowX != "";
                 if (theRowXNotEmpty == true)
                 {

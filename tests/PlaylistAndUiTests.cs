@@ -145,13 +145,19 @@ namespace PlayNow.Tests
             Assert.True(Get<Panel>("HeaderPanel").Visible);
         }
 
-        // J23: Delete asks first (msg 26) and stops at the message table (a hidden file): no row goes.
+        // J23: Delete asks first (msg 26) and stops at the message table (a hidden file): no row goes. With the table start-up
+        // would load, the answered question deletes the selected row 0 from grid and playlist table and the others stay; it then
+        // stops in DeleteGroup, whose "column1" finds the hidden column 0 (auto-named Column1, track arrays).
         [Fact]
-        public void J23_DeleteKeyStopsAtTheConfirmationMessage()
+        public void J23_DeleteKeyAsksFirstThenDeletesTheSelectedRow()
         {
-            Open("50", "70");
+            Open("50", "70", "90");
             Assert.Throws<ArgumentNullException>(() => Key(Keys.Delete));
-            Assert.Equal(2, Rows);
+            Assert.Equal(3, Rows);
+            App.Set(form, "messageTable", new[] { "^026", "Delete?", "title", "200" });
+            Assert.Contains("DeleteGroup", Assert.Throws<InvalidCastException>(() => Answering(() => Key(Keys.Delete))).StackTrace);
+            Assert.Equal(new[] { "id1", "id2" }, Get<DataGridView>("playlistGrid").Rows.Cast<DataGridViewRow>().Select(r => r.Cells["kť"].Value));
+            Assert.Equal(new[] { "id1", "id2" }, Get<DataTable>("PlaylistTable").Rows.Cast<DataRow>().Select(r => r["kť"]));
         }
 
         // J23: edit mode fixes the window at the compact size with multi-select; Done restores it.
