@@ -541,8 +541,6 @@ namespace PlayNow
             tk.Appearance = Appearance.Button;
             tk.Text = "Z";
             tk.Click += OnChannelCheckChanged;
-            foreach (CheckBox box in new[] { FadeCheckBox, jg, jh, ji, jj, jk, jl, jm, jn, jo, kp, kq, kr, ks, kt, ku, tb, tc, td, te, tf, tg, th, ti, tj, tk })
-                box.CheckedChanged += OnLoopChecksChanged;
             VolumeFillLabel.Location = new Point(0, 68);
             VolumeFillLabel.Size = new Size(0, 16);
             VolumeFillLabel.BackColor = SystemColors.Highlight;

@@ -141,6 +141,7 @@ namespace PlayNow
             for (int dummy_iterator_for_autovar_nam = 0; dummy_iterator_for_autovar_nam < TN_SJ.Length; dummy_iterator_for_autovar_nam++)
             {
                 TN_SJ[dummy_iterator_for_autovar_nam].MouseWheel += new System.Windows.Forms.MouseEventHandler(OnCheckBoxMouseWheel);
+                ((System.Windows.Forms.CheckBox)TN_SJ[dummy_iterator_for_autovar_nam]).CheckedChanged += new System.EventHandler(OnLoopChecksChanged);
             }
             System.Windows.Forms.Control[] TN_w = new System.Windows.Forms.Control[] { SlotCheck1, SlotCheck2, SlotCheck3, SlotCheck4, SlotCheck5, SlotCheck6, SlotCheck7, SlotCheck8, SlotCheck9 };
             for (int dummy_iterator_for_autovar_nam = 0; dummy_iterator_for_autovar_nam < TN_w.Length; dummy_iterator_for_autovar_nam++)
