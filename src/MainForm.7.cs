@@ -479,7 +479,7 @@ namespace PlayNow
         }
         void OnLoopTimerTick(object sender, EventArgs e)
         {
-            if (!IsSeeking || !IsPlaying())
+            if (!IsPlaying())
                 return;
             CheckBox[] boxes = checkBoxes.ToArray();
             long position = GetCurrentPosition();
@@ -488,11 +488,17 @@ namespace PlayNow
             while (index < last && position >= MarkerPositions[index])
                 index++;
             long start = index > 0 ? MarkerPositions[index - 1] : 0;
-            bool gap = !boxes[index].Checked && index < last && boxes[index + 1].Checked && ItemMarkers[index] > 0;
-            if (boxes[index].Checked || gap)
+            bool gap = IsSeeking && !boxes[index].Checked && (index < last && boxes[index + 1].Checked && ItemMarkers[index] > 0 || SelectionFlags[index] > 0);
+            if (!IsSeeking || boxes[index].Checked || gap)
             {
                 if (start != lastPosition)
-                    SetChannelVolume(gap ? 0 : BaseVolume);
+                {
+                    if (IsSeeking)
+                        SetChannelVolume(gap ? 0 : BaseVolume);
+                    PositionMatcher matcher = new PositionMatcher { posStr = Get92BaseStr(start, 3, true) };
+                    string memo = fileNames.FirstOrDefault(matcher.bfd);
+                    memoBox.Text = memo == null ? "" : GetTextAfterMarker(memo);
+                }
                 lastPosition = start;
                 return;
             }

@@ -107,7 +107,8 @@ namespace PlayNow.Tests
         // J7 loops: with markers at 1 s and 2 s, the checked boxes (keys A–Z) loop while the track plays: the update tick seeks from
         // an unchecked segment to the next checked one, wrapping to the first, and keeps lastPosition at the segment's start, from
         // which F6/F7/F8 go to the previous checked segment, replay this one and go to the next; a gap size (Ctrl+J) plays the
-        // unchecked segment before a checked one muted; with no box checked the track plays through.
+        // unchecked segment before a checked one muted, the ones size (Ctrl+K) the one after the last checked; with no box checked
+        // the track plays through, lastPosition still follows it for F6/F7/F8, and the memo box shows the playing segment's memo.
         [Fact]
         public void CheckedSegmentsLoopOnTheUpdateTick()
         {
@@ -154,7 +155,17 @@ namespace PlayNow.Tests
                 Assert.Equal(1f, t.Attr(BASSAttribute.BASS_ATTRIB_VOL));
 
                 key(Keys.A); key(Keys.C);
+                App.Set(t.Form, "fileNames", new List<string> { t.Form.Get92BaseStr(second, 3, true) + "!memo B" });
+                var memo = t.Get<TextBox>("memoBox");
+                Func<Keys, string> press = k => { key(k); return tick(-1) + " " + memo.Text; };
                 Assert.Equal(15, tick(1.5));
+                Assert.Equal(new[] { "10 memo B", "20 ", "10 memo B" }, new[] { press(Keys.F7), press(Keys.F8), press(Keys.F6) });
+
+                key(Keys.A); key(Keys.K | Keys.Control);
+                Assert.Equal(new long[] { 5, 15 }, new[] { tick(0.5), tick(1.5) });
+                Assert.Equal(0f, t.Attr(BASSAttribute.BASS_ATTRIB_VOL));
+                Assert.Equal(new long[] { 0, 0 }, new[] { tick(2.2), tick(-1) });
+                Assert.Equal(1f, t.Attr(BASSAttribute.BASS_ATTRIB_VOL));
             }
         }
 
