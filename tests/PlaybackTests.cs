@@ -45,10 +45,11 @@ namespace PlayNow.Tests
         void Key(Keys key) => App.Call(form, "HandleKeyDown", form, new KeyEventArgs(key));
         double Seconds(int channel) => Bass.BASS_ChannelBytes2Seconds(channel, Bass.BASS_ChannelGetPosition(channel));
 
-        // Pumps the UI thread (the background load asc Invokes on it) until its PlayTrack has opened the file (M6:44), at most 2 s.
-        void WaitForReload()
+        // Pumps the UI thread (the background load asc Invokes on it) until its PlayTrack has opened the file (M6:44) in a stream
+        // other than the one before, at most 2 s.
+        void WaitForReload(int before)
         {
-            for (var watch = System.Diagnostics.Stopwatch.StartNew(); (Get<int>("sourceStream") == 0 || Get<int>("channelHandle") != Get<int>("sourceStream")) && watch.ElapsedMilliseconds < 2000; System.Threading.Thread.Sleep(5))
+            for (var watch = System.Diagnostics.Stopwatch.StartNew(); (Get<int>("sourceStream") == before || Get<int>("channelHandle") != Get<int>("sourceStream")) && watch.ElapsedMilliseconds < 2000; System.Threading.Thread.Sleep(5))
                 Application.DoEvents();
             System.Threading.Thread.Sleep(50);
             Application.DoEvents();
@@ -104,18 +105,19 @@ namespace PlayNow.Tests
         public void J4_PageDownMarksTheNextTrackAndReloads()
         {
             Open(1, 2);
-            int old = Load();
+            int old = Load(), source = Get<int>("sourceStream");
             App.Set(form, "playMode", 0);
             Key(Keys.PageDown);
             Assert.Equal("id1", Get<string>("currentTrackId"));
             var grid = Get<DataGridView>("playlistGrid");
             Assert.Equal(new[] { 1, 1 }, new[] { grid.CurrentRow.Index, grid.SelectedRows[0].Index });
-            WaitForReload();
+            WaitForReload(source);
             Assert.Equal(-1, Bass.BASS_ChannelGetLength(old));
             Assert.Equal(2.0, Get<double>("TotalSeconds"));
+            source = Get<int>("sourceStream");
             App.Call(form, "ChooseNextTrack");
             Assert.Equal("id0", Get<string>("currentTrackId"));
-            WaitForReload();
+            WaitForReload(source);
         }
 
         // J4 rule: while a command runs (isEditing) the next one is refused at msg(35) (messageTable comes from a hidden file) and nothing moves.
@@ -144,7 +146,7 @@ namespace PlayNow.Tests
             App.Call(form, "ChooseNextTrack");
             Assert.Equal("id" + to, Get<string>("currentTrackId"));
             Assert.True(grid[0, to].Selected);
-            WaitForReload();
+            WaitForReload(0);
         }
 
         // J5: the update tick shows the position (progress width, "m:ss / -m:ss / m:ss") and the glyph follows the channel's state.
