@@ -648,13 +648,12 @@ namespace PlayNow
         {
             if (e.Button != MouseButtons.Right)
                 return;
-            string keyValue = this.textBoxName.Text;
             this.isOnLoad = false;
             DataGridViewRow row1 = null;
             try
             {
-                row1 = this.dataGridViewPreset.Rows.Cast<DataGridViewRow>().First<DataGridViewRow>((Func<DataGridViewRow, bool>)(row => row.Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.Equals((object)keyValue)));
-                this.dataGridViewPreset.Rows.Remove(row1);
+                row1 = this.dataGridViewPreset.Rows[e.RowIndex];
+                ((DataRowView)row1.DataBoundItem).Delete();
             }
             catch (Exception)
             {

@@ -25,7 +25,7 @@ namespace PlayNow { public class Form_Import : Form {
         double d0 = 0.299 * col0.R + 0.587 * col0.G + 0.114 * col0.B;
         double d  = 0.299 * col.R  + 0.587 * col.G  + 0.114 * col.B;
 
-         if ( Math.Abs(d0-d) < 90 ) { col = ( d0 > 128 ) ? Color.FromArgb(217, 217, 217) : Color.FromArgb(38, 38, 38); }
+         if ( Math.Abs(d0-d) < 90 ) { col = ( d0 > 128 ) ? Color.FromArgb(38, 38, 38) : Color.FromArgb(217, 217, 217); }
 
         label_QuestionText.ForeColor = col;
          label_Progress.ForeColor = col;

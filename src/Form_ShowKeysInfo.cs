@@ -29,7 +29,7 @@ namespace PlayNow { public class Form_ShowKeysInfo : Form {
         string[] newstr = new string[]{"\r","\r"};
         for ( i=s ; i<e ; i++ ) {
 
-            each = lines[i].Split(chars); int j=each.Length-1;
+            each = lines[i].Split(chars, 2); int j=each.Length-1;
             pn += each[0] + newstr[j];
             pv += ( (j==0) ? "" : each[j] ) + "\r";
 

@@ -144,6 +144,21 @@ namespace PlayNow.Tests
             Assert.True(C<Button>(form, "eqButton").Visible);
         });
 
+        // J14 rule: a right click on a preset row deletes that row, whatever name the name box holds.
+        [Fact]
+        public void RightClickDeletesTheClickedPreset() => WithEq("^" + Min, form =>
+        {
+            form.EQTable.Rows.Add("a", Min);
+            form.EQTable.Rows.Add("b", Max);
+            Assert.IsType<RuntimeBinderException>(Caught(C<Button>(form, "eqButton").PerformClick));
+            var eqForm = C<FormEQ>(form, "eqForm");
+            App.Get<TextBox>(eqForm, "textBoxName").Text = "a";
+            App.Call(App.Get<DataGridView>(eqForm, "dataGridViewPreset"), "OnCellMouseUp",
+                new DataGridViewCellMouseEventArgs(0, 1, 0, 0, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0)));
+            Assert.Equal(new object[] { "a" }, form.EQTable.Rows.Cast<DataRow>().Select(r => r["jŢɯͤ"]));
+            eqForm.Dispose();
+        });
+
         // J15: ticking negativeCheckBox records from the saved device (recordTimer on); unticking frees it and restores the general EQ.
         [Fact]
         public void MicCheckBoxStartsAndStopsRecording() => With(new JObject { { "mv顮覘", "Default" }, { "gŰ", Max } }, form =>

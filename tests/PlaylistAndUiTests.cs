@@ -316,7 +316,8 @@ namespace PlayNow.Tests
             Assert.Empty(Get<List<CheckBox>>("checkBoxes"));
         }
 
-        // J29: Ctrl+I builds the key-info window (resources) and stops at the hidden keys file; given lines it shows 3 columns.
+        // J29: Ctrl+I builds the key-info window (resources) and stops at the hidden keys file; given lines it shows 3 columns,
+        // a value that holds the separator whole.
         [Fact]
         public void J29_CtrlIStopsAtTheHiddenKeysFileAndTheWindowShowsThreeColumns()
         {
@@ -334,7 +335,7 @@ namespace PlayNow.Tests
                 Assert.Equal("n62\rn63\r", App.Get<Label>(keys, "label_ParamName3").Text);
                 Assert.Equal("v62\rv63\r", App.Get<Label>(keys, "label_ParamValue3").Text);
                 Assert.Equal("c", App.Get<Button>(keys, "button_Copy").Text);
-                Assert.Throws<IndexOutOfRangeException>(() => App.Call(keys, "divThreeLines", new[] { "a：b：c" }, 0, 1));
+                Assert.Equal(new[] { "a\r", "b：c\r" }, (string[])App.Call(keys, "divThreeLines", new[] { "a：b：c" }, 0, 1));
             }
         }
 
