@@ -377,7 +377,7 @@ namespace PlayNow
 				lockedTempo = x;
 				JToken jToken = GeneralSettings;
 				string b = "";
-				int num3 = int.Parse(lockedTempo.ToString());
+				int num3 = (int)Math.Round(lockedTempo);
 				jToken[StringDecoder.DecodeString(b)] = num3;
 			}
 			else

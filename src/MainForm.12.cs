@@ -571,7 +571,7 @@ namespace PlayNow
                     bool DirectoryExists = Directory.Exists(sourceMax);
                     if (DirectoryExists == false) { CreateDirectoryAndWait(sourceMax); }
 
-                    string theFilePlan = sourceMax + filename;
+                    string theFilePlan = Path.Combine(sourceMax, filename);
                     string path = Path.Combine(Path.GetDirectoryName(theFilePlan), Path.GetFileNameWithoutExtension(theFilePlan));
                     string extension = Path.GetExtension(theFilePlan);
                     int i = 1;

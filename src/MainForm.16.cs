@@ -208,7 +208,7 @@ namespace PlayNow
             {
                 if (des == obj)
                 {
-                    GeneralSettings["SavedLanguage"] = (Items.ToList().IndexOf(des) + 1);
+                    GeneralSettings["LrcShowType"] = (Items.ToList().IndexOf(des) + 1);
 
                     des.Checked = true;
                 }

@@ -129,7 +129,7 @@ namespace PlayNow
                 }
             }
             ResetLoopUi();
-            string[] arr = str.Split(new char[] { ' ' });
+            string[] arr = (str ?? "").Split(new char[] { ' ' });
             List<long> numarray = new List<long>();
             for (int n = 0; n < arr.Length; n++)
             {

@@ -130,6 +130,7 @@ namespace PlayNow
                 if (File.Exists(srcPath))
                 {
                     int bassStreamFaader = Bass.BASS_StreamCreateFile(srcPath, 0, 0, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT);
+                    if (bassStreamFaader == 0) { continue; }
                     if (currentBassSampleRate == 0)
                     {
                         currentBassSampleRate = Bass.BASS_ChannelGetInfo(bassStreamFaader).freq;

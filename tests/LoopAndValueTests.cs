@@ -170,7 +170,8 @@ namespace PlayNow.Tests
         }
 
         // J7/§4 memo codec: RefreshLoopBars stores BuildMemoText (the markers except the end as 92-base groups, a space where
-        // they grow to 4 characters) in the track's cell; ParseAndSortValues reads it back into the same markers.
+        // they grow to 4 characters) in the track's cell; ParseAndSortValues reads it back into the same markers, and with no row
+        // selected leaves the whole track as one segment.
         [Fact]
         public void LoopMarkersSurviveTheMemoTextRoundTrip()
         {
@@ -187,6 +188,9 @@ namespace PlayNow.Tests
                 App.Call(t.Form, "ParseAndSortValues", 0);
                 Assert.Equal(markers, t.Get<List<long>>("MarkerPositions"));
                 Assert.Equal(memo, t.Cell("fŢɰͲ"));
+                t.Get<DataGridView>("playlistGrid").ClearSelection();
+                App.Call(t.Form, "ParseAndSortValues", 0);
+                Assert.Equal(new[] { markers[3] }, t.Get<List<long>>("MarkerPositions"));
             }
         }
 
@@ -225,7 +229,7 @@ namespace PlayNow.Tests
         }
 
         // J9: the tempo text sets BASS_ATTRIB_TEMPO to percent − 100; a BPM text sets it from the track's BPM; both go to the
-        // track's "wųɝͱ"/"wųɝ͵" cells.
+        // track's "wųɝͱ"/"wųɝ͵" cells. A locked tempo goes to the setting "", rounded to a whole percent.
         [Fact]
         public void TempoAndBpmTextsSetTheStreamsTempo()
         {
@@ -238,6 +242,10 @@ namespace PlayNow.Tests
                 t.Get<Button>("BpmButton").Text = "90";
                 Assert.Equal(-25f, t.Attr(BASSAttribute.BASS_ATTRIB_TEMPO));
                 Assert.Equal("90", t.Cell("wųɝ͵"));
+                App.Set(t.Form, "tempoLocked", true);
+                t.Get<Button>("TempoButton2").Text = "97.5";
+                Assert.Equal(-2.5f, t.Attr(BASSAttribute.BASS_ATTRIB_TEMPO));
+                Assert.Equal(98, (int)t.Form.GeneralSettings[""]);
             }
         }
 

@@ -290,14 +290,23 @@ namespace PlayNow.Tests
             Assert.Equal(new[] { "0", C<string[]>(form, "ButtonTexts")[0] }, new[] { form.GeneralSettings[""].ToString(), toggle.Text });
         });
 
-        // J17 rule: a missing stem file sends InitAllBassPipes to SearchSrcDir, which stops at its hidden Replace("", "").
+        // J17 rules: a missing stem file sends InitAllBassPipes to SearchSrcDir, which stops at its hidden Replace("", "");
+        // a stem file that BASS cannot open is passed over and the others are mixed.
         [Fact]
-        public void MissingStemStopsInSearchSrcDir() => With(new JObject { { "", 0 } }, form =>
+        public void MissingStemStopsInSearchSrcDirAndAnUnreadableOneIsPassedOver()
         {
-            App.Set(form, "Tracks", new JToken[] { Stem(0, 80, 1, Path.Combine(Path.GetTempPath(), "missing_stem.wav")) });
-            Assert.Contains("SearchSrcDir", Assert.Throws<ArgumentException>(() => App.Call(form, "InitAllBassPipes", 0)).StackTrace);
-            Assert.Empty(C<List<int>>(form, "ChannelHandles"));
-        });
+            string unreadable = Path.GetTempFileName(), wav = App.Wav(0.2);
+            With(new JObject { { "", 0 } }, form =>
+            {
+                App.Set(form, "Tracks", new JToken[] { Stem(0, 80, 1, Path.Combine(Path.GetTempPath(), "missing_stem.wav")) });
+                Assert.Contains("SearchSrcDir", Assert.Throws<ArgumentException>(() => App.Call(form, "InitAllBassPipes", 0)).StackTrace);
+                Assert.Empty(C<List<int>>(form, "ChannelHandles"));
+                Bass.BASS_Init(-1, 44100, BASSInit.BASS_DEVICE_DEFAULT, IntPtr.Zero);
+                App.Set(form, "Tracks", new JToken[] { Stem(0, 80, 1, unreadable), Stem(2, 60, 1, wav) });
+                Assert.NotEqual(0, App.Call(form, "InitAllBassPipes", 0));
+                Assert.Equal(new[] { 2 }, C<List<int>>(form, "SlotIndices"));
+            }, unreadable, wav);
+        }
 
         // J18 and §3: StartSeparation stops at the licence: IsUserVerified refuses, so it goes to msg(42) (hidden message table) and starts
         // no dialog. ValidateStoredKey and VerifyAndStore refuse too.
@@ -311,6 +320,15 @@ namespace PlayNow.Tests
             Assert.Equal(priority, Process.GetCurrentProcess().PriorityClass);
             Assert.Null(form.GeneralSettings["SeparationRequested"]);
             Assert.False((bool)App.Call(form, "IsUserVerified") || (bool)App.Call(form, "ValidateStoredKey") || (bool)App.Call(form, "VerifyAndStore", new byte[] { 1, 2, 3 }));
+        });
+
+        // J18 rule: the model item chosen is the one the model menu shows checked when it is built again.
+        [Fact]
+        public void ModelMenuShowsTheChosenModelAgain() => With(null, form =>
+        {
+            C<ToolStripMenuItem>(form, "modelItemC").PerformClick();
+            App.Call(form, "UpdateModelMenu");
+            Assert.Equal(new[] { false, false, true }, new[] { "modelItemA", "modelItemB", "modelItemC" }.Select(n => C<ToolStripMenuItem>(form, n).Checked));
         });
 
         // J19: FxCheckBox opens FormFX; an effect switched on writes "q" and sets its FX on the channel, a parameter writes "0"-"3" ×100,

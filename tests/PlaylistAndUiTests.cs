@@ -146,16 +146,22 @@ namespace PlayNow.Tests
         }
 
         // J23: Delete asks first (msg 26) and stops at the message table (a hidden file): no row goes. With the table start-up
-        // would load, the answered question deletes the selected row 0 from grid and playlist table and the others stay; it then
-        // stops in DeleteGroup, whose "column1" finds the hidden column 0 (auto-named Column1, track arrays).
+        // would load, the answered question deletes the selected row 0 from grid and playlist table and the others stay; its file,
+        // whose path (cell 14) has a "ʼ", moves into the folder of that name plus "ʼ". It then stops in DeleteGroup, whose
+        // "column1" finds the hidden column 0 (auto-named Column1, track arrays).
         [Fact]
         public void J23_DeleteKeyAsksFirstThenDeletesTheSelectedRow()
         {
             Open("50", "70", "90");
+            string dir = TempDir(), track = Path.Combine(dir, "songʼ.wav");
+            File.WriteAllText(track, "");
+            dirs.Add(dir + "ʼ");
+            Get<DataGridView>("playlistGrid").Rows[0].Cells[14].Value = track;
             Assert.Throws<ArgumentNullException>(() => Key(Keys.Delete));
             Assert.Equal(3, Rows);
             App.Set(form, "messageTable", new[] { "^026", "Delete?", "title", "200" });
             Assert.Contains("DeleteGroup", Assert.Throws<InvalidCastException>(() => Answering(() => Key(Keys.Delete))).StackTrace);
+            Assert.True(File.Exists(Path.Combine(dir + "ʼ", "songʼ.wav")));
             Assert.Equal(new[] { "id1", "id2" }, Get<DataGridView>("playlistGrid").Rows.Cast<DataGridViewRow>().Select(r => r.Cells["kť"].Value));
             Assert.Equal(new[] { "id1", "id2" }, Get<DataTable>("PlaylistTable").Rows.Cast<DataRow>().Select(r => r["kť"]));
         }
