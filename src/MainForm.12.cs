@@ -492,7 +492,7 @@ namespace PlayNow
             string GroupPrefixToRemove = "\uFEFF" + xline + (char)127;
 
             var groupPrefixExists = PlaylistTable.Rows.Cast<DataRow>()
-            .Where(w => w.Field<string>("column1").Equals(GroupPrefixToRemove)).Any();
+            .Where(w => w.Field<string>("column1").Contains(GroupPrefixToRemove)).Any();
             if (groupPrefixExists == true) { return; }
 
             //  Delete item from group context strip menu

@@ -166,7 +166,7 @@ namespace PlayNow
         }
         private void OnPickSubColorClicked(object q, EventArgs e)
         {
-            var c = new ColorDialog();
+            using var c = new ColorDialog();
             c.Color = subColor;
             var r = c.ShowDialog();
             if (r == DialogResult.OK)
@@ -178,7 +178,7 @@ namespace PlayNow
         }
         private void OnPickForeColorClicked(object q, EventArgs e)
         {
-            var c = new ColorDialog();
+            using var c = new ColorDialog();
             c.Color = foreColor;
             var r = c.ShowDialog();
             if (r == DialogResult.OK)
@@ -239,7 +239,7 @@ namespace PlayNow
         }
         private void OnPickCheckBoxColorClicked(object q, EventArgs e)
         {
-            var c = new ColorDialog();
+            using var c = new ColorDialog();
             c.Color = checkBoxColor;
             var r = c.ShowDialog();
             if (r == DialogResult.OK)

@@ -311,6 +311,7 @@ namespace PlayNow
                     }
                     catch (Exception)
                     {
+                        return;
                     }
                 }
                 RemoveChannelSetting(i);
@@ -409,7 +410,7 @@ namespace PlayNow
             }
             else
             {
-                GeneralSettings["OutputStyle"] = 4;
+                GeneralSettings["OutputStyle"] = 5;
                 FirstModeItem.Checked = true;
             }
         }

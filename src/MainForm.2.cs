@@ -47,8 +47,8 @@ namespace PlayNow
             {
                 int value = int.Parse(text.Substring(2)) - append;
                 if (value < -100) { value = -100; }
-                if (value > 100) { _step = ""; }
-                else if (value > 0) { _step = "M+" + value; }
+                if (value > 100) { value = 100; }
+                if (value > 0) { _step = "M+" + value; }
                 else if (value == 0) { _step = StringDecoder.DecodeString("B"); }
                 else { _step = "M-" + value * -1; }
             }
@@ -56,8 +56,8 @@ namespace PlayNow
             {
                 int value = int.Parse(text.Substring(2)) + append;
                 if (value < -100) { value = -100; }
-                if (value > 100) { _step = ""; }
-                else if (value > 0) { _step = string.Format(StringDecoder.DecodeString("W\uFE1Eɸ̲Ѽ"), value); }
+                if (value > 100) { value = 100; }
+                if (value > 0) { _step = string.Format(StringDecoder.DecodeString("W\uFE1Eɸ̲Ѽ"), value); }
                 else if (value == 0) { _step = StringDecoder.DecodeString("B"); }
                 else { _step = "S-" + value * -1; }
             }

@@ -498,7 +498,7 @@ namespace PlayNow
             string locale_FLA = CFG.locale_file;
             if (File.Exists(string.Format(locale_FLA, locale_FLA, userType)) == true)
             {
-                locale_FLA = string.Format(locale_FLA, locale_FLA, this.user_type);
+                locale_FLA = string.Format(locale_FLA, locale_FLA, userType);
             }
 
             return this.ReadFileLines(locale_FLA);
@@ -695,7 +695,7 @@ namespace PlayNow
 
             if (todiv == true)
             {
-                t = (long)Math.Ceiling((double)(toString / 100));
+                t = (long)Math.Ceiling(toString / 100.0);
             }
 
             while (true)

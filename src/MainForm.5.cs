@@ -77,9 +77,10 @@ namespace PlayNow
 			return array;
 		}
 
-		private void BuildInstanceKeyPath()
+		private string BuildInstanceKeyPath()
 		{
-			ManagementObjectCollection instances = new ManagementClass("Win32_Processor").GetInstances();
+			using ManagementClass processors = new ManagementClass("Win32_Processor");
+			using ManagementObjectCollection instances = processors.GetInstances();
 			string text = ".";
 			using (ManagementObjectCollection.ManagementObjectEnumerator enumerator = instances.GetEnumerator())
 			{
@@ -93,6 +94,7 @@ namespace PlayNow
 					text = text2 + text3 + ".";
 				}
 			}
+			return text;
 		}
 
 		/// <summary>

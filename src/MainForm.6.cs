@@ -337,6 +337,8 @@ namespace PlayNow {
                 bool retry = true;
                 while (retry) {
                     try {
+                        left = 0f;
+                        right = 0f;
                         for (int i = 0; i < channelMatrix[0].Length; i += 2) {
                             left += data[(int)channelMatrix[0][i]] * channelMatrix[0][i + 1];
                         }

@@ -63,7 +63,7 @@ namespace PlayNow
                 return "0";
             }
             long elapsed = PlayTimer.ElapsedMilliseconds;
-            double tempo = 60000L / elapsed;
+            double tempo = 60000.0 / elapsed;
             TapTotal += tempo;
             TapCount++;
             double average = TapTotal / TapCount;

@@ -436,7 +436,7 @@ namespace PlayNow
                     level = 0;
                 }
 
-                level = (int)System.Math.Round((double)(level / 17));
+                level = (int)System.Math.Round(level / 17.0);
                 levels.Add(level);
             }
 

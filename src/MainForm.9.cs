@@ -25,7 +25,7 @@ namespace PlayNow
 			long position = this.GetCurrentPosition();
 			int minDistance = (int)((double)this.TrackLength * 0.004);
 			bool canAdd = true;
-			long rounded = (long)Math.Ceiling((double)(position / 100L)) * 100L;
+			long rounded = (long)Math.Ceiling(position / 100.0) * 100L;
 			if (rounded < (long)minDistance)
 			{
 				canAdd = false;

@@ -200,7 +200,7 @@ namespace PlayNow
         }
 
         private void OnPickColorClicked(object s, EventArgs e) {
-            ColorDialog dialog = new ColorDialog();
+            using ColorDialog dialog = new ColorDialog();
             dialog.Color = bkColor;
             dialog.CustomColors = new int[] { 0x080808, 0x101010, 0x181818, 0x202020, 0x282828, 0x303030, 0x1c002b, 0x2d4600, 0x151530, 0x202040, 0x552025, 0x704525, 0x301515, 0x402020, 0x552525, 0x703030 };
             DialogResult result = dialog.ShowDialog();

@@ -49,7 +49,7 @@ namespace PlayNow {
             detailPanel.Visible = false;
             
             for (INT fz = commandLineArgs.Length, gz = 1; fz > gz; ++gz) {
-                string e = commandLineArgs[1];
+                string e = commandLineArgs[gz];
                 if (e == StringDecoder.DecodeString("")) { CreateArchive(); exitRequested = true; return; }
                 if (File.Exists(e)) {
                     if (Path.GetExtension(e).ToLower() == StringDecoder.DecodeString("+Ůɰͭѯ") || Path.GetExtension(e).ToLower() == StringDecoder.DecodeString("")) { currentFilePath = e; }
@@ -57,7 +57,7 @@ namespace PlayNow {
             }
 
             for (INT hz = commandLineArgs.Length, iz = 2; hz > iz; ++iz) {
-                string g = commandLineArgs[2];
+                string g = commandLineArgs[iz];
                 if (g.StartsWith(StringDecoder.DecodeString(""))) {
                     string[] g1 = g.Replace(StringDecoder.DecodeString(""), StringDecoder.DecodeString("")).Split(',');
                     Top = INT.Parse(g1[0]);

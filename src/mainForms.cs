@@ -450,8 +450,9 @@ namespace PlayNow
             int maxMHzInt = 0;
             try
             {
-                ManagementObjectSearcher managementWMIC = new ManagementObjectSearcher(StringDecoder.DecodeString(""));
-                foreach (ManagementObject mo in managementWMIC.Get())
+                using ManagementObjectSearcher managementWMIC = new ManagementObjectSearcher(StringDecoder.DecodeString(""));
+                using ManagementObjectCollection processors = managementWMIC.Get();
+                foreach (ManagementObject mo in processors)
                 {
                     maxMHzInt += int.Parse(mo[StringDecoder.DecodeString("")].ToString());
                 }

@@ -383,7 +383,7 @@ namespace PlayNow.Tests
         }
 
         // §4 codecs. Base 36 (EQ strings): 0-9a-z padded with '0', read back in either case; a gain −15..15 is one character.
-        // Base 92 (memo positions): characters from '#', padded with '#'; toBase10 keeps hundreds of bytes (floored to 100).
+        // Base 92 (memo positions): characters from '#', padded with '#'; toBase10 keeps hundreds of bytes (rounded up to 100).
         [Fact]
         public void Base36And92TextsRoundTrip()
         {
@@ -400,7 +400,7 @@ namespace PlayNow.Tests
 
             Assert.Equal("###", f.Get92BaseStr(0, 3, true));
             Assert.Equal("$###", f.Get92BaseStr(92 * 92 * 92, 3, false));
-            Assert.Equal(176400L, App.Call(f, "Parse92BaseLong", f.Get92BaseStr(176499, 3, true), true));
+            Assert.Equal(176500L, App.Call(f, "Parse92BaseLong", f.Get92BaseStr(176401, 3, true), true));
             foreach (long v in new long[] { 0, 91, 92, 8463, 778688, 99999999 })
                 Assert.Equal(v, App.Call(f, "Parse92BaseLong", f.Get92BaseStr(v, 3, false), false));
         }
@@ -429,7 +429,7 @@ namespace PlayNow.Tests
         }
 
         // §4 UpdateButtonText (balance wheel): "M+n" counts down, 0 shows DS("B"), below 0 "M-n" clamped at −100, over 100
-        // empty; "S…" counts up (below 0 "S-n"; above, the hidden format DS("W\uFE1Eɸ̲Ѽ") keeps no number); other text
+        // capped at 100; "S…" counts up (below 0 "S-n"; above, the hidden format DS("W\uFE1Eɸ̲Ѽ") keeps no number); other text
         // becomes the clamped step.
         [Fact]
         public void BalanceWheelTextSteps()
@@ -441,7 +441,7 @@ namespace PlayNow.Tests
             Assert.Equal(StringDecoder.DecodeString("B"), wheel("M+5", 5));
             Assert.Equal("M-5", wheel("M+5", 10));
             Assert.Equal("M-100", wheel("M+5", 300));
-            Assert.Equal("", wheel("M+5", -200));
+            Assert.Equal("M+100", wheel("M+5", -200));
             Assert.Equal("S-5", wheel("S+5", -10));
             Assert.Equal(StringDecoder.DecodeString("W\uFE1Eɸ̲Ѽ"), wheel("S+5", 1));
             Assert.Equal("+3", wheel("B", 3));
