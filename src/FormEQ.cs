@@ -315,7 +315,7 @@ namespace PlayNow
         private void SetGainFromMouse(object sender, MouseEventArgs e)
         {
             Point location = e.Location;
-            double num1 = (double)location.Y;
+            double num1 = location.Y;
             double num2 = num1;
             if (num2 < 0.0)
                 num1 = 0.0;
@@ -324,7 +324,7 @@ namespace PlayNow
             int num3 = (int)(Math.Round((300.0 - num1) / 300.0 * 30.0) - 15.0);
             for (int index = 0; index < this.LabelsTextBox.Length; ++index)
             {
-                if (sender.Equals((object)this.LabelsTrackBar[index]) || sender.Equals((object)this.LabelsTextBox[index]))
+                if (sender.Equals(this.LabelsTrackBar[index]) || sender.Equals(this.LabelsTextBox[index]))
                 {
                     if (this.checkBoxEQ.Checked)
                         this.Master.UpdateEQ(index, num3, true);
@@ -340,7 +340,7 @@ namespace PlayNow
             int num = e.Delta / 120;
             for (int index = 0; index < this.LabelsTextBox.Length; ++index)
             {
-                if (sender.Equals((object)this.LabelsTrackBar[index]) || sender.Equals((object)this.LabelsTextBox[index]))
+                if (sender.Equals(this.LabelsTrackBar[index]) || sender.Equals(this.LabelsTextBox[index]))
                 {
                     if (!this.checkBoxEQ.Checked)
                         return;
@@ -439,7 +439,7 @@ namespace PlayNow
             {
                 JToken generalSettings = this.Master.GeneralSettings;
                 string str3 = StringDecoder.DecodeString("gŰ");
-                generalSettings[(object)str3] = (JToken)str1;
+                generalSettings[str3] = (JToken)str1;
             }
         }
 
@@ -584,8 +584,8 @@ namespace PlayNow
             if (this.buttonRegister.Text == this.strTabDelim[0])
             {
                 DataRow row1 = this.Master.EQTable.NewRow();
-                row1[StringDecoder.DecodeString("jŢɯͤ")] = (object)str2;
-                row1[StringDecoder.DecodeString("`Ţɶ͠")] = (object)str1;
+                row1[StringDecoder.DecodeString("jŢɯͤ")] = str2;
+                row1[StringDecoder.DecodeString("`Ţɶ͠")] = str1;
                 this.Master.EQTable.Rows.Add(row1);
                 this.DataView = new DataView(this.Master.EQTable);
                 this.BindPresetGrid(this.DataView);
@@ -601,7 +601,7 @@ namespace PlayNow
                 string keyValue = this.textBoxName.Text;
                 try
                 {
-                    this.dataGridViewPreset.Rows.Cast<DataGridViewRow>().First<DataGridViewRow>((Func<DataGridViewRow, bool>)(row => row.Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.Equals((object)keyValue))).Cells[StringDecoder.DecodeString("`Ţɶ͠")].Value = (object)str1;
+                    this.dataGridViewPreset.Rows.Cast<DataGridViewRow>().First<DataGridViewRow>(row => row.Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.Equals(keyValue)).Cells[StringDecoder.DecodeString("`Ţɶ͠")].Value = str1;
                 }
                 catch (Exception)
                 {
@@ -616,7 +616,7 @@ namespace PlayNow
             }
             this.dataGridViewPreset.EndEdit();
             ((DataRowView)this.dataGridViewPreset.CurrentRow.DataBoundItem).EndEdit();
-            DataGridViewRow row2 = this.dataGridViewPreset.Rows.Cast<DataGridViewRow>().FirstOrDefault<DataGridViewRow>((Func<DataGridViewRow, bool>)(row => row.Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.Equals((object)str2)));
+            DataGridViewRow row2 = this.dataGridViewPreset.Rows.Cast<DataGridViewRow>().FirstOrDefault<DataGridViewRow>(row => row.Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.Equals(str2));
             this.isSelectRow = false;
             if (row2 == null)
                 return;

@@ -72,7 +72,7 @@ namespace PlayNow
 			{
 				float num = (float.Parse(text) / 100f);
 				Label label = TempoBarLabel;
-				float num2 = num * (float)label.Width;
+				float num2 = num * label.Width;
 				TempoBarFill.Width = ClampIndex((int)num2, TempoBarLabel.Width);
 				TempoBarPanel.Visible = true;
 			}
@@ -220,7 +220,7 @@ namespace PlayNow
 		{
 			string num2 = GeneralSettings[StringDecoder.DecodeString("uŭɭ")].ToString();
 			VolumeButton.Text = StringDecoder.DecodeString("RŬɮﰛ") + num2;
-			float num3 = float.Parse(num2) / 100f * (float)VolumeTrackLabel.Width;
+			float num3 = float.Parse(num2) / 100f * VolumeTrackLabel.Width;
 			VolumeFillLabel.Width = ClampIndex((int)num3, VolumeTrackLabel.Width);
 		}
 
@@ -424,14 +424,14 @@ namespace PlayNow
 
 		private void ApplyVolumeSetting(int xa)
 		{
-			float num = (float)xa / 100f;
+			float num = xa / 100f;
 			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_PAN, num);
 			GeneralSettings[StringDecoder.DecodeString("sţɯ")] = xa;
 		}
 
 		private void ComputeFadeLevel()
 		{
-			float num = LastSeenVolume / 2f * ((float)LastLoopIndex / 100f);
+			float num = LastSeenVolume / 2f * (LastLoopIndex / 100f);
 			float num2 = num;
 			float value = 1f;
 			if (num2 > value)
@@ -556,7 +556,7 @@ namespace PlayNow
 				int num3 = 0;
 				while (num3 < 19)
 				{
-					int num4 = (int)Math.Round((double)source_Hz[num3] * (double)(-1f * paramValues[0]));
+					int num4 = (int)Math.Round(source_Hz[num3] * (double)(-1f * paramValues[0]));
 					num4 += (int)paramValues[1];
 					UpdateEQ(num3, num4, true);
 					num3++;
@@ -596,7 +596,7 @@ namespace PlayNow
 			{
 				int num5 = int.Parse(text.Substring(2));
 				num = num5 * -1;
-				int num6 = (int)(num2 / 100f * (float)(100 - num5));
+				int num6 = (int)(num2 / 100f * (100 - num5));
 				num4 = num6;
 			}
 			else
@@ -607,7 +607,7 @@ namespace PlayNow
 				{
 					int num7 = int.Parse(text.Substring(2));
 					num = num7;
-					num4 = num2 + (int)(num2 / 100f * (float)num7);
+					num4 = num2 + (int)(num2 / 100f * num7);
 				}
 			}
 			SliderThumbLabel.Left = this.ComputeSliderThumbLeft(num4);

@@ -485,7 +485,7 @@ namespace PlayNow
                         else
                         {
                             var aa = ChannelHandles[oldSize];
-                            Bass.BASS_ChannelSetAttribute(aa, BASSAttribute.BASS_ATTRIB_VOL, (float)(0));//percentage
+                            Bass.BASS_ChannelSetAttribute(aa, BASSAttribute.BASS_ATTRIB_VOL, 0);//percentage
                             Tracks[oldSize]["r"] = StringDecoder.DecodeString("1");
                             WriteNewSepSrcValue(Tracks, 0, StringDecoder.DecodeString(""));
                         }

@@ -195,7 +195,7 @@ namespace PlayNow
             float mul = 1f;
             if (MaxLevel > 0f)
             {
-                mul = MaxLevel / ((float)(long)user - MinLevel);
+                mul = MaxLevel / ((long)user - MinLevel);
             }
             int num = length / 4;
             float* array = (float*)(void*)buffer;
@@ -207,7 +207,7 @@ namespace PlayNow
         private unsafe void NormalizeBuffer(int handle, int channel, IntPtr buffer, int length, IntPtr user)
         {
             float mul = 1f;
-            float peak = (float)(long)user;
+            float peak = (long)user;
             if (MaxLevel > 0f && peak > 5000f)
             {
                 mul = MaxLevel / peak;

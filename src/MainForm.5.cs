@@ -113,7 +113,7 @@ namespace PlayNow
 		{
 			JToken jToken = this.GeneralSettings[jTokenName];
 			JToken jToken2 = jToken;
-			bool flag = (object)jToken2 == null;
+			bool flag = jToken2 == null;
 			string text;
 			if (flag)
 			{

@@ -23,10 +23,10 @@ namespace PlayNow
 		private long AddLoopPointNear(bool showMessage = true, long fallbackPosition = 0L)
 		{
 			long position = this.GetCurrentPosition();
-			int minDistance = (int)((double)this.TrackLength * 0.004);
+			int minDistance = (int)(this.TrackLength * 0.004);
 			bool canAdd = true;
 			long rounded = (long)Math.Ceiling(position / 100.0) * 100L;
-			if (rounded < (long)minDistance)
+			if (rounded < minDistance)
 			{
 				canAdd = false;
 			}
@@ -34,7 +34,7 @@ namespace PlayNow
 			{
 				for (int i = 0; i < this.MarkerPositions.Count; i++)
 				{
-					if (this.MarkerPositions[i] - (long)minDistance < rounded && rounded < this.MarkerPositions[i] + (long)minDistance)
+					if (this.MarkerPositions[i] - minDistance < rounded && rounded < this.MarkerPositions[i] + minDistance)
 					{
 						canAdd = false;
 						break;
@@ -75,7 +75,7 @@ namespace PlayNow
 			}
 			for (int j = 0; j < count; j++)
 			{
-				int right = (int)((double)this.MarkerPositions[j] / (double)this.TrackLength * (double)this.TrackWidth);
+				int right = (int)(this.MarkerPositions[j] / (double)this.TrackLength * this.TrackWidth);
 				boxes[j].Visible = true;
 				int width = right - boxes[j].Left;
 				boxes[j].Width = width;

@@ -338,19 +338,19 @@ namespace PlayNow
             List<string> labels = new List<string>();
             for (int i = 0; i < text.Length; i += 2)
             {
-                labels.Add(String.Format(StringDecoder.DecodeString("/{0}{1}"), (object)text[i], (object)text[i + 1]));
+                labels.Add(String.Format(StringDecoder.DecodeString("/{0}{1}"), text[i], text[i + 1]));
             }
             return labels.ToArray();
         }
 
         public int GetIntSetting(string key)
         {
-            return int.Parse(((object)GeneralSettings[key]).ToString());
+            return int.Parse(GeneralSettings[key].ToString());
         }
 
         private int GetFxIntSetting(int index, string key)
         {
-            return int.Parse(((object)FX_settings[index][key]).ToString());
+            return int.Parse(FX_settings[index][key].ToString());
         }
 
         private string GetTextAfterMarker(string a)
@@ -386,7 +386,7 @@ namespace PlayNow
                     }
 
                     gen.Click += new System.EventHandler(OnDeviceMenuItemClick);
-                    mk.DropDownItems.Add((System.Windows.Forms.ToolStripItem)gen);
+                    mk.DropDownItems.Add(gen);
                 }
             }
         }
@@ -442,7 +442,7 @@ namespace PlayNow
 
         private bool TryFindSavedDevice()
         {
-            string saved = ((object)GeneralSettings[StringDecoder.DecodeString("mv顮覘")]).ToString();
+            string saved = GeneralSettings[StringDecoder.DecodeString("mv顮覘")].ToString();
             BASS_DEVICEINFO[] devices = Bass.BASS_RecordGetDeviceInfos();
             for (int scpo = 0; scpo < devices.Length; scpo++)
             {

@@ -435,7 +435,7 @@ namespace PlayNow
 
         private void GradientOnlyOneCheck(object sender, EventArgs e)
         {
-            if ((bool)((ToolStripMenuItem)sender).Checked)
+            if (((ToolStripMenuItem)sender).Checked)
             {
                 GeneralSettings[StringDecoder.DecodeString("")] = 320;
             }
