@@ -34,7 +34,7 @@ namespace PlayNow.Tests
         // A MainForm with no window and no fields set, for the rules that read only what a test gives them.
         public static MainForm Bare() => (MainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainForm));
 
-        // The track's handles as PlayTrack makes them (M6:42-58, 108): a decode source stream and its tempo stream as channelHandle.
+        // The track's handles as PlayTrack makes them: a decode source stream and its tempo stream as channelHandle.
         public static int Play(MainForm form, string wav)
         {
             int source = Un4seen.Bass.Bass.BASS_StreamCreateFile(wav, 0L, 0L, Un4seen.Bass.BASSFlag.BASS_STREAM_DECODE | Un4seen.Bass.BASSFlag.BASS_SAMPLE_FLOAT);

@@ -73,7 +73,7 @@ namespace PlayNow.Tests
             return new[] { data.Where((v, i) => i % 2 == 0).Max(Math.Abs), data.Where((v, i) => i % 2 == 1).Max(Math.Abs) };
         }
 
-        // J7: as start-up leaves it (no loop boxes, MaxRecords 0) the loop button stops at the limit msg(12) (table hidden).
+        // As start-up leaves it (no loop boxes, MaxRecords 0) the loop button stops at the limit msg(12) (table hidden).
         // With the boxes it adds a marker at the play position, splits the bars there, stores the markers in the "fŢɰͲ" cell
         // as 92-base text; a second press there is too near (msg(11)); letter keys toggle visible bars only.
         [Fact]
@@ -104,7 +104,7 @@ namespace PlayNow.Tests
             }
         }
 
-        // J7 loops: with markers at 1 s and 2 s, the checked boxes (keys A–Z) loop while the track plays: the update tick seeks from
+        // Loops: with markers at 1 s and 2 s, the checked boxes (keys A–Z) loop while the track plays: the update tick seeks from
         // an unchecked segment to the next checked one, wrapping to the first, and keeps lastPosition at the segment's start, from
         // which F6/F7/F8 go to the previous checked segment, replay this one and go to the next; a gap size (Ctrl+J) plays the
         // unchecked segment before a checked one muted, the ones size (Ctrl+K) the one after the last checked; with no box checked
@@ -169,7 +169,7 @@ namespace PlayNow.Tests
             }
         }
 
-        // J7/§4 memo codec: RefreshLoopBars stores BuildMemoText (the markers except the end as 92-base groups, a space where
+        // Memo codec: RefreshLoopBars stores BuildMemoText (the markers except the end as 92-base groups, a space where
         // they grow to 4 characters) in the track's cell; ParseAndSortValues reads it back into the same markers, and with no row
         // selected leaves the whole track as one segment.
         [Fact]
@@ -194,7 +194,7 @@ namespace PlayNow.Tests
             }
         }
 
-        // J8: Enter in an empty memo box drops the memo of the segment under the play position, and with no line left deletes
+        // Enter in an empty memo box drops the memo of the segment under the play position, and with no line left deletes
         // the memo file ("" + id + "]Ŭ" in the working folder). Enter in the comment box replaces the "!" line; saving then
         // stops in WriteFileWithRetry at the hidden encoding name (31 tries, ~3 s), then at msg(36) (table hidden).
         [Fact]
@@ -228,7 +228,7 @@ namespace PlayNow.Tests
                 }
         }
 
-        // J9: the tempo text sets BASS_ATTRIB_TEMPO to percent − 100; a BPM text sets it from the track's BPM; both go to the
+        // The tempo text sets BASS_ATTRIB_TEMPO to percent − 100; a BPM text sets it from the track's BPM; both go to the
         // track's "wųɝͱ"/"wųɝ͵" cells. A locked tempo goes to the setting "", rounded to a whole percent.
         [Fact]
         public void TempoAndBpmTextsSetTheStreamsTempo()
@@ -249,7 +249,7 @@ namespace PlayNow.Tests
             }
         }
 
-        // J9 ComputeTapTempo: the first tap starts the clock ("0": BPM off, options hidden); the next give the average of
+        // ComputeTapTempo: the first tap starts the clock ("0": BPM off, options hidden); the next give the average of
         // 60000 / ms between taps, shown on the tap and BPM buttons, capped at 300.
         [Fact]
         public void TapTempoAveragesTheTapsAndCapsAt300()
@@ -273,7 +273,7 @@ namespace PlayNow.Tests
             }
         }
 
-        // J10: semitones + cents / 100 become BASS_ATTRIB_TEMPO_PITCH and go to the row; the bypass box drops the semitones.
+        // Semitones + cents / 100 become BASS_ATTRIB_TEMPO_PITCH and go to the row; the bypass box drops the semitones.
         [Fact]
         public void SemitoneAndCentTextsSetThePitchAndTheBypassDropsTheSemitones()
         {
@@ -292,7 +292,7 @@ namespace PlayNow.Tests
             }
         }
 
-        // J11: a volume text "label：n" (the form OnGainChanged splits) stores "uŭɭ", redraws button and bar, and the update
+        // A volume text "label：n" (the form OnGainChanged splits) stores "uŭɭ", redraws button and bar, and the update
         // tick sets BASS_ATTRIB_VOL = master / 2 × track %. The wheel writes the hidden DS("RŬɮﰛ") prefix, which has no '：',
         // so OnGainChanged stops there. A balance text "M+n" pans left by n %.
         [Fact]
@@ -319,7 +319,7 @@ namespace PlayNow.Tests
             }
         }
 
-        // J12: the mode button steps from tab 0 to matrix preset 1: each side gets (1 − level) of itself and level of the
+        // The mode button steps from tab 0 to matrix preset 1: each side gets (1 − level) of itself and level of the
         // other, "nūɹ" is stored, the level shows on the tempo bar, and the DSP PlayTrack attaches mixes the samples by it.
         [Fact]
         public void ModeButtonStepsToTheNextChannelMatrix()
@@ -342,7 +342,7 @@ namespace PlayNow.Tests
             }
         }
 
-        // J13: the channel-mode button cycles the level (index 2 → 3 → 0: MaxLevel 10000, 0); the stream's gain DSP scales the
+        // The channel-mode button cycles the level (index 2 → 3 → 0: MaxLevel 10000, 0); the stream's gain DSP scales the
         // samples by MaxLevel / track peak, and level 0 leaves them as they are.
         [Fact]
         public void ChannelModeButtonSetsTheNormalisationLevelOfTheStream()
@@ -361,7 +361,7 @@ namespace PlayNow.Tests
             }
         }
 
-        // J13/§4 kernels: NormalizeBuffer (stems) scales by MaxLevel / peak only if a level is set and the peak is over 5000;
+        // Kernels: NormalizeBuffer (stems) scales by MaxLevel / peak only if a level is set and the peak is over 5000;
         // ApplyGainToBuffer by MaxLevel / (peak − MinLevel).
         [Fact]
         public void GainKernelsScaleTheSamples()
@@ -382,7 +382,7 @@ namespace PlayNow.Tests
             Assert.Equal(new[] { 1f, -0.5f }, run("ApplyGainToBuffer", 10000, 15000, 20000));
         }
 
-        // §4 codecs. Base 36 (EQ strings): 0-9a-z padded with '0', read back in either case; a gain −15..15 is one character.
+        // Codecs. Base 36 (EQ strings): 0-9a-z padded with '0', read back in either case; a gain −15..15 is one character.
         // Base 92 (memo positions): characters from '#', padded with '#'; toBase10 keeps hundreds of bytes (rounded up to 100).
         [Fact]
         public void Base36And92TextsRoundTrip()
@@ -405,7 +405,7 @@ namespace PlayNow.Tests
                 Assert.Equal(v, App.Call(f, "Parse92BaseLong", f.Get92BaseStr(v, 3, false), false));
         }
 
-        // §4 ApplyNumericText: steps and clamps; a step of 0 is +1 and wraps past the top to the minimum; '/' is dropped; a
+        // ApplyNumericText: steps and clamps; a step of 0 is +1 and wraps past the top to the minimum; '/' is dropped; a
         // label prefix stays in front, DS("JŻ") behind; a non-number is left alone. IntOnly puts the hidden DS("*") before a
         // positive value, after which the text no longer parses and steps stop.
         [Fact]
@@ -428,7 +428,7 @@ namespace PlayNow.Tests
             Assert.Equal(StringDecoder.DecodeString("*") + "1", step(b.Text, 1, -24, 36, true, ""));
         }
 
-        // §4 UpdateButtonText (balance wheel): "M+n" counts down, 0 shows DS("B"), below 0 "M-n" clamped at −100, over 100
+        // UpdateButtonText (balance wheel): "M+n" counts down, 0 shows DS("B"), below 0 "M-n" clamped at −100, over 100
         // capped at 100; "S…" counts up (below 0 "S-n"; above, the hidden format DS("W\uFE1Eɸ̲Ѽ") keeps no number); other text
         // becomes the clamped step.
         [Fact]
@@ -449,7 +449,7 @@ namespace PlayNow.Tests
             form.Dispose();
         }
 
-        // §4 SetCyclicItemText: 0 steps forward, n steps back by n; loop wraps both ways, else clamps; the prefix is kept.
+        // SetCyclicItemText: 0 steps forward, n steps back by n; loop wraps both ways, else clamps; the prefix is kept.
         [Fact]
         public void CyclicTextStepsWrapsOrClamps()
         {
@@ -464,7 +464,7 @@ namespace PlayNow.Tests
             Assert.Equal("p:c", cycle("p:b", 0, true, "p:"));
         }
 
-        // §4 toolbar: button i steps the value button of group i / 4 by ButtonValues[i] on a left click, within the group's
+        // Toolbar: button i steps the value button of group i / 4 by ButtonValues[i] on a left click, within the group's
         // range: tempo 5..400 → BASS_ATTRIB_TEMPO; per-track volume 20..200 → "uŭɭ" cell and the fade level.
         [Fact]
         public void ToolbarButtonsStepTheirGroupsValue()

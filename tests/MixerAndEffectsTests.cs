@@ -70,7 +70,7 @@ namespace PlayNow.Tests
             }, wav);
         }
 
-        // J14: eqButton turns the general EQ on (gains to the PEAKEQ bands) and opens FormEQ, whose Load stops at ApplyColors' hidden member name.
+        // eqButton turns the general EQ on (gains to the PEAKEQ bands) and opens FormEQ, whose Load stops at ApplyColors' hidden member name.
         [Fact]
         public void EqButtonAppliesTheGeneralEqAndFormEqLoadStopsAtApplyColors() => WithEq("^f0uf0uf0uf0uf0uf0uf", form =>
         {
@@ -86,7 +86,7 @@ namespace PlayNow.Tests
             eqForm.Dispose();
         });
 
-        // J14 rule: off puts one '^' before the general setting / the track's cell; the bands follow the general EQ, else the track's, else 0.
+        // Off puts one '^' before the general setting / the track's cell; the bands follow the general EQ, else the track's, else 0.
         [Fact]
         public void EqSwitchesMarkTheirStringWithTheOffMarker() => WithEq("^" + Max, form =>
         {
@@ -104,7 +104,7 @@ namespace PlayNow.Tests
             Assert.All(Gains(form), g => Assert.Equal(0f, g));
         });
 
-        // J14: the track's EQ window saves its gains into the row; Shift+F3 and F3 then build from the row, not from the copy taken
+        // The track's EQ window saves its gains into the row; Shift+F3 and F3 then build from the row, not from the copy taken
         // when the window opened (priv_eq): the general EQ off gives the saved gains back, the track's EQ off marks the saved string.
         [Fact]
         public void TracksEqSavedByItsWindowSurvivesF3AndShiftF3() => WithEq("^" + Min, form =>
@@ -130,7 +130,7 @@ namespace PlayNow.Tests
             Assert.Equal("^" + Min, cell());
         });
 
-        // J14 rule: FormEQ's buttons set every band through UpdateEQ (clamped to ±15); closing saves the gains as base-36 characters.
+        // FormEQ's buttons set every band through UpdateEQ (clamped to ±15); closing saves the gains as base-36 characters.
         [Fact]
         public void FormEqButtonsSetTheBandsAndClosingSavesThem() => WithEq("^" + Min, form =>
         {
@@ -144,7 +144,7 @@ namespace PlayNow.Tests
             Assert.True(C<Button>(form, "eqButton").Visible);
         });
 
-        // J14 rule: a right click on a preset row deletes that row, whatever name the name box holds.
+        // A right click on a preset row deletes that row, whatever name the name box holds.
         [Fact]
         public void RightClickDeletesTheClickedPreset() => WithEq("^" + Min, form =>
         {
@@ -159,7 +159,7 @@ namespace PlayNow.Tests
             eqForm.Dispose();
         });
 
-        // J15: ticking negativeCheckBox records from the saved device (recordTimer on); unticking frees it and restores the general EQ.
+        // Ticking negativeCheckBox records from the saved device (recordTimer on); unticking frees it and restores the general EQ.
         [Fact]
         public void MicCheckBoxStartsAndStopsRecording() => With(new JObject { { "mv顮覘", "Default" }, { "gŰ", Max } }, form =>
         {
@@ -176,7 +176,7 @@ namespace PlayNow.Tests
             Assert.All(form.GainList, g => Assert.Equal(15, g));
         });
 
-        // J15 rule: an unknown device stops StartRec before recording: the box is unticked, then msg(37) needs the hidden message table.
+        // An unknown device stops StartRec before recording: the box is unticked, then msg(37) needs the hidden message table.
         [Fact]
         public void StartRecStopsAtAnUnknownDevice() => With(new JObject { { "mv顮覘", "none" }, { "gŰ", Max } }, form =>
         {
@@ -187,7 +187,7 @@ namespace PlayNow.Tests
             Assert.Equal(0, form.recChannel);
         });
 
-        // J15 rule: fft_Hz maps the FFT2048 bins to 19 bands (fft_index), 0..15 each: a 1 kHz tone fills band 10; no data gives no bands.
+        // fft_Hz maps the FFT2048 bins to 19 bands (fft_index), 0..15 each: a 1 kHz tone fills band 10; no data gives no bands.
         [Fact]
         public void FftHzMapsATone()
         {
@@ -202,7 +202,7 @@ namespace PlayNow.Tests
             }, wav);
         }
 
-        // J15 rule: UpdateProgressBar makes the width even, in 0..70; the record interval is levelTable[35 - width/2]; the wheel steps by 2.
+        // UpdateProgressBar makes the width even, in 0..70; the record interval is levelTable[35 - width/2]; the wheel steps by 2.
         [Fact]
         public void ProgressBarSetsTheRecordInterval() => With(null, form =>
         {
@@ -235,7 +235,7 @@ namespace PlayNow.Tests
             }, wavs);
         }
 
-        // J17: InitAllBassPipes mixes each stem of the Tracks JSON with its volume, name and state; the slot boxes switch them.
+        // InitAllBassPipes mixes each stem of the Tracks JSON with its volume, name and state; the slot boxes switch them.
         [Fact]
         public void StemsAreMixedAndSlotBoxesSwitchThem() => WithMixer(form =>
         {
@@ -250,7 +250,7 @@ namespace PlayNow.Tests
             Assert.Equal(new[] { "1", "1", "0" }, C<JToken[]>(form, "Tracks").Select(t => t["r"].ToString()));
         });
 
-        // J17 rules: the wheel on a ticked slot steps its volume by 5 % in 5..100; keys 1-9 toggle loaded slots only; the last one stays on.
+        // The wheel on a ticked slot steps its volume by 5 % in 5..100; keys 1-9 toggle loaded slots only; the last one stays on.
         [Fact]
         public void SlotWheelKeysAndLastSlot() => WithMixer(form =>
         {
@@ -270,7 +270,7 @@ namespace PlayNow.Tests
             Assert.True(Slot(form, 6).Checked);
         });
 
-        // J17 rules: SyncButton (SetSelfUnique) inverts the loaded slots; MergeButton keeps the first of several ticked (CountBypass > 1)
+        // SyncButton (SetSelfUnique) inverts the loaded slots; MergeButton keeps the first of several ticked (CountBypass > 1)
         // or moves one to the next; ToggleButton (setMasterVol) flips the "" setting and its text.
         [Fact]
         public void SlotButtons() => WithMixer(form =>
@@ -290,7 +290,7 @@ namespace PlayNow.Tests
             Assert.Equal(new[] { "0", C<string[]>(form, "ButtonTexts")[0] }, new[] { form.GeneralSettings[""].ToString(), toggle.Text });
         });
 
-        // J17 rules: a missing stem file sends InitAllBassPipes to SearchSrcDir, which stops at its hidden Replace("", "");
+        // A missing stem file sends InitAllBassPipes to SearchSrcDir, which stops at its hidden Replace("", "");
         // a stem file that BASS cannot open is passed over and the others are mixed.
         [Fact]
         public void MissingStemStopsInSearchSrcDirAndAnUnreadableOneIsPassedOver()
@@ -308,7 +308,7 @@ namespace PlayNow.Tests
             }, unreadable, wav);
         }
 
-        // J18 and §3: StartSeparation stops at the licence: IsUserVerified refuses, so it goes to msg(42) (hidden message table) and starts
+        // StartSeparation stops at the licence: IsUserVerified refuses, so it goes to msg(42) (hidden message table) and starts
         // no dialog. ValidateStoredKey and VerifyAndStore refuse too.
         [Fact]
         public void SeparationStopsAtTheLicenceAndLicenceChecksRefuse() => With(new JObject { { "SaveFilesPath", Path.GetTempPath() }, { "SeparationQuality", 1 },
@@ -322,7 +322,7 @@ namespace PlayNow.Tests
             Assert.False((bool)App.Call(form, "IsUserVerified") || (bool)App.Call(form, "ValidateStoredKey") || (bool)App.Call(form, "VerifyAndStore", new byte[] { 1, 2, 3 }));
         });
 
-        // J18 rule: the model item chosen is the one the model menu shows checked when it is built again.
+        // The model item chosen is the one the model menu shows checked when it is built again.
         [Fact]
         public void ModelMenuShowsTheChosenModelAgain() => With(null, form =>
         {
@@ -331,7 +331,7 @@ namespace PlayNow.Tests
             Assert.Equal(new[] { false, false, true }, new[] { "modelItemA", "modelItemB", "modelItemC" }.Select(n => C<ToolStripMenuItem>(form, n).Checked));
         });
 
-        // J19: FxCheckBox opens FormFX; an effect switched on writes "q" and sets its FX on the channel, a parameter writes "0"-"3" ×100,
+        // FxCheckBox opens FormFX; an effect switched on writes "q" and sets its FX on the channel, a parameter writes "0"-"3" ×100,
         // off removes the FX; closing shows the button again.
         [Fact]
         public void FxWindowSwitchesEffectsOnTheChannel()
@@ -361,7 +361,7 @@ namespace PlayNow.Tests
             }, wav);
         }
 
-        // J19 rules: ReadFxParameters gives "0"-"3" ÷ 100; HasActiveEffects sums |q|; ShowFXButton colours the button by it.
+        // ReadFxParameters gives "0"-"3" ÷ 100; HasActiveEffects sums |q|; ShowFXButton colours the button by it.
         [Fact]
         public void FxRules() => With(null, form =>
         {
@@ -376,7 +376,7 @@ namespace PlayNow.Tests
             Assert.Equal(form.checkBoxColor, C<CheckBox>(form, "FxCheckBox").BackColor);
         });
 
-        // J12 rules (vocal-cut DSP): ApplyEqualizerPreset(attach: false) builds each preset's matrix and stores its level;
+        // Vocal-cut DSP: ApplyEqualizerPreset(attach: false) builds each preset's matrix and stores its level;
         // ApplyChannelMatrix mixes each frame of a pinned float buffer by it.
         [Fact]
         public void ChannelMatrixPerPreset() => With(null, form =>
@@ -407,7 +407,7 @@ namespace PlayNow.Tests
             return result;
         }
 
-        // J26: the song-info item shows the selected row's name (mode 0); the rows item lists the shown rows (mode 1).
+        // The song-info item shows the selected row's name (mode 0); the rows item lists the shown rows (mode 1).
         [Fact]
         public void SongInfoAndRowsDialogs() => With(null, form =>
         {

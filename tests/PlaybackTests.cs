@@ -32,7 +32,7 @@ namespace PlayNow.Tests
             return form;
         }
 
-        // The track's handles as PlayTrack makes them (M6:42-58, 108), which it cannot reach the end of (see J2).
+        // The track's handles as PlayTrack makes them, which it cannot reach the end of.
         int Load(int index = 0)
         {
             int channel = App.Play(form, files[index]);
@@ -45,7 +45,7 @@ namespace PlayNow.Tests
         void Key(Keys key) => App.Call(form, "HandleKeyDown", form, new KeyEventArgs(key));
         double Seconds(int channel) => Bass.BASS_ChannelBytes2Seconds(channel, Bass.BASS_ChannelGetPosition(channel));
 
-        // Pumps the UI thread (the background load asc Invokes on it) until its PlayTrack has opened the file (M6:44) in a stream
+        // Pumps the UI thread (the background load asc Invokes on it) until its PlayTrack has opened the file in a stream
         // other than the one before, at most 2 s.
         void WaitForReload(int before)
         {
@@ -63,9 +63,9 @@ namespace PlayNow.Tests
             foreach (string file in files) File.Delete(file);
         }
 
-        // J2: start-up's auto-select plays the selected row: its file is opened, then PlayTrack stops at M6:60 row[""] (no column "").
+        // Start-up's auto-select plays the selected row: its file is opened, then PlayTrack stops at row[""] (no column "").
         [Fact]
-        public void J2_PlayTrackOpensTheSelectedFileAndStopsAtTheHiddenTracksColumn()
+        public void PlayTrackOpensTheSelectedFileAndStopsAtTheHiddenTracksColumn()
         {
             Open(1, 2);
             App.Call(form, "SetTitleLabel", true);
@@ -79,9 +79,9 @@ namespace PlayNow.Tests
             Assert.Null(Get<JToken[]>("Tracks"));
         }
 
-        // J3: the play/pause button starts the track from its start, pauses it, and resumes it where it was.
+        // The play/pause button starts the track from its start, pauses it, and resumes it where it was.
         [Fact]
-        public void J3_PlayPauseButtonStartsPausesAndResumes()
+        public void PlayPauseButtonStartsPausesAndResumes()
         {
             Open(2);
             int channel = Load();
@@ -99,10 +99,10 @@ namespace PlayNow.Tests
             Assert.True(Bass.BASS_ChannelGetPosition(channel) >= middle);
         }
 
-        // J4: PageDown (DispatchCommand(1) -> ChooseNextTrack, play order 0) makes the next row the selected and current one and
-        // reloads it in the background up to J2's stop (which leaves isEditing on); the next track counts from that row.
+        // PageDown (DispatchCommand(1) -> ChooseNextTrack, play order 0) makes the next row the selected and current one and
+        // reloads it in the background up to PlayTrack's stop (which leaves isEditing on); the next track counts from that row.
         [Fact]
-        public void J4_PageDownMarksTheNextTrackAndReloads()
+        public void PageDownMarksTheNextTrackAndReloads()
         {
             Open(1, 2);
             int old = Load(), source = Get<int>("sourceStream");
@@ -120,9 +120,9 @@ namespace PlayNow.Tests
             WaitForReload(source);
         }
 
-        // J4 rule: while a command runs (isEditing) the next one is refused at msg(35) (messageTable comes from a hidden file) and nothing moves.
+        // While a command runs (isEditing) the next one is refused at msg(35) (messageTable comes from a hidden file) and nothing moves.
         [Fact]
-        public void J4_DispatchCommandRefusesWhileEditing()
+        public void DispatchCommandRefusesWhileEditing()
         {
             Open(1, 2);
             App.Set(form, "playMode", 0);
@@ -133,11 +133,11 @@ namespace PlayNow.Tests
             Assert.False(Get<DataGridView>("playlistGrid")[0, 1].Selected);
         }
 
-        // J4 rule: play orders 0 (next) and 3 (previous) wrap around the ends of the list.
+        // Play orders 0 (next) and 3 (previous) wrap around the ends of the list.
         [Theory]
         [InlineData(0, 2, 0)]
         [InlineData(3, 0, 2)]
-        public void J4_ChooseNextTrackWrapsAroundTheList(int playMode, int from, int to)
+        public void ChooseNextTrackWrapsAroundTheList(int playMode, int from, int to)
         {
             Open(1, 1, 1);
             var grid = Get<DataGridView>("playlistGrid");
@@ -149,9 +149,9 @@ namespace PlayNow.Tests
             WaitForReload(0);
         }
 
-        // J5: the update tick shows the position (progress width, "m:ss / -m:ss / m:ss") and the glyph follows the channel's state.
+        // The update tick shows the position (progress width, "m:ss / -m:ss / m:ss") and the glyph follows the channel's state.
         [Fact]
-        public void J5_UpdateTickShowsProgressTimeAndPlayState()
+        public void UpdateTickShowsProgressTimeAndPlayState()
         {
             Open(3);
             int channel = Load();
@@ -167,9 +167,9 @@ namespace PlayNow.Tests
             Assert.False(Get<bool>("IsPaused"));
         }
 
-        // J5 rule: at the end of the track (position unchanged since the last tick) the bar fills and, with repeat (SavedCheckState 1), the track restarts.
+        // At the end of the track (position unchanged since the last tick) the bar fills and, with repeat (SavedCheckState 1), the track restarts.
         [Fact]
-        public void J5_EndOfTrackFillsTheBarAndRestartsOnRepeat()
+        public void EndOfTrackFillsTheBarAndRestartsOnRepeat()
         {
             Open(1);
             int channel = Load();
@@ -183,9 +183,9 @@ namespace PlayNow.Tests
             Assert.True(Seconds(channel) < 0.5);
         }
 
-        // J6: a left click on the progress bar seeks in proportion; a right click does not.
+        // A left click on the progress bar seeks in proportion; a right click does not.
         [Fact]
-        public void J6_ProgressBarClickSeeks()
+        public void ProgressBarClickSeeks()
         {
             Open(2);
             int channel = Load();
@@ -197,9 +197,9 @@ namespace PlayNow.Tests
             Assert.Equal(1.0, Seconds(channel), 2);
         }
 
-        // J6 rule: SeekRelative steps in seconds and clamps to 0 and the track's end; SeekToPosition ignores a position past the end.
+        // SeekRelative steps in seconds and clamps to 0 and the track's end; SeekToPosition ignores a position past the end.
         [Fact]
-        public void J6_SeekRelativeClampsAndSeekToPositionIgnoresPastTheEnd()
+        public void SeekRelativeClampsAndSeekToPositionIgnoresPastTheEnd()
         {
             Open(2);
             int channel = Load();
@@ -214,9 +214,9 @@ namespace PlayNow.Tests
             Assert.Equal(0L, Bass.BASS_ChannelGetPosition(channel));
         }
 
-        // J16: the device menu opens with only the default output (the stand-in has no WASAPI device), checked; before the profile is loaded (elems) it stops.
+        // The device menu opens with only the default output (the stand-in has no WASAPI device), checked; before the profile is loaded (elems) it stops.
         [Fact]
-        public void J16_DeviceMenuListsOnlyTheDefaultOutput()
+        public void DeviceMenuListsOnlyTheDefaultOutput()
         {
             Open();
             var menu = Get<ToolStripMenuItem>("devicesMenu");
@@ -228,9 +228,9 @@ namespace PlayNow.Tests
             Assert.True(Get<ToolStripMenuItem>("defaultDeviceItem").Checked);
         }
 
-        // J16 rule: a saved WASAPI device that is not found falls back to BASS's default output; with the message (callback) it stops at msg(37).
+        // A saved WASAPI device that is not found falls back to BASS's default output; with the message (callback) it stops at msg(37).
         [Fact]
-        public void J16_InitializeAudioFallsBackToTheDefaultOutput()
+        public void InitializeAudioFallsBackToTheDefaultOutput()
         {
             Open();
             form.GeneralSettings["WasAPIDevice"] = "Speakers";
@@ -244,9 +244,9 @@ namespace PlayNow.Tests
             Assert.Equal("Speakers", (string)form.GeneralSettings["WasAPIDevice"]);
         }
 
-        // J20: an offset typed in the box is clamped to +-9999 ms on leaving it and stored in the track's row ("dţɱ"); an empty box is left alone.
+        // An offset typed in the box is clamped to +-9999 ms on leaving it and stored in the track's row ("dţɱ"); an empty box is left alone.
         [Fact]
-        public void J20_OffsetBoxClampsAndStoresTheOffset()
+        public void OffsetBoxClampsAndStoresTheOffset()
         {
             Open(1);
             var box = Get<TextBox>("offsetTextBox");
@@ -264,9 +264,9 @@ namespace PlayNow.Tests
             Assert.Equal("-9999", Selected("dţɱ"));
         }
 
-        // J20: F5 with a count-in set starts the track from its start without the click stream (its source file name is hidden).
+        // F5 with a count-in set starts the track from its start without the click stream (its source file name is hidden).
         [Fact]
-        public void J20_F5StartsTheTrackWithoutTheHiddenCountIn()
+        public void F5StartsTheTrackWithoutTheHiddenCountIn()
         {
             Open(2);
             int channel = Load();
@@ -280,9 +280,9 @@ namespace PlayNow.Tests
             Assert.False(Get<bool>("isEditing"));
         }
 
-        // J20 rule: TryBuildOffsetWav refuses a bad interval or repeat count, a missing or non-RIFF file, and (hidden chunk ids) a real PCM .wav.
+        // TryBuildOffsetWav refuses a bad interval or repeat count, a missing or non-RIFF file, and (hidden chunk ids) a real PCM .wav.
         [Fact]
-        public void J20_TryBuildOffsetWavRefuses()
+        public void TryBuildOffsetWavRefuses()
         {
             Open(1);
             string text = Path.GetTempFileName();

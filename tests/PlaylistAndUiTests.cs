@@ -73,10 +73,10 @@ namespace PlayNow.Tests
             return titles;
         }
 
-        // J21: F4 shows the lyrics file named by the track id; F4 off with the text emptied hides it and deletes the file;
+        // F4 shows the lyrics file named by the track id; F4 off with the text emptied hides it and deletes the file;
         // leaving the box starts the hide timer, entering stops it (countdown 10), ticks stop it below 5.
         [Fact]
-        public void J21_F4ShowsTheLyricsFileAndOffWithEmptyTextDeletesIt()
+        public void F4ShowsTheLyricsFileAndOffWithEmptyTextDeletesIt()
         {
             Open("50");
             string dir = TempDir(), old = Environment.CurrentDirectory;
@@ -108,9 +108,9 @@ namespace PlayNow.Tests
             Assert.Equal(0, Get<int>("hideCountdown"));
         }
 
-        // J22: AddPageRecord adds a row for a playable .wav (title, path, peak, new id); refuses unplayable or missing files.
+        // AddPageRecord adds a row for a playable .wav (title, path, peak, new id); refuses unplayable or missing files.
         [Fact]
-        public void J22_AddPageRecordAddsAPlayableWavAndRefusesOthers()
+        public void AddPageRecordAddsAPlayableWavAndRefusesOthers()
         {
             Open();
             string wav = App.Wav(0.3), text = Path.Combine(TempDir(), "x.wav");
@@ -126,10 +126,10 @@ namespace PlayNow.Tests
             Assert.Equal(32, Selected("kť").Length);
         }
 
-        // J22: resetMenu chooses mode 2 ("iűɠͩѸ" = 2); Enter then imports a folder with the pattern DS("+") (files named "+" only);
+        // resetMenu chooses mode 2 ("iűɠͩѸ" = 2); Enter then imports a folder with the pattern DS("+") (files named "+" only);
         // ReportImportResults reports 1/1.
         [Fact]
-        public void J22_FolderImportTakesOnlyFilesNamedPlusAndReportsTheCount()
+        public void FolderImportTakesOnlyFilesNamedPlusAndReportsTheCount()
         {
             Open();
             string dir = TempDir(), wav = App.Wav(0.2);
@@ -145,12 +145,12 @@ namespace PlayNow.Tests
             Assert.True(Get<Panel>("HeaderPanel").Visible);
         }
 
-        // J23: Delete asks first (msg 26) and stops at the message table (a hidden file): no row goes. With the table start-up
+        // Delete asks first (msg 26) and stops at the message table (a hidden file): no row goes. With the table start-up
         // would load, the answered question deletes the selected row 0 from grid and playlist table and the others stay; its file,
         // whose path (cell 14) has a "ʼ", moves into the folder of that name plus "ʼ". It then stops in DeleteGroup, whose
         // "column1" finds the hidden column 0 (auto-named Column1, track arrays).
         [Fact]
-        public void J23_DeleteKeyAsksFirstThenDeletesTheSelectedRow()
+        public void DeleteKeyAsksFirstThenDeletesTheSelectedRow()
         {
             Open("50", "70", "90");
             string dir = TempDir(), track = Path.Combine(dir, "songʼ.wav");
@@ -166,9 +166,9 @@ namespace PlayNow.Tests
             Assert.Equal(new[] { "id1", "id2" }, Get<DataTable>("PlaylistTable").Rows.Cast<DataRow>().Select(r => r["kť"]));
         }
 
-        // J23: edit mode fixes the window at the compact size with multi-select; Done restores it.
+        // Edit mode fixes the window at the compact size with multi-select; Done restores it.
         [Fact]
-        public void J23_EditModeNarrowsTheWindowAndDoneRestoresIt()
+        public void EditModeNarrowsTheWindowAndDoneRestoresIt()
         {
             Open("50", "70");
             var grid = Get<DataGridView>("playlistGrid");
@@ -184,9 +184,9 @@ namespace PlayNow.Tests
             Assert.True(Get<Panel>("PlaylistPanel").Visible && grid[0, 0].Selected);
         }
 
-        // J23: sorting rebuilds the playlist as a copy and clears the search; "[column2]" finds the hidden Column2 (track arrays): order stays.
+        // Sorting rebuilds the playlist as a copy and clears the search; "[column2]" finds the hidden Column2 (track arrays): order stays.
         [Fact]
-        public void J23_SortRebuildsThePlaylistAsACopyAndClearsTheSearch()
+        public void SortRebuildsThePlaylistAsACopyAndClearsTheSearch()
         {
             Open("50", "70");
             var before = Get<DataTable>("PlaylistTable");
@@ -199,9 +199,9 @@ namespace PlayNow.Tests
             Assert.Equal("", Get<TextBox>("searchBox").Text);
         }
 
-        // J23: a new display style is stored and rewrites each row's first grid cell ("kť": the grid shows no track arrays).
+        // A new display style is stored and rewrites each row's first grid cell ("kť": the grid shows no track arrays).
         [Fact]
-        public void J23_DisplayStyleRewritesTheFirstCellOfEachRow()
+        public void DisplayStyleRewritesTheFirstCellOfEachRow()
         {
             Open("50", "70");
             form.GeneralSettings["playerFavouritesVisibility"] = 0;
@@ -216,9 +216,9 @@ namespace PlayNow.Tests
             Assert.Throws<NullReferenceException>(() => Item("DisplayStyleThree").PerformClick());
         }
 
-        // J24: a group goes once into both menus; the row tag goes to the hidden column "" and is lost; removing stops in DeleteGroup.
+        // A group goes once into both menus; the row tag goes to the hidden column "" and is lost; removing stops in DeleteGroup.
         [Fact]
-        public void J24_GroupsFillTheMenusAndFilterButRowTagsCannotBeStored()
+        public void GroupsFillTheMenusAndFilterButRowTagsCannotBeStored()
         {
             Open("50");
             form.AddToGroup("g1");
@@ -233,9 +233,9 @@ namespace PlayNow.Tests
             Assert.Equal(1, groups.Count);
         }
 
-        // J24: Enter searches the hidden column 0 and stops; Shift+Enter filters column 5; a saved search comes back as a preset.
+        // Enter searches the hidden column 0 and stops; Shift+Enter filters column 5; a saved search comes back as a preset.
         [Fact]
-        public void J24_SearchFiltersAndSavedSearchComesBackFromThePresetsMenu()
+        public void SearchFiltersAndSavedSearchComesBackFromThePresetsMenu()
         {
             Open("5*0", "70");
             var saved = new DataTable();
@@ -263,9 +263,9 @@ namespace PlayNow.Tests
             Assert.Equal(0, Rows);
         }
 
-        // J25: share/tool items named Format(DS(""),..) = "" stop at the empty link list / Name.Split('_')[1], before Process.Start.
+        // Share/tool items named Format(DS(""),..) = "" stop at the empty link list / Name.Split('_')[1], before Process.Start.
         [Fact]
-        public void J25_ShareAndToolItemsStopAtTheirHiddenNames()
+        public void ShareAndToolItemsStopAtTheirHiddenNames()
         {
             Open("50");
             Assert.Throws<ArgumentOutOfRangeException>(() => App.Call(form, "OnShareClick", new ToolStripMenuItem("x") { Name = "" }, EventArgs.Empty));
@@ -273,9 +273,9 @@ namespace PlayNow.Tests
             Assert.Empty(Get<List<string>>("LinkTemplates"));
         }
 
-        // J27: presets and Reset stop at ParseHexColor(DS("")); ApplyColors (where they lead) stores hex and recolours.
+        // Presets and Reset stop at ParseHexColor(DS("")); ApplyColors (where they lead) stores hex and recolours.
         [Fact]
-        public void J27_PresetsStopAtTheHiddenColourAndApplyColorsStoresHex()
+        public void PresetsStopAtTheHiddenColourAndApplyColorsStoresHex()
         {
             Open();
             var view = Item("viewMenuItem").DropDownItems; // designer order: [15] Reset, [16] preset A
@@ -289,9 +289,9 @@ namespace PlayNow.Tests
             Assert.Equal(Color.FromArgb(0xd9, 0xd9, 0xd9).ToArgb(), Get<CheckBox>("SaveSettingsCheckBox").ForeColor.ToArgb());
         }
 
-        // J28: languages buttons set user_type 1/4/5; a userTypeMenu item reads the last char of its Name, stores it, asks (msg 33) and stops.
+        // languages buttons set user_type 1/4/5; a userTypeMenu item reads the last char of its Name, stores it, asks (msg 33) and stops.
         [Fact]
-        public void J28_LanguagesButtonsAndUserTypeMenuSetTheUserType()
+        public void LanguagesButtonsAndUserTypeMenuSetTheUserType()
         {
             Open();
             foreach (var pick in new[] { Tuple.Create("buttonR", 4), Tuple.Create("buttonO", 5), Tuple.Create("buttonJ", 1) })
@@ -310,9 +310,9 @@ namespace PlayNow.Tests
             items[1].PerformClick();
         }
 
-        // J28: ApplyProfile paints the window, then stops at the hidden profile path Format(TR(""),n) = "".
+        // ApplyProfile paints the window, then stops at the hidden profile path Format(TR(""),n) = "".
         [Fact]
-        public void J28_ApplyProfileStopsAtTheHiddenProfilePath()
+        public void ApplyProfileStopsAtTheHiddenProfilePath()
         {
             Open();
             form.bkColor = Color.FromArgb(20, 20, 20);
@@ -322,10 +322,10 @@ namespace PlayNow.Tests
             Assert.Empty(Get<List<CheckBox>>("checkBoxes"));
         }
 
-        // J29: Ctrl+I builds the key-info window (resources) and stops at the hidden keys file; given lines it shows 3 columns,
+        // Ctrl+I builds the key-info window (resources) and stops at the hidden keys file; given lines it shows 3 columns,
         // a value that holds the separator whole.
         [Fact]
-        public void J29_CtrlIStopsAtTheHiddenKeysFileAndTheWindowShowsThreeColumns()
+        public void CtrlIStopsAtTheHiddenKeysFileAndTheWindowShowsThreeColumns()
         {
             Open();
             Assert.Throws<ArgumentException>(() => Key(Keys.I | Keys.Control));
@@ -345,9 +345,9 @@ namespace PlayNow.Tests
             }
         }
 
-        // J30: ShowImportProgress opens Form_Import centred, clears the search, hides the header; its hidden texts are "".
+        // ShowImportProgress opens Form_Import centred, clears the search, hides the header; its hidden texts are "".
         [Fact]
-        public void J30_ImportProgressWindowOpensCentred()
+        public void ImportProgressWindowOpensCentred()
         {
             Open();
             form.TopMost = true;
@@ -364,9 +364,9 @@ namespace PlayNow.Tests
             Assert.Equal("", App.Call(form, "PickRandomProgressMessage"));
         }
 
-        // J31: Ctrl+R stores "AutoPlayOnSave" (start-up reads ""), optionItem the collapsed key "", muteItem off "vŲɥ" = 0.
+        // Ctrl+R stores "AutoPlayOnSave" (start-up reads ""), optionItem the collapsed key "", muteItem off "vŲɥ" = 0.
         [Fact]
-        public void J31_CtrlRAndOptionMenusStoreTheirSettings()
+        public void CtrlRAndOptionMenusStoreTheirSettings()
         {
             Open("50");
             Key(Keys.R | Keys.Control);
@@ -385,11 +385,11 @@ namespace PlayNow.Tests
             Assert.Equal(0, (int)Setting("vŲɥ"));
         }
 
-        // J31: the always-on-top, resume, boss-key and auto-save items toggle what start-up loads for them and write it back in the
+        // The always-on-top, resume, boss-key and auto-save items toggle what start-up loads for them and write it back in the
         // form it reads ("wŭɱ", the collapsed key "", the boss key as "flag,a,b"); the auto-save tick saves as UpdatePlaylistSelection
         // does (stopping at the hidden column); Ctrl+T on and off gives the window its compact height back on selectionTimer's tick.
         [Fact]
-        public void J31_OptionItemsToggleWhatStartUpLoadsAndTheLayoutAndAutoSaveTimersRun()
+        public void OptionItemsToggleWhatStartUpLoadsAndTheLayoutAndAutoSaveTimersRun()
         {
             Open("50");
             Item("topMostMenuItem").PerformClick();
@@ -420,9 +420,9 @@ namespace PlayNow.Tests
             Assert.Equal(600, form.Height);
         }
 
-        // J32: closing stops repeat, timers and player; SaveAllSettings stops at Columns.Remove(DS("")): the project stays.
+        // Closing stops repeat, timers and player; SaveAllSettings stops at Columns.Remove(DS("")): the project stays.
         [Fact]
-        public void J32_ClosingStopsThePlayerAndTheSaveStopsAtTheHiddenColumn()
+        public void ClosingStopsThePlayerAndTheSaveStopsAtTheHiddenColumn()
         {
             Open("50");
             string project = Path.Combine(TempDir(), "project");
@@ -435,9 +435,9 @@ namespace PlayNow.Tests
             Assert.Equal("{}", File.ReadAllText(project));
         }
 
-        // J32: WriteFileWithRetry never gets its hidden encoding: 31 tries 100 ms apart, then msg(36) stops; file untouched.
+        // WriteFileWithRetry never gets its hidden encoding: 31 tries 100 ms apart, then msg(36) stops; file untouched.
         [Fact]
-        public void J32_WriteFileWithRetryWritesNothing()
+        public void WriteFileWithRetryWritesNothing()
         {
             Open();
             string path = Path.Combine(TempDir(), "f");
@@ -448,9 +448,9 @@ namespace PlayNow.Tests
             Assert.Equal("old", File.ReadAllText(path));
         }
 
-        // J33: CreateArchive zips every file of the program folder (here the runner's) into "<folder>.zip" beside it.
+        // CreateArchive zips every file of the program folder (here the runner's) into "<folder>.zip" beside it.
         [Fact]
-        public void J33_CreateArchiveZipsTheProgramFolderBesideIt()
+        public void CreateArchiveZipsTheProgramFolderBesideIt()
         {
             string dir = Application.StartupPath, zip = dir + ".zip";
             Assert.False(File.Exists(zip));
@@ -464,10 +464,10 @@ namespace PlayNow.Tests
             finally { File.Delete(zip); }
         }
 
-        // J34: "vŲɥ" defaults to 1; muteItem on stores 1 and stops at the version lookup in "C:\Windows\System32" (absent here);
+        // "vŲɥ" defaults to 1; muteItem on stores 1 and stops at the version lookup in "C:\Windows\System32" (absent here);
         // CheckVersionAsync asks only WebsiteUrl ("") and ignores the failure.
         [Fact]
-        public void J34_VersionCheckStopsAtTheShellFolderAndIgnoresTheEmptyAddress()
+        public void VersionCheckStopsAtTheShellFolderAndIgnoresTheEmptyAddress()
         {
             Open();
             Assert.True((bool)App.Call(form, "LoadMuteState"));
@@ -481,7 +481,7 @@ namespace PlayNow.Tests
             App.Call(form, "CheckVersionAsync", "1003");
         }
 
-        // Rules (§4): GetGeneralSettingValueToString writes a non-null default for a missing key; GetIntSetting parses or throws;
+        // Rules: GetGeneralSettingValueToString writes a non-null default for a missing key; GetIntSetting parses or throws;
         // GetTranslation picks by user type (to 3: the key; 4, 6+: DS(""); 5: third text).
         [Fact]
         public void SettingsAndTranslationRules()

@@ -7,7 +7,7 @@ namespace PlayNow.Tests
 {
     public class StartTests
     {
-        // J1: the launcher's window is built whole; its Load handler runs and stops at the first hidden path.
+        // The launcher's window is built whole; its Load handler runs and stops at the first hidden path.
         [Fact]
         public void StartBuildsTheWindowAndLoadStopsAtTheHiddenDataFolder()
         {
