@@ -102,7 +102,7 @@ namespace PlayNow
         public FormEQ()
         {
             InitializeComponent();
-            Label[] numArray1 = new Label[19]
+            Label[] trackBarLabels = new Label[19]
             {
         label15,
         label13,
@@ -124,7 +124,7 @@ namespace PlayNow
         label2,
         label4
             };
-            Label[] numArray2 = new Label[19]
+            Label[] textBoxLabels = new Label[19]
             {
         label16,
         label14,
@@ -146,14 +146,14 @@ namespace PlayNow
         label38,
         label29
             };
-            Label[] labelArray = numArray1;
+            Label[] labelArray = trackBarLabels;
             int index1 = 0;
             while (index1 < labelArray.Length)
             {
                 labelArray[index1].MouseWheel += new MouseEventHandler(this.EQLabel_MouseWheel);
                 ++index1;
             }
-            labelArray = numArray2;
+            labelArray = textBoxLabels;
             int index2 = 0;
             while (index2 < labelArray.Length)
             {
@@ -213,16 +213,16 @@ namespace PlayNow
             if ((this.Text == StringDecoder.DecodeString("ヘㆺɇ͐")))
             {
                 this.isCustomModeFlg = 1;
-                string str1 = this.Master.GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString().Replace(StringDecoder.DecodeString("^"), "");
-                int num = this.Master.EQ_ButtonStatus / 10;
-                this.ApplyEQString(str1, num);
+                string eqString = this.Master.GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString().Replace(StringDecoder.DecodeString("^"), "");
+                int enabledDigit = this.Master.EQ_ButtonStatus / 10;
+                this.ApplyEQString(eqString, enabledDigit);
             }
             else if ((this.Text == StringDecoder.DecodeString("倏匦ɇ͐")))
             {
                 this.isCustomModeFlg = 0;
-                string str2 = this.Master.priv_eq.Replace(StringDecoder.DecodeString("^"), "");
-                int num = this.Master.EQ_ButtonStatus % 10;
-                this.ApplyEQString(str2, num);
+                string eqString = this.Master.priv_eq.Replace(StringDecoder.DecodeString("^"), "");
+                int enabledDigit = this.Master.EQ_ButtonStatus % 10;
+                this.ApplyEQString(eqString, enabledDigit);
             }
             else
             {
@@ -239,11 +239,11 @@ namespace PlayNow
             this.isOnLoad = true;
         }
 
-        private void ApplyEQString(string strEQ, int EQ_ButtonStatusTens)
+        private void ApplyEQString(string strEQ, int enabledDigit)
         {
             this.Width = 840;
             this.Height = 487;
-            if (EQ_ButtonStatusTens == 1)
+            if (enabledDigit == 1)
                 this.checkBoxEQ.Checked = true;
             else
                 this.checkBoxEQ.Checked = false;
@@ -273,19 +273,16 @@ namespace PlayNow
         private void AdjustGridWidth()
         {
             int height = this.dataGridViewPreset.Height;
-            int num1 = this.dataGridViewPreset.Rows.Count;
-            int num2 = this.dataGridViewPreset.RowTemplate.Height;
-            int width1 = this.panel4.Width;
-            int num3 = num2 * num1;
-            int num4 = height;
-            if (num3 > num4)
+            int rowCount = this.dataGridViewPreset.Rows.Count;
+            int rowHeight = this.dataGridViewPreset.RowTemplate.Height;
+            int panelWidth = this.panel4.Width;
+            int rowsHeight = rowHeight * rowCount;
+            if (rowsHeight > height)
             {
-                DataGridView dataGridView = this.dataGridViewPreset;
-                int num5 = width1 + 8;
-                dataGridView.Width = num5;
+                this.dataGridViewPreset.Width = panelWidth + 8;
             }
             else
-                this.dataGridViewPreset.Width = width1 - 3;
+                this.dataGridViewPreset.Width = panelWidth - 3;
         }
 
         private void EQLabel_MouseUp(object sender, MouseEventArgs e)
@@ -315,20 +312,19 @@ namespace PlayNow
         private void SetGainFromMouse(object sender, MouseEventArgs e)
         {
             Point location = e.Location;
-            double num1 = location.Y;
-            double num2 = num1;
-            if (num2 < 0.0)
-                num1 = 0.0;
-            else if (num1 > 300.0)
-                num1 = 300.0;
-            int num3 = (int)(Math.Round((300.0 - num1) / 300.0 * 30.0) - 15.0);
+            double mouseY = location.Y;
+            if (mouseY < 0.0)
+                mouseY = 0.0;
+            else if (mouseY > 300.0)
+                mouseY = 300.0;
+            int gain = (int)(Math.Round((300.0 - mouseY) / 300.0 * 30.0) - 15.0);
             for (int index = 0; index < this.LabelsTextBox.Length; ++index)
             {
                 if (sender.Equals(this.LabelsTrackBar[index]) || sender.Equals(this.LabelsTextBox[index]))
                 {
                     if (this.checkBoxEQ.Checked)
-                        this.Master.UpdateEQ(index, num3, true);
-                    int height = 300 - (num3 + 15) * 10;
+                        this.Master.UpdateEQ(index, gain, true);
+                    int height = 300 - (gain + 15) * 10;
                     this.LabelsTextBox[index].Height = height;
                     return;
                 }
@@ -337,14 +333,14 @@ namespace PlayNow
 
         private void EQLabel_MouseWheel(object sender, MouseEventArgs e)
         {
-            int num = e.Delta / 120;
+            int wheelSteps = e.Delta / 120;
             for (int index = 0; index < this.LabelsTextBox.Length; ++index)
             {
                 if (sender.Equals(this.LabelsTrackBar[index]) || sender.Equals(this.LabelsTextBox[index]))
                 {
                     if (!this.checkBoxEQ.Checked)
                         return;
-                    int drawnVal = this.Master.GainList[index] + num;
+                    int drawnVal = this.Master.GainList[index] + wheelSteps;
                     if (drawnVal < -15)
                         drawnVal = -15;
                     else if (drawnVal > 15)
@@ -360,8 +356,7 @@ namespace PlayNow
         private void timerRefresh_Tick(object sender, EventArgs e)
         {
             int[] gainList = this.Master.GainList;
-            int num = this.isCustomModeFlg;
-            if (num < 2)
+            if (this.isCustomModeFlg < 2)
             {
                 for (int i = 0; i < 19; ++i)
                 {
@@ -422,24 +417,22 @@ namespace PlayNow
 
         private void SaveEQ(bool forceSave)
         {
-            string str1 = "";
+            string eqString = "";
             for (int index = 0; index < 19; ++index)
             {
-                int num = this.Master.GainList[index] + 15;
-                str1 += this.Master.Get36baseStr(num, 1, false);
+                int storedGain = this.Master.GainList[index] + 15;
+                eqString += this.Master.Get36baseStr(storedGain, 1, false);
             }
             if (!this.checkBoxEQ.Checked)
-                str1 = StringDecoder.DecodeString("^") + str1;
+                eqString = StringDecoder.DecodeString("^") + eqString;
             if (this.isCustomModeFlg == 0 && !this.isIrregularClose)
             {
-                this.Master.WriteNewValue(StringDecoder.DecodeString("gŰ"), str1, 0);
+                this.Master.WriteNewValue(StringDecoder.DecodeString("gŰ"), eqString, 0);
                 return;
             }
             if (this.isCustomModeFlg == 1 && (this.checkBoxEQ.Checked | forceSave))
             {
-                JToken generalSettings = this.Master.GeneralSettings;
-                string str3 = StringDecoder.DecodeString("gŰ");
-                generalSettings[str3] = (JToken)str1;
+                this.Master.GeneralSettings[StringDecoder.DecodeString("gŰ")] = (JToken)eqString;
             }
         }
 
@@ -500,9 +493,7 @@ namespace PlayNow
             for (int index = 0; index < 19; ++index)
             {
                 int gain = this.Master.GainList[index] + 1;
-                int num1 = gain;
-                int num2 = 15;
-                if (num1 > num2)
+                if (gain > 15)
                     gain = 15;
                 this.Master.UpdateEQ(index, gain, true);
             }
@@ -513,9 +504,7 @@ namespace PlayNow
             for (int index = 0; index < 19; ++index)
             {
                 int gain = this.Master.GainList[index] - 1;
-                int num1 = gain;
-                int num2 = -15;
-                if (num1 < num2)
+                if (gain < -15)
                     gain = -15;
                 this.Master.UpdateEQ(index, gain, true);
             }
@@ -536,14 +525,14 @@ namespace PlayNow
                 this.Master.msg(101, "");
                 return;
             }
-            string index1 = this.dataGridViewPreset.SelectedRows[0].Cells[StringDecoder.DecodeString("`Ţɶ͠")].Value.ToString();
-            string str1 = this.dataGridViewPreset.SelectedRows[0].Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.ToString();
-            for (int index2 = 0; index2 < 19; ++index2)
+            string eqString = this.dataGridViewPreset.SelectedRows[0].Cells[StringDecoder.DecodeString("`Ţɶ͠")].Value.ToString();
+            string presetName = this.dataGridViewPreset.SelectedRows[0].Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.ToString();
+            for (int index = 0; index < 19; ++index)
             {
-                int EQGain = this.Master.Get10BaseInt(index1[index2].ToString()) - 15;
-                this.Master.UpdateEQ(index2, EQGain, true);
+                int EQGain = this.Master.Get10BaseInt(eqString[index].ToString()) - 15;
+                this.Master.UpdateEQ(index, EQGain, true);
             }
-            this.textBoxName.Text = str1;
+            this.textBoxName.Text = presetName;
             this.dataGridViewPreset.ClearSelection();
         }
 
@@ -551,15 +540,15 @@ namespace PlayNow
         {
             if (!this.isOnLoad)
                 return;
-            string str1 = this.textBoxName.Text;
-            if (str1 == "")
+            string presetName = this.textBoxName.Text;
+            if (presetName == "")
             {
                 this.buttonRegister.Visible = false;
                 return;
             }
             try
             {
-                if (this.Master.EQTable.Rows.Cast<DataRow>().Where(row => row[StringDecoder.DecodeString("jŢɯͤ")].ToString() == str1).Any())
+                if (this.Master.EQTable.Rows.Cast<DataRow>().Where(row => row[StringDecoder.DecodeString("jŢɯͤ")].ToString() == presetName).Any())
                     this.buttonRegister.Text = this.strTabDelim[1];
                 else
                     this.buttonRegister.Text = this.strTabDelim[0];
@@ -574,19 +563,19 @@ namespace PlayNow
         private void buttonRegister_Click(object sender, EventArgs e)
         {
             this.isSelectRow = true;
-            string str1 = "";
+            string eqString = "";
             for (int index = 0; index < 19; ++index)
             {
-                int num = this.Master.GainList[index] + 15;
-                str1 += this.Master.Get36baseStr(num, 1, false);
+                int storedGain = this.Master.GainList[index] + 15;
+                eqString += this.Master.Get36baseStr(storedGain, 1, false);
             }
-            string str2 = this.textBoxName.Text;
+            string presetName = this.textBoxName.Text;
             if (this.buttonRegister.Text == this.strTabDelim[0])
             {
-                DataRow row1 = this.Master.EQTable.NewRow();
-                row1[StringDecoder.DecodeString("jŢɯͤ")] = str2;
-                row1[StringDecoder.DecodeString("`Ţɶ͠")] = str1;
-                this.Master.EQTable.Rows.Add(row1);
+                DataRow newRow = this.Master.EQTable.NewRow();
+                newRow[StringDecoder.DecodeString("jŢɯͤ")] = presetName;
+                newRow[StringDecoder.DecodeString("`Ţɶ͠")] = eqString;
+                this.Master.EQTable.Rows.Add(newRow);
                 this.DataView = new DataView(this.Master.EQTable);
                 this.BindPresetGrid(this.DataView);
                 this.textBoxName.Text = "";
@@ -601,7 +590,7 @@ namespace PlayNow
                 string keyValue = this.textBoxName.Text;
                 try
                 {
-                    this.dataGridViewPreset.Rows.Cast<DataGridViewRow>().First<DataGridViewRow>(row => row.Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.Equals(keyValue)).Cells[StringDecoder.DecodeString("`Ţɶ͠")].Value = str1;
+                    this.dataGridViewPreset.Rows.Cast<DataGridViewRow>().First<DataGridViewRow>(row => row.Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.Equals(keyValue)).Cells[StringDecoder.DecodeString("`Ţɶ͠")].Value = eqString;
                 }
                 catch (Exception)
                 {
@@ -616,30 +605,30 @@ namespace PlayNow
             }
             this.dataGridViewPreset.EndEdit();
             ((DataRowView)this.dataGridViewPreset.CurrentRow.DataBoundItem).EndEdit();
-            DataGridViewRow row2 = this.dataGridViewPreset.Rows.Cast<DataGridViewRow>().FirstOrDefault<DataGridViewRow>(row => row.Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.Equals(str2));
+            DataGridViewRow savedRow = this.dataGridViewPreset.Rows.Cast<DataGridViewRow>().FirstOrDefault<DataGridViewRow>(row => row.Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.Equals(presetName));
             this.isSelectRow = false;
-            if (row2 == null)
+            if (savedRow == null)
                 return;
-            row2.Selected = true;
+            savedRow.Selected = true;
         }
 
         private void buttonRevert_Click(object sender, EventArgs e)
         {
-            string str1 = "";
+            string eqString = "";
             switch (this.isCustomModeFlg)
             {
                 case 1:
-                    str1 = this.Master.GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString().Replace(StringDecoder.DecodeString("^"), "");
+                    eqString = this.Master.GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString().Replace(StringDecoder.DecodeString("^"), "");
                     break;
                 case 0:
-                    str1 = this.Master.priv_eq.Replace(StringDecoder.DecodeString("^"), "");
+                    eqString = this.Master.priv_eq.Replace(StringDecoder.DecodeString("^"), "");
                     break;
                 default:
                     return;
             }
             for (int index = 0; index < 19; ++index)
             {
-                int gain = this.Master.Get10BaseInt(str1[index].ToString()) - 15;
+                int gain = this.Master.Get10BaseInt(eqString[index].ToString()) - 15;
                 this.Master.UpdateEQ(index, gain, true);
             }
         }
@@ -649,11 +638,11 @@ namespace PlayNow
             if (e.Button != MouseButtons.Right)
                 return;
             this.isOnLoad = false;
-            DataGridViewRow row1 = null;
+            DataGridViewRow row = null;
             try
             {
-                row1 = this.dataGridViewPreset.Rows[e.RowIndex];
-                ((DataRowView)row1.DataBoundItem).Delete();
+                row = this.dataGridViewPreset.Rows[e.RowIndex];
+                ((DataRowView)row.DataBoundItem).Delete();
             }
             catch (Exception)
             {
@@ -795,8 +784,8 @@ namespace PlayNow
 
         private void timerAnalyze_Tick(object sender, EventArgs e)
         {
-            int[] numArray = this.Master.fft_Hz(this.Master.recChannel);
-            if (numArray.Length < 1)
+            int[] bandLevels = this.Master.fft_Hz(this.Master.recChannel);
+            if (bandLevels.Length < 1)
             {
                 this.StopAnalyze();
                 this.Master.msg(37, "");
@@ -804,7 +793,7 @@ namespace PlayNow
             }
             for (int index = 0; index < 19; ++index)
             {
-                int chGain = (int)Math.Round((double)numArray[index]);
+                int chGain = (int)Math.Round((double)bandLevels[index]);
                 this.Master.UpdateEQ(index, chGain, true);
             }
         }

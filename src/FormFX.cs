@@ -32,21 +32,21 @@ namespace PlayNow { public class FormFX : Form {
 
     private void checkBox_Fx_CheckedChanged(object sender, EventArgs e) { //エフェクトのオン・オフ//
         if (isOnLoad) { return; }
-        int i = Array.IndexOf(checkBox_Fx, sender);
-        Master.FX_settings[i][StringDecoder.DecodeString("q")] = checkBox_Fx[i].Checked ? 1 : 0;
-        if (checkBox_Fx[i].Checked) { Master.SetFX(i); Master.activeEffects.Add(i); }
-        else { Master.RemoveFX(new int[] { Master._fxChorus, Master._fxPhaser, Master._fxReverb, Master._fxComp }[i]); Master.activeEffects.Remove(i); }
+        int fxIndex = Array.IndexOf(checkBox_Fx, sender);
+        Master.FX_settings[fxIndex][StringDecoder.DecodeString("q")] = checkBox_Fx[fxIndex].Checked ? 1 : 0;
+        if (checkBox_Fx[fxIndex].Checked) { Master.SetFX(fxIndex); Master.activeEffects.Add(fxIndex); }
+        else { Master.RemoveFX(new int[] { Master._fxChorus, Master._fxPhaser, Master._fxReverb, Master._fxComp }[fxIndex]); Master.activeEffects.Remove(fxIndex); }
     }
 
     private void num_Param_ValueChanged(object sender, EventArgs e) { //パラメータの変更//
         if (isOnLoad) { return; }
-        int i = (int)((Control)sender).Tag / 4;
+        int fxIndex = (int)((Control)sender).Tag / 4;
         float?[] values = new float?[4];
         for (int j = 0; j < 4; j++) {
-            Master.FX_settings[i][j.ToString()] = (int)(num_Param[i, j].Value * 100);
-            values[j] = (float)num_Param[i, j].Value;
+            Master.FX_settings[fxIndex][j.ToString()] = (int)(num_Param[fxIndex, j].Value * 100);
+            values[j] = (float)num_Param[fxIndex, j].Value;
         }
-        if (checkBox_Fx[i].Checked) { Master.UpdateFX(i, values); }
+        if (checkBox_Fx[fxIndex].Checked) { Master.UpdateFX(fxIndex, values); }
     }
 
     private void FormFX_FormClosed(object sender, FormClosedEventArgs e) {

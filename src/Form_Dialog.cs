@@ -34,8 +34,8 @@ namespace PlayNow { public class Form_Dialog : Form {
         progressBar_Run.Visible = mode == 5;
         if (mode == 0) { label_Name.Text = SongName; label_Artist.Text = ArtistName; ClientSize = new Size(300, 48); }
         if (mode == 1) { //表示中の行を列挙//
-            foreach (DataGridViewRow r in Master.playlistGrid.Rows) { if (r.IsNewRow) { continue; }
-                listBox_Rows.Items.Add(string.Join("\t", r.Cells.Cast<DataGridViewCell>().Where(c => c.Visible).Select(c => c.FormattedValue)));
+            foreach (DataGridViewRow row in Master.playlistGrid.Rows) { if (row.IsNewRow) { continue; }
+                listBox_Rows.Items.Add(string.Join("\t", row.Cells.Cast<DataGridViewCell>().Where(c => c.Visible).Select(c => c.FormattedValue)));
             }
             label_Name.Visible = false;
         }

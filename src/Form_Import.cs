@@ -19,16 +19,16 @@ namespace PlayNow { public class Form_Import : Form {
     
     private void Form_Import_VisibleChanged(object sender, EventArgs e) { //ウィンドウ色に合わせて文字色を変更//
 
-        Color col0 = BackColor;
-        Color col  = label_QuestionText.ForeColor;
+        Color backColor = BackColor;
+        Color textColor  = label_QuestionText.ForeColor;
 
-        double d0 = 0.299 * col0.R + 0.587 * col0.G + 0.114 * col0.B;
-        double d  = 0.299 * col.R  + 0.587 * col.G  + 0.114 * col.B;
+        double backBrightness = 0.299 * backColor.R + 0.587 * backColor.G + 0.114 * backColor.B;
+        double textBrightness  = 0.299 * textColor.R  + 0.587 * textColor.G  + 0.114 * textColor.B;
 
-         if ( Math.Abs(d0-d) < 90 ) { col = ( d0 > 128 ) ? Color.FromArgb(38, 38, 38) : Color.FromArgb(217, 217, 217); }
+         if ( Math.Abs(backBrightness-textBrightness) < 90 ) { textColor = ( backBrightness > 128 ) ? Color.FromArgb(38, 38, 38) : Color.FromArgb(217, 217, 217); }
 
-        label_QuestionText.ForeColor = col;
-         label_Progress.ForeColor = col;
+        label_QuestionText.ForeColor = textColor;
+         label_Progress.ForeColor = textColor;
 
     }
     protected override void Dispose(bool disposing)

@@ -22,32 +22,32 @@ namespace PlayNow { public class Form_ShowKeysInfo : Form {
 
     public Form_ShowKeysInfo() { InitializeComponent(); }
 
-    private string[] divThreeLines(string[] lines, int s, int e) { int i;
-        string pn="", pv="";
-        char[] chars = new char[]{'：'};
-        string[] each;
-        string[] newstr = new string[]{"\r","\r"};
-        for ( i=s ; i<e ; i++ ) {
+    private string[] divThreeLines(string[] lines, int start, int end) { int i;
+        string names="", values="";
+        char[] separators = new char[]{'：'};
+        string[] parts;
+        string[] nameEndings = new string[]{"\r","\r"};
+        for ( i=start ; i<end ; i++ ) {
 
-            each = lines[i].Split(chars, 2); int j=each.Length-1;
-            pn += each[0] + newstr[j];
-            pv += ( (j==0) ? "" : each[j] ) + "\r";
+            parts = lines[i].Split(separators, 2); int valueIndex=parts.Length-1;
+            names += parts[0] + nameEndings[valueIndex];
+            values += ( (valueIndex==0) ? "" : parts[valueIndex] ) + "\r";
 
-        } return new string[]{ pn, pv };
+        } return new string[]{ names, values };
     }
-    private void Form_ShowKeysInfo_Load(object sender, EventArgs e) { string[] def;
+    private void Form_ShowKeysInfo_Load(object sender, EventArgs e) { string[] texts;
 
-        def = divThreeLines(lines, 0, 31);
-        label_ParamName .Text = def[0];
-        label_ParamValue.Text = def[1];
+        texts = divThreeLines(lines, 0, 31);
+        label_ParamName .Text = texts[0];
+        label_ParamValue.Text = texts[1];
 
-        def = divThreeLines(lines, 31, 62);
-        label_ParamName2 .Text = def[0];
-        label_ParamValue2.Text = def[1];
+        texts = divThreeLines(lines, 31, 62);
+        label_ParamName2 .Text = texts[0];
+        label_ParamValue2.Text = texts[1];
 
-        def = divThreeLines(lines, 62, lines.Length);
-        label_ParamName3 .Text = def[0];
-        label_ParamValue3.Text = def[1];
+        texts = divThreeLines(lines, 62, lines.Length);
+        label_ParamName3 .Text = texts[0];
+        label_ParamValue3.Text = texts[1];
 
         button_Copy.Text = copyStr;
 
@@ -56,11 +56,11 @@ namespace PlayNow { public class Form_ShowKeysInfo : Form {
     private void button_Copy_Click(object sender, EventArgs e) {
 
         Clipboard.SetText(string.Join("\r", lines));
-        string str=button_Copy.Text;
+        string buttonText=button_Copy.Text;
         button_Copy.Text = null;
         button_Copy.Refresh();
         Thread.Sleep(100);
-        button_Copy.Text = str;
+        button_Copy.Text = buttonText;
         button_Copy.Refresh();
 
     }

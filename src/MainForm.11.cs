@@ -15,7 +15,7 @@ namespace PlayNow
 	{
 		private void RefreshVolumeDisplay()
 		{
-			string[] array = new string[]
+			string[] modeNames = new string[]
 			{
 				StringDecoder.DecodeString("IĤȮ̢ѓ")
 				,StringDecoder.DecodeString("{įɹ")
@@ -25,15 +25,15 @@ namespace PlayNow
 				,StringDecoder.DecodeString("]Ĥɏ̢љ")
 				,StringDecoder.DecodeString("]Ĥɑ̢љ")
 			};
-			ModeButton.Text = array[ActiveTabIndex];
-			string text = null;
+			ModeButton.Text = modeNames[ActiveTabIndex];
+			string levelText = null;
 			switch (ActiveTabIndex)
 			{
 				case 1:
 				{
-					text = GeneralSettings[StringDecoder.DecodeString("hŭɻ͝ѹ")].ToString();
-					TempoButton.Text = StringDecoder.DecodeString("") + text;
-					if (int.Parse(text) <= 50)
+					levelText = GeneralSettings[StringDecoder.DecodeString("hŭɻ͝ѹ")].ToString();
+					TempoButton.Text = StringDecoder.DecodeString("") + levelText;
+					if (int.Parse(levelText) <= 50)
 					{
 						ModeButton.Text = StringDecoder.DecodeString("");
 					}
@@ -45,20 +45,20 @@ namespace PlayNow
 				}
 				case 4:
 				{
-					text = GeneralSettings[StringDecoder.DecodeString("hŭɻ͝Ѣ")].ToString();
-					TempoButton.Text = StringDecoder.DecodeString("") + text;
+					levelText = GeneralSettings[StringDecoder.DecodeString("hŭɻ͝Ѣ")].ToString();
+					TempoButton.Text = StringDecoder.DecodeString("") + levelText;
 					break;
 				}
 				case 5:
 				{
-					text = GeneralSettings[StringDecoder.DecodeString("dƂͯҝ")].ToString();
-					TempoButton.Text = StringDecoder.DecodeString("Mŭɴﰛ") + text;
+					levelText = GeneralSettings[StringDecoder.DecodeString("dƂͯҝ")].ToString();
+					TempoButton.Text = StringDecoder.DecodeString("Mŭɴﰛ") + levelText;
 					break;
 				}
 				case 6:
 				{
-					text = GeneralSettings[StringDecoder.DecodeString("kŬɡͽҵ")].ToString();
-					TempoButton.Text = StringDecoder.DecodeString("Mŭɴﰛ") + text;
+					levelText = GeneralSettings[StringDecoder.DecodeString("kŬɡͽҵ")].ToString();
+					TempoButton.Text = StringDecoder.DecodeString("Mŭɴﰛ") + levelText;
 					break;
 				}
 				default:
@@ -68,24 +68,23 @@ namespace PlayNow
 				}
 			}
 
-			if (text != null)
+			if (levelText != null)
 			{
-				float num = (float.Parse(text) / 100f);
-				Label label = TempoBarLabel;
-				float num2 = num * label.Width;
-				TempoBarFill.Width = ClampIndex((int)num2, TempoBarLabel.Width);
+				float levelFraction = (float.Parse(levelText) / 100f);
+				float fillWidth = levelFraction * TempoBarLabel.Width;
+				TempoBarFill.Width = ClampIndex((int)fillWidth, TempoBarLabel.Width);
 				TempoBarPanel.Visible = true;
 			}
 		}
 
-		private void OnModeButtonClick2(object xa, EventArgs xb)
+		private void OnModeButtonClick2(object sender, EventArgs e)
 		{
 			CycleMode(0);
 		}
 
-		private void CycleMode(int xa)
+		private void CycleMode(int delta)
 		{
-			string[] tempvc = new string[]
+			string[] modeNames = new string[]
 			{
 				StringDecoder.DecodeString("IĤȮ̢ѓ")
 				,StringDecoder.DecodeString("{įɹ")
@@ -95,40 +94,39 @@ namespace PlayNow
 				,StringDecoder.DecodeString("]Ĥɏ̢љ")
 				,StringDecoder.DecodeString("]Ĥɑ̢љ")
 			};
-			int num = tempvc.Length - 1;
-			for (int j = 0; j < tempvc.Length; j++)
+			int lastIndex = modeNames.Length - 1;
+			for (int j = 0; j < modeNames.Length; j++)
 			{
-				int num2 = ModeButton.Text.IndexOf(tempvc[j]);
-				if (num2 > -1)
+				if (ModeButton.Text.IndexOf(modeNames[j]) > -1)
 				{
-					int num3;
-					if (xa != 0)
+					int newIndex;
+					if (delta != 0)
 					{
-						num3 = j + xa * -1;
-						if (num3 > num)
+						newIndex = j + delta * -1;
+						if (newIndex > lastIndex)
 						{
-							num3 = num;
+							newIndex = lastIndex;
 						}
 					}
 					else
 					{
-						num3 = j + 1;
-						if (num3 > num)
+						newIndex = j + 1;
+						if (newIndex > lastIndex)
 						{
-							num3 = 0;
+							newIndex = 0;
 						}
 					}
-					if (num3 < 0)
+					if (newIndex < 0)
 					{
-						num3 = 0;
+						newIndex = 0;
 					}
-					if (num3 == j)
+					if (newIndex == j)
 					{
 						return;
 					}
-					ModeButton.Text = tempvc[num3];
-					GeneralSettings[StringDecoder.DecodeString("nūɹ")] = num3;
-					ActiveTabIndex = num3;
+					ModeButton.Text = modeNames[newIndex];
+					GeneralSettings[StringDecoder.DecodeString("nūɹ")] = newIndex;
+					ActiveTabIndex = newIndex;
 					break;
 				}
 			}
@@ -156,81 +154,72 @@ namespace PlayNow
 			RefreshVolumeDisplay();
 		}
 
-		private void OnFormatLabelClick(object xa, EventArgs xb)
+		private void OnFormatLabelClick(object sender, EventArgs e)
 		{
 			FormatTimeLabel();
 		}
 
 		private void FormatTimeLabel()
 		{
-			string[] array = TempoButton.Text.Split(new char[] { '：' });
-			int num = int.Parse(array[1]);
-			int num2 = 0;
-			if (num != 100)
+			string[] parts = TempoButton.Text.Split(new char[] { '：' });
+			int level = int.Parse(parts[1]);
+			int nextLevel = 0;
+			if (level != 100)
 			{
-				int num3 = num + 10;
-				int num4 = num % 10;
-				num2 = num3 - num4;
+				nextLevel = level + 10 - level % 10;
 			}
-			Button button = TempoButton;
-			string v7 = StringDecoder.DecodeString("");
-			object[] array2 = new object[] { array[0], num2 };
-			button.Text = string.Format(v7, array2);
+			TempoButton.Text = string.Format(StringDecoder.DecodeString(""), new object[] { parts[0], nextLevel });
 		}
 
-		private void OnLoadSettingChanged(object xa, EventArgs xb)
+		private void OnLoadSettingChanged(object sender, EventArgs e)
 		{
-			string[] array = TempoButton.Text.Split(new char[] { '：' });
-			int num = array.Length;
-			int v2 = 2;
-			if (num < v2)
+			string[] parts = TempoButton.Text.Split(new char[] { '：' });
+			if (parts.Length < 2)
 			{
 				return;
 			}
-			ModeValue = int.Parse(array[1]);
+			ModeValue = int.Parse(parts[1]);
 			ApplyEqualizerPreset(ActiveTabIndex, ModeValue, false);
 			RefreshVolumeDisplay();
 		}
 
-		private void OnGainChanged(object xa, EventArgs xb)
+		private void OnGainChanged(object sender, EventArgs e)
 		{
 			if (!clickEnabled)
 			{
 				return;
 			}
 
-			string[] array = VolumeButton.Text.Split(new char[] { '：' });
+			string[] parts = VolumeButton.Text.Split(new char[] { '：' });
 
-			if (array.Length < 2)
+			if (parts.Length < 2)
 			{
 				return;
 			}
-			float num3 = float.Parse(array[1]) / 100f;
-			if (LastSeenVolume != num3)
+			float volume = float.Parse(parts[1]) / 100f;
+			if (LastSeenVolume != volume)
 			{
-				LastSeenVolume = num3;
-				JToken jp = this.GeneralSettings;
-				string wf = StringDecoder.DecodeString("uŭɭ");
-				jp[wf] = int.Parse(array[1]);
+				LastSeenVolume = volume;
+				GeneralSettings[StringDecoder.DecodeString("uŭɭ")] = int.Parse(parts[1]);
 				RefreshGainDisplay();
 			}
 		}
 
 		private void RefreshGainDisplay()
 		{
-			string num2 = GeneralSettings[StringDecoder.DecodeString("uŭɭ")].ToString();
-			VolumeButton.Text = StringDecoder.DecodeString("RŬɮﰛ") + num2;
-			float num3 = float.Parse(num2) / 100f * VolumeTrackLabel.Width;
-			VolumeFillLabel.Width = ClampIndex((int)num3, VolumeTrackLabel.Width);
+			string volumeText = GeneralSettings[StringDecoder.DecodeString("uŭɭ")].ToString();
+			VolumeButton.Text = StringDecoder.DecodeString("RŬɮﰛ") + volumeText;
+			float fillWidth = float.Parse(volumeText) / 100f * VolumeTrackLabel.Width;
+			VolumeFillLabel.Width = ClampIndex((int)fillWidth, VolumeTrackLabel.Width);
 		}
 
-		private void OnEffectButtonClick(object xa, EventArgs xb)
+		private void OnEffectButtonClick(object sender, EventArgs e)
 		{
 			if (!isRunning)
 			{
 				return;
 			}
-			Button[] array = new Button[]
+			Button[] effectButtons = new Button[]
 			{
 				BalanceButton
 				,GainButton
@@ -238,7 +227,7 @@ namespace PlayNow
 				,BpmButton
 				,PitchButton
 			};
-			CheckBox[] array2 = new CheckBox[]
+			CheckBox[] bypassChecks = new CheckBox[]
 			{
 				FxToggleOne
 				,FxToggleTwo
@@ -246,14 +235,13 @@ namespace PlayNow
 				,ExtraOptionsCheckBox
 				,FxToggleFour
 			};
-			int num = Array.IndexOf<Button>(array, (Button)xa);
-			bool flag2 = array2[num].Checked;
-			if (flag2)
+			int index = Array.IndexOf<Button>(effectButtons, (Button)sender);
+			if (bypassChecks[index].Checked)
 			{
-				array2[num].Checked = false;
+				bypassChecks[index].Checked = false;
 				return;
 			}
-			switch (num)
+			switch (index)
 			{
 				case 0:
 				case 1:
@@ -281,164 +269,140 @@ namespace PlayNow
 
 		private void ApplyChannelVolume()
 		{
-			float arg_11_0;
-			float.TryParse(BalanceButton.Text, out arg_11_0);
-			string text = GainButton.Text;
-			string value = text;
-			float value2;
+			float semitones;
+			float.TryParse(BalanceButton.Text, out semitones);
+			string gainText = GainButton.Text;
+			string centsText = gainText;
+			float cents;
 			if (IsRepeatEnabled2)
 			{
-				value = text.Replace(signPlaceholder, StringDecoder.DecodeString("-"));
-				value2 = ParseSignedValue(value);
+				centsText = gainText.Replace(signPlaceholder, StringDecoder.DecodeString("-"));
+				cents = ParseSignedValue(centsText);
 			}
 			else
 			{
-				float.TryParse(GainButton.Text, out value2);
+				float.TryParse(GainButton.Text, out cents);
 			}
-			bool flag3 = FxToggleOne.Checked;
-			if (flag3)
+			if (FxToggleOne.Checked)
 			{
-				arg_11_0 = 0f;
+				semitones = 0f;
 			}
-			bool flag4 = FxToggleTwo.Checked;
-			if (flag4)
+			if (FxToggleTwo.Checked)
 			{
-				value2 = 0f;
+				cents = 0f;
 			}
-			arg_11_0 += value2 / 100f;
-			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO_PITCH, arg_11_0);
-			WriteNewValue(StringDecoder.DecodeString("gŦɬ͵"), value, 0);
-			bool flag5 = IsPaused2;
-			if (flag5)
+			semitones += cents / 100f;
+			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO_PITCH, semitones);
+			WriteNewValue(StringDecoder.DecodeString("gŦɬ͵"), centsText, 0);
+			if (IsPaused2)
 			{
 				return;
 			}
-			string configKey = StringDecoder.DecodeString("hŧɸ");
-			string text2 = BalanceButton.Text;
-			int num = 0;
-			WriteNewValue(configKey, text2, num);
+			WriteNewValue(StringDecoder.DecodeString("hŧɸ"), BalanceButton.Text, 0);
 		}
 
 		private void ApplyTempoSetting()
 		{
-			float num;
-			float.TryParse(TempoButton2.Text, out num);
-			float value2 = num;
-			float num2 = 100f;
-			if (value2 == num2)
+			float tempo;
+			float.TryParse(TempoButton2.Text, out tempo);
+			if (tempo == 100f)
 			{
-				GroupBox value3 = OptionsPanel;
-				bool visible = value3.Visible;
-				if (visible)
+				if (OptionsPanel.Visible)
 				{
-					float num3 = 0f;
-					float.TryParse(BpmButton.Text, out num3);
-					ApplyRateOffset(num3);
+					float bpm = 0f;
+					float.TryParse(BpmButton.Text, out bpm);
+					ApplyRateOffset(bpm);
 					return;
 				}
 			}
 
 			BpmButton.Text = Bpm.ToString();
-			ApplyPitchOffset(num);
+			ApplyPitchOffset(tempo);
 		}
 
 		private void ApplyPitchReset()
 		{
-			float num;
-			float.TryParse(BpmButton.Text, out num);
-			float value = num;
-			float num2 = Bpm;
-			if (value == num2)
+			float bpm;
+			float.TryParse(BpmButton.Text, out bpm);
+			if (bpm == Bpm)
 			{
-				float num3;
-				float.TryParse(TempoButton2.Text, out num3);
-				ApplyPitchOffset(num3);
+				float tempo;
+				float.TryParse(TempoButton2.Text, out tempo);
+				ApplyPitchOffset(tempo);
 			}
 			else
 			{
 				TempoButton2.Text = StringDecoder.DecodeString("2Ĳȱ");
-				ApplyRateOffset(num);
+				ApplyRateOffset(bpm);
 			}
 		}
 
-		private void ApplyPitchOffset(float x)
+		private void ApplyPitchOffset(float tempo)
 		{
-			float num = x;
-			float num2 = 5f;
-			if (num < num2)
+			if (tempo < 5f)
 			{
 				return;
 			}
 
-			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO, x - 100f);
-			bool flag2 = tempoLocked;
-			if (flag2)
+			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO, tempo - 100f);
+			if (tempoLocked)
 			{
-				lockedTempo = x;
-				JToken jToken = GeneralSettings;
-				string b = "";
-				int num3 = (int)Math.Round(lockedTempo);
-				jToken[StringDecoder.DecodeString(b)] = num3;
+				lockedTempo = tempo;
+				GeneralSettings[StringDecoder.DecodeString("")] = (int)Math.Round(lockedTempo);
 			}
 			else
 			{
-				WriteNewValue(StringDecoder.DecodeString("wųɝͱ"), x.ToString(), 0);
+				WriteNewValue(StringDecoder.DecodeString("wųɝͱ"), tempo.ToString(), 0);
 			}
 			WriteNewValue(StringDecoder.DecodeString("wųɝ͵"), BpmButton.Text, 0);
 		}
 
-		private void ApplyRateOffset(float x)
+		private void ApplyRateOffset(float bpm)
 		{
-			float num = x;
-			float num2 = 30f;
-			if (num < num2)
+			if (bpm < 30f)
 			{
 				return;
 			}
-			float num3 = x / Bpm * 100f - 100f;
-			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO, num3);
-			WriteNewValue(StringDecoder.DecodeString("wųɝ͵"), x.ToString(), 0);
+			float tempoChange = bpm / Bpm * 100f - 100f;
+			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO, tempoChange);
+			WriteNewValue(StringDecoder.DecodeString("wųɝ͵"), bpm.ToString(), 0);
 			WriteNewValue(StringDecoder.DecodeString("wųɝͱ"), TempoButton2.Text, 0);
 		}
 
 		private void ApplyRepeatCount()
 		{
-			int num;
-			int.TryParse(PitchButton.Text, out num);
-			int num2 = num;
-			int v7 = 19;
-			if (num2 <= v7)
+			int trackVolume;
+			int.TryParse(PitchButton.Text, out trackVolume);
+			if (trackVolume <= 19)
 			{
 				return;
 			}
 			if (Mode == 1)
 			{
-				WriteNewValue(StringDecoder.DecodeString(""), num.ToString(), 0);
+				WriteNewValue(StringDecoder.DecodeString(""), trackVolume.ToString(), 0);
 			}
 			else
 			{
-				WriteNewValue(StringDecoder.DecodeString("uŭɭ"), num.ToString(), 0);
+				WriteNewValue(StringDecoder.DecodeString("uŭɭ"), trackVolume.ToString(), 0);
 			}
-			LastLoopIndex = num;
+			LastLoopIndex = trackVolume;
 		}
 
-		private void ApplyVolumeSetting(int xa)
+		private void ApplyVolumeSetting(int pan)
 		{
-			float num = xa / 100f;
-			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_PAN, num);
-			GeneralSettings[StringDecoder.DecodeString("sţɯ")] = xa;
+			float panLevel = pan / 100f;
+			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_PAN, panLevel);
+			GeneralSettings[StringDecoder.DecodeString("sţɯ")] = pan;
 		}
 
 		private void ComputeFadeLevel()
 		{
-			float num = LastSeenVolume / 2f * (LastLoopIndex / 100f);
-			float num2 = num;
-			float value = 1f;
-			if (num2 > value)
+			float level = LastSeenVolume / 2f * (LastLoopIndex / 100f);
+			if (level > 1f)
 			{
-				num = 1f;
+				level = 1f;
 			}
-			BaseVolume = num;
+			BaseVolume = level;
 			SetChannelVolume(BaseVolume, 0);
 
 			CurrentVolume = LastSeenVolume;
@@ -447,9 +411,9 @@ namespace PlayNow
 
 		private bool IsAtFadeLevel()
 		{
-			float num = 0f;
-			Bass.BASS_ChannelGetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_VOL, ref num);
-			return num == BaseVolume;
+			float volume = 0f;
+			Bass.BASS_ChannelGetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_VOL, ref volume);
+			return volume == BaseVolume;
 		}
 
 		private void OnCycleChannelClick(object sender, EventArgs e)
@@ -457,22 +421,22 @@ namespace PlayNow
 			SetChannelMode((channelModeIndex + 1) % 4);
 		}
 
-		private void SetChannelMode(int xa)
+		private void SetChannelMode(int mode)
 		{
-			string text = ChannelModeButton.Text;
-			if (text.IndexOf(StringDecoder.DecodeString(".")) > -1)
+			string buttonText = ChannelModeButton.Text;
+			if (buttonText.IndexOf(StringDecoder.DecodeString(".")) > -1)
 			{
-				string[] array = text.Split(new char[] { '/' })[1].Split(new char[] { ',' });
-				for (int i = 0; i < array.Length; i++)
+				string[] labels = buttonText.Split(new char[] { '/' })[1].Split(new char[] { ',' });
+				for (int i = 0; i < labels.Length; i++)
 				{
-					channelModeLabels[i] = array[i];
+					channelModeLabels[i] = labels[i];
 				}
 			}
-			ChannelModeButton.Text = channelModePrefix + channelModeLabels[xa];
+			ChannelModeButton.Text = channelModePrefix + channelModeLabels[mode];
 			float[] levels = new float[] { 0f, 32767f, 20000f, 10000f };
-			MaxLevel = levels[xa];
-			channelModeIndex = xa;
-			GeneralSettings[StringDecoder.DecodeString("")] = xa;
+			MaxLevel = levels[mode];
+			channelModeIndex = mode;
+			GeneralSettings[StringDecoder.DecodeString("")] = mode;
 		}
 
 		private void OnRecordToggleClick(object sender, EventArgs e)
@@ -483,14 +447,12 @@ namespace PlayNow
 
 		private void ToggleRecording()
 		{
-			bool flag = clickEnabled;
-			if (!flag)
+			if (!clickEnabled)
 			{
 				return;
 			}
 
-			bool flag2 = negativeCheckBox.Checked;
-			if (flag2)
+			if (negativeCheckBox.Checked)
 			{
 				if (eqForm != null && eqForm.Visible)
 				{
@@ -508,12 +470,12 @@ namespace PlayNow
 			SetSliderValue(StringDecoder.DecodeString("jŪɬͤѧ"), 0);
 			RecordingIndicator.Visible = false;
 
-			string text = GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString();
+			string generalEq = GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString();
 			if (EQ_ButtonStatus > 9)
 			{
 				for (int i = 0; i < 19; i++)
 				{
-					GainList[i] = Get10BaseInt(text[i].ToString()) - 15;
+					GainList[i] = Get10BaseInt(generalEq[i].ToString()) - 15;
 					UpdateEQ(i, GainList[i], true);
 				}
 			}
@@ -543,9 +505,7 @@ namespace PlayNow
 		private void OnAutoEqualizeClick(object sender, EventArgs e)
 		{
 			int[] source_Hz = fft_Hz(recChannel);
-			int num = source_Hz.Length;
-			int num2 = 1;
-			if (num < num2)
+			if (source_Hz.Length < 1)
 			{
 				recordTimer.Stop();
 				negativeCheckBox.Checked = false;
@@ -553,13 +513,13 @@ namespace PlayNow
 			}
 			else
 			{
-				int num3 = 0;
-				while (num3 < 19)
+				int band = 0;
+				while (band < 19)
 				{
-					int num4 = (int)Math.Round(source_Hz[num3] * (double)(-1f * paramValues[0]));
-					num4 += (int)paramValues[1];
-					UpdateEQ(num3, num4, true);
-					num3++;
+					int gain = (int)Math.Round(source_Hz[band] * (double)(-1f * paramValues[0]));
+					gain += (int)paramValues[1];
+					UpdateEQ(band, gain, true);
+					band++;
 				}
 			}
 		}
@@ -580,39 +540,32 @@ namespace PlayNow
 
 		private void OnSeekBarChanged(object sender, EventArgs e)
 		{
-			int num = 0;
-			int num2 = (SliderTrackLabel.Width - SliderThumbLabel.Width) / 2;
-			string text = ActionButton.Text;
-			int width = text.Length;
-			int num3 = 1;
-			if (width < num3)
+			int pan = 0;
+			int centerOffset = (SliderTrackLabel.Width - SliderThumbLabel.Width) / 2;
+			string panText = ActionButton.Text;
+			if (panText.Length < 1)
 			{
 				return;
 			}
-			int num4 = num2;
-			char c = text[0];
-			bool flag = c.ToString() == StringDecoder.DecodeString("M");
-			if (flag)
+			int thumbOffset = centerOffset;
+			if (panText[0].ToString() == StringDecoder.DecodeString("M"))
 			{
-				int num5 = int.Parse(text.Substring(2));
-				num = num5 * -1;
-				int num6 = (int)(num2 / 100f * (100 - num5));
-				num4 = num6;
+				int percent = int.Parse(panText.Substring(2));
+				pan = percent * -1;
+				thumbOffset = (int)(centerOffset / 100f * (100 - percent));
 			}
 			else
 			{
-				c = text[0];
-				bool flag2 = c.ToString() == StringDecoder.DecodeString("S");
-				if (flag2)
+				if (panText[0].ToString() == StringDecoder.DecodeString("S"))
 				{
-					int num7 = int.Parse(text.Substring(2));
-					num = num7;
-					num4 = num2 + (int)(num2 / 100f * num7);
+					int percent = int.Parse(panText.Substring(2));
+					pan = percent;
+					thumbOffset = centerOffset + (int)(centerOffset / 100f * percent);
 				}
 			}
-			SliderThumbLabel.Left = this.ComputeSliderThumbLeft(num4);
-			this.ApplyVolumeSetting(num);
-			GeneralSettings[StringDecoder.DecodeString("sţɯ")] = num;
+			SliderThumbLabel.Left = this.ComputeSliderThumbLeft(thumbOffset);
+			this.ApplyVolumeSetting(pan);
+			GeneralSettings[StringDecoder.DecodeString("sţɯ")] = pan;
 		}
 
 		private void OnSeekBarMouseUp(object sender, MouseEventArgs e)
@@ -636,8 +589,7 @@ namespace PlayNow
 		private void OnMainFormClosing(object sender, FormClosingEventArgs e)
 		{
 			autoSaveTimer.Enabled = false;
-			bool flag = RepeatCheck.Checked;
-			if (flag)
+			if (RepeatCheck.Checked)
 			{
 				RepeatCheck.Checked = false;
 			}
@@ -645,32 +597,25 @@ namespace PlayNow
 			StopPlayback();
 			Bass.BASS_RecordFree();
 
-			bool flag2 = exitRequested;
-			if (flag2)
+			if (exitRequested)
 			{
 				return;
 			}
-			FormEQ value3 = eqForm;
-			if (value3 != null && eqForm.Visible)
+			if (eqForm != null && eqForm.Visible)
 			{
 				eqForm.Close();
 			}
-			FormFX value5 = EffectsForm;
-			if (value5 != null && EffectsForm.Visible)
+			if (EffectsForm != null && EffectsForm.Visible)
 			{
 				EffectsForm.Close();
 			}
-			Form_Dialog value7 = dialogForm;
-			if (value7 != null && dialogForm.Visible)
+			if (dialogForm != null && dialogForm.Visible)
 			{
 				dialogForm.Close();
 			}
-			bool flag3 = settingsDirty;
-			if (flag3)
+			if (settingsDirty)
 			{
-				long length = new FileInfo(currentFilePath).Length;
-				long num = lastSavedSize;
-				if (length != num)
+				if (new FileInfo(currentFilePath).Length != lastSavedSize)
 				{
 					try
 					{
@@ -682,8 +627,7 @@ namespace PlayNow
 				}
 			}
 			UpdatePlaylistSelection();
-			bool flag5 = privateMode;
-			if (flag5)
+			if (privateMode)
 			{
 				ClearTempFiles();
 			}
@@ -692,15 +636,12 @@ namespace PlayNow
 		private void UpdatePlaylistSelection()
 		{
 			autoSaveTimer.Enabled = false;
-			bool @checked = loadLyricsCheck.Checked;
-			if (@checked)
+			if (loadLyricsCheck.Checked)
 			{
-				int num = playlistGrid.SelectedRows.Count;
-				int num2 = 1;
-				if (num == num2)
+				if (playlistGrid.SelectedRows.Count == 1)
 				{
-					string text = ReadSelectedValue(StringDecoder.DecodeString("kť"));
-					TryOpenFile(LyricsTextBox.Text, text);
+					string selectedId = ReadSelectedValue(StringDecoder.DecodeString("kť"));
+					TryOpenFile(LyricsTextBox.Text, selectedId);
 				}
 			}
 			SaveAllSettings();
@@ -726,26 +667,23 @@ namespace PlayNow
 		private void SaveAllSettings()
 		{
 			string template = StringDecoder.DecodeString("");
-			string text = JsonConvert.SerializeObject(GeneralSettings, Newtonsoft.Json.Formatting.None);
-			string text2 = JsonConvert.SerializeObject(EQTable, Newtonsoft.Json.Formatting.None);
-			string text3 = JsonConvert.SerializeObject(SavedLists, Newtonsoft.Json.Formatting.None);
-			string text4 = JsonConvert.SerializeObject(FX_settings, Newtonsoft.Json.Formatting.None);
-			string text5 = JsonConvert.SerializeObject(VST_settings, Newtonsoft.Json.Formatting.None);
-			DataTable dataTable = PlaylistTable.Copy();
-			dataTable.Columns.Remove(StringDecoder.DecodeString(""));
-			string text6 = JsonConvert.SerializeObject(dataTable, Newtonsoft.Json.Formatting.None);
-			bool flag = privateMode;
-			if (flag)
+			string generalJson = JsonConvert.SerializeObject(GeneralSettings, Newtonsoft.Json.Formatting.None);
+			string eqJson = JsonConvert.SerializeObject(EQTable, Newtonsoft.Json.Formatting.None);
+			string listsJson = JsonConvert.SerializeObject(SavedLists, Newtonsoft.Json.Formatting.None);
+			string fxJson = JsonConvert.SerializeObject(FX_settings, Newtonsoft.Json.Formatting.None);
+			string vstJson = JsonConvert.SerializeObject(VST_settings, Newtonsoft.Json.Formatting.None);
+			DataTable playlistCopy = PlaylistTable.Copy();
+			playlistCopy.Columns.Remove(StringDecoder.DecodeString(""));
+			string playlistJson = JsonConvert.SerializeObject(playlistCopy, Newtonsoft.Json.Formatting.None);
+			if (privateMode)
 			{
-				text6 = StringDecoder.DecodeString("YŜ");
+				playlistJson = StringDecoder.DecodeString("YŜ");
 			}
-			string text7 = template.Replace(StringDecoder.DecodeString("Bņ"), (text)).Replace(StringDecoder.DecodeString("CŇɐ"), (text2));
-			string find = "Bř";
-			string text1a = text7.Replace(StringDecoder.DecodeString(find), text4).Replace(StringDecoder.DecodeString("Dŕɑ͕"), (text5)).Replace(StringDecoder.DecodeString("BŇ"), (text3)).Replace(StringDecoder.DecodeString("Bŕ"), text6);
-			WriteFileWithRetry(text1a, currentFilePath);
+			string content = template.Replace(StringDecoder.DecodeString("Bņ"), (generalJson)).Replace(StringDecoder.DecodeString("CŇɐ"), (eqJson)).Replace(StringDecoder.DecodeString("Bř"), fxJson).Replace(StringDecoder.DecodeString("Dŕɑ͕"), (vstJson)).Replace(StringDecoder.DecodeString("BŇ"), (listsJson)).Replace(StringDecoder.DecodeString("Bŕ"), playlistJson);
+			WriteFileWithRetry(content, currentFilePath);
 		}
 
-		private void WriteFileWithRetry(string name, string filePath)
+		private void WriteFileWithRetry(string content, string filePath)
 		{
 			int i = 0;
 			while (true)
@@ -755,7 +693,7 @@ namespace PlayNow
 					StreamWriter streamWriter = new StreamWriter(filePath, false, Encoding.GetEncoding(StringDecoder.DecodeString("PŐɅ̯й")));
 					try
 					{
-						streamWriter.Write(name);
+						streamWriter.Write(content);
 					}
 					finally
 					{
@@ -775,8 +713,7 @@ namespace PlayNow
 				{
 					continue;
 				}
-				DialogResult dialogResult = msg(36, filePath);
-				if (dialogResult != DialogResult.Yes)
+				if (msg(36, filePath) != DialogResult.Yes)
 				{
 					return;
 				}
@@ -791,8 +728,7 @@ namespace PlayNow
 
 		private void OnSelectionIndexChanged(object sender, EventArgs e)
 		{
-			bool flag = clickEnabled;
-			if (!flag)
+			if (!clickEnabled)
 			{
 				return;
 			}
@@ -803,7 +739,7 @@ namespace PlayNow
 
 		private Button[] GetToolbarButtons()
 		{
-			Button[] result = new Button[]
+			return new Button[]
 			{
 				ToolButton1
 				,ToolButton2
@@ -824,7 +760,6 @@ namespace PlayNow
 				,ToolButton17
 				,ToolButton18
 			};
-			return result;
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace PlayNow
 
             int index;
             #region Available Buttons
-            Button[] obArr = new Button[] {
+            Button[] valueButtons = new Button[] {
                 BalanceButton,
                 GainButton,
                 TempoButton2,
@@ -33,7 +33,7 @@ namespace PlayNow
             };
             #endregion
             #region commands
-            string[] obSettings = new string[] {
+            string[] defaultTexts = new string[] {
                         "one",
                         "3",
                         "2",
@@ -44,15 +44,14 @@ namespace PlayNow
 
             index = Array.IndexOf(toolbarButtons, btn);
             int i = index;
-            int _i = -1;
-            if (i > _i)
+            if (i > -1)
             {
                 if (e.Button == MouseButtons.Right) { return; }
                 int group = index / 4;
                 switch (group)
                 {
                     case 0:
-                        ApplyNumericText(obArr[group], ButtonValues[index], -24, 36, true, "");
+                        ApplyNumericText(valueButtons[group], ButtonValues[index], -24, 36, true, "");
                         break;
                     case 1:
                         if (IsRepeatEnabled2)
@@ -62,17 +61,17 @@ namespace PlayNow
                         }
                         else
                         {
-                            ApplyNumericText(obArr[group], ButtonValues[index], -500, 500, true, "");
+                            ApplyNumericText(valueButtons[group], ButtonValues[index], -500, 500, true, "");
                         }
                         break;
                     case 2:
-                        ApplyNumericText(obArr[group], ButtonValues[index], 5, 400, false, "");
+                        ApplyNumericText(valueButtons[group], ButtonValues[index], 5, 400, false, "");
                         break;
                     case 3:
-                        ApplyNumericText(obArr[group], ButtonValues[index], 30, 300, false, "");
+                        ApplyNumericText(valueButtons[group], ButtonValues[index], 30, 300, false, "");
                         break;
                     case 4:
-                        ApplyNumericText(obArr[group], ButtonValues[index], 20, 200, false, "");
+                        ApplyNumericText(valueButtons[group], ButtonValues[index], 20, 200, false, "");
                         break;
                     default:
                         break;
@@ -80,7 +79,7 @@ namespace PlayNow
                 return;
             }
 
-            index = Array.IndexOf(obArr, btn);
+            index = Array.IndexOf(valueButtons, btn);
             switch (index)
             {
                 case 0:
@@ -89,14 +88,13 @@ namespace PlayNow
                         msg(25, "");
                         break;
                     }
-                    obArr[index].Text = obSettings[index];
+                    valueButtons[index].Text = defaultTexts[index];
                     break;
                 case 1:
                     ResetButtonValue("tempo");
                     break;
                 default:
-                    Button bbtn = obArr[index];
-                    bbtn.Text = obSettings[index];
+                    valueButtons[index].Text = defaultTexts[index];
                     break;
             }
             FocusStatusLabel();
@@ -105,13 +103,13 @@ namespace PlayNow
         void ClearAllCheckboxes()
         {
             IsResetting = true;
-            CheckBox[] chARX = new CheckBox[] { FxToggleOne, FxToggleTwo, ExtraOptionsCheckBox, FxToggleFour };
+            CheckBox[] bypassCheckBoxes = new CheckBox[] { FxToggleOne, FxToggleTwo, ExtraOptionsCheckBox, FxToggleFour };
 
             int i;
-            for (i = 0; i < chARX.Length; i++)
+            for (i = 0; i < bypassCheckBoxes.Length; i++)
             {
-                chARX[i].Checked = false;
-                AdjustHoverColorOnTheBypassCheckbox(chARX[i]);
+                bypassCheckBoxes[i].Checked = false;
+                AdjustHoverColorOnTheBypassCheckbox(bypassCheckBoxes[i]);
             }
             IsResetting = false;
         }
@@ -119,21 +117,19 @@ namespace PlayNow
         void OnEffectCheckChanged(object sender, EventArgs e)
         {
             if (IsResetting == true) { return; }
-            CheckBox chB = (CheckBox)sender;
-            CheckBox[] chARX = new CheckBox[] { FxToggleOne, FxToggleTwo, ExtraOptionsCheckBox, FxToggleFour };
+            CheckBox checkBox = (CheckBox)sender;
+            CheckBox[] bypassCheckBoxes = new CheckBox[] { FxToggleOne, FxToggleTwo, ExtraOptionsCheckBox, FxToggleFour };
 
-            int CheckBoxIndex = Array.IndexOf(chARX, chB);
+            int CheckBoxIndex = Array.IndexOf(bypassCheckBoxes, checkBox);
 
-            var isCheckBoxChecked = chARX[CheckBoxIndex].Checked;
-            if (isCheckBoxChecked == true)
+            if (bypassCheckBoxes[CheckBoxIndex].Checked)
             {
                 switch (CheckBoxIndex)
                 {
                     case 0:
-                        float iNextEQvalue = 0.0f;
+                        float gainPitch = 0.0f;
                         float gainValue;
-                        bool bpf1checked = FxToggleTwo.Checked;
-                        if (bpf1checked == true)
+                        if (FxToggleTwo.Checked)
                         {
                             gainValue = 0.0f;
                         }
@@ -145,20 +141,19 @@ namespace PlayNow
                         {
                             float.TryParse(GainButton.Text, out gainValue);
                         }
-                        iNextEQvalue += gainValue / 100f;
-                        Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO_PITCH, iNextEQvalue);
+                        gainPitch += gainValue / 100f;
+                        Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO_PITCH, gainPitch);
                         break;
                     case 1:
-                        float iNextEQvalue2 = 0.0f;
+                        float balancePitch = 0.0f;
                         float balanceValue;
                         float.TryParse(BalanceButton.Text, out balanceValue);
-                        bool bpf2checked = FxToggleOne.Checked;
-                        if (bpf2checked == true)
+                        if (FxToggleOne.Checked)
                         {
                             balanceValue = 0f;
                         }
-                        iNextEQvalue2 += balanceValue;
-                        Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO_PITCH, iNextEQvalue2);
+                        balancePitch += balanceValue;
+                        Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO_PITCH, balancePitch);
                         break;
                     case 2:
                         Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO, 0f);
@@ -213,11 +208,9 @@ namespace PlayNow
             else
             {
                 FxContextMenu.Show(FxCheckBox, new Point(0, FxCheckBox.Height));
-                bool blicmsFXVisible = FxContextMenu.Visible;
-                if (blicmsFXVisible == false)
+                if (FxContextMenu.Visible == false)
                 {
-                    int items = FxContextMenu.Items.Count;
-                    if (items > 0)
+                    if (FxContextMenu.Items.Count > 0)
                     {
                         FxContextMenu.Visible = true;
                     }
@@ -291,8 +284,7 @@ namespace PlayNow
             FileMenuItem.Visible = true;
             EditMenuItem.Visible = true;
             ExportMenuItem.Visible = true;
-            Form_Dialog chkboxDialog = dialogForm;
-            if (chkboxDialog != null)
+            if (dialogForm != null)
             {
                 if (dialogForm.Visible)
                 {
@@ -304,8 +296,7 @@ namespace PlayNow
             if (playlistGrid.Rows.Count > 0)
             {
                 PlaylistPanel.Visible = true;
-                DataGridView dataGridView1X = this.playlistGrid;
-                dataGridView1X.FirstDisplayedScrollingRowIndex = 0;
+                this.playlistGrid.FirstDisplayedScrollingRowIndex = 0;
                 playlistGrid[0, 0].Selected = true;
             }
         }
@@ -319,13 +310,11 @@ namespace PlayNow
         {
             ToolStripMenuItem ToolStripMenuItemSender = (ToolStripMenuItem)sender;
             string SearchWord = "!" + ToolStripMenuItemSender.Text;
-            bool BoolSearchWordEqualsUrlToSearch = SearchWord == "!https://google.com/search?q=";
-            if (BoolSearchWordEqualsUrlToSearch == true)
+            if (SearchWord == "!https://google.com/search?q=")
             {
                 SearchWord = "";
             }
-            bool BoolSearchWordEqualsUrlToSearch2 =  SearchWord == "!www.youtube.com/results?search_query=";
-            if (BoolSearchWordEqualsUrlToSearch2 == true)
+            if (SearchWord == "!www.youtube.com/results?search_query=")
             {
                 SearchWord = "";
             }
@@ -333,38 +322,37 @@ namespace PlayNow
             SearchWord = (ReadSelectedValue("") + "!" + pref + SearchWord).Replace("!!", "!");
             string EscapedURI = Uri.EscapeDataString(SearchWord);
 
-            int current = 0;
-            int.TryParse(ToolStripMenuItemSender.Name.Split(new[] { '_' })[0], out current);
-            string lXH = LinkTemplates[current];
-            string url = lXH.Replace("!search", EscapedURI);
+            int linkIndex = 0;
+            int.TryParse(ToolStripMenuItemSender.Name.Split(new[] { '_' })[0], out linkIndex);
+            string url = LinkTemplates[linkIndex].Replace("!search", EscapedURI);
             System.Diagnostics.Process.Start(url);
             MinimizeChildWindows(true);
         }
         // EXECUTE ITEM FROM SELECTED ROW ON THE CONTEXT STRIP MENU
         List<string> MatchGroupValues(string text)
         {
-            MatchCollection mc = Regex.Matches(text, @"\[(.*?)\]");
-            List<string> strings = new List<string>();
-            foreach (Match match in mc)
-                strings.Add(match.Groups[1].Value);
-            return strings;
+            MatchCollection matches = Regex.Matches(text, @"\[(.*?)\]");
+            List<string> values = new List<string>();
+            foreach (Match match in matches)
+                values.Add(match.Groups[1].Value);
+            return values;
         }
         void OnGroupMenuClick(object sender, EventArgs e)
         { 
-            int current = 0;
-            int.TryParse(((ToolStripMenuItem)sender).Name.Split(new[] { '_' })[1], out current);
-            string application = GroupDefinitions[current][0];
-            string parameter = GroupDefinitions[current][1];
+            int definitionIndex = 0;
+            int.TryParse(((ToolStripMenuItem)sender).Name.Split(new[] { '_' })[1], out definitionIndex);
+            string application = GroupDefinitions[definitionIndex][0];
+            string parameter = GroupDefinitions[definitionIndex][1];
             foreach (string param in MatchGroupValues(parameter))
             {
-                string prefixResult = ReadSelectedValue(param);
-                if (string.IsNullOrEmpty(prefixResult))
+                string selectedValue = ReadSelectedValue(param);
+                if (string.IsNullOrEmpty(selectedValue))
                 {
                     continue;
                 }
                 else
                 {
-                    parameter = parameter.Replace("[" + param + "]", prefixResult);
+                    parameter = parameter.Replace("[" + param + "]", selectedValue);
                 }                
             }
             System.Diagnostics.Process.Start(application, parameter);
@@ -374,8 +362,7 @@ namespace PlayNow
         {
             if ((dialogForm != null && dialogForm.Visible)) { dialogForm.Close(); }
             dialogForm = new Form_Dialog();
-            var x = dialogForm;
-            x.Master = this;
+            dialogForm.Master = this;
             this.dialogForm.mode = 1;
             dialogForm.ShowDialog(this);
             dialogForm.Dispose();
@@ -385,10 +372,10 @@ namespace PlayNow
         // ADD SEARCH PRESET TO MENU
         void AddPresetMenuItem(string NewPrefix)
         {
-            ToolStripMenuItem newItemAddPrefixToList = new ToolStripMenuItem();
-            newItemAddPrefixToList.Text = NewPrefix;
-            newItemAddPrefixToList.Click += OnPresetItemClick;
-            PresetsMenu.DropDownItems.Add(newItemAddPrefixToList);
+            ToolStripMenuItem presetItem = new ToolStripMenuItem();
+            presetItem.Text = NewPrefix;
+            presetItem.Click += OnPresetItemClick;
+            PresetsMenu.DropDownItems.Add(presetItem);
         }
         // CHOOSE PREFIX
         void OnPresetItemClick(object sender, EventArgs e)
@@ -418,24 +405,21 @@ namespace PlayNow
         // //////////////////////////////////
         public void AddToGroup(string GroupPrefix)
         {
-            string xline = GroupPrefix;
-            string GroupPrefixToAdd = "\uFEFF" + xline + (char)127;
-            string groupnameToAdd;
+            string GroupPrefixToAdd = "\uFEFF" + GroupPrefix + (char)127;
+            string newValue;
             bool itemExists = PlaylistTable.Rows.Cast<DataRow>().Where(z => z[0].ToString() == GroupPrefixToAdd).Any();
             if (itemExists == false)
             {
-                AddGroupMenuItems(xline);
+                AddGroupMenuItems(GroupPrefix);
             }
-            var dgvsr = playlistGrid.SelectedRows;
-            for (var i = dgvsr.Count - 1; i > -1; i--)
+            var selectedRows = playlistGrid.SelectedRows;
+            for (var i = selectedRows.Count - 1; i > -1; i--)
             {
-                string columnZeroValue = dgvsr[i].Cells[0].Value.ToString();
-                int indexxxx = columnZeroValue.IndexOf(GroupPrefixToAdd);
-                int indexxxx2 = -1;
-                if (indexxxx == indexxxx2)
+                string columnZeroValue = selectedRows[i].Cells[0].Value.ToString();
+                if (columnZeroValue.IndexOf(GroupPrefixToAdd) == -1)
                 {
-                    groupnameToAdd = columnZeroValue + GroupPrefixToAdd;
-                    WriteNewValue("", groupnameToAdd, i);
+                    newValue = columnZeroValue + GroupPrefixToAdd;
+                    WriteNewValue("", newValue, i);
                 }
             }
         }
@@ -444,38 +428,32 @@ namespace PlayNow
         // //////////////////////////////////
         private void AddGroupMenuItems(string groupname)
         {
-            var yx = GroupsMenu.DropDownItems.OfType<ToolStripDropDownItem>().Any(xx => xx.Text == groupname);
-            if (yx == true) { return; }
+            var groupListed = GroupsMenu.DropDownItems.OfType<ToolStripDropDownItem>().Any(item => item.Text == groupname);
+            if (groupListed == true) { return; }
 
-            ToolStripMenuItem tlAddPrefInList = new ToolStripMenuItem();
-            tlAddPrefInList.Text = groupname;
-            tlAddPrefInList.Click += OnGroupItemClick;
-            GroupsMenu.DropDownItems.Add(tlAddPrefInList);
+            ToolStripMenuItem filterItem = new ToolStripMenuItem();
+            filterItem.Text = groupname;
+            filterItem.Click += OnGroupItemClick;
+            GroupsMenu.DropDownItems.Add(filterItem);
 
-            ToolStripMenuItem tlRemPrefInList = new ToolStripMenuItem();
-            tlRemPrefInList.Text = groupname;
-            tlRemPrefInList.Click += OnAddToGroupClick;
-            AddToGroupMenu.DropDownItems.Add(tlRemPrefInList);
+            ToolStripMenuItem addToGroupItem = new ToolStripMenuItem();
+            addToGroupItem.Text = groupname;
+            addToGroupItem.Click += OnAddToGroupClick;
+            AddToGroupMenu.DropDownItems.Add(addToGroupItem);
         }
         // //////////////////////////////////
         // REMOVE GROUP FROM ROW (EACH ROW)
         // //////////////////////////////////
         private void RemoveFromGroup(string GroupPrefix)
         {
-            string xline = GroupPrefix;
-            string GroupPrefixToRemove = "\uFEFF" + xline + (char)127;
-            var dgvsr = playlistGrid.SelectedRows;
-            for (var j = dgvsr.Count - 1; j > -1; j--)
+            string GroupPrefixToRemove = "\uFEFF" + GroupPrefix + (char)127;
+            var selectedRows = playlistGrid.SelectedRows;
+            for (var j = selectedRows.Count - 1; j > -1; j--)
             {
-                string columnZeroValue = dgvsr[j].Cells[0].Value.ToString();
-                int indexxxx = columnZeroValue.IndexOf(GroupPrefixToRemove);
-                int indexxxx2 = -1;
-                if (indexxxx > indexxxx2)
+                string columnZeroValue = selectedRows[j].Cells[0].Value.ToString();
+                if (columnZeroValue.IndexOf(GroupPrefixToRemove) > -1)
                 {
-                    string old_value = columnZeroValue;
-                    string removing_value = GroupPrefixToRemove;
-                    string replace_with = "";
-                    string new_value = old_value.Replace(removing_value, replace_with);
+                    string new_value = columnZeroValue.Replace(GroupPrefixToRemove, "");
                     WriteNewValue("", new_value, j);
                 }
             }
@@ -486,33 +464,32 @@ namespace PlayNow
         // //////////////////////////////////
         // REMOVE GROUP FROM CONTEXT STRIP MENU
         // //////////////////////////////////
-        void DeleteGroup(string prefixcontent)
+        void DeleteGroup(string groupPrefix)
         {
-            string xline = prefixcontent;
-            string GroupPrefixToRemove = "\uFEFF" + xline + (char)127;
+            string GroupPrefixToRemove = "\uFEFF" + groupPrefix + (char)127;
 
             var groupPrefixExists = PlaylistTable.Rows.Cast<DataRow>()
             .Where(w => w.Field<string>("column1").Contains(GroupPrefixToRemove)).Any();
             if (groupPrefixExists == true) { return; }
 
             //  Delete item from group context strip menu
-            foreach (var x in GroupsMenu.DropDownItems)
+            foreach (var item in GroupsMenu.DropDownItems)
             {
-                ToolStripDropDownItem tlNextItem = (ToolStripDropDownItem)x;
-                if (tlNextItem.Text == xline)
+                ToolStripDropDownItem menuItem = (ToolStripDropDownItem)item;
+                if (menuItem.Text == groupPrefix)
                 {
-                    GroupsMenu.DropDownItems.Remove(tlNextItem);
+                    GroupsMenu.DropDownItems.Remove(menuItem);
                     break;
                 }
             }
 
             //  Delete item from row right-click context strip menu
-            foreach (var yRx in AddToGroupMenu.DropDownItems.OfType<ToolStripMenuItem>())
+            foreach (var item in AddToGroupMenu.DropDownItems.OfType<ToolStripMenuItem>())
             {
-                ToolStripDropDownItem tlNextItem = yRx;
-                if (tlNextItem.Text == xline)
+                ToolStripDropDownItem menuItem = item;
+                if (menuItem.Text == groupPrefix)
                 {       
-                    AddToGroupMenu.DropDownItems.Remove(tlNextItem);
+                    AddToGroupMenu.DropDownItems.Remove(menuItem);
                     return;
                 }
             }
@@ -523,28 +500,27 @@ namespace PlayNow
         {
             string thePrefixList = prefixList.Substring(0, prefixList.Length - 1).Replace("⍢", "␛");
             string[] delimeter = { "␇" };
-            string[] splitPrefixes2 = thePrefixList.Split(delimeter, StringSplitOptions.RemoveEmptyEntries);
-            Array.Sort(splitPrefixes2);
-            return splitPrefixes2.Distinct().ToArray();
+            string[] groupNames = thePrefixList.Split(delimeter, StringSplitOptions.RemoveEmptyEntries);
+            Array.Sort(groupNames);
+            return groupNames.Distinct().ToArray();
         }
         // DELETE SELECTED ROWS
         void OnDeleteClick(object sender, EventArgs e)
         {
             DeleteSelectedSongs(true);
         }
-        void DeleteSelectedSongs(bool preSORT = true)
+        void DeleteSelectedSongs(bool confirm = true)
         {
             #region EscapeFromFunction
             var count = playlistGrid.SelectedRows.Count;
             if (count < 1) { return; }
-            if (preSORT == false)
+            if (confirm == false)
             {
                 if (playlistGrid[0, 0].Selected) { msg(65, ""); return; }
             }
-            if (preSORT == true)
+            if (confirm == true)
             {
-                DialogResult hs = msg(26, "");
-                if (hs == DialogResult.No)
+                if (msg(26, "") == DialogResult.No)
                 {
                     return;
                 }
@@ -556,44 +532,39 @@ namespace PlayNow
 
             foreach (DataGridViewRow eachSelectedRow in playlistGrid.SelectedRows)
             {
-                string theRowX = eachSelectedRow.Cells[0].Value.ToString();
+                string columnZeroValue = eachSelectedRow.Cells[0].Value.ToString();
                 string trackpath = eachSelectedRow.Cells[14].Value.ToString();
                 string strTrackTableLine = eachSelectedRow.Cells[12].Value.ToString();
-                int index2 = trackpath.IndexOf("ʼ");
-                int index3 = -1;
-                if ((index2 > index3) && (File.Exists(trackpath) == true))
+                if ((trackpath.IndexOf("ʼ") > -1) && (File.Exists(trackpath) == true))
                 {
 
-                    string sourceMax = Path.GetDirectoryName(trackpath) + "ʼ";
+                    string targetDirectory = Path.GetDirectoryName(trackpath) + "ʼ";
 
                     string filename = Path.GetFileName(trackpath);
 
-                    bool DirectoryExists = Directory.Exists(sourceMax);
-                    if (DirectoryExists == false) { CreateDirectoryAndWait(sourceMax); }
+                    if (Directory.Exists(targetDirectory) == false) { CreateDirectoryAndWait(targetDirectory); }
 
-                    string theFilePlan = Path.Combine(sourceMax, filename);
-                    string path = Path.Combine(Path.GetDirectoryName(theFilePlan), Path.GetFileNameWithoutExtension(theFilePlan));
-                    string extension = Path.GetExtension(theFilePlan);
+                    string targetPath = Path.Combine(targetDirectory, filename);
+                    string path = Path.Combine(Path.GetDirectoryName(targetPath), Path.GetFileNameWithoutExtension(targetPath));
+                    string extension = Path.GetExtension(targetPath);
                     int i = 1;
 
-                    while (File.Exists(theFilePlan) == true)
+                    while (File.Exists(targetPath) == true)
                     {
-                        theFilePlan = string.Format("{0}({1}){2}", path, i, extension);
+                        targetPath = string.Format("{0}({1}){2}", path, i, extension);
                         i++;
                     }
 
-                    File.Move(trackpath, theFilePlan);
+                    File.Move(trackpath, targetPath);
                 }
                 // Remove Selected Rows (their rows in the playlist table)
                 ((DataRowView)eachSelectedRow.DataBoundItem).Delete();
-                bool theRowXNotEmpty = theRowX != "";
-                if (theRowXNotEmpty == true)
+                if (columnZeroValue != "")
                 {
-                    string[] splitPrefixes2 = SplitGroupNames(theRowX);
-                    for (var y = 0; y < splitPrefixes2.Length; y++)
+                    string[] groupNames = SplitGroupNames(columnZeroValue);
+                    for (var y = 0; y < groupNames.Length; y++)
                     {
-                        string GroupPrefixToAdd = splitPrefixes2[y];
-                        DeleteGroup(GroupPrefixToAdd);
+                        DeleteGroup(groupNames[y]);
                     }
                 }
                 OpenFileSafely(strTrackTableLine);
@@ -603,9 +574,7 @@ namespace PlayNow
             InitializeAudio(true);
             IsDeleting = false;
             NeedsRefresh = true;
-            int rowCount = playlistGrid.Rows.Count;
-            int i3 = 0;
-            if (rowCount > i3)
+            if (playlistGrid.Rows.Count > 0)
             {
                 playlistGrid.FirstDisplayedScrollingRowIndex = 0;
                 playlistGrid[0, 0].Selected = true;
@@ -617,17 +586,14 @@ namespace PlayNow
         #endregion
         void OnDisplayStyleClick(object sender, EventArgs e)
         {
-            ToolStripMenuItem[] arXm = new ToolStripMenuItem[] { DisplayStyleOne, DisplayStyleTwo, DisplayStyleThree };
-            int i2 = GetIntSetting("playerFavouritesVisibility");
+            ToolStripMenuItem[] styleItems = new ToolStripMenuItem[] { DisplayStyleOne, DisplayStyleTwo, DisplayStyleThree };
+            int currentStyle = GetIntSetting("playerFavouritesVisibility");
             int i = 0;
             while (i < 3)
             {
-                bool isSenderCheckeboxActual = sender.Equals(arXm[i]);
-                    if (isSenderCheckeboxActual == true)
+                    if (sender.Equals(styleItems[i]))
                         {
-                            int primery = i2;
-                            int hitem_secondary = i;
-                            if (primery != hitem_secondary)
+                            if (currentStyle != i)
                             {
                                 searchBox.Text = "";                               
                                 searchBox.Refresh();
@@ -651,11 +617,11 @@ namespace PlayNow
                                     }
                                 }
                             }
-                            arXm[i].Checked = true;
+                            styleItems[i].Checked = true;
                         }
                         else
                         {
-                            arXm[i].Checked = false;
+                            styleItems[i].Checked = false;
                         }
 
                     i++;
@@ -666,7 +632,7 @@ namespace PlayNow
         {
             ToolStripMenuItem toolStripMenuItem = (ToolStripMenuItem)sender;
 
-            string[] saimXZ = new string[] {
+            string[] sortNames = new string[] {
                 "Artist ASC",
                 "Artist DESC",
                 "Track Title without Artist ASC",
@@ -674,7 +640,7 @@ namespace PlayNow
                 "Track Path ASC",
                 "Track Path DESC",
             };
-            string[] obSettingsA = new string[] {
+            string[] sortExpressions = new string[] {
                 "[column2] ASC",
                 "[column2] DESC",
                 "[column3] ASC",
@@ -683,19 +649,19 @@ namespace PlayNow
                 "[column5] DESC",
             };
 
-            string ob_settings = obSettingsA[0];
+            string sortExpression = sortExpressions[0];
             int i;
             int ii;
-            for(i = 0, ii= saimXZ.Length; i < ii; i++) {
-                if (toolStripMenuItem.Text == saimXZ[i])
+            for(i = 0, ii= sortNames.Length; i < ii; i++) {
+                if (toolStripMenuItem.Text == sortNames[i])
                 {
-                    ob_settings = obSettingsA[i];
+                    sortExpression = sortExpressions[i];
                     break;
                 }
             }
             DataTable sortedTable = PlaylistTable.Clone();
             DataView dv           = new DataView(PlaylistTable);
-            dv.Sort               = ob_settings;
+            dv.Sort               = sortExpression;
             foreach (DataRowView drv in dv) {
                 sortedTable.ImportRow(drv.Row);
             }
@@ -709,11 +675,11 @@ namespace PlayNow
 
         void OnSaveListClick(object sender, EventArgs e)
         {
-            string dq = searchBox.Text;
-            AddPresetMenuItem(dq);
-            var myRow_X = SavedLists.NewRow();
-            myRow_X[StringDecoder.DecodeString("p")] = dq;
-            SavedLists.Rows.Add(myRow_X);
+            string searchText = searchBox.Text;
+            AddPresetMenuItem(searchText);
+            var row = SavedLists.NewRow();
+            row[StringDecoder.DecodeString("p")] = searchText;
+            SavedLists.Rows.Add(row);
         }
     }
 }

@@ -29,14 +29,13 @@ namespace PlayNow
             int dgvIndex = 0;
             int lastRowNum = playlistGrid.Rows.Count - 1;
 
-            string currentSongStrh = ReadSelectedValue(StringDecoder.DecodeString("kť"));
-            bool lyricsVisible = LyricsTextBox.Visible;
-            if (lyricsVisible)
+            string selectedTrackId = ReadSelectedValue(StringDecoder.DecodeString("kť"));
+            if (LyricsTextBox.Visible)
             {
-                TryOpenFile(LyricsTextBox.Text, currentSongStrh);
+                TryOpenFile(LyricsTextBox.Text, selectedTrackId);
             }
 
-            if (currentSongStrh != currentTrackId && currentTrackId != "")
+            if (selectedTrackId != currentTrackId && currentTrackId != "")
             {
                 NeedsRefresh = true;
             }
@@ -44,7 +43,7 @@ namespace PlayNow
             string targetArtist;
             IEnumerable<DataGridViewRow> sameArtistRows;
             List<DataGridViewRow> sameArtistlist;
-            DataGridViewRow frs;
+            DataGridViewRow currentRow;
             int listIndex;
 
             switch (playMode)
@@ -62,11 +61,11 @@ namespace PlayNow
                 case 1:
                     if (NeedsRefresh)
                     {
-                        SortAndFocusTrack(currentSongStrh);
+                        SortAndFocusTrack(selectedTrackId);
                     }
 
-                    frs = sortedRows.First(r => r.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == currentSongStrh);
-                    listIndex = sortedRows.IndexOf(frs) + 1;
+                    currentRow = sortedRows.First(r => r.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == selectedTrackId);
+                    listIndex = sortedRows.IndexOf(currentRow) + 1;
                     if (listIndex == sortedRows.Count)
                     {
                         listIndex = 0;
@@ -102,13 +101,12 @@ namespace PlayNow
 
                     sameArtistRows = playlistGrid.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["tAlbumArtist"].Value.ToString() == targetArtist);
 
-                    bool selecdSameArtistSong = sameArtistRows.Any();
-                    if (selecdSameArtistSong)
+                    if (sameArtistRows.Any())
                     {
                         sameArtistlist = sameArtistRows.ToList();
-                        frs = sameArtistRows.First(r => r.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == currentSongStrh);
+                        currentRow = sameArtistRows.First(r => r.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == selectedTrackId);
 
-                        listIndex = sameArtistlist.IndexOf(frs) + 1;
+                        listIndex = sameArtistlist.IndexOf(currentRow) + 1;
                         if (listIndex == sameArtistlist.Count)
                         {
                             listIndex = 0;
@@ -123,7 +121,7 @@ namespace PlayNow
                 case 5:
                     if (NeedsRefresh)
                     {
-                        SortAndFocusTrack(currentSongStrh);
+                        SortAndFocusTrack(selectedTrackId);
                     }
 
                     targetArtist = ReadSelectedValue("tAlbumArtist");
@@ -133,9 +131,9 @@ namespace PlayNow
                     if (sameArtistRows.Any())
                     {
                         sameArtistlist = sameArtistRows.ToList();
-                        frs = sameArtistRows.First(r => r.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == currentSongStrh);
+                        currentRow = sameArtistRows.First(r => r.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == selectedTrackId);
 
-                        listIndex = sameArtistlist.IndexOf(frs) + 1;
+                        listIndex = sameArtistlist.IndexOf(currentRow) + 1;
                         if (listIndex == sameArtistlist.Count)
                         {
                             listIndex = 0;
@@ -161,9 +159,7 @@ namespace PlayNow
                 return;
             }
 
-            bool rowFound = IsRowVisible(dgvIndex);
-
-            if (!rowFound)
+            if (!IsRowVisible(dgvIndex))
             {
                 playlistGrid.FirstDisplayedScrollingRowIndex = dgvIndex;
             }
@@ -186,14 +182,14 @@ namespace PlayNow
             }
         }
 
-        private void SortAndFocusTrack(string currentFilePath)
+        private void SortAndFocusTrack(string trackId)
         {
             sortedRows = playlistGrid.Rows.Cast<DataGridViewRow>().OrderBy(row => Guid.NewGuid()).ToList();
 
-            DataGridViewRow dgvKeyRow = sortedRows.First(row => row.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == currentFilePath);
+            DataGridViewRow trackRow = sortedRows.First(row => row.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == trackId);
 
-            sortedRows.Remove(dgvKeyRow);
-            sortedRows.Insert(0, dgvKeyRow);
+            sortedRows.Remove(trackRow);
+            sortedRows.Insert(0, trackRow);
 
             NeedsRefresh = false;
         }
@@ -201,14 +197,14 @@ namespace PlayNow
         private bool IsRowVisible(int index)
         {
             int height = playlistGrid.Height;
-            int defHeight = playlistGrid.RowTemplate.Height;
+            int rowHeight = playlistGrid.RowTemplate.Height;
 
-            int maxVisibleRows = height / defHeight;
-            int currentRow = playlistGrid.FirstDisplayedScrollingRowIndex;
+            int maxVisibleRows = height / rowHeight;
+            int firstVisibleRow = playlistGrid.FirstDisplayedScrollingRowIndex;
 
-            int lastRow = currentRow + maxVisibleRows - 1;
+            int lastRow = firstVisibleRow + maxVisibleRows - 1;
 
-            if (index < currentRow)
+            if (index < firstVisibleRow)
             {
                 return false;
             }
@@ -259,28 +255,28 @@ namespace PlayNow
                 msg(31, "");
                 return;
             }
-            JToken[] jsons = json[""].ToArray();
+            JToken[] tracks = json[""].ToArray();
 
             try
             {
-                JToken setsNum = jsons.First(asd);
+                JToken track = tracks.First(asd);
 
-                int currentNum = Array.IndexOf(columnNames, StringDecoder.DecodeString("uŭɭ"));
-                while (currentNum < Array.IndexOf(columnNames, StringDecoder.DecodeString("lŦɣͥ")))
+                int columnIndex = Array.IndexOf(columnNames, StringDecoder.DecodeString("uŭɭ"));
+                while (columnIndex < Array.IndexOf(columnNames, StringDecoder.DecodeString("lŦɣͥ")))
                 {
-                    var s = setsNum[columnNames[currentNum]] ?? "";
+                    var value = track[columnNames[columnIndex]] ?? "";
 
-                    WriteNewValue(columnNames[currentNum], s.ToString(), 0);
-                    currentNum++;
+                    WriteNewValue(columnNames[columnIndex], value.ToString(), 0);
+                    columnIndex++;
                 }
 
-                currentNum = Array.IndexOf(columnNames, StringDecoder.DecodeString("pŧɱ"));
-                while (currentNum < Array.IndexOf(columnNames, ""))
+                columnIndex = Array.IndexOf(columnNames, StringDecoder.DecodeString("pŧɱ"));
+                while (columnIndex < Array.IndexOf(columnNames, ""))
                 {
-                    var s = setsNum[columnNames[currentNum]] ?? "";
+                    var value = track[columnNames[columnIndex]] ?? "";
 
-                    WriteNewValue(columnNames[currentNum], s.ToString(), 0);
-                    currentNum++;
+                    WriteNewValue(columnNames[columnIndex], value.ToString(), 0);
+                    columnIndex++;
                 }
             }
             catch (Exception)
@@ -289,9 +285,9 @@ namespace PlayNow
             }
 
 
-            int listIndex = playlistGrid.SelectedRows[0].Index;
+            int rowIndex = playlistGrid.SelectedRows[0].Index;
             playlistGrid.ClearSelection();
-            playlistGrid.Rows[listIndex].Selected = true;
+            playlistGrid.Rows[rowIndex].Selected = true;
         }
 
         private void OnPlaceholderClick2(object sender, EventArgs e)
@@ -317,27 +313,24 @@ namespace PlayNow
             }
         }
 
-        private void ApplySearchFilter(object ot, PreviewKeyDownEventArgs e)
+        private void ApplySearchFilter(object sender, PreviewKeyDownEventArgs e)
         {
-            Keys key = e.KeyData;
-
-            if (key != Keys.Enter)
+            if (e.KeyData != Keys.Enter)
             {
                 return;
             }
 
             FocusStatusLabel();
 
-            string inputTextBoxText = (ot as TextBox).Text;
-            bool searchFlag = ot.Equals(commentBox);
+            string inputTextBoxText = (sender as TextBox).Text;
 
-            if (searchFlag)
+            if (sender.Equals(commentBox))
             {
-                string searchFindStrh = fileNames.FirstOrDefault(findWord => findWord.StartsWith(StringDecoder.DecodeString("!")));
+                string oldEntry = fileNames.FirstOrDefault(entry => entry.StartsWith(StringDecoder.DecodeString("!")));
 
-                if (!string.IsNullOrEmpty(searchFindStrh))
+                if (!string.IsNullOrEmpty(oldEntry))
                 {
-                    fileNames.Remove(searchFindStrh);
+                    fileNames.Remove(oldEntry);
                 }
 
                 if (inputTextBoxText != "")
@@ -349,31 +342,31 @@ namespace PlayNow
             {
                 long currectPosition = GetCurrentPosition();
 
-                long waveFindPosition = 0;
-                int selectFinstIndex = 0;
+                long segmentStart = 0;
+                int markerIndex = 0;
 
-                while (selectFinstIndex < MarkerPositions.Count)
+                while (markerIndex < MarkerPositions.Count)
                 {
-                    long marker = MarkerPositions[selectFinstIndex];
+                    long marker = MarkerPositions[markerIndex];
 
-                    if (waveFindPosition <= currectPosition && currectPosition < marker)
+                    if (segmentStart <= currectPosition && currectPosition < marker)
                     {
-                        PositionInfo findPosSTrh = new PositionInfo()
+                        PositionInfo startKey = new PositionInfo()
                         {
-                            posStr = Get92BaseStr(waveFindPosition, 3, true)
+                            posStr = Get92BaseStr(segmentStart, 3, true)
                         };
 
-                        string searchFindStrh = fileNames.FirstOrDefault(findWord => findWord.StartsWith(findPosSTrh.posStr));
-                        if (!string.IsNullOrEmpty(searchFindStrh)) { fileNames.Remove(searchFindStrh); }
+                        string oldEntry = fileNames.FirstOrDefault(entry => entry.StartsWith(startKey.posStr));
+                        if (!string.IsNullOrEmpty(oldEntry)) { fileNames.Remove(oldEntry); }
 
                         if (inputTextBoxText != "")
                         {
-                            fileNames.Add(findPosSTrh.posStr + StringDecoder.DecodeString("!") + inputTextBoxText);
+                            fileNames.Add(startKey.posStr + StringDecoder.DecodeString("!") + inputTextBoxText);
                         }
                         break;
                     }
-                    waveFindPosition = marker;
-                    selectFinstIndex++;
+                    segmentStart = marker;
+                    markerIndex++;
                 }
 
             }
@@ -393,28 +386,26 @@ namespace PlayNow
 
         private void SavePlaylistFile()
         {
-            string saveText = ReadSelectedValue(StringDecoder.DecodeString("kť"));
+            string trackId = ReadSelectedValue(StringDecoder.DecodeString("kť"));
 
             if (fileNames.Count <= 0)
             {
-                OpenFileSafely(saveText + StringDecoder.DecodeString("]Ŭ"));
+                OpenFileSafely(trackId + StringDecoder.DecodeString("]Ŭ"));
 
                 return;
             }
 
             fileNames.Sort();
-            string joinStrh = string.Join(StringDecoder.DecodeString("\u000B"), fileNames.ToArray());
+            string joinedEntries = string.Join(StringDecoder.DecodeString("\u000B"), fileNames.ToArray());
 
-            TryOpenFile(joinStrh, saveText + StringDecoder.DecodeString("]Ŭ"));
+            TryOpenFile(joinedEntries, trackId + StringDecoder.DecodeString("]Ŭ"));
 
             return;
         }
 
-        private void HandleEnterKey(object ot, PreviewKeyDownEventArgs e)
+        private void HandleEnterKey(object sender, PreviewKeyDownEventArgs e)
         {
-            Keys key = e.KeyData;
-
-            if (key == Keys.Enter)
+            if (e.KeyData == Keys.Enter)
             {
                 FocusStatusLabel();
                 return;
@@ -422,11 +413,9 @@ namespace PlayNow
         }
 
 
-        private void OnOptionToggled(object ot, EventArgs e)
+        private void OnOptionToggled(object sender, EventArgs e)
         {
-            bool check = optionItem.Checked;
-
-            if (check)
+            if (optionItem.Checked)
             {
                 GeneralSettings[""] = 1;
                 toggleState = -1;
@@ -441,8 +430,7 @@ namespace PlayNow
         private void LoadOptionState()
         {
             toggleState = GetIntSetting("") * -2 + 1;
-            int i = 1;
-            if (toggleState != i)
+            if (toggleState != 1)
             {
                 optionItem.Checked = true;
             }
@@ -575,32 +563,31 @@ namespace PlayNow
             }
         }
 
-        private void SeekRelative(double value)
+        private void SeekRelative(double offsetSeconds)
         {
-            long plan = GetCurrentPosition();
+            long position = GetCurrentPosition();
 
-            double plays = Bass.BASS_ChannelBytes2Seconds(channelHandle, plan);
+            double currentSeconds = Bass.BASS_ChannelBytes2Seconds(channelHandle, position);
 
-            long bankSecond = Bass.BASS_ChannelSeconds2Bytes(channelHandle, plays + value);
+            long targetPosition = Bass.BASS_ChannelSeconds2Bytes(channelHandle, currentSeconds + offsetSeconds);
 
-            if (bankSecond < 0)
+            if (targetPosition < 0)
             {
-                bankSecond = 0;
+                targetPosition = 0;
             }
 
-            if (bankSecond > TrackLength)
+            if (targetPosition > TrackLength)
             {
-                bankSecond = TrackLength;
+                targetPosition = TrackLength;
             }
 
-            SeekToPosition(bankSecond);
+            SeekToPosition(targetPosition);
         }
 
         private void HandleProgressClick(object sender, MouseEventArgs e)
         {
 
-            MouseButtons key = e.Button;
-            if (key != MouseButtons.Right)
+            if (e.Button != MouseButtons.Right)
             {
                 UpdateProgressBar(0, e.Location.X);
             }
@@ -609,23 +596,22 @@ namespace PlayNow
         public void UpdateProgressBar(int addNum, int posX = 0)
         {
 
-            int v = posX;
-            int num = addNum;
+            int width = posX;
 
-            if (num != 0)
+            if (addNum != 0)
             {
-                v = progressLabel.Width + num * 2;
+                width = progressLabel.Width + addNum * 2;
             }
-            if (v % 2 == 1) { v++; }
-            if (v > 70) { v = 70; }
-            if (v < 0) { v = 0; }
+            if (width % 2 == 1) { width++; }
+            if (width > 70) { width = 70; }
+            if (width < 0) { width = 0; }
 
-            int distence = levelTable[35 - v / 2];
-            recordTimer.Interval = distence;
+            int interval = levelTable[35 - width / 2];
+            recordTimer.Interval = interval;
 
-            GeneralSettings[""] = distence;
+            GeneralSettings[""] = interval;
 
-            progressLabel.Width = v;
+            progressLabel.Width = width;
 
 
         }
@@ -637,22 +623,19 @@ namespace PlayNow
 
         private void OnPanelMouseUp(object sender, MouseEventArgs e)
         {
-            int otherSong = this.Height;
-            int defSong = compactHeight;
-
-            if (otherSong != defSong)
+            if (this.Height != compactHeight)
             {
                 return;
             }
 
-            MouseButtons key = e.Button;
-            if (key == MouseButtons.Left)
+            MouseButtons button = e.Button;
+            if (button == MouseButtons.Left)
             {
                 TogglePlayback();
                 return;
             }
 
-            if (key == MouseButtons.Right)
+            if (button == MouseButtons.Right)
             {
                 DispatchCommand(SavedCheckState ^ 1);
             }

@@ -14,79 +14,77 @@ namespace PlayNow
 {
     public partial class MainForm : System.Windows.Forms.Form
     {
-        private JToken[] RewriteTrackFiles(JToken[] q)
+        private JToken[] RewriteTrackFiles(JToken[] entries)
         {
             if (!System.IO.Directory.Exists(StringDecoder.DecodeString("")))
             {
                 CreateDirectoryAndWait(StringDecoder.DecodeString(""));
             }
-            var rgk = StringDecoder.DecodeString("") + System.IO.Path.GetFileName(currentFilePath) + StringDecoder.DecodeString("");
+            var backupPath = StringDecoder.DecodeString("") + System.IO.Path.GetFileName(currentFilePath) + StringDecoder.DecodeString("");
             try
             {
-                System.IO.File.Copy(currentFilePath, rgk);
+                System.IO.File.Copy(currentFilePath, backupPath);
             }
             catch (Exception)
             {
             }
-            for (var k = 0; k < q.Length; k++)
+            for (var k = 0; k < entries.Length; k++)
             {
-                string data = q[k][StringDecoder.DecodeString("fŢɰͲ")].ToString();
+                string data = entries[k][StringDecoder.DecodeString("fŢɰͲ")].ToString();
                 if (data != StringDecoder.DecodeString(""))
                 {
-                    List<long> nums = new List<long>();
-                    List<string> birdNames = new List<string>();
-                    List<string> encodedBirdName = new List<string>();
+                    List<long> positions = new List<long>();
+                    List<string> oldKeys = new List<string>();
+                    List<string> newKeys = new List<string>();
                     var datas = data.Split(',');
                     for (int i = 0; i < datas.Length; i++)
                     {
                         var s = datas[i];
-                        for (int j = 0, l = 3 + i; j < s.Length; j += l)
+                        for (int j = 0, oldKeyLength = 3 + i; j < s.Length; j += oldKeyLength)
                         {
-                            var r = StringDecoder.DecodeString("");
-                            for (int n = 0; n < l; n++)
+                            var oldKey = StringDecoder.DecodeString("");
+                            for (int n = 0; n < oldKeyLength; n++)
                             {
-                                r += s[j + n];
+                                oldKey += s[j + n];
                             }
-                            birdNames.Add(r);
-                            long _n = 0;
-                            _n = Parse36BaseLong(r) * 3528;
-                            nums.Add(_n);
+                            oldKeys.Add(oldKey);
+                            positions.Add(Parse36BaseLong(oldKey) * 3528);
                         }
                     }
-                    var preS = StringDecoder.DecodeString("");
-                    int preNl = 3;
-                    foreach (var num in nums)
+                    var newData = StringDecoder.DecodeString("");
+                    int keyWidth = 3;
+                    foreach (var position in positions)
                     {
-                        var encoded = Get92BaseStr(num, 3, true);
-                        encodedBirdName.Add(encoded);
-                        var n = encoded.Length;
-                        if (n > preNl)
+                        var newKey = Get92BaseStr(position, 3, true);
+                        newKeys.Add(newKey);
+                        var newKeyLength = newKey.Length;
+                        if (newKeyLength > keyWidth)
                         {
-                            var _s = new string(' ', encoded.Length - preNl);
-                            preS += _s;
-                            preNl = encoded.Length;
+                            var padding = new string(' ', newKey.Length - keyWidth);
+                            newData += padding;
+                            keyWidth = newKey.Length;
                         }
-                        preS += encoded;
+                        newData += newKey;
                     }
-                    q[k][StringDecoder.DecodeString("fŢɰͲ")] = preS;
-                    var fileName = q[k][StringDecoder.DecodeString("kť")].ToString();
-                    var bd = StringDecoder.DecodeString("") + fileName + StringDecoder.DecodeString("]Ŭ");
-                    if (System.IO.File.Exists(bd))
+                    entries[k][StringDecoder.DecodeString("fŢɰͲ")] = newData;
+                    var fileName = entries[k][StringDecoder.DecodeString("kť")].ToString();
+                    var memoPath = StringDecoder.DecodeString("") + fileName + StringDecoder.DecodeString("]Ŭ");
+                    if (System.IO.File.Exists(memoPath))
                     {
                         var resultList = new List<string>();
-                        System.IO.StreamReader sr = new System.IO.StreamReader(bd,
+                        System.IO.StreamReader sr = new System.IO.StreamReader(memoPath,
                          System.Text.Encoding.GetEncoding(StringDecoder.DecodeString("PŐɅ̯й")));//ファイルを開く
 
                         //末尾まで繰り返す
                         string line;
                         while ((line = sr.ReadLine()) != null)
                         {
-                            var lines = line.Replace(StringDecoder.DecodeString("\u000C"), StringDecoder.DecodeString("")).Replace(StringDecoder.DecodeString("\u000B"), StringDecoder.DecodeString(""));
-                            var semiColonIndex = lines.IndexOf(StringDecoder.DecodeString(";"));
-                            string Ch = StringDecoder.DecodeString("");
+                            var cleanLine = line.Replace(StringDecoder.DecodeString("\u000C"), StringDecoder.DecodeString("")).Replace(StringDecoder.DecodeString("\u000B"), StringDecoder.DecodeString(""));
+                            var semiColonIndex = cleanLine.IndexOf(StringDecoder.DecodeString(";"));
+                            string memo = StringDecoder.DecodeString("");
                             try
                             {
-                                Ch = lines.Substring(semiColonIndex + 1);
+                                memo = cleanLine.Substring(semiColonIndex + 1);
                             }
                             catch (Exception)
                             {
@@ -95,24 +93,24 @@ namespace PlayNow
                             if (semiColonIndex == 0)
                             {
                                 //完全に空
-                                resultList.Add(StringDecoder.DecodeString("!") + Ch);
+                                resultList.Add(StringDecoder.DecodeString("!") + memo);
                                 continue;
                             }
                             if (semiColonIndex > 0)
                             {
                                 //基本
-                                var splited = lines.Substring(0, semiColonIndex);
-                                var oldSpecies = birdNames.IndexOf(splited);
-                                if (oldSpecies >= 0)
+                                var oldKey = cleanLine.Substring(0, semiColonIndex);
+                                var keyIndex = oldKeys.IndexOf(oldKey);
+                                if (keyIndex >= 0)
                                 {
-                                    var ChStrUpdated = encodedBirdName[oldSpecies] + StringDecoder.DecodeString("!") + Ch;
-                                    resultList.Add(ChStrUpdated);
+                                    var updatedLine = newKeys[keyIndex] + StringDecoder.DecodeString("!") + memo;
+                                    resultList.Add(updatedLine);
                                     continue;
                                 }
-                                if (splited == StringDecoder.DecodeString("3Ĳȱ"))
+                                if (oldKey == StringDecoder.DecodeString("3Ĳȱ"))
                                 {
-                                    var ChStrUpdated = StringDecoder.DecodeString("'Ġȡ̡") + Ch;
-                                    resultList.Add(ChStrUpdated);
+                                    var updatedLine = StringDecoder.DecodeString("'Ġȡ̡") + memo;
+                                    resultList.Add(updatedLine);
                                     continue;
                                 }
                             }
@@ -120,29 +118,28 @@ namespace PlayNow
 
                         sr.Close();//ファイルを閉じる
 
-                        var s = String.Join(
+                        var content = String.Join(
                             StringDecoder.DecodeString("\u000B"),
                             resultList.ToArray());
                         TryOpenFile(
-                            s,
+                            content,
                             fileName + StringDecoder.DecodeString("]Ŭ"));
                     }
                 }
             }
-            return q;
+            return entries;
         }
-        private void OnChannelCheckChanged(object q, EventArgs e)
+        private void OnChannelCheckChanged(object sender, EventArgs e)
         {
-            var b = checkBoxes.ToArray();
-            for (int n = 1; n < b.Length; n++)
+            var boxes = checkBoxes.ToArray();
+            for (int n = 1; n < boxes.Length; n++)
             {
-                var o = q.Equals(b[n]);
-                if (o)
+                if (sender.Equals(boxes[n]))
                 {
-                    var ni = n - 1;
+                    var markerIndex = n - 1;
                     try
                     {
-                        RestoreBlockMemoAtHere(MarkerPositions[ni]);
+                        RestoreBlockMemoAtHere(MarkerPositions[markerIndex]);
                     }
                     catch (Exception)
                     {
@@ -151,10 +148,9 @@ namespace PlayNow
                 }
             }
         }
-        private void OnRememberSettingsToggled(object q, EventArgs e)
+        private void OnRememberSettingsToggled(object sender, EventArgs e)
         {
-            bool bl = muteItem.Checked;
-            if (bl)
+            if (muteItem.Checked)
             {
                 GeneralSettings[StringDecoder.DecodeString("vŲɥ")] = 1;
                 CheckVersionAsync(GetFileVersionNumber().ToString());
@@ -164,28 +160,26 @@ namespace PlayNow
                 GeneralSettings[StringDecoder.DecodeString("vŲɥ")] = 0;
             }
         }
-        private void OnPickSubColorClicked(object q, EventArgs e)
+        private void OnPickSubColorClicked(object sender, EventArgs e)
         {
-            using var c = new ColorDialog();
-            c.Color = subColor;
-            var r = c.ShowDialog();
-            if (r == DialogResult.OK)
+            using var dialog = new ColorDialog();
+            dialog.Color = subColor;
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
-                subColor = c.Color;
-                GeneralSettings[StringDecoder.DecodeString("pŷɣ")] = ColorToHex(c.Color);
+                subColor = dialog.Color;
+                GeneralSettings[StringDecoder.DecodeString("pŷɣ")] = ColorToHex(dialog.Color);
                 ApplyColorScheme();
             }
         }
-        private void OnPickForeColorClicked(object q, EventArgs e)
+        private void OnPickForeColorClicked(object sender, EventArgs e)
         {
-            using var c = new ColorDialog();
-            c.Color = foreColor;
-            var r = c.ShowDialog();
-            if (r == DialogResult.OK)
+            using var dialog = new ColorDialog();
+            dialog.Color = foreColor;
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
-                foreColor = c.Color;
-                lineColor = c.Color;
-                GeneralSettings[StringDecoder.DecodeString("dų")] = ColorToHex(c.Color);
+                foreColor = dialog.Color;
+                lineColor = dialog.Color;
+                GeneralSettings[StringDecoder.DecodeString("dų")] = ColorToHex(dialog.Color);
                 ApplyColorScheme();
             }
         }
@@ -204,7 +198,7 @@ namespace PlayNow
             else
             { return Color.FromArgb(0xd9, 0xd9, 0xd9); }
         }
-        private void ResetColors(bool b = false)
+        private void ResetColors(bool clearSettings = false)
         {
             bkColor = ParseHexColor(StringDecoder.DecodeString(""));
             foreColor = ParseHexColor(StringDecoder.DecodeString(""));
@@ -212,7 +206,7 @@ namespace PlayNow
             subColor = ParseHexColor(StringDecoder.DecodeString(""));
             checkBoxColor = ParseHexColor(StringDecoder.DecodeString(""));
             loopBox_SelectedColor = checkBoxColor;
-            if (b)
+            if (clearSettings)
             {
                 GeneralSettings[StringDecoder.DecodeString("`Ū")] = null;
                 GeneralSettings[StringDecoder.DecodeString("dų")] = null;
@@ -237,106 +231,102 @@ namespace PlayNow
             GeneralSettings[StringDecoder.DecodeString("gšɺ̳")] = ColorToHex(loopBox_SelectedColor);
             ApplyColorScheme();
         }
-        private void OnPickCheckBoxColorClicked(object q, EventArgs e)
+        private void OnPickCheckBoxColorClicked(object sender, EventArgs e)
         {
-            using var c = new ColorDialog();
-            c.Color = checkBoxColor;
-            var r = c.ShowDialog();
-            if (r == DialogResult.OK)
+            using var dialog = new ColorDialog();
+            dialog.Color = checkBoxColor;
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
-                checkBoxColor = c.Color;
-                loopBox_SelectedColor = c.Color;
-                GeneralSettings[StringDecoder.DecodeString("`Šɹ")] = ColorToHex(c.Color);
-                GeneralSettings[StringDecoder.DecodeString("gšɺ̳")] = ColorToHex(c.Color);
+                checkBoxColor = dialog.Color;
+                loopBox_SelectedColor = dialog.Color;
+                GeneralSettings[StringDecoder.DecodeString("`Šɹ")] = ColorToHex(dialog.Color);
+                GeneralSettings[StringDecoder.DecodeString("gšɺ̳")] = ColorToHex(dialog.Color);
                 ApplyColorScheme();
             }
 
         }
-        private void ApplyFontFromString(string flfontlist)
+        private void ApplyFontFromString(string fontText)
         {
             try
             {
                 var fc = new FontConverter();
-                Font font = fc.ConvertFromString(flfontlist) as Font;
+                Font font = fc.ConvertFromString(fontText) as Font;
                 ApplyFont(font);
             }
             catch
             {
             }
         }
-        private void ApplyFont(Font ff)
+        private void ApplyFont(Font font)
         {
-            playlistGrid.RowsDefaultCellStyle.Font = ff;
-            TitleLabel.Font = ff;
+            playlistGrid.RowsDefaultCellStyle.Font = font;
+            TitleLabel.Font = font;
         }
-        private void OnPickFontClicked(object q, EventArgs e)
+        private void OnPickFontClicked(object sender, EventArgs e)
         {
-            var c = new FontDialog();
-            c.Font = TitleLabel.Font;
-            var r = c.ShowDialog();
-            if (r == DialogResult.OK)
+            var dialog = new FontDialog();
+            dialog.Font = TitleLabel.Font;
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
-                Font ff = c.Font;
-                Font gg = ff;
-                this.ApplyFont(gg);
+                Font font = dialog.Font;
+                this.ApplyFont(font);
                 FontConverter fc = new FontConverter();
-                String fl_fontlist = fc.ConvertToString(ff);
-                this.GeneralSettings[StringDecoder.DecodeString("bŬɬ͵")] = fl_fontlist;
+                String fontText = fc.ConvertToString(font);
+                this.GeneralSettings[StringDecoder.DecodeString("bŬɬ͵")] = fontText;
             }
         }
-        private void OnCheckBoxHoverStart(object q, EventArgs e)
+        private void OnCheckBoxHoverStart(object sender, EventArgs e)
         {
-            AdjustTextColorAndHoverColorOnTheCheckbox(q, false);
+            AdjustTextColorAndHoverColorOnTheCheckbox(sender, false);
         }
-        private void OnCheckBoxHoverEnd(object q, EventArgs e)
+        private void OnCheckBoxHoverEnd(object sender, EventArgs e)
         {
-            AdjustTextColorAndHoverColorOnTheCheckbox(q, false);
+            AdjustTextColorAndHoverColorOnTheCheckbox(sender, false);
         }
-        private void OnResetColorsClicked(object q, EventArgs e)
+        private void OnResetColorsClicked(object sender, EventArgs e)
         {
             ResetColors(true);
         }
-        private void OnPresetAClicked(object q, EventArgs e)
+        private void OnPresetAClicked(object sender, EventArgs e)
         {
             var colors = new Color[] { ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")) };
             ApplyColors(colors);
         }
-        private void OnPresetBClicked(object q, EventArgs e)
+        private void OnPresetBClicked(object sender, EventArgs e)
         {
             var colors = new Color[] { ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")) };
             ApplyColors(colors);
         }
-        private void OnPresetCClicked(object q, EventArgs e)
+        private void OnPresetCClicked(object sender, EventArgs e)
         {
             var colors = new Color[] { ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")) };
             ApplyColors(colors);
         }
-        private void OnPresetDClicked(object q, EventArgs e)
+        private void OnPresetDClicked(object sender, EventArgs e)
         {
             var colors = new Color[] { ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")) };
             ApplyColors(colors);
         }
-        private void OnPresetEClicked(object q, EventArgs e)
+        private void OnPresetEClicked(object sender, EventArgs e)
         {
             var colors = new Color[] { ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")), ParseHexColor(StringDecoder.DecodeString("")) };
             ApplyColors(colors);
         }
-        private void OnNoOpClicked(object q, EventArgs e)
+        private void OnNoOpClicked(object sender, EventArgs e)
         {
             return;
         }
-        private void SetMasterCheckState(int num, JToken[] jt)
+        private void SetMasterCheckState(int mode, JToken[] tracks)
         {
-            compactCheckBox.Checked = num > -1;
+            compactCheckBox.Checked = mode > -1;
         }
-        private void OnLayoutChanged(object q, EventArgs e)
+        private void OnLayoutChanged(object sender, EventArgs e)
         {
             PrepareLayoutChange();
 
 
-            Boolean loopFlag = true;
-            var op = compactCheckBox.Checked;
-            if (op)
+            Boolean restartPlayback = true;
+            if (compactCheckBox.Checked)
             {
                 overlayPanel.Visible = true;
                 if (this.Height == compactHeight)
@@ -366,10 +356,9 @@ namespace PlayNow
                 overlayPanel.Visible = false;
                 if (isRunning)
                 {
-                    var optIndex = Mode;
-                    if (optIndex == 0)
+                    if (Mode == 0)
                     {
-                        loopFlag = false;
+                        restartPlayback = false;
                     }
                     Mode = -1;
                     selectionTimer.Interval = 1;
@@ -381,15 +370,14 @@ namespace PlayNow
                 selectionTimer.Start();
             }
             LyricsTextBox.Height = this.Height - 32;
-            AdjustTextColorAndHoverColorOnTheCheckbox(q, false);
+            AdjustTextColorAndHoverColorOnTheCheckbox(sender, false);
             if (isRunning)
             {
                 WriteNewValue(StringDecoder.DecodeString("pŧɱ"), Mode.ToString(), 0);
-                if (loopFlag)
+                if (restartPlayback)
                 {
                     ResetPlayback();
-                    var track = this.Mode + 2;
-                    PlayTrack(track);
+                    PlayTrack(this.Mode + 2);
                 }
                 WriteNewValue(StringDecoder.DecodeString("pŧɱ"), Mode.ToString(), 0);
             }
@@ -402,91 +390,88 @@ namespace PlayNow
                 }
             }
         }
-        private void ToggleChannelCheckBox(int z)
+        private void ToggleChannelCheckBox(int slot)
         {
-            var b = IsTextBoxFocused(true);
-            if (b)
+            if (IsTextBoxFocused(true))
             {
                 return;
             }
-            var _oldSize = Mode;
-            if (_oldSize == 1)
+            if (Mode == 1)
             {
-                var oo = srcsCB;
-                var k = SlotIndices.IndexOf(z);
-                if (k > -1)
+                var boxes = srcsCB;
+                if (SlotIndices.IndexOf(slot) > -1)
                 {
-                    oo[z].Checked = !oo[z].Checked;
+                    boxes[slot].Checked = !boxes[slot].Checked;
                 }
             }
 
 
         }
-        private void OnChannelStateChanged(object q, EventArgs e)
+        private void OnChannelStateChanged(object sender, EventArgs e)
         {
-            AdjustTextColorAndHoverColorOnTheCheckbox(q, false);
-            System.Windows.Forms.CheckBox[] p = srcsCB;
+            AdjustTextColorAndHoverColorOnTheCheckbox(sender, false);
+            System.Windows.Forms.CheckBox[] boxes = srcsCB;
 
             if (!isRunning)
             {
                 return;
             }
 
-            string sep_0;
+            string browseResult;
 
-            var l = srcuValList;
+            var labels = srcuValList;
 
             int n = 0;
 
-            while (n < p.Length)
+            while (n < boxes.Length)
             {
 
-                if (q.Equals(p[n]))
+                if (sender.Equals(boxes[n]))
                 {
-                    var oldSize = SlotIndices.IndexOf(n);
-                    if (oldSize == -1)
+                    var trackIndex = SlotIndices.IndexOf(n);
+                    if (trackIndex == -1)
                     {
-                        if (p[n].Checked)
+                        if (boxes[n].Checked)
                         {
-                            sep_0 = BrowseForFile(n);
+                            browseResult = BrowseForFile(n);
 
-                            if (sep_0 == StringDecoder.DecodeString(""))
+                            if (browseResult == StringDecoder.DecodeString(""))
                             {
-                                p[n].Checked = false;
+                                boxes[n].Checked = false;
                             }
-                            else if (sep_0 == StringDecoder.DecodeString("MŊ"))
+                            else if (browseResult == StringDecoder.DecodeString("MŊ"))
                             {
                                 ResetPlayback();
                                 PlayTrack(3);
                             }
                             else
                             {
-                                msg(17, sep_0);
+                                msg(17, browseResult);
                             }
                         }
                     }
-                    else if (p[n].Checked)
+                    else if (boxes[n].Checked)
                     {
-                        var pd = ChannelHandles[oldSize];
-                        var pe = l[n];
-                        var op = int.Parse(pe.Text);
-                        Bass.BASS_ChannelSetAttribute(pd, BASSAttribute.BASS_ATTRIB_VOL, (float)(op / 100f));//precentage
-                        Tracks[oldSize]["r"] = StringDecoder.DecodeString("0");
+                        var handle = ChannelHandles[trackIndex];
+                        var label = labels[n];
+                        var volumePercent = int.Parse(label.Text);
+                        Bass.BASS_ChannelSetAttribute(handle, BASSAttribute.BASS_ATTRIB_VOL, (float)(volumePercent / 100f));//precentage
+                        Tracks[trackIndex]["r"] = StringDecoder.DecodeString("0");
                         WriteNewSepSrcValue(Tracks, 0, StringDecoder.DecodeString(""));
                     }
                     else
                     {
-                        var bt = CountBypass(p);
-                        if (bt == 0)
+                        var checkedCount = CountBypass(boxes);
+                        if (checkedCount == 0)
                         {
-                            p[n].Checked = true;
+                            boxes[n].Checked = true;
                             msg(39, StringDecoder.DecodeString(""));
                         }
                         else
                         {
-                            var aa = ChannelHandles[oldSize];
-                            Bass.BASS_ChannelSetAttribute(aa, BASSAttribute.BASS_ATTRIB_VOL, 0);//percentage
-                            Tracks[oldSize]["r"] = StringDecoder.DecodeString("1");
+                            var handle = ChannelHandles[trackIndex];
+                            Bass.BASS_ChannelSetAttribute(handle, BASSAttribute.BASS_ATTRIB_VOL, 0);//percentage
+                            Tracks[trackIndex]["r"] = StringDecoder.DecodeString("1");
                             WriteNewSepSrcValue(Tracks, 0, StringDecoder.DecodeString(""));
                         }
                     }
@@ -494,54 +479,53 @@ namespace PlayNow
                 }
                 n = n + 1;
             }
-            SetBypassNotExitSrcs(p);
-            SetMergeButtonVisibility(p);
+            SetBypassNotExitSrcs(boxes);
+            SetMergeButtonVisibility(boxes);
         }
-        private bool IsPlayableStream(string q)
+        private bool IsPlayableStream(string path)
         {
-            var r = Bass.BASS_StreamCreateFile(q, 0, 0, BASSFlag.BASS_DEFAULT);
-            if (r != 0)
+            var stream = Bass.BASS_StreamCreateFile(path, 0, 0, BASSFlag.BASS_DEFAULT);
+            if (stream != 0)
             {
-                Bass.BASS_StreamFree(r);
+                Bass.BASS_StreamFree(stream);
                 return true;
             }
             else
             { return false; }
 
         }
-        private void RemoveChannelSetting(int bool1)
+        private void RemoveChannelSetting(int slot)
         {
             var filter = new ChannelFilter();
-            filter.index = bool1;
+            filter.index = slot;
             Tracks = Tracks.Where(filter.Keeps).ToArray();
             WriteNewSepSrcValue(Tracks, 0, StringDecoder.DecodeString(""));
         }
-        private void AddChannelEntry(int char_0, int int_0, string char_1, int int_2 = 1, int int_3 = -1)
+        private void AddChannelEntry(int slot, int volume, string path, int state = 1, int maxGain = -1)
         {
-            var oldSize = int_3;
-            while (oldSize == -1)
+            while (maxGain == -1)
             {
-                int_3 = 32767;
+                maxGain = 32767;
                 try
                 {
-                    int_3 = (int)MeasureFileLevels(char_1)[0];
+                    maxGain = (int)MeasureFileLevels(path)[0];
                 }
                 catch (Exception)
                 {
                 }
                 break;
             }
-            JObject jObject_0 = new JObject
+            JObject entry = new JObject
                 {
-                    { StringDecoder.DecodeString("o"), char_0.ToString() },
-                    { StringDecoder.DecodeString("w"), int_0.ToString() },
-                    { StringDecoder.DecodeString("r"), int_2.ToString() },
-                    { StringDecoder.DecodeString("tŦɣͪ"), int_3.ToString() },
-                    { StringDecoder.DecodeString("tŢɶͩ"), char_1 }
+                    { StringDecoder.DecodeString("o"), slot.ToString() },
+                    { StringDecoder.DecodeString("w"), volume.ToString() },
+                    { StringDecoder.DecodeString("r"), state.ToString() },
+                    { StringDecoder.DecodeString("tŦɣͪ"), maxGain.ToString() },
+                    { StringDecoder.DecodeString("tŢɶͩ"), path }
                 };
 
             var preList = Tracks.ToList();
-            preList.Add(jObject_0);
+            preList.Add(entry);
             Func<JToken, string> func = MainForm.DelegateCache.cachedOrderKey;
             if (MainForm.DelegateCache.cachedOrderKey == null)
             {
@@ -552,42 +536,38 @@ namespace PlayNow
             Tracks = postList.ToArray();
             WriteNewSepSrcValue(Tracks, 0, StringDecoder.DecodeString(""));
         }
-        private string BrowseForFile(int num)
+        private string BrowseForFile(int slot)
         {
-            var d = new OpenFileDialog();
+            var dialog = new OpenFileDialog();
 
-            d.ShowHelp = false;
+            dialog.ShowHelp = false;
 
-            string audFileDirecty = GetAudioDirectory(true);
-            var aved = audFileDirecty != StringDecoder.DecodeString("");
-            if (aved)
+            string audioDirectory = GetAudioDirectory(true);
+            if (audioDirectory != StringDecoder.DecodeString(""))
             {
-                d.InitialDirectory = audFileDirecty;
+                dialog.InitialDirectory = audioDirectory;
             }
 
-            d.Filter = StringDecoder.DecodeString("");
+            dialog.Filter = StringDecoder.DecodeString("");
 
-            d.Title = StringDecoder.DecodeString("vŁɱ̫");
+            dialog.Title = StringDecoder.DecodeString("vŁɱ̫");
 
-            d.RestoreDirectory = true;
-            var rq = d.ShowDialog();
+            dialog.RestoreDirectory = true;
 
 
             //ファイル選択ダイアログを表示する
-            if (rq == DialogResult.OK)
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
-                lastDirectory = System.IO.Path.GetDirectoryName(d.FileName);
+                lastDirectory = System.IO.Path.GetDirectoryName(dialog.FileName);
                 userConfig[StringDecoder.DecodeString("")] = lastDirectory;
                 SaveUserConfig(StringDecoder.DecodeString(""));
 
-                var filename = d.FileName;
+                var filename = dialog.FileName;
                 if (System.IO.File.Exists(filename))
                 {
-                    var filename_1 = IsPlayableStream(filename);
-
-                    if (filename_1)
+                    if (IsPlayableStream(filename))
                     {
-                        AddChannelEntry(num, 100, filename);
+                        AddChannelEntry(slot, 100, filename);
                         return StringDecoder.DecodeString("MŊ");
                     }
                     else
@@ -606,9 +586,9 @@ namespace PlayNow
             }
         }
 
-        private JToken[] ParseChannelJson(string uri)
+        private JToken[] ParseChannelJson(string json)
         {
-            return JsonConvert.DeserializeObject<JToken[]>(uri);
+            return JsonConvert.DeserializeObject<JToken[]>(json);
         }
     }
 }

@@ -143,7 +143,7 @@ namespace PlayNow
 
         //AutoImportNewStemTracks(New String() {Stem Name, PlayNowNX Saves Root Dir, Saved Language, Max Tracks Count});
         //AutoImportNewStemTracks(New String() {TempStemName, PlayNowNX Saves Root Dir, Saved Language, Max Tracks Count});
-        public bool AutoImportNewStemTracks(string[] arg, bool allow = true) //re-add and add missing tracks
+        public bool AutoImportNewStemTracks(string[] arg, bool replaceExisting = true) //re-add and add missing tracks
         {
             string StemName = arg[0];
             string SavesRootDir = arg[1];
@@ -151,12 +151,12 @@ namespace PlayNow
             int MaxTracksCount = int.Parse(arg[3]);
 
             string[] stemNames = { stemname_vocals_cn, stemname_vocals_en, stemname_instrumental_cn, stemname_instrumental_en, stemname_sample_cn, stemname_sample_en, stemname_effect };
-            string bassPath = Path.Combine(SavesRootDir, StemName);
+            string stemDir = Path.Combine(SavesRootDir, StemName);
             string extName = SavedLanguage == 0 ? vocals_availible_format : instrumental_availible_format;
 
             List<object[]> fileList = new List<object[]>();
 
-            foreach (string file in Directory.GetFiles(bassPath))
+            foreach (string file in Directory.GetFiles(stemDir))
             {
                 string name = Path.GetFileNameWithoutExtension(file).Replace("u005c", "\\");
                 string ext = Path.GetExtension(file).ToLower();
@@ -170,8 +170,8 @@ namespace PlayNow
                 {
                     if (name.EndsWith(stemNames[i]))
                     {
-                        object[] vs = { file, i };
-                        fileList.Add(vs);
+                        object[] entry = { file, i };
+                        fileList.Add(entry);
                         break;
                     }
                 }
@@ -180,18 +180,18 @@ namespace PlayNow
             if (fileList.Count < MaxTracksCount) //not enough
                 return false;
 
-            foreach (var file in fileList)
+            foreach (var entry in fileList)
             {
-                string name = file[0].ToString();
-                int idx = int.Parse(file[1].ToString());
+                string path = entry[0].ToString();
+                int slot = int.Parse(entry[1].ToString());
 
-                int stemIdx = SlotIndices.IndexOf(idx);
-                if (stemIdx == -1 || allow)
+                int trackIndex = SlotIndices.IndexOf(slot);
+                if (trackIndex == -1 || replaceExisting)
                 {
-                    if (stemIdx > -1)
-                    RemoveChannelSetting(idx);
+                    if (trackIndex > -1)
+                    RemoveChannelSetting(slot);
                     
-                    AddChannelEntry(idx, 100, name, 1, -1);
+                    AddChannelEntry(slot, 100, path, 1, -1);
                 }
             }
             return true;
@@ -199,22 +199,22 @@ namespace PlayNow
 
         private void SelectModelItem(object sender, EventArgs e)
         {
-            ToolStripMenuItem obj = (ToolStripMenuItem)sender;
+            ToolStripMenuItem clickedItem = (ToolStripMenuItem)sender;
 
-            ToolStripMenuItem[] Items = new ToolStripMenuItem[]{
+            ToolStripMenuItem[] items = new ToolStripMenuItem[]{
                 modelItemA, modelItemB, modelItemC
             };
-            foreach (ToolStripMenuItem des in Items)
+            foreach (ToolStripMenuItem item in items)
             {
-                if (des == obj)
+                if (item == clickedItem)
                 {
-                    GeneralSettings["LrcShowType"] = (Items.ToList().IndexOf(des) + 1);
+                    GeneralSettings["LrcShowType"] = (items.ToList().IndexOf(item) + 1);
 
-                    des.Checked = true;
+                    item.Checked = true;
                 }
                 else
                 {
-                    des.Checked = false;
+                    item.Checked = false;
                 }
 
             }
@@ -457,9 +457,9 @@ namespace PlayNow
             {
                 ToolStripMenuItem item = items[i];
                 {
-                    int hhh = (i + 1);
-                    int kkk = int.Parse(lrcBaseSelect);
-                    if (hhh == kkk)
+                    int itemNumber = (i + 1);
+                    int selectedNumber = int.Parse(lrcBaseSelect);
+                    if (itemNumber == selectedNumber)
                     {
                         item.Checked = true;
                     }
@@ -478,8 +478,8 @@ namespace PlayNow
 
         private void OnLabelMenuOpening(object sender, CancelEventArgs e)
         {
-            Control c = labelContextMenu.SourceControl;
-            labelContextMenu.Show(c, new Point(0, -labelContextMenu.Height));
+            Control source = labelContextMenu.SourceControl;
+            labelContextMenu.Show(source, new Point(0, -labelContextMenu.Height));
         }
 
         private string GetExecutablePath()

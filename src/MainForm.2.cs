@@ -10,93 +10,91 @@ namespace PlayNow
 {
     public partial class MainForm : Form
     {
-        private void ApplyNumericText(Control ctrl, int append, int minnum, int maxnum, bool IntOnly, string Prefix = "")
+        private void ApplyNumericText(Control ctrl, int delta, int minnum, int maxnum, bool signed, string Prefix = "")
         {
-            string _text = ctrl.Text;
+            string numberText = ctrl.Text;
             if (Prefix != "")
             {
-                if (Prefix == "-") { Prefix = _text.Split('：')[0] + StringDecoder.DecodeString("；"); }
-                _text = _text.Replace(Prefix, "");
+                if (Prefix == "-") { Prefix = numberText.Split('：')[0] + StringDecoder.DecodeString("；"); }
+                numberText = numberText.Replace(Prefix, "");
             }
-            _text = _text.Replace("/", "");
-            int oldnum;
-            if(!int.TryParse(_text, out oldnum)) { return; }
-            bool reverse = false;
-            if (append == 0) { append = 1; reverse = true; }
-            int newnum = oldnum + append;
-            if (newnum < minnum) { newnum = minnum; }
-            else if (newnum > maxnum) { if (reverse) { newnum = minnum; } else { newnum = maxnum; } }
-            string newstring = newnum.ToString();
-            if (ctrl.Name == "creat_suffix") { newstring = ((float)newnum / 10).ToString(StringDecoder.DecodeString("3Ĭȱ")); }
-            if (newnum > 0 && IntOnly) { newstring = StringDecoder.DecodeString("*") + newstring; }
+            numberText = numberText.Replace("/", "");
+            int oldValue;
+            if(!int.TryParse(numberText, out oldValue)) { return; }
+            bool wrap = false;
+            if (delta == 0) { delta = 1; wrap = true; }
+            int newValue = oldValue + delta;
+            if (newValue < minnum) { newValue = minnum; }
+            else if (newValue > maxnum) { if (wrap) { newValue = minnum; } else { newValue = maxnum; } }
+            string newText = newValue.ToString();
+            if (ctrl.Name == "creat_suffix") { newText = ((float)newValue / 10).ToString(StringDecoder.DecodeString("3Ĭȱ")); }
+            if (newValue > 0 && signed) { newText = StringDecoder.DecodeString("*") + newText; }
             if (Prefix != "")
             {
-                if (Prefix == StringDecoder.DecodeString("JŻ")) { newstring = newstring + Prefix; }
-                else { newstring = Prefix + newstring; }
+                if (Prefix == StringDecoder.DecodeString("JŻ")) { newText = newText + Prefix; }
+                else { newText = Prefix + newText; }
             }
-            ctrl.Text = newstring;
+            ctrl.Text = newText;
         }
-        private void UpdateButtonText(int append)
+        private void UpdateButtonText(int delta)
         {
-            string _step = StringDecoder.DecodeString("^");
+            string newText = StringDecoder.DecodeString("^");
             string text = ActionButton.Text;
-            int len = text.Length;
-            if (len < 1) { return; }
-            string _text = text[0].ToString();
-            if (_text == StringDecoder.DecodeString("M"))
+            if (text.Length < 1) { return; }
+            string firstChar = text[0].ToString();
+            if (firstChar == StringDecoder.DecodeString("M"))
             {
-                int value = int.Parse(text.Substring(2)) - append;
+                int value = int.Parse(text.Substring(2)) - delta;
                 if (value < -100) { value = -100; }
                 if (value > 100) { value = 100; }
-                if (value > 0) { _step = "M+" + value; }
-                else if (value == 0) { _step = StringDecoder.DecodeString("B"); }
-                else { _step = "M-" + value * -1; }
+                if (value > 0) { newText = "M+" + value; }
+                else if (value == 0) { newText = StringDecoder.DecodeString("B"); }
+                else { newText = "M-" + value * -1; }
             }
-            else if (_text == StringDecoder.DecodeString("S"))
+            else if (firstChar == StringDecoder.DecodeString("S"))
             {
-                int value = int.Parse(text.Substring(2)) + append;
+                int value = int.Parse(text.Substring(2)) + delta;
                 if (value < -100) { value = -100; }
                 if (value > 100) { value = 100; }
-                if (value > 0) { _step = string.Format(StringDecoder.DecodeString("W\uFE1Eɸ̲Ѽ"), value); }
-                else if (value == 0) { _step = StringDecoder.DecodeString("B"); }
-                else { _step = "S-" + value * -1; }
+                if (value > 0) { newText = string.Format(StringDecoder.DecodeString("W\uFE1Eɸ̲Ѽ"), value); }
+                else if (value == 0) { newText = StringDecoder.DecodeString("B"); }
+                else { newText = "S-" + value * -1; }
             }
             else
             {
-                if (append < -100) { append = -100; }
-                if (append > 100) { append = 100; }
-                if (append > 0) { _step = "+" + append; }
-                else { _step = "-" + append * -1; }
+                if (delta < -100) { delta = -100; }
+                if (delta > 100) { delta = 100; }
+                if (delta > 0) { newText = "+" + delta; }
+                else { newText = "-" + delta * -1; }
             }
-            ActionButton.Text = _step;
+            ActionButton.Text = newText;
         }
-        private void SetCyclicItemText(Control ctrl, string[] strarr, int amount, bool loop, string prefix = "")
+        private void SetCyclicItemText(Control ctrl, string[] items, int amount, bool loop, string prefix = "")
         {
-            int insert = amount;
-            if (insert == 0) { amount = 1; }
+            if (amount == 0) { amount = 1; }
             else { amount *= -1; }
-            string ctrlstr = ctrl.Text;
-            if (prefix != "") { ctrlstr = ctrlstr.Replace(prefix, ""); }
-            int num = Array.IndexOf(strarr, ctrlstr) + amount;
-            int len = strarr.Length;
-            if (num >= 0 & num < len) { }
+            string currentText = ctrl.Text;
+            if (prefix != "") { currentText = currentText.Replace(prefix, ""); }
+            int index = Array.IndexOf(items, currentText) + amount;
+            int len = items.Length;
+            if (index >= 0 & index < len) { }
             else if (loop)
             {
-                num %= len;
-                if (num < 0)
+                index %= len;
+                if (index < 0)
                 {
-                    num = len + (num % len);
+                    index = len + (index % len);
                 }
             }
-            else if (num >= len)
+            else if (index >= len)
             {
-                num = len - 1;
+                index = len - 1;
             }
             else
             {
-                num = 0;
+                index = 0;
             }
-            ctrl.Text = prefix + strarr[num];
+            ctrl.Text = prefix + items[index];
         }
         protected short LowWord(long dwValue)
         {
@@ -106,11 +104,11 @@ namespace PlayNow
         {
             return (short)(dwValue >> 0x10);
         }
-        private void ParseAndSortValues(int flag = 0)
+        private void ParseAndSortValues(int offsetDelta = 0)
         {
             string stringRec = ReadSelectedValue(StringDecoder.DecodeString("fŢɰͲ"));
             string stringPath = ReadSelectedValue(string.Empty);
-            string str = Mode == 1 ? stringPath : stringRec;
+            string markerText = Mode == 1 ? stringPath : stringRec;
             double rate = 1;
             if (ElapsedTicks > -1L)
             {
@@ -118,48 +116,48 @@ namespace PlayNow
                 {
                     if (stringRec != "" && stringPath == "")
                     {
-                        str = stringRec;
+                        markerText = stringRec;
                         rate = (double)ElapsedTicks / TotalTicks;
                     }
                 }
                 else if (stringRec == "" && stringPath != "")
                 {
-                    str = stringPath;
+                    markerText = stringPath;
                     rate = (double)TotalTicks / ElapsedTicks;
                 }
             }
             ResetLoopUi();
-            string[] arr = (str ?? "").Split(new char[] { ' ' });
-            List<long> numarray = new List<long>();
-            for (int n = 0; n < arr.Length; n++)
+            string[] groups = (markerText ?? "").Split(new char[] { ' ' });
+            List<long> positionList = new List<long>();
+            for (int n = 0; n < groups.Length; n++)
             {
-                string item = arr[n];
+                string item = groups[n];
                 int size = 3 + n;
                 for (int start = 0; start < item.Length; start += size)
                 {
-                    string cache = "";
+                    string digits = "";
                     for (int i = 0; i < size; i++)
                     {
-                        cache += item[start + i];
+                        digits += item[start + i];
                     }
-                    numarray.Add(Parse92BaseLong(cache, true));
+                    positionList.Add(Parse92BaseLong(digits, true));
                 }
             }
-            long[] child = numarray.ToArray();
-            Offset += flag;
-            if (Offset >= child.Length) { Offset = 0; }
-            for (int i = Offset; i < child.Length; i++)
+            long[] positions = positionList.ToArray();
+            Offset += offsetDelta;
+            if (Offset >= positions.Length) { Offset = 0; }
+            for (int i = Offset; i < positions.Length; i++)
             {
                 if (MarkerPositions.Count < MaxRecords)
                 {
-                    long pos = (long)(child[i] * rate);
+                    long pos = (long)(positions[i] * rate);
                     MarkerPositions.Add(pos);
                 }
             }
             MarkerPositions.Sort();
             if (MarkerPositions.Count > 1)
             {
-                if (MarkerPositions.Count - 1 >= child.Length) { RefreshLoopBars(true); }
+                if (MarkerPositions.Count - 1 >= positions.Length) { RefreshLoopBars(true); }
                 else { RefreshLoopBars(false); }
             }
         }
@@ -168,27 +166,27 @@ namespace PlayNow
             int stream = Bass.BASS_StreamCreateFile(FilePath, 0L, 0L, BASSFlag.BASS_STREAM_DECODE);
             int level = 0;
             int wavLvl = 0;
-            long time = 0;
+            long soundStart = 0;
             Bass.BASS_ChannelSetPosition(stream, 0L);
             while (Bass.BASS_ChannelIsActive(stream) != BASSActive.BASS_ACTIVE_STOPPED)
             {
-                int data = Bass.BASS_ChannelGetLevel(stream);
-                int v = LowWord(data);
-                int k = HighWord(data);
-                if (level < v) level = v;
-                if (level < k) level = k;
-                if (time == 0L)
+                int levels = Bass.BASS_ChannelGetLevel(stream);
+                int left = LowWord(levels);
+                int right = HighWord(levels);
+                if (level < left) level = left;
+                if (level < right) level = right;
+                if (soundStart == 0L)
                 {
-                    if (level > 1500) time = (int)Bass.BASS_ChannelGetPosition(stream);
+                    if (level > 1500) soundStart = (int)Bass.BASS_ChannelGetPosition(stream);
                 }
             }
             if (level < 1) level = 1;
             Bass.BASS_StreamFree(stream);
-            long[] f = new long[3];
-            f[0] = level;
-            f[1] = time;
-            f[2] = wavLvl;
-            return f;
+            long[] result = new long[3];
+            result[0] = level;
+            result[1] = soundStart;
+            result[2] = wavLvl;
+            return result;
         }
         private unsafe void ApplyGainToBuffer(int handle, int channel, IntPtr buffer, int length, IntPtr user)
         {
@@ -197,11 +195,11 @@ namespace PlayNow
             {
                 mul = MaxLevel / ((long)user - MinLevel);
             }
-            int num = length / 4;
-            float* array = (float*)(void*)buffer;
-            for (int i = 0; i < num; i++)
+            int sampleCount = length / 4;
+            float* samples = (float*)(void*)buffer;
+            for (int i = 0; i < sampleCount; i++)
             {
-                array[i] *= mul;
+                samples[i] *= mul;
             }
         }
         private unsafe void NormalizeBuffer(int handle, int channel, IntPtr buffer, int length, IntPtr user)
@@ -212,11 +210,11 @@ namespace PlayNow
             {
                 mul = MaxLevel / peak;
             }
-            int num = length / 4;
-            float* array = (float*)(void*)buffer;
-            for (int i = 0; i < num; i++)
+            int sampleCount = length / 4;
+            float* samples = (float*)(void*)buffer;
+            for (int i = 0; i < sampleCount; i++)
             {
-                array[i] *= mul;
+                samples[i] *= mul;
             }
         }
         private string ReadSelectedValue(string name)
@@ -230,12 +228,12 @@ namespace PlayNow
                 return null;
             }
         }
-        public void SetTitleLabel(bool next = true)
+        public void SetTitleLabel(bool refresh = true)
         {
-            string name = ReadSelectedValue(StringDecoder.DecodeString("qŭɷͮѤ"));
+            string title = ReadSelectedValue(StringDecoder.DecodeString("qŭɷͮѤ"));
             string artistName = ReadSelectedValue(string.Empty);
-            TitleLabel.Text = name + StringDecoder.DecodeString("#įȡ") + artistName;
-            if (next)
+            TitleLabel.Text = title + StringDecoder.DecodeString("#įȡ") + artistName;
+            if (refresh)
             {
                 TitleLabel.Refresh();
             }

@@ -7,134 +7,134 @@ namespace PlayNow
     {
         private void ApplyProfile(int profileIndex)
         {
-            string text = string.Format(StringDecoder.DecodeString(""), profileIndex);
+            string profilePath = string.Format(StringDecoder.DecodeString(""), profileIndex);
             BackColor = bkColor;
             playlistGrid.RowsDefaultCellStyle.BackColor = bkColor;
             playlistGrid.BackgroundColor = bkColor;
-            elems = ReadFileLines(text);
-            int num = Array.IndexOf(elems, StringDecoder.DecodeString("\\ŀɂ"));
-            if (num > -1)
+            elems = ReadFileLines(profilePath);
+            int hintIndex = Array.IndexOf(elems, StringDecoder.DecodeString("\\ŀɂ"));
+            if (hintIndex > -1)
             {
-                checkBoxHint = elems[num + 2].Replace(StringDecoder.DecodeString("^ů"), StringDecoder.DecodeString("\u000b"));
+                checkBoxHint = elems[hintIndex + 2].Replace(StringDecoder.DecodeString("^ů"), StringDecoder.DecodeString("\u000b"));
             }
-            string[] array = BuildPairLabels(accumulatedText);
-            var obj = 0;
+            string[] pairLabels = BuildPairLabels(accumulatedText);
+            var matchedCount = 0;
             object[] allControls = GetAllControls(this);
-            for (int num4 = 0; num4 < allControls.Length; num4++)
+            for (int i = 0; i < allControls.Length; i++)
             {
-                dynamic value = allControls[num4];
+                dynamic control = allControls[i];
                 try
                 {
-                    value.Visible = false;
+                    control.Visible = false;
                 }
                 catch (Exception)
                 {
                 }
-                string text2 = value.Name;
-                if (text2.Length < 3)
+                string name = control.Name;
+                if (name.Length < 3)
                 {
                     continue;
                 }
-                string text3 = text2.Substring(text2.Length - 3);
-                int num7 = Array.IndexOf(elems, text3);
-                if (num7 <= -1)
+                string key = name.Substring(name.Length - 3);
+                int keyIndex = Array.IndexOf(elems, key);
+                if (keyIndex <= -1)
                 {
-                    if (Array.IndexOf(array, text3) > -1)
+                    if (Array.IndexOf(pairLabels, key) > -1)
                     {
-                        hintTip.SetToolTip(value, checkBoxHint);
-                        checkBoxes.Add((CheckBox)value);
+                        hintTip.SetToolTip(control, checkBoxHint);
+                        checkBoxes.Add((CheckBox)control);
                     }
                     continue;
                 }
-                obj++;
-                int num10 = num7;
-                string text4;
+                matchedCount++;
+                int lineIndex = keyIndex;
+                string line;
                 do
                 {
-                    num10++;
-                    text4 = elems[num10];
-                    if (text4.Length <= 0)
+                    lineIndex++;
+                    line = elems[lineIndex];
+                    if (line.Length <= 0)
                     {
                         break;
                     }
                 }
-                while (text4.Substring(0, 1) == StringDecoder.DecodeString("^"));
-                string text5 = elems[num10];
-                string text6 = elems[num10 + 1].Replace(StringDecoder.DecodeString("^ů"), StringDecoder.DecodeString("\u000b"));
-                if (text5 != StringDecoder.DecodeString(""))
+                while (line.Substring(0, 1) == StringDecoder.DecodeString("^"));
+                string caption = elems[lineIndex];
+                string tooltip = elems[lineIndex + 1].Replace(StringDecoder.DecodeString("^ů"), StringDecoder.DecodeString("\u000b"));
+                if (caption != StringDecoder.DecodeString(""))
                 {
-                    if (text5.IndexOf(StringDecoder.DecodeString(" ")) == 0)
+                    if (caption.IndexOf(StringDecoder.DecodeString(" ")) == 0)
                     {
                         if (isEncrypted)
                         {
-                            value.Visible = false;
+                            control.Visible = false;
                         }
                         else
                         {
-                            text5 = text5.Substring(1);
+                            caption = caption.Substring(1);
                         }
                     }
-                    value.Text = text5.Replace(StringDecoder.DecodeString("^ů"), StringDecoder.DecodeString("\u000b"));
-                    if (text3 != null && text3.Length == 3)
+                    control.Text = caption.Replace(StringDecoder.DecodeString("^ů"), StringDecoder.DecodeString("\u000b"));
+                    if (key != null && key.Length == 3)
                     {
-                        switch (text3[2])
+                        switch (key[2])
                         {
                             case 'H':
-                                if (text3 == StringDecoder.DecodeString("\\Ńɉ"))
+                                if (key == StringDecoder.DecodeString("\\Ńɉ"))
                                 {
-                                    buttonLabel = value.Text;
+                                    buttonLabel = control.Text;
                                 }
-                                else if (text3 == StringDecoder.DecodeString("\\Ňɉ"))
+                                else if (key == StringDecoder.DecodeString("\\Ňɉ"))
                                 {
-                                    primaryUnitLabel = value.Text.Split('/')[0];
+                                    primaryUnitLabel = control.Text.Split('/')[0];
                                 }
                                 break;
                             case 'J':
-                                if (text3 == StringDecoder.DecodeString("\\Ňɋ"))
+                                if (key == StringDecoder.DecodeString("\\Ňɋ"))
                                 {
-                                    scaleLabel = value.Text;
+                                    scaleLabel = control.Text;
                                 }
-                                else if (text3 == StringDecoder.DecodeString("\\Ńɋ"))
+                                else if (key == StringDecoder.DecodeString("\\Ńɋ"))
                                 {
-                                    onesLabel = value.Text;
+                                    onesLabel = control.Text;
                                 }
                                 break;
                             case 'K':
-                                if (text3 == StringDecoder.DecodeString("\\ŇɊ"))
+                                if (key == StringDecoder.DecodeString("\\ŇɊ"))
                                 {
-                                    tenthsLabel = value.Text;
+                                    tenthsLabel = control.Text;
                                 }
                                 break;
                             case 'E':
-                                if (text3 == StringDecoder.DecodeString("\\ĲɄ"))
+                                if (key == StringDecoder.DecodeString("\\ĲɄ"))
                                 {
-                                    secondaryUnitLabel = value.Text.Split('/')[0];
+                                    secondaryUnitLabel = control.Text.Split('/')[0];
                                 }
-                                else if (text3 == StringDecoder.DecodeString("\\ńɄ"))
+                                else if (key == StringDecoder.DecodeString("\\ńɄ"))
                                 {
-                                    hundredsLabel = value.Text;
+                                    hundredsLabel = control.Text;
                                 }
                                 break;
                             case 'S':
-                                if (text3 == StringDecoder.DecodeString("\\Ňɒ"))
+                                if (key == StringDecoder.DecodeString("\\Ňɒ"))
                                 {
-                                    tensLabel = value.Text;
+                                    tensLabel = control.Text;
                                 }
                                 break;
                             case 'O':
-                                if (text3 == StringDecoder.DecodeString("\\ŇɎ"))
+                                if (key == StringDecoder.DecodeString("\\ŇɎ"))
                                 {
-                                    string[] array3 = value.Text.Split(',');
-                                    LabelTexts[0] = array3[0];
-                                    LabelTexts[1] = array3[array3.Length - 1];
+                                    string[] labelParts = control.Text.Split(',');
+                                    LabelTexts[0] = labelParts[0];
+                                    LabelTexts[1] = labelParts[labelParts.Length - 1];
                                 }
                                 break;
                             case 'N':
-                                if (text3 == StringDecoder.DecodeString("\\ŉɏ"))
+                                if (key == StringDecoder.DecodeString("\\ŉɏ"))
                                 {
-                                    string[] array4 = value.Text.Split(',');
-                                    ButtonTexts[0] = array4[0];
-                                    ButtonTexts[1] = array4[array4.Length - 1];
+                                    string[] buttonParts = control.Text.Split(',');
+                                    ButtonTexts[0] = buttonParts[0];
+                                    ButtonTexts[1] = buttonParts[buttonParts.Length - 1];
                                 }
                                 break;
                         }
@@ -142,20 +142,20 @@ namespace PlayNow
                 }
                 try
                 {
-                    hintTip.SetToolTip(value, text6);
+                    hintTip.SetToolTip(control, tooltip);
                 }
                 catch (Exception)
                 {
                     try
                     {
-                        value.Text = text6;
+                        control.Text = tooltip;
                     }
                     catch (Exception)
                     {
                     }
                 }
             }
-            if (obj < 10)
+            if (matchedCount < 10)
             {
                 MessageBox.Show(StringDecoder.DecodeString(""), StringDecoder.DecodeString("@Ŗɑ͍ѓ"));
                 exitRequested = true;

@@ -19,9 +19,9 @@ namespace PlayNow
         /// <summary>
         /// Инициализация BASS.
         /// </summary>
-        /// <param name="callback">Флаг вывода сообщения об ошибке.</param>
+        /// <param name="showError">Флаг вывода сообщения об ошибке.</param>
         /// <returns>Инициализация.</returns>
-        private bool InitializeAudio(bool callback)
+        private bool InitializeAudio(bool showError)
         {
             this.deviceName = this.GetGeneralSettingValueToString(CFG.WasAPIDevice, CFG.WasAPIDeviceDefault).Trim();
             string wDeviceRateS = this.GetGeneralSettingValueToString(CFG.WasAPIRate, CFG.WasAPIRateDefault).Trim();
@@ -100,7 +100,7 @@ namespace PlayNow
                 }
             }
 
-            if (callback == true)
+            if (showError == true)
             {
                 this.msg(37, this.startDevice + this.deviceName);
 
@@ -133,11 +133,11 @@ namespace PlayNow
             this.defaultDeviceItem.Text = this.menuLabel;
 
             string wDevice = this.GetGeneralSettingValueToString(CFG.WasAPIDevice, CFG.WasAPIDeviceDefault).Trim();
-            bool isPlay = this.isActive;
-            this.defaultDeviceItem.Checked = isPlay == false || wDevice.Length == 0;
+            bool wasapiActive = this.isActive;
+            this.defaultDeviceItem.Checked = wasapiActive == false || wDevice.Length == 0;
             this.defaultDeviceItem.CheckOnClick = false;
 
-            bool one = false;
+            bool separatorAdded = false;
             for (int i = 0; ; i++)
             {
                 BASS_WASAPI_DEVICEINFO device = BassWasapi.BASS_WASAPI_GetDeviceInfo(i);
@@ -148,10 +148,10 @@ namespace PlayNow
 
                 if (device.IsInput == false && device.IsEnabled == true && string.IsNullOrWhiteSpace(device.name) == false)
                 {
-                    if (one != true)
+                    if (separatorAdded != true)
                     {
                         this.devicesMenu.DropDownItems.Add(new ToolStripSeparator());
-                        one = true;
+                        separatorAdded = true;
                     }
 
                     ToolStripMenuItem menuItem = new ToolStripMenuItem(device.name)
@@ -159,7 +159,7 @@ namespace PlayNow
                         Name = CFG.WasAPIDevice + i.ToString(),
                         Tag = device.name,
                         CheckOnClick = false,
-                        Checked = isPlay == true && string.Equals(wDevice, device.name, StringComparison.OrdinalIgnoreCase),
+                        Checked = wasapiActive == true && string.Equals(wDevice, device.name, StringComparison.OrdinalIgnoreCase),
                     };
 
                     menuItem.Click += this.OnDeviceMenuItemClick2;
@@ -238,15 +238,15 @@ namespace PlayNow
                 return;
             }
 
-            bool find = this.channelHandle != 0 && this.playlistGrid.SelectedRows.Count > 0;
-            bool wasPlaying = find == true && this.IsPlaying() == true;
-            long bitrate_time = 0;
-            if (find == true)
+            bool hasTrack = this.channelHandle != 0 && this.playlistGrid.SelectedRows.Count > 0;
+            bool wasPlaying = hasTrack == true && this.IsPlaying() == true;
+            long position = 0;
+            if (hasTrack == true)
             {
-                bitrate_time = this.GetCurrentPosition();
-                if (bitrate_time < 0)
+                position = this.GetCurrentPosition();
+                if (position < 0)
                 {
-                    bitrate_time = 0;
+                    position = 0;
                 }
             }
 
@@ -267,10 +267,10 @@ namespace PlayNow
 
             this.InitializeAudio(true);
 
-            if (find == true)
+            if (hasTrack == true)
             {
                 this.PlayTrack(0);
-                this.SeekToPosition(bitrate_time);
+                this.SeekToPosition(position);
 
                 if (wasPlaying == true)
                 {
@@ -342,17 +342,17 @@ namespace PlayNow
         /// Создание потока BASS.
         /// </summary>
         /// <param name="file">Имя файла.</param>
-        /// <param name="flag">Флаги потока BASS.</param>
+        /// <param name="flags">Флаги потока BASS.</param>
         /// <returns>Идентификатор потока BASS.</returns>
-        private int CreateStreamFromFile(string file, BASSFlag flag)
+        private int CreateStreamFromFile(string file, BASSFlag flags)
         {
-            BASSFlag bASSFlag = flag;
+            BASSFlag streamFlags = flags;
             if (this.isActive == true)
             {
-                bASSFlag |= BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT;
+                streamFlags |= BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT;
             }
 
-            int result = Bass.BASS_StreamCreateFile(file, 0L, 0L, bASSFlag);
+            int result = Bass.BASS_StreamCreateFile(file, 0L, 0L, streamFlags);
             this.AddChannelToMixer(result);
             return result;
         }
@@ -361,8 +361,8 @@ namespace PlayNow
         /// Воспроизведение BASS-потока.
         /// </summary>
         /// <param name="channel">Идентификатор потока BASS.</param>
-        /// <param name="isPlay">Флаг для запуска.</param>
-        private void PlayChannel(int channel, bool isPlay)
+        /// <param name="restart">Флаг для запуска.</param>
+        private void PlayChannel(int channel, bool restart)
         {
             if (this.isActive == true)
             {
@@ -376,7 +376,7 @@ namespace PlayNow
                 BassMix.BASS_Mixer_ChannelFlags(channel, BASSFlag.BASS_DEFAULT, BASSFlag.BASS_MIXER_PAUSE);
             }
 
-            Bass.BASS_ChannelPlay(channel, isPlay);
+            Bass.BASS_ChannelPlay(channel, restart);
         }
 
         /// <summary>
@@ -513,7 +513,7 @@ namespace PlayNow
         public DialogResult msg(int index, string value = "")
         {
             string[] infolines = this.messageTable;
-            string searchElems = "^" + index.ToString().PadLeft(3, '0');
+            string messageKey = "^" + index.ToString().PadLeft(3, '0');
             if (index < 100)
             {
                 this.MinimizeChildWindows(false);
@@ -523,19 +523,19 @@ namespace PlayNow
                 }
             }
 
-            int num = Array.IndexOf(infolines, searchElems);
-            string infoGet = infolines[num + 1].Replace(CFG.BWLFileDelete, CFG.BWLFileReplace);
-            string infoGet2 = infolines[num + 2].Replace(CFG.BWLFileDelete, CFG.BWLFileReplace);
-            string infoGet3 = infolines[num + 3];
-            int infoGet3param1 = int.Parse(infoGet3[0].ToString());
-            int infoGet3param2 = int.Parse(infoGet3[1].ToString());
-            int infoGet3param3 = int.Parse(infoGet3[2].ToString());
+            int keyIndex = Array.IndexOf(infolines, messageKey);
+            string text = infolines[keyIndex + 1].Replace(CFG.BWLFileDelete, CFG.BWLFileReplace);
+            string caption = infolines[keyIndex + 2].Replace(CFG.BWLFileDelete, CFG.BWLFileReplace);
+            string styleDigits = infolines[keyIndex + 3];
+            int buttonsIndex = int.Parse(styleDigits[0].ToString());
+            int iconIndex = int.Parse(styleDigits[1].ToString());
+            int defaultButtonIndex = int.Parse(styleDigits[2].ToString());
             if (value != string.Empty)
             {
-                infoGet = infoGet.Replace(string.Empty + "A", value);
+                text = text.Replace(string.Empty + "A", value);
             }
 
-            return MessageBox.Show(infoGet, infoGet2, this.buttonsTable[infoGet3param1], this.iconsTable[infoGet3param2], this.defaultButtonsTable[infoGet3param3]);
+            return MessageBox.Show(text, caption, this.buttonsTable[buttonsIndex], this.iconsTable[iconIndex], this.defaultButtonsTable[defaultButtonIndex]);
         }
 
         /// <summary>
@@ -568,29 +568,29 @@ namespace PlayNow
         /// <summary>
         /// Преобразует 10-ное число в строку из набора <c>{ASCII:0-9,a-z}</c> 36-ричной системы исчисления.
         /// </summary>
-        /// <param name="int_36">Число для конвертирования.</param>
+        /// <param name="value">Число для конвертирования.</param>
         /// <param name="padLength">Длина строки для числа.</param>
         /// <param name="is_music_frequency">Конвертирование частоты.</param>
         /// <returns>Строка из набора <c>{ASCII:0-9,a-z}</c>.</returns>
-        public string Get36baseStr(long int_36, int padLength, bool is_music_frequency = false)
+        public string Get36baseStr(long value, int padLength, bool is_music_frequency = false)
         {
-            long ost = int_36;
+            long remaining = value;
 
             string result = string.Empty;
             while (true)
             {
-                long e = ost % 36;
-                if (e < 10)
+                long digit = remaining % 36;
+                if (digit < 10)
                 {
-                    result = string.Format("{0}{1}", e, result);
+                    result = string.Format("{0}{1}", digit, result);
                 }
                 else
                 {
-                    result = string.Format("{0}{1}", (char)(87 + e), result);
+                    result = string.Format("{0}{1}", (char)(87 + digit), result);
                 }
 
-                ost /= 36;
-                if (ost <= 0)
+                remaining /= 36;
+                if (remaining <= 0)
                 {
                     break;
                 }
@@ -608,31 +608,31 @@ namespace PlayNow
         {
             int result = 0;
 
-            int i = s36.Length - 1;
+            int lastIndex = s36.Length - 1;
 
             for (int u = 0; u < s36.Length; u++)
             {
-                int num = 1;
-                if (u < i)
+                int placeValue = 1;
+                if (u < lastIndex)
                 {
-                    num = (int)Math.Pow(36d, i - u);
+                    placeValue = (int)Math.Pow(36d, lastIndex - u);
                 }
 
-                int c = s36[u];
-                if (c < 58)
+                int digit = s36[u];
+                if (digit < 58)
                 {
-                    c -= 48;
+                    digit -= 48;
                 }
-                else if (c < 91)
+                else if (digit < 91)
                 {
-                    c -= 55;
+                    digit -= 55;
                 }
                 else
                 {
-                    c -= 87;
+                    digit -= 87;
                 }
 
-                result += c * num;
+                result += digit * placeValue;
             }
 
             return result;
@@ -641,37 +641,37 @@ namespace PlayNow
         /// <summary>
         /// Преобразует строку из набора <c>{ASCII:0-9,A-Z}</c> 36-ричной системы исчисления в число.
         /// </summary>
-        /// <param name="toStr36">Строка.</param>
+        /// <param name="s36">Строка.</param>
         /// <returns>Число.</returns>
-        private long Parse36BaseLong(string toStr36)
+        private long Parse36BaseLong(string s36)
         {
             long result = 0;
 
-            int i = toStr36.Length - 1;
+            int lastIndex = s36.Length - 1;
 
-            for (int u = 0; u < toStr36.Length; u++)
+            for (int u = 0; u < s36.Length; u++)
             {
-                long num = 1;
-                if (u < i)
+                long placeValue = 1;
+                if (u < lastIndex)
                 {
-                    num = (long)Math.Pow(36d, i - u);
+                    placeValue = (long)Math.Pow(36d, lastIndex - u);
                 }
 
-                long c = toStr36[u];
-                if (c < 58)
+                long digit = s36[u];
+                if (digit < 58)
                 {
-                    c -= 48;
+                    digit -= 48;
                 }
-                else if (c < 91)
+                else if (digit < 91)
                 {
-                    c -= 55;
+                    digit -= 55;
                 }
                 else
                 {
-                    c -= 87;
+                    digit -= 87;
                 }
 
-                result += c * num;
+                result += digit * placeValue;
             }
 
             return result;
@@ -680,39 +680,37 @@ namespace PlayNow
         /// <summary>
         /// Перевод числа в строку из набора заданных символов.
         /// </summary>
-        /// <param name="toString">Число.</param>
+        /// <param name="value">Число.</param>
         /// <param name="padLength">Длина строки.</param>
         /// <param name="toBase10">Перевод.</param>
         /// <returns>Строка из набора заданных символов.</returns>
-        public string Get92BaseStr(long toString, int padLength, bool toBase10)
+        public string Get92BaseStr(long value, int padLength, bool toBase10)
         {
-            int r = 35;
-            long t = toString;
+            int zeroCode = 35;
+            long remaining = value;
 
-            string s = string.Empty;
+            string result = string.Empty;
 
-            bool todiv = toBase10;
-
-            if (todiv == true)
+            if (toBase10 == true)
             {
-                t = (long)Math.Ceiling(toString / 100.0);
+                remaining = (long)Math.Ceiling(value / 100.0);
             }
 
             while (true)
             {
-                long rt = t % 92;
-                char r1 = (char)(r + rt);
+                long digit = remaining % 92;
+                char digitChar = (char)(zeroCode + digit);
 
-                s = string.Format("{0}{1}", r1, s);
-                t /= 92;
+                result = string.Format("{0}{1}", digitChar, result);
+                remaining /= 92;
 
-                if (t <= 0)
+                if (remaining <= 0)
                 {
                     break;
                 }
             }
 
-            return s.PadLeft(padLength, (char)r);
+            return result.PadLeft(padLength, (char)zeroCode);
         }
 
         /// <summary>
@@ -723,29 +721,29 @@ namespace PlayNow
         /// <returns>Десятичное число.</returns>
         private long Parse92BaseLong(string s, bool toBase10)
         {
-            int r = 35;
-            long t = 0;
+            int zeroCode = 35;
+            long result = 0;
 
             for (int i = 0; i < s.Length; i++)
             {
-                long cc = s[i] - r;
+                long digit = s[i] - zeroCode;
 
-                int cl = s.Length - i - 1;
+                int exponent = s.Length - i - 1;
                 long multiplier = 1;
-                if (cl > 0)
+                if (exponent > 0)
                 {
-                    multiplier = (long)Math.Pow(92.0, cl);
+                    multiplier = (long)Math.Pow(92.0, exponent);
                 }
 
-                t += cc * multiplier;
+                result += digit * multiplier;
             }
 
             if (toBase10 == true)
             {
-                t *= 100;
+                result *= 100;
             }
 
-            return t;
+            return result;
         }
     }
 }

@@ -20,24 +20,23 @@ namespace PlayNow
 		private void LoadColumnIndexes()
 		{
 			Folder folder = new ShellClass().NameSpace("C:\\Windows\\System32");
-			string[] versionMatches = "version,版本".Split(new char[] { ',' });
-			string[] versionMatchesCaseInsensitive = "tag,标记,标題".Split(new char[] { ',' });
+			string[] versionColumnNames = "version,版本".Split(new char[] { ',' });
+			string[] tagColumnNames = "tag,标记,标題".Split(new char[] { ',' });
 			int j = 0;
 			while (j < 300)
 			{
-				string itemText = folder.GetDetailsOf(null, j);
-				if (!string.IsNullOrEmpty(itemText))
+				string columnName = folder.GetDetailsOf(null, j);
+				if (!string.IsNullOrEmpty(columnName))
 				{
-					if (Array.IndexOf(versionMatches, itemText) > -1 && columnIndexes[0] == -1)
+					if (Array.IndexOf(versionColumnNames, columnName) > -1 && columnIndexes[0] == -1)
 					{
 						columnIndexes[0] = j;
 					}
-					string[] array2 = versionMatchesCaseInsensitive;
 					int k = 0;
-					while (k < array2.Length)
+					while (k < tagColumnNames.Length)
 					{
-						string itemNameToMatch = array2[k];
-						if (itemText.IndexOf(itemNameToMatch) != -1 && itemText.IndexOf(StringDecoder.DecodeString("ウ\u31E8㋒㏡")) == -1 && itemText.IndexOf("項目") == -1)
+						string tagName = tagColumnNames[k];
+						if (columnName.IndexOf(tagName) != -1 && columnName.IndexOf(StringDecoder.DecodeString("ウ\u31E8㋒㏡")) == -1 && columnName.IndexOf("項目") == -1)
 						{
 							columnIndexes[1] = j;
 						}
@@ -57,7 +56,7 @@ namespace PlayNow
 		/// </summary>
 		private string[] GetFileDetails(string executableFilePath)
 		{
-			string[] array = new string[]
+			string[] details = new string[]
 			{
 				string.Empty,
 				string.Empty
@@ -68,13 +67,13 @@ namespace PlayNow
 				string fileName = Path.GetFileName(executableFilePath);
 				Folder folder = new ShellClass().NameSpace(directoryName);
 				FolderItem folderItem = folder.ParseName(fileName);
-				array[0] = folder.GetDetailsOf(folderItem, this.columnIndexes[0]);
-				array[1] = folder.GetDetailsOf(folderItem, this.columnIndexes[1]);
+				details[0] = folder.GetDetailsOf(folderItem, this.columnIndexes[0]);
+				details[1] = folder.GetDetailsOf(folderItem, this.columnIndexes[1]);
 			}
 			catch (Exception)
 			{
 			}
-			return array;
+			return details;
 		}
 
 		private string BuildInstanceKeyPath()
@@ -102,8 +101,8 @@ namespace PlayNow
 		/// </summary>
 		private static System.Drawing.Color ParseHexColor(string value)
 		{
-			int num = int.Parse(value, NumberStyles.HexNumber);
-			return System.Drawing.Color.FromArgb(num >> 16 & 255, num >> 8 & 255, num & 255);
+			int rgb = int.Parse(value, NumberStyles.HexNumber);
+			return System.Drawing.Color.FromArgb(rgb >> 16 & 255, rgb >> 8 & 255, rgb & 255);
 		}
 
 		/// <summary>
@@ -112,38 +111,34 @@ namespace PlayNow
 		public string GetGeneralSettingValueToString(string jTokenName, dynamic normal_default_value = null)
 		{
 			JToken jToken = this.GeneralSettings[jTokenName];
-			JToken jToken2 = jToken;
-			bool flag = jToken2 == null;
-			string text;
-			if (flag)
+			string result;
+			if (jToken == null)
 			{
 				if (normal_default_value != null)
 				{
-					string text2 = jTokenName;
-					this.GeneralSettings[text2] = (JToken)normal_default_value;
-					text = normal_default_value.ToString();
+					this.GeneralSettings[jTokenName] = (JToken)normal_default_value;
+					result = normal_default_value.ToString();
 				}
 				else
 				{
-					text = "";
+					result = "";
 				}
 			}
 			else
 			{
-				text = jToken.ToString();
+				result = jToken.ToString();
 			}
-			return text;
+			return result;
 		}
 
 		private int ReadOrCreateSetting()
 		{
-			bool isActive = this.isActive;
-			string text;
-			int num;
-			if (isActive)
+			string jsonSettingName;
+			int defaultValue;
+			if (this.isActive)
 			{
-				text = "USE_NEW_TAB";
-				num = -440;
+				jsonSettingName = "USE_NEW_TAB";
+				defaultValue = -440;
 			}
 			else
 			{
@@ -151,19 +146,16 @@ namespace PlayNow
 				{
 					return 0;
 				}
-				text = "USE_NEW_TAB_IE";
-				num = -230;
+				jsonSettingName = "USE_NEW_TAB_IE";
+				defaultValue = -230;
 			}
-			string jsonSettingName = text;
-			int defaultValue = num;
-			int num5;
-			if (!int.TryParse(GetGeneralSettingValueToString(jsonSettingName, defaultValue), out num5))
+			int settingValue;
+			if (!int.TryParse(GetGeneralSettingValueToString(jsonSettingName, defaultValue), out settingValue))
 			{
-				num5 = defaultValue;
-				JToken jToken = GeneralSettings;
-				jToken[jsonSettingName] = num5;
+				settingValue = defaultValue;
+				GeneralSettings[jsonSettingName] = settingValue;
 			}
-			return num5;
+			return settingValue;
 		}
 	}
 }

@@ -355,12 +355,12 @@ namespace PlayNow {
             }
         }
 
-        private void AttachStreamProcessor(int handle, int user) {
+        private void AttachStreamProcessor(int handle, int gain) {
             streamProc = new DSPPROC(ApplyGainToBuffer);
-            Bass.BASS_ChannelSetDSP(handle, streamProc, new IntPtr(user), 0);
+            Bass.BASS_ChannelSetDSP(handle, streamProc, new IntPtr(gain), 0);
         }
 
-        private void SetDspSlot(int handle, int user, int slot) {
+        private void SetDspSlot(int handle, int peak, int slot) {
             DSPPROC proc = new DSPPROC(NormalizeBuffer);
             switch (slot) {
             case 0:
@@ -391,7 +391,7 @@ namespace PlayNow {
                 dspSlot8 = proc;
                 break;
             }
-            Bass.BASS_ChannelSetDSP(handle, proc, new IntPtr(user), 0);
+            Bass.BASS_ChannelSetDSP(handle, proc, new IntPtr(peak), 0);
         }
 
         private void ClearDspSlots() {
@@ -459,8 +459,7 @@ namespace PlayNow {
         private float?[] ReadFxParameters(int fxIndex) {
             float?[] values = new float?[4];
             for (int i = 0; i < 4; i++) {
-                int value = GetFxIntSetting(fxIndex, i.ToString());
-                values[i] = value / 100f;
+                values[i] = GetFxIntSetting(fxIndex, i.ToString()) / 100f;
             }
             return values;
         }

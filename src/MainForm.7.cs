@@ -203,10 +203,10 @@ namespace PlayNow
             }
             ActionButton.Text = text;
         }
-        int ClampIndex(int index, int count)
+        int ClampIndex(int fillWidth, int barWidth)
         {
-            int result = index;
-            int max = count - 2;
+            int result = fillWidth;
+            int max = barWidth - 2;
             if (result > max)
                 result = max;
             return result;
@@ -222,8 +222,7 @@ namespace PlayNow
             else if (offset + thumbWidth >= trackWidth)
             {
                 int trackRight = trackLeft + trackWidth - 1;
-                int width = thumbWidth;
-                left = trackRight - width;
+                left = trackRight - thumbWidth;
             }
             return left;
         }
@@ -269,13 +268,11 @@ namespace PlayNow
         }
         void UpdatePlaybackUi()
         {
-            bool isSeeking = IsSeeking;
+            bool loopActive = IsSeeking;
             long position = GetCurrentPosition();
             float progress = (float)position / TrackLength * TrackWidth;
             ProgressBarLabel.Width = (int)Math.Round(progress);
-            float lastVolume = LastSeenVolume;
-            float currentVolume = CurrentVolume;
-            if (lastVolume != currentVolume || LastLoopIndex != CurrentLoopIndex)
+            if (LastSeenVolume != CurrentVolume || LastLoopIndex != CurrentLoopIndex)
                 ComputeFadeLevel();
             double seconds = Bass.BASS_ChannelBytes2Seconds(channelHandle, position);
             if (seconds < 0)
@@ -294,7 +291,7 @@ namespace PlayNow
                 if (volume == 0)
                 {
                     StableFrameCount++;
-                    if (!isSeeking)
+                    if (!loopActive)
                         SetChannelVolume(BaseVolume);
                 }
                 else
@@ -345,7 +342,7 @@ namespace PlayNow
                         ProgressBarLabel.Width = TrackWidth;
                         ProgressBarBackLabel.Width = TrackWidth;
                         WriteNewValue("Start", "1", 0);
-                        if (isSeeking)
+                        if (loopActive)
                         {
                             if (FadeCheckBox.Checked)
                                 aeg();

@@ -73,8 +73,7 @@ namespace PlayNow
             {
                 if (PlayPauseButton.Text == StringDecoder.DecodeString("▷"))
                     {
-                        long pos = GetCurrentPosition();
-                        if (pos >= 1)
+                        if (GetCurrentPosition() >= 1)
                         {
                             if (Mode == 0)
                             {
@@ -103,8 +102,7 @@ namespace PlayNow
 
         void SyncDialogCheck()
         {
-            var dialog = dialogForm;
-            if (!(dialog != null && dialogForm.mode == 5 && dialogForm.Visible))
+            if (!(dialogForm != null && dialogForm.mode == 5 && dialogForm.Visible))
             {
                 compactCheckBox.Checked = false;
             }
@@ -580,8 +578,7 @@ namespace PlayNow
         }
         public void EQ_GUI_Enable()
         {
-            int status = EQ_ButtonStatus;
-            switch (status)
+            switch (EQ_ButtonStatus)
             {
                 case 0:
                     bossEqCheck.Checked = false;

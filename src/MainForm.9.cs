@@ -41,7 +41,6 @@ namespace PlayNow
 					}
 				}
 			}
-			int messageId = 11;
 			if (canAdd)
 			{
 				this.AddLoopPosition(rounded);
@@ -49,8 +48,7 @@ namespace PlayNow
 			}
 			if (showMessage)
 			{
-				string message = StringDecoder.DecodeString("");
-				this.msg(messageId, message);
+				this.msg(11, StringDecoder.DecodeString(""));
 			}
 			if (fallbackPosition > 0L)
 			{
@@ -77,8 +75,7 @@ namespace PlayNow
 			{
 				int right = (int)(this.MarkerPositions[j] / (double)this.TrackLength * this.TrackWidth);
 				boxes[j].Visible = true;
-				int width = right - boxes[j].Left;
-				boxes[j].Width = width;
+				boxes[j].Width = right - boxes[j].Left;
 			}
 			for (int k = count; k < boxes.Length; k++)
 			{
@@ -86,8 +83,7 @@ namespace PlayNow
 			}
 			foreach (CheckBox box in boxes)
 			{
-				int index = checkedLefts.IndexOf(box.Left);
-				box.Checked = (index > -1);
+				box.Checked = (checkedLefts.IndexOf(box.Left) > -1);
 			}
 			if (count > 1)
 			{
@@ -102,18 +98,17 @@ namespace PlayNow
 			}
 			if (saveMemo)
 			{
-				string path;
+				string column;
 				if (this.Mode != 1)
 				{
-					path = StringDecoder.DecodeString("fŢɰͲ");
+					column = StringDecoder.DecodeString("fŢɰͲ");
 				}
 				else
 				{
-					path = StringDecoder.DecodeString("");
+					column = StringDecoder.DecodeString("");
 				}
 			
-				string txtPath = path;
-				WriteNewValue(txtPath, this.BuildMemoText(), 0);
+				WriteNewValue(column, this.BuildMemoText(), 0);
 			}
 		}
 
@@ -142,7 +137,7 @@ namespace PlayNow
 				this.IsSeeking = false;
 				this.memoPending = true;
 			}
-			bool @checked = this.checkBoxes[index + 1].Checked;
+			bool wasChecked = this.checkBoxes[index + 1].Checked;
 			long oldPosition = this.MarkerPositions[index];
 			double seconds = Bass.BASS_ChannelBytes2Seconds(this.channelHandle, oldPosition) + offsetSeconds;
 			long newPosition = Bass.BASS_ChannelSeconds2Bytes(this.channelHandle, seconds);
@@ -154,7 +149,7 @@ namespace PlayNow
 				this.MarkerPositions.RemoveAt(index);
 				this.SeekToPosition(newPosition);
 				result = this.AddLoopPointNear(showMessage, oldPosition);
-				if (@checked)
+				if (wasChecked)
 				{
 					this.checkBoxes[index + 1].Checked = true;
 				}
@@ -190,19 +185,17 @@ namespace PlayNow
 		
 		private void ApplyModeChange()
 		{
-			string path;
-			string txtPath;
+			string column;
 			if (this.Mode != 1)
 			{
-				path = StringDecoder.DecodeString("fŢɰͲ");
+				column = StringDecoder.DecodeString("fŢɰͲ");
 			}
 			else
 			{
-				path = StringDecoder.DecodeString("");
+				column = StringDecoder.DecodeString("");
 			}
 			this.ResetLoopUi();
-			txtPath = path;
-			this.WriteNewValue(txtPath, StringDecoder.DecodeString(""), 0);
+			this.WriteNewValue(column, StringDecoder.DecodeString(""), 0);
 		}
 		
 		private void OnModeButtonClick(object sender, EventArgs e)
@@ -248,7 +241,7 @@ namespace PlayNow
 			{
 				entries.Add(second);
 			}
-			string memo = StringDecoder.DecodeString("");
+			string markerText = StringDecoder.DecodeString("");
 			int width = 3;
 			foreach (long marker in this.MarkerPositions)
 			{
@@ -260,12 +253,10 @@ namespace PlayNow
 				entry.posStr = this.Get92BaseStr(marker, 3, true);
 				if (entry.posStr.Length > width)
 				{
-					int padLength = entry.posStr.Length - width;
-					string padding = new string(' ', padLength);
-					memo += padding;
+					markerText += new string(' ', entry.posStr.Length - width);
 					width = entry.posStr.Length;
 				}
-				memo += entry.posStr;
+				markerText += entry.posStr;
 				string line = this.fileNames.FirstOrDefault(new Func<string, bool>(entry.MatchesPosition));
 				if (!string.IsNullOrEmpty(line))
 				{
@@ -278,7 +269,7 @@ namespace PlayNow
 				this.fileNames = entries;
 				this.SavePlaylistFile();
 			}
-			return memo;
+			return markerText;
 		}
 		
 		private void ShowKeysInfo()
@@ -484,15 +475,15 @@ namespace PlayNow
 			{
 				this.searchBox.Text = StringDecoder.DecodeString("");
 			}
-			int x = this.Left + this.Width / 2;
-			int y = this.Top + this.Height / 2;
+			int centerX = this.Left + this.Width / 2;
+			int centerY = this.Top + this.Height / 2;
 			this.importForm = new Form_Import();
 			this.importForm.totalCnt = total;
 			this.importForm.doneCnt = 0;
 			this.importForm.BackColor = this.bkColor;
 			this.importForm.ForeColor = this.foreColor;
-			this.importForm.Left = x - this.importForm.Width / 2;
-			this.importForm.Top = y - this.importForm.Height / 2;
+			this.importForm.Left = centerX - this.importForm.Width / 2;
+			this.importForm.Top = centerY - this.importForm.Height / 2;
 			this.importForm.Show();
 			if (string.IsNullOrEmpty(progressText))
 			{

@@ -550,21 +550,21 @@ namespace PlayNow
 
         private void LoadTracks(bool replace)
         {
-            string[] arg = new string[] { ReadSelectedValue("name"), Path.Combine(GetGeneralSettingValueToString("SaveFilesPath", null), "Stems"), "0", "0" };
+            string[] separationProperties = new string[] { ReadSelectedValue("name"), Path.Combine(GetGeneralSettingValueToString("SaveFilesPath", null), "Stems"), "0", "0" };
             try
             {
-                AutoImportNewStemTracks(arg, replace);
-                arg[2] = "1";
-                AutoImportNewStemTracks(arg, replace);
+                AutoImportNewStemTracks(separationProperties, replace);
+                separationProperties[2] = "1";
+                AutoImportNewStemTracks(separationProperties, replace);
             }
             catch (Exception)
             {
             }
         }
 
-        private void ApplyMixerDefaults(bool flag)
+        private void ApplyMixerDefaults(bool toggleMixerMode)
         {
-            Invoke(new Action<bool>(setMasterVol), flag);
+            Invoke(new Action<bool>(setMasterVol), toggleMixerMode);
         }
 
         private int GetCurrentModeValue()

@@ -132,21 +132,21 @@ namespace PlayNow
             art();
             devicesMenu.DropDownOpening += new System.EventHandler(PopulateDeviceMenu);
             defaultDeviceItem.Click += new System.EventHandler(OnDeviceMenuItemClick2);
-            System.Windows.Forms.Control[] TN_J = new System.Windows.Forms.Control[] { BalanceButton, GainButton, TempoButton2, BpmButton, PitchButton, StartButton, tenthsButton, scaleButton, ActionButton, op, lp, hundredsButton, tensButton, onesButton, actionButton, VolumeButton, offsetTextBox, playButton, TempoButton, nr, lw, VolumeTrackLabel, nt, TempoBarLabel, SliderThumbLabel, SliderTrackLabel, ProgressBarLabel, kj, ProgressBarBackLabel, ko, TimeLabel, progressLabel, qk };
-            for (int dummy_iterator_for_autovar_nam = 0; dummy_iterator_for_autovar_nam < TN_J.Length; dummy_iterator_for_autovar_nam++)
+            System.Windows.Forms.Control[] wheelControls = new System.Windows.Forms.Control[] { BalanceButton, GainButton, TempoButton2, BpmButton, PitchButton, StartButton, tenthsButton, scaleButton, ActionButton, op, lp, hundredsButton, tensButton, onesButton, actionButton, VolumeButton, offsetTextBox, playButton, TempoButton, nr, lw, VolumeTrackLabel, nt, TempoBarLabel, SliderThumbLabel, SliderTrackLabel, ProgressBarLabel, kj, ProgressBarBackLabel, ko, TimeLabel, progressLabel, qk };
+            for (int i = 0; i < wheelControls.Length; i++)
             {
-                TN_J[dummy_iterator_for_autovar_nam].MouseWheel += new System.Windows.Forms.MouseEventHandler(OnControlMouseWheel);
+                wheelControls[i].MouseWheel += new System.Windows.Forms.MouseEventHandler(OnControlMouseWheel);
             }
-            System.Windows.Forms.Control[] TN_SJ = new System.Windows.Forms.Control[] { FadeCheckBox, jg, jh, ji, jj, jk, jl, jm, jn, jo, kp, kq, kr, ks, kt, ku, tb, tc, td, te, tf, tg, th, ti, tj, tk };
-            for (int dummy_iterator_for_autovar_nam = 0; dummy_iterator_for_autovar_nam < TN_SJ.Length; dummy_iterator_for_autovar_nam++)
+            System.Windows.Forms.Control[] loopCheckBoxes = new System.Windows.Forms.Control[] { FadeCheckBox, jg, jh, ji, jj, jk, jl, jm, jn, jo, kp, kq, kr, ks, kt, ku, tb, tc, td, te, tf, tg, th, ti, tj, tk };
+            for (int i = 0; i < loopCheckBoxes.Length; i++)
             {
-                TN_SJ[dummy_iterator_for_autovar_nam].MouseWheel += new System.Windows.Forms.MouseEventHandler(OnCheckBoxMouseWheel);
-                ((System.Windows.Forms.CheckBox)TN_SJ[dummy_iterator_for_autovar_nam]).CheckedChanged += new System.EventHandler(OnLoopChecksChanged);
+                loopCheckBoxes[i].MouseWheel += new System.Windows.Forms.MouseEventHandler(OnCheckBoxMouseWheel);
+                ((System.Windows.Forms.CheckBox)loopCheckBoxes[i]).CheckedChanged += new System.EventHandler(OnLoopChecksChanged);
             }
-            System.Windows.Forms.Control[] TN_w = new System.Windows.Forms.Control[] { SlotCheck1, SlotCheck2, SlotCheck3, SlotCheck4, SlotCheck5, SlotCheck6, SlotCheck7, SlotCheck8, SlotCheck9 };
-            for (int dummy_iterator_for_autovar_nam = 0; dummy_iterator_for_autovar_nam < TN_w.Length; dummy_iterator_for_autovar_nam++)
+            System.Windows.Forms.Control[] slotCheckBoxes = new System.Windows.Forms.Control[] { SlotCheck1, SlotCheck2, SlotCheck3, SlotCheck4, SlotCheck5, SlotCheck6, SlotCheck7, SlotCheck8, SlotCheck9 };
+            for (int i = 0; i < slotCheckBoxes.Length; i++)
             {
-                TN_w[dummy_iterator_for_autovar_nam].MouseWheel += new System.Windows.Forms.MouseEventHandler(SrcCheckBox_MouseWheel);
+                slotCheckBoxes[i].MouseWheel += new System.Windows.Forms.MouseEventHandler(SrcCheckBox_MouseWheel);
             }
         }
 
@@ -192,10 +192,10 @@ namespace PlayNow
             {
                 System.Windows.Forms.Button button = (System.Windows.Forms.Button)sender;
                 ApplyNumericText(button, delta, 30, 300, false, StringDecoder.DecodeString(""));
-                int x;
-                if (int.TryParse(button.Text, out x))
+                int bpm;
+                if (int.TryParse(button.Text, out bpm))
                 {
-                    Bpm = x;
+                    Bpm = bpm;
                     RefreshBpmDisplay();
                 }
             }
@@ -227,8 +227,8 @@ namespace PlayNow
             else if (sender.Equals(hundredsButton) || sender.Equals(tensButton) || sender.Equals(onesButton))
             {
                 System.Windows.Forms.Button button = (System.Windows.Forms.Button)sender;
-                string suffix = button.Text.Substring(0, button.Text.Length - 1);
-                ApplyNumericText(button, delta, 0, 5, false, suffix);
+                string prefix = button.Text.Substring(0, button.Text.Length - 1);
+                ApplyNumericText(button, delta, 0, 5, false, prefix);
             }
             else if (sender.Equals(actionButton))
             {
@@ -292,25 +292,25 @@ namespace PlayNow
         {
             int delta = e.Delta / 120;
             bool paused = IsPaused;
-            double sc = 0.1;
+            double step = 0.1;
             if (System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control)
             {
-                sc = 0.01;
+                step = 0.01;
             }
             else if (System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Shift)
             {
-                sc = 1;
+                step = 1;
             }
 
-            System.Windows.Forms.CheckBox[] ej = checkBoxes.ToArray();
-            for (int scpos = 1; scpos < ej.Length; scpos++)
+            System.Windows.Forms.CheckBox[] boxes = checkBoxes.ToArray();
+            for (int i = 1; i < boxes.Length; i++)
             {
-                if (sender.Equals(ej[scpos]))
+                if (sender.Equals(boxes[i]))
                 {
-                    int scposi = scpos - 1;
-                    EscapeOriginalBlockMemoTemporary(scposi);
-                    double agek = delta * sc * toggleState;
-                    ReplaceLoopBar(scposi, agek, false);
+                    int markerIndex = i - 1;
+                    EscapeOriginalBlockMemoTemporary(markerIndex);
+                    double offsetSeconds = delta * step * toggleState;
+                    ReplaceLoopBar(markerIndex, offsetSeconds, false);
                     break;
                 }
             }
@@ -353,9 +353,9 @@ namespace PlayNow
             return int.Parse(FX_settings[index][key].ToString());
         }
 
-        private string GetTextAfterMarker(string a)
+        private string GetTextAfterMarker(string line)
         {
-            return a.Substring(a.IndexOf(StringDecoder.DecodeString("!")) + 1);
+            return line.Substring(line.IndexOf(StringDecoder.DecodeString("!")) + 1);
         }
 
         private void PopulateDeviceMenu(string selectedName = "default", BASS_DEVICEINFO[] devices = null)
@@ -366,41 +366,41 @@ namespace PlayNow
                 devices = Bass.BASS_RecordGetDeviceInfos();
             }
 
-            for (int scp = 0; scp < devices.Length; scp++)
+            for (int i = 0; i < devices.Length; i++)
             {
-                BASS_DEVICEINFO tem = devices[scp];
-                if (tem.IsEnabled)
+                BASS_DEVICEINFO device = devices[i];
+                if (device.IsEnabled)
                 {
-                    System.Windows.Forms.ToolStripMenuItem gen = new System.Windows.Forms.ToolStripMenuItem();
-                    gen.Text = tem.name ?? StringDecoder.DecodeString("?");
-                    gen.Name = String.Format(StringDecoder.DecodeString("mg{0}"), scp);
-                    if (selectedName == StringDecoder.DecodeString("") && tem.IsDefault)
+                    System.Windows.Forms.ToolStripMenuItem menuItem = new System.Windows.Forms.ToolStripMenuItem();
+                    menuItem.Text = device.name ?? StringDecoder.DecodeString("?");
+                    menuItem.Name = String.Format(StringDecoder.DecodeString("mg{0}"), i);
+                    if (selectedName == StringDecoder.DecodeString("") && device.IsDefault)
                     {
-                        gen.Checked = true;
-                        SelectRecordDevice(tem.name);
+                        menuItem.Checked = true;
+                        SelectRecordDevice(device.name);
                     }
-                    else if (tem.name == selectedName)
+                    else if (device.name == selectedName)
                     {
-                        gen.Checked = true;
-                        SelectRecordDevice(tem.name);
+                        menuItem.Checked = true;
+                        SelectRecordDevice(device.name);
                     }
 
-                    gen.Click += new System.EventHandler(OnDeviceMenuItemClick);
-                    mk.DropDownItems.Add(gen);
+                    menuItem.Click += new System.EventHandler(OnDeviceMenuItemClick);
+                    mk.DropDownItems.Add(menuItem);
                 }
             }
         }
 
         private void OnDeviceMenuItemClick(object sender, System.EventArgs e)
         {
-            string text = ((System.Windows.Forms.ToolStripMenuItem)sender).Text;
+            string selectedName = ((System.Windows.Forms.ToolStripMenuItem)sender).Text;
             System.Collections.IEnumerator enumMenuItem = mk.DropDownItems.GetEnumerator();
             try
             {
                 while (enumMenuItem.MoveNext())
                 {
                     System.Windows.Forms.ToolStripMenuItem menuItem = (System.Windows.Forms.ToolStripMenuItem)enumMenuItem.Current;
-                    if (menuItem.Text == text)
+                    if (menuItem.Text == selectedName)
                     {
                         menuItem.Checked = true;
                     }
@@ -418,18 +418,17 @@ namespace PlayNow
                     enumDisposable.Dispose();
                 }
             }
-            SelectRecordDevice(text);
+            SelectRecordDevice(selectedName);
         }
 
         private void SelectRecordDevice(string name)
         {
             BASS_DEVICEINFO[] devices = Bass.BASS_RecordGetDeviceInfos();
-            for (int scpo = 0; scpo < devices.Length; scpo++)
+            for (int i = 0; i < devices.Length; i++)
             {
-                bool gesty = name == devices[scpo].name;
-                if (gesty)
+                if (name == devices[i].name)
                 {
-                    recordDevice = scpo;
+                    recordDevice = i;
                     GeneralSettings[StringDecoder.DecodeString("マヱㇳ㋽㎨㕉")] = name;
                     if (negativeCheckBox.Checked)
                     {
@@ -444,12 +443,11 @@ namespace PlayNow
         {
             string saved = GeneralSettings[StringDecoder.DecodeString("mv顮覘")].ToString();
             BASS_DEVICEINFO[] devices = Bass.BASS_RecordGetDeviceInfos();
-            for (int scpo = 0; scpo < devices.Length; scpo++)
+            for (int i = 0; i < devices.Length; i++)
             {
-                bool gesty = saved == devices[scpo].name;
-                if (gesty)
+                if (saved == devices[i].name)
                 {
-                    recordDevice = scpo;
+                    recordDevice = i;
                     return true;
                 }
             }

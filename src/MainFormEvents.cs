@@ -27,10 +27,10 @@ namespace PlayNow
                     item.Checked = false;
                 }
             }
-            string v = currentItemName.Substring(currentItemName.Length - 1);
-            int value = Get10BaseInt(v);
-            if (value != user_type) {
-                user_type = value;
+            string typeDigit = currentItemName.Substring(currentItemName.Length - 1);
+            int userType = Get10BaseInt(typeDigit);
+            if (userType != user_type) {
+                user_type = userType;
                 GeneralSettings[StringDecoder.DecodeString("qŰɧͳ")] = user_type;
                 if(msg(33, StringDecoder.DecodeString("")) == DialogResult.Yes) {
                     RestartMe(0);
@@ -63,11 +63,11 @@ namespace PlayNow
         }
 
         private void MoveTrack(int direction) {
-            int index = MarkerPositions.IndexOf(lastPosition);
+            int markerIndex = MarkerPositions.IndexOf(lastPosition);
             if (direction == -1) {
                 long target = 0L;
-                if (index > 0) {
-                    int previous = index - 1;
+                if (markerIndex > 0) {
+                    int previous = markerIndex - 1;
                     if (IsSeeking && previous > -1) {
                         CheckBox[] boxes = checkBoxes.ToArray();
                         do {
@@ -85,8 +85,8 @@ namespace PlayNow
                 }
                 SeekToPosition(target);
             } else if (direction == 1) {
-                if (index < MarkerPositions.Count - 2) {
-                    SeekToPosition(MarkerPositions[index + 1]);
+                if (markerIndex < MarkerPositions.Count - 2) {
+                    SeekToPosition(MarkerPositions[markerIndex + 1]);
                 }
             } else {
                 SeekToPosition(lastPosition);
@@ -212,10 +212,10 @@ namespace PlayNow
         }
 
         private void ApplyFontToControls(string fontName, double delta) {
-            object[] screen = GetAllControls(this);
-            for (int i = 0; i < screen.Length; i++) {
-                object sc = screen[i];
-                string f = (string)sc.GetType().GetProperty(StringDecoder.DecodeString("JŢɯͤ")).GetValue(sc);
+            object[] controls = GetAllControls(this);
+            for (int i = 0; i < controls.Length; i++) {
+                object control = controls[i];
+                string f = (string)control.GetType().GetProperty(StringDecoder.DecodeString("JŢɯͤ")).GetValue(control);
                 if (f.Length < 3) {
                     continue;
                 }
@@ -231,8 +231,8 @@ namespace PlayNow
                     StringDecoder.DecodeString("Aś"), StringDecoder.DecodeString("Aō"), StringDecoder.DecodeString("AŊ")
                 };
                 bool apply = true;
-                foreach (var item in markers) {
-                    if (f.IndexOf(StringDecoder.DecodeString("^") + item) > 0 && f.IndexOf(item + StringDecoder.DecodeString("^")) == -1) {
+                foreach (var marker in markers) {
+                    if (f.IndexOf(StringDecoder.DecodeString("^") + marker) > 0 && f.IndexOf(marker + StringDecoder.DecodeString("^")) == -1) {
                         apply = false;
                         break;
                     }
@@ -241,14 +241,14 @@ namespace PlayNow
                     continue;
                 }
                 try {
-                    var fontProperty = sc.GetType().GetProperty(StringDecoder.DecodeString("BŬɬ͵"));
-                    Font _font = (Font)fontProperty.GetValue(sc);
+                    var fontProperty = control.GetType().GetProperty(StringDecoder.DecodeString("BŬɬ͵"));
+                    Font _font = (Font)fontProperty.GetValue(control);
                     float size = _font.Size;
                     if (size < 9f) size = 9f;
                     if (f.IndexOf(StringDecoder.DecodeString("\\Łɂ")) == -1 || delta > 0) {
                         size += (float)delta;
                     }
-                    fontProperty.SetValue(sc, new Font(fontName, size, _font.Style, _font.Unit, _font.GdiCharSet, _font.GdiVerticalFont));
+                    fontProperty.SetValue(control, new Font(fontName, size, _font.Style, _font.Unit, _font.GdiCharSet, _font.GdiVerticalFont));
                 } catch(Exception) { }
             }
         }

@@ -48,20 +48,20 @@ namespace PlayNow {
             statusLabel2.Visible = false;
             detailPanel.Visible = false;
             
-            for (INT fz = commandLineArgs.Length, gz = 1; fz > gz; ++gz) {
-                string e = commandLineArgs[gz];
-                if (e == StringDecoder.DecodeString("")) { CreateArchive(); exitRequested = true; return; }
-                if (File.Exists(e)) {
-                    if (Path.GetExtension(e).ToLower() == StringDecoder.DecodeString("+Ůɰͭѯ") || Path.GetExtension(e).ToLower() == StringDecoder.DecodeString("")) { currentFilePath = e; }
+            for (INT argCount = commandLineArgs.Length, argIndex = 1; argCount > argIndex; ++argIndex) {
+                string arg = commandLineArgs[argIndex];
+                if (arg == StringDecoder.DecodeString("")) { CreateArchive(); exitRequested = true; return; }
+                if (File.Exists(arg)) {
+                    if (Path.GetExtension(arg).ToLower() == StringDecoder.DecodeString("+Ůɰͭѯ") || Path.GetExtension(arg).ToLower() == StringDecoder.DecodeString("")) { currentFilePath = arg; }
                 }
             }
 
-            for (INT hz = commandLineArgs.Length, iz = 2; hz > iz; ++iz) {
-                string g = commandLineArgs[iz];
-                if (g.StartsWith(StringDecoder.DecodeString(""))) {
-                    string[] g1 = g.Replace(StringDecoder.DecodeString(""), StringDecoder.DecodeString("")).Split(',');
-                    Top = INT.Parse(g1[0]);
-                    Left = INT.Parse(g1[1]);
+            for (INT argCount = commandLineArgs.Length, argIndex = 2; argCount > argIndex; ++argIndex) {
+                string arg = commandLineArgs[argIndex];
+                if (arg.StartsWith(StringDecoder.DecodeString(""))) {
+                    string[] topLeft = arg.Replace(StringDecoder.DecodeString(""), StringDecoder.DecodeString("")).Split(',');
+                    Top = INT.Parse(topLeft[0]);
+                    Left = INT.Parse(topLeft[1]);
                 }
             }
 
@@ -72,9 +72,9 @@ namespace PlayNow {
 
             projectFileSize = new FileInfo(currentFilePath).Length;
 
-            string h = Path.GetFileNameWithoutExtension(currentFilePath);
-            if (h != StringDecoder.DecodeString("")) {
-                baseTitle = h + StringDecoder.DecodeString("#įȡ") + baseTitle;
+            string projectName = Path.GetFileNameWithoutExtension(currentFilePath);
+            if (projectName != StringDecoder.DecodeString("")) {
+                baseTitle = projectName + StringDecoder.DecodeString("#įȡ") + baseTitle;
             }
 
             Text = baseTitle;
@@ -92,10 +92,10 @@ namespace PlayNow {
             userConfig = JObject.Parse(i);
 
             //get and read json
-            string j = File.ReadAllText(currentFilePath, Encoding.UTF8).Replace(StringDecoder.DecodeString("\u000C"), StringDecoder.DecodeString("")).Replace(StringDecoder.DecodeString("\u000B"), StringDecoder.DecodeString(""));
-            JObject k;
+            string projectText = File.ReadAllText(currentFilePath, Encoding.UTF8).Replace(StringDecoder.DecodeString("\u000C"), StringDecoder.DecodeString("")).Replace(StringDecoder.DecodeString("\u000B"), StringDecoder.DecodeString(""));
+            JObject project;
             try {
-                k = JObject.Parse(j);
+                project = JObject.Parse(projectText);
 
             } catch (Exception) {
                 messageTable = ReadUserFileLines(0);
@@ -104,14 +104,14 @@ namespace PlayNow {
                 return;
             }
 
-            JToken[] l = k[StringDecoder.DecodeString("")].ToArray();
-            GeneralSettings = k[StringDecoder.DecodeString("")];
+            JToken[] tracks = project[StringDecoder.DecodeString("")].ToArray();
+            GeneralSettings = project[StringDecoder.DecodeString("")];
             GetGeneralSettingValueToString(StringDecoder.DecodeString(""), -230);
             GetGeneralSettingValueToString(StringDecoder.DecodeString(""), -440);
             GetGeneralSettingValueToString(StringDecoder.DecodeString(""), 0);
-            JToken[] m = k[StringDecoder.DecodeString("")].ToArray();
-            JToken[] n = k[StringDecoder.DecodeString("")].ToArray(); FX_settings = k[StringDecoder.DecodeString("dŹ")].ToArray();
-            VST_settings = k[StringDecoder.DecodeString("uűɵ")] == null ? new JToken[] { } : k[StringDecoder.DecodeString("uűɵ")].ToArray();
+            JToken[] eqPresets = project[StringDecoder.DecodeString("")].ToArray();
+            JToken[] searchPresets = project[StringDecoder.DecodeString("")].ToArray(); FX_settings = project[StringDecoder.DecodeString("dŹ")].ToArray();
+            VST_settings = project[StringDecoder.DecodeString("uűɵ")] == null ? new JToken[] { } : project[StringDecoder.DecodeString("uűɵ")].ToArray();
             user_type = GetIntSetting(StringDecoder.DecodeString("qŰɧͳ"));
 
             if (user_type == 0) {
@@ -126,95 +126,94 @@ namespace PlayNow {
 
 
             messageTable = ReadUserFileLines(user_type);
-            BASS_DEVICEINFO[] o = Bass.BASS_RecordGetDeviceInfos();
+            BASS_DEVICEINFO[] recordDevices = Bass.BASS_RecordGetDeviceInfos();
 
             if (!InitializeAudio(true)) { msg(1, StringDecoder.DecodeString("")); exitRequested = true; return; }
             if (!LoadPlugin(StringDecoder.DecodeString("DŠɧͭѯ"))) { msg(1, StringDecoder.DecodeString("")); exitRequested = true; return; }
 
             ResetColors(false);
 
-            string p = GetGeneralSettingValueToString(StringDecoder.DecodeString("`Ū"), null);
-            if (p != StringDecoder.DecodeString("")) { bkColor = ParseHexColor(p.ToString()); }
+            string bkColorSetting = GetGeneralSettingValueToString(StringDecoder.DecodeString("`Ū"), null);
+            if (bkColorSetting != StringDecoder.DecodeString("")) { bkColor = ParseHexColor(bkColorSetting.ToString()); }
 
-            string q1 = GetGeneralSettingValueToString(StringDecoder.DecodeString("dų"), null);
-            if (q1 != StringDecoder.DecodeString("")) { foreColor = ParseHexColor(q1.ToString()); lineColor = foreColor; }
+            string foreColorSetting = GetGeneralSettingValueToString(StringDecoder.DecodeString("dų"), null);
+            if (foreColorSetting != StringDecoder.DecodeString("")) { foreColor = ParseHexColor(foreColorSetting.ToString()); lineColor = foreColor; }
 
-            string r = GetGeneralSettingValueToString(StringDecoder.DecodeString("pŷɣ"), null);
-            if (r != StringDecoder.DecodeString("")) { subColor = ParseHexColor(r.ToString()); }
+            string subColorSetting = GetGeneralSettingValueToString(StringDecoder.DecodeString("pŷɣ"), null);
+            if (subColorSetting != StringDecoder.DecodeString("")) { subColor = ParseHexColor(subColorSetting.ToString()); }
 
-            string s = GetGeneralSettingValueToString(StringDecoder.DecodeString("`Šɹ"), null);
-            if (s != StringDecoder.DecodeString("")) { checkBoxColor = ParseHexColor(s.ToString()); }
+            string checkBoxColorSetting = GetGeneralSettingValueToString(StringDecoder.DecodeString("`Šɹ"), null);
+            if (checkBoxColorSetting != StringDecoder.DecodeString("")) { checkBoxColor = ParseHexColor(checkBoxColorSetting.ToString()); }
 
-            string t = GetGeneralSettingValueToString(StringDecoder.DecodeString("gšɺ̳"), null);
-            if (t != StringDecoder.DecodeString("")) { loopBox_SelectedColor = ParseHexColor(t.ToString()); }
+            string selectedColorSetting = GetGeneralSettingValueToString(StringDecoder.DecodeString("gšɺ̳"), null);
+            if (selectedColorSetting != StringDecoder.DecodeString("")) { loopBox_SelectedColor = ParseHexColor(selectedColorSetting.ToString()); }
             ApplyColorScheme();
 
             progressMessages[2] = StringDecoder.DecodeString("");
             ShowImportProgress(0, 2, false, null);
 
-            string u = GetGeneralSettingValueToString(StringDecoder.DecodeString("bŬɬ͵"), null);
-            if (u != StringDecoder.DecodeString("")) { ApplyFontFromString(u); }
+            string fontListSetting = GetGeneralSettingValueToString(StringDecoder.DecodeString("bŬɬ͵"), null);
+            if (fontListSetting != StringDecoder.DecodeString("")) { ApplyFontFromString(fontListSetting); }
 
-            string v = GetGeneralSettingValueToString(StringDecoder.DecodeString(""), null);
-            if (v != StringDecoder.DecodeString("")) {
-                string[] v1 = v.Split(',');
-                string v2 = v1[0];
-                ApplyFontToControls(v2, v1.Length == 2 && double.TryParse(v1[1], out double v3) ? v3 : 0);
+            string controlFontSetting = GetGeneralSettingValueToString(StringDecoder.DecodeString(""), null);
+            if (controlFontSetting != StringDecoder.DecodeString("")) {
+                string[] fontParts = controlFontSetting.Split(',');
+                string fontName = fontParts[0];
+                ApplyFontToControls(fontName, fontParts.Length == 2 && double.TryParse(fontParts[1], out double sizeDelta) ? sizeDelta : 0);
             } else { if (user_type == 5) { ApplyFontToControls(StringDecoder.DecodeString(""), -0.5); } else { ApplyFontToControls(StringDecoder.DecodeString(""), 0); } }
 
-            int w = GetFileVersionNumber();
-            BOOLEAN x = false;
+            int currentVersion = GetFileVersionNumber();
+            BOOLEAN tracksUpgraded = false;
 
-            INT x1 = GetGeneralSettingValueToString(StringDecoder.DecodeString("uŧɳ"), null) == StringDecoder.DecodeString("") ? 1002 : GetIntSetting(StringDecoder.DecodeString("uŧɳ"));
-            if (x1 < 1003 && w > 1002) { l = RewriteTrackFiles(l); x = true; }
+            INT savedVersion = GetGeneralSettingValueToString(StringDecoder.DecodeString("uŧɳ"), null) == StringDecoder.DecodeString("") ? 1002 : GetIntSetting(StringDecoder.DecodeString("uŧɳ"));
+            if (savedVersion < 1003 && currentVersion > 1002) { tracks = RewriteTrackFiles(tracks); tracksUpgraded = true; }
 
-            BOOLEAN x2 = LoadMuteState();
-            int x3 = x1;
-            if (x3 != w) {
-                CheckVersionAsync(string.Format(StringDecoder.DecodeString(""), x1, w));
-            } else if (x2) { CheckVersionAsync(w.ToString()); }
-            GeneralSettings[StringDecoder.DecodeString("uŧɳ")] = w;
+            BOOLEAN muted = LoadMuteState();
+            if (savedVersion != currentVersion) {
+                CheckVersionAsync(string.Format(StringDecoder.DecodeString(""), savedVersion, currentVersion));
+            } else if (muted) { CheckVersionAsync(currentVersion.ToString()); }
+            GeneralSettings[StringDecoder.DecodeString("uŧɳ")] = currentVersion;
 
             isKeyValid = ValidateStoredKey();
             
             //add menu item
-            string[] y = File.ReadAllLines(StringDecoder.DecodeString(""));
-            for (INT z = 7; z + 2 <= y.Length - 1; z += 3) {
-                string aa = y[z];
-                if (aa == StringDecoder.DecodeString("")) { break; }
-                ToolStripMenuItem ab = new ToolStripMenuItem(); ab.Text = aa;
-                viewMenuItem.DropDownItems.Add(ab);
+            string[] linkLines = File.ReadAllLines(StringDecoder.DecodeString(""));
+            for (INT lineIndex = 7; lineIndex + 2 <= linkLines.Length - 1; lineIndex += 3) {
+                string menuTitle = linkLines[lineIndex];
+                if (menuTitle == StringDecoder.DecodeString("")) { break; }
+                ToolStripMenuItem linkMenu = new ToolStripMenuItem(); linkMenu.Text = menuTitle;
+                viewMenuItem.DropDownItems.Add(linkMenu);
 
-                INT ac = LinkTemplates.Count; LinkTemplates.Add(y[z + 1]);
-                for (INT ad = 0; ad < y[z + 2].Split(',').Length; ++ad) {
-                    string ae = y[z + 2].Split(',')[ad];
-                    ToolStripMenuItem af = new ToolStripMenuItem(); af.Name = string.Format(StringDecoder.DecodeString(""), ac, ae); af.Text = ae;
-                    af.Click += OnShareClick;
-                    ab.DropDownItems.Add(af);
+                INT templateIndex = LinkTemplates.Count; LinkTemplates.Add(linkLines[lineIndex + 1]);
+                for (INT itemIndex = 0; itemIndex < linkLines[lineIndex + 2].Split(',').Length; ++itemIndex) {
+                    string itemText = linkLines[lineIndex + 2].Split(',')[itemIndex];
+                    ToolStripMenuItem linkItem = new ToolStripMenuItem(); linkItem.Name = string.Format(StringDecoder.DecodeString(""), templateIndex, itemText); linkItem.Text = itemText;
+                    linkItem.Click += OnShareClick;
+                    linkMenu.DropDownItems.Add(linkItem);
                 }
             }
 
-            ToolStripMenuItem ah = new ToolStripMenuItem();
-            ah.Name = StringDecoder.DecodeString(""); ah.Text = StringDecoder.DecodeString("AŇɋ͕"); ah.Click += OnHelpClick;
-            viewMenuItem.DropDownItems.Add(ah);
+            ToolStripMenuItem helpItem = new ToolStripMenuItem();
+            helpItem.Name = StringDecoder.DecodeString(""); helpItem.Text = StringDecoder.DecodeString("AŇɋ͕"); helpItem.Click += OnHelpClick;
+            viewMenuItem.DropDownItems.Add(helpItem);
 
-            string i1 = StringDecoder.DecodeString("");
-            if (File.Exists(i1)) {
+            string groupFilePath = StringDecoder.DecodeString("");
+            if (File.Exists(groupFilePath)) {
                 advancedMode = true;
-                string[] j1 = File.ReadAllLines(i1);
-                INT k1 = 0;
-                for (INT l1 = 0; l1 < j1.Length; ++l1) {
-                    if (j1[l1].Contains(StringDecoder.DecodeString(""))) { k1 = l1 + 1; break; }
+                string[] groupLines = File.ReadAllLines(groupFilePath);
+                INT startLine = 0;
+                for (INT lineIndex = 0; lineIndex < groupLines.Length; ++lineIndex) {
+                    if (groupLines[lineIndex].Contains(StringDecoder.DecodeString(""))) { startLine = lineIndex + 1; break; }
                 }
-                for (INT l2 = k1; l2 + 2 <= j1.Length - 1; l2 += 3) {
-                    string m1 = j1[l2];
-                    if (m1 == StringDecoder.DecodeString("")) { break; }
-                    INT n1 = GroupDefinitions.Count; GroupDefinitions.Add(new []{ j1[l2 + 1], j1[l2 + 2] });
+                for (INT lineIndex = startLine; lineIndex + 2 <= groupLines.Length - 1; lineIndex += 3) {
+                    string groupName = groupLines[lineIndex];
+                    if (groupName == StringDecoder.DecodeString("")) { break; }
+                    INT groupIndex = GroupDefinitions.Count; GroupDefinitions.Add(new []{ groupLines[lineIndex + 1], groupLines[lineIndex + 2] });
 
-                    ToolStripMenuItem o1 = new ToolStripMenuItem();
-                    o1.Text = m1; o1.Click += OnGroupMenuClick;
-                    o1.Name = string.Format(StringDecoder.DecodeString(""), n1);
-                    deleteMenuItem.DropDownItems.Add(o1);
+                    ToolStripMenuItem groupItem = new ToolStripMenuItem();
+                    groupItem.Text = groupName; groupItem.Click += OnGroupMenuClick;
+                    groupItem.Name = string.Format(StringDecoder.DecodeString(""), groupIndex);
+                    deleteMenuItem.DropDownItems.Add(groupItem);
                 }
             }
 
@@ -226,14 +225,14 @@ namespace PlayNow {
 
             LoadEqualizerSettings();
 
-            string p1 = Get36baseStr(user_type, 1, false).ToUpper();
-            foreach (ToolStripMenuItem q2 in userTypeMenu.DropDownItems) {
-                q2.Checked = q2.Name.Substring(q2.Name.Length - 1) == p1;
+            string userTypeCode = Get36baseStr(user_type, 1, false).ToUpper();
+            foreach (ToolStripMenuItem item in userTypeMenu.DropDownItems) {
+                item.Checked = item.Name.Substring(item.Name.Length - 1) == userTypeCode;
             }
 
-            INT q3 = 65;
-            foreach (CheckBox r1 in checkBoxes) {
-                if (q3 != r1.Text[0]) { msg(105, StringDecoder.DecodeString("")); exitRequested = true; return; } else { q3 += 1; }
+            INT expectedLetter = 65;
+            foreach (CheckBox box in checkBoxes) {
+                if (expectedLetter != box.Text[0]) { msg(105, StringDecoder.DecodeString("")); exitRequested = true; return; } else { expectedLetter += 1; }
             }
             
             MaxRecords = checkBoxes.Count;
@@ -244,49 +243,49 @@ namespace PlayNow {
 
             EQTable = new DataTable();
             EQTable.Columns.Add(StringDecoder.DecodeString("jŢɯͤ")); EQTable.Columns.Add(StringDecoder.DecodeString("`Ţɶ͠"));
-            for (INT s1 = 0; s1 < m.Length; ++s1) {
-                DataRow t1 = EQTable.NewRow();
-                t1[StringDecoder.DecodeString("jŢɯͤ")] = m[s1][StringDecoder.DecodeString("jŢɯͤ")].ToString();
-                t1[StringDecoder.DecodeString("`Ţɶ͠")] = m[s1][StringDecoder.DecodeString("`Ţɶ͠")].ToString();
-                EQTable.Rows.Add(t1);
+            for (INT presetIndex = 0; presetIndex < eqPresets.Length; ++presetIndex) {
+                DataRow row = EQTable.NewRow();
+                row[StringDecoder.DecodeString("jŢɯͤ")] = eqPresets[presetIndex][StringDecoder.DecodeString("jŢɯͤ")].ToString();
+                row[StringDecoder.DecodeString("`Ţɶ͠")] = eqPresets[presetIndex][StringDecoder.DecodeString("`Ţɶ͠")].ToString();
+                EQTable.Rows.Add(row);
             }
 
             SavedLists = new DataTable();
             SavedLists.Columns.Add(StringDecoder.DecodeString("p"));
-            for (INT u1 = 0; u1 < n.Length; ++u1) {
-                DataRow v1 = SavedLists.NewRow();
-                string w1 = n[u1][StringDecoder.DecodeString("p")].ToString();
-                v1[StringDecoder.DecodeString("p")] = w1;
-                SavedLists.Rows.Add(v1);
+            for (INT presetIndex = 0; presetIndex < searchPresets.Length; ++presetIndex) {
+                DataRow row = SavedLists.NewRow();
+                string preset = searchPresets[presetIndex][StringDecoder.DecodeString("p")].ToString();
+                row[StringDecoder.DecodeString("p")] = preset;
+                SavedLists.Rows.Add(row);
 
-                AddPresetMenuItem(w1);
+                AddPresetMenuItem(preset);
             }
 
-            PopulateDeviceMenu(StringDecoder.DecodeString(""), o);
+            PopulateDeviceMenu(StringDecoder.DecodeString(""), recordDevices);
 
-            RecordingDeviceSelection by = new RecordingDeviceSelection();
-            by.recdev = GeneralSettings[StringDecoder.DecodeString("")].ToString();
-            ToolStripDropDownItem bz1 = recordDeviceMenu.DropDownItems.Cast<ToolStripDropDownItem>().FirstOrDefault(by.IsSelectedDevice);
-            while (bz1 != null) {
-                foreach (ToolStripMenuItem cz in recordDeviceMenu.DropDownItems) {
-                    if (cz.Text == by.recdev) { cz.Checked = true; SelectRecordDevice(by.recdev); } else { cz.Checked = false; }
+            RecordingDeviceSelection deviceSelection = new RecordingDeviceSelection();
+            deviceSelection.recdev = GeneralSettings[StringDecoder.DecodeString("")].ToString();
+            ToolStripDropDownItem selectedDeviceItem = recordDeviceMenu.DropDownItems.Cast<ToolStripDropDownItem>().FirstOrDefault(deviceSelection.IsSelectedDevice);
+            while (selectedDeviceItem != null) {
+                foreach (ToolStripMenuItem deviceItem in recordDeviceMenu.DropDownItems) {
+                    if (deviceItem.Text == deviceSelection.recdev) { deviceItem.Checked = true; SelectRecordDevice(deviceSelection.recdev); } else { deviceItem.Checked = false; }
                 }
                 break;
             }
 
             playMode = GetIntSetting(StringDecoder.DecodeString("jŶɧͧѳ"));
-            string dd = modeMenuItem.Text;
-            if (dd.IndexOf(StringDecoder.DecodeString(".")) >= 0) {
-                string[] dd1 = dd.Split('/')[1].Split(',');
-                for (INT ee = 0; ee < dd1.Length; ++ee) { cz[ee] = dd1[ee]; }
+            string modeMenuText = modeMenuItem.Text;
+            if (modeMenuText.IndexOf(StringDecoder.DecodeString(".")) >= 0) {
+                string[] modeNames = modeMenuText.Split('/')[1].Split(',');
+                for (INT modeIndex = 0; modeIndex < modeNames.Length; ++modeIndex) { cz[modeIndex] = modeNames[modeIndex]; }
             }
             modeMenuItem.Text = es + cz[playMode];
 
             channelModeIndex = GetIntSetting(StringDecoder.DecodeString(""));
             SetChannelMode(channelModeIndex);
 
-            INT de = GetIntSetting(StringDecoder.DecodeString(""));
-            GroupSizes[0] = de / 100; GroupSizes[1] = de % 100 / 10; GroupSizes[2] = de % 10;
+            INT settingValue = GetIntSetting(StringDecoder.DecodeString(""));
+            GroupSizes[0] = settingValue / 100; GroupSizes[1] = settingValue % 100 / 10; GroupSizes[2] = settingValue % 10;
             RefreshButtonLabels();
 
             SavedCheckState = GetIntSetting(StringDecoder.DecodeString(""));
@@ -303,15 +302,15 @@ namespace PlayNow {
             LastSeenVolume = float.Parse(GeneralSettings[StringDecoder.DecodeString("uŭɭ")].ToString()) / 100;
             RefreshGainDisplay();
 
-            de = GetIntSetting(StringDecoder.DecodeString("aŤɧͰ")); if (de > 0) { de *= -1; } SetSliderValue(StringDecoder.DecodeString(""), de);
+            settingValue = GetIntSetting(StringDecoder.DecodeString("aŤɧͰ")); if (settingValue > 0) { settingValue *= -1; } SetSliderValue(StringDecoder.DecodeString(""), settingValue);
             
-            string df = GeneralSettings[StringDecoder.DecodeString("sţɯ")].ToString();
-            if (df == StringDecoder.DecodeString("1")) {
-                df = StringDecoder.DecodeString("B");
-            } else { char df1 = df[0]; if (df1.ToString() == StringDecoder.DecodeString(",")) { df = df.Replace(StringDecoder.DecodeString(","), StringDecoder.DecodeString("")); } else { df = StringDecoder.DecodeString("") + df; } }
-            ActionButton.Text = df;
+            string actionText = GeneralSettings[StringDecoder.DecodeString("sţɯ")].ToString();
+            if (actionText == StringDecoder.DecodeString("1")) {
+                actionText = StringDecoder.DecodeString("B");
+            } else { if (actionText[0].ToString() == StringDecoder.DecodeString(",")) { actionText = actionText.Replace(StringDecoder.DecodeString(","), StringDecoder.DecodeString("")); } else { actionText = StringDecoder.DecodeString("") + actionText; } }
+            ActionButton.Text = actionText;
 
-            ToolStripMenuItem[] dg = new []{ DisplayStyleOne, DisplayStyleTwo, DisplayStyleThree }; dg[GetIntSetting(StringDecoder.DecodeString(""))].Checked = true;
+            ToolStripMenuItem[] displayStyleItems = new []{ DisplayStyleOne, DisplayStyleTwo, DisplayStyleThree }; displayStyleItems[GetIntSetting(StringDecoder.DecodeString(""))].Checked = true;
             currentTrack = GetIntSetting(StringDecoder.DecodeString("jŻ")); playButton.Text = string.Format(StringDecoder.DecodeString("~Ĵɾ͊ѻ"), currentTrack);
 
             defaultVolume = GetIntSetting(StringDecoder.DecodeString("")) / 100.0f;
@@ -321,11 +320,11 @@ namespace PlayNow {
             autoSaveMenuItem.Checked = settingsDirty;
 
 
-            INT dh = GetIntSetting(StringDecoder.DecodeString(""));
-            recordTimer.Interval = dh;
-            INT di = Array.IndexOf(levelTable, dh);
-            if (di < 0) { di = 0; }
-            progressLabel.Width = 70 - di * 2;
+            INT recordInterval = GetIntSetting(StringDecoder.DecodeString(""));
+            recordTimer.Interval = recordInterval;
+            INT levelIndex = Array.IndexOf(levelTable, recordInterval);
+            if (levelIndex < 0) { levelIndex = 0; }
+            progressLabel.Width = 70 - levelIndex * 2;
 
 
             activeMode = GetIntSetting(StringDecoder.DecodeString("iűɠͩѸ"));
@@ -334,9 +333,9 @@ namespace PlayNow {
             altModeEnabled = CheckedStates[GetIntSetting(StringDecoder.DecodeString(""))];
             altModeMenuItem.Checked = altModeEnabled;
 
-            string[] do1 = GeneralSettings[StringDecoder.DecodeString("")].ToString().Split(',');
-            IsPaused2 = CheckedStates[int.Parse(do1[0])];
-            BossKeyVals[0] = int.Parse(do1[1]); BossKeyVals[1] = int.Parse(do1[2]);
+            string[] bossKeyParts = GeneralSettings[StringDecoder.DecodeString("")].ToString().Split(',');
+            IsPaused2 = CheckedStates[int.Parse(bossKeyParts[0])];
+            BossKeyVals[0] = int.Parse(bossKeyParts[1]); BossKeyVals[1] = int.Parse(bossKeyParts[2]);
             if (IsPaused2) { bossKeyMenuItem.Checked = true; }
 
             LoadTimerIntervals();
@@ -352,11 +351,10 @@ namespace PlayNow {
 
             thirdOptionMenuItem.Checked = GetGeneralSettingValueToString(StringDecoder.DecodeString(""), 1) != StringDecoder.DecodeString("0");
 
-            string ea = GetGeneralSettingValueToString(StringDecoder.DecodeString("gůɬͱ"), StringDecoder.DecodeString("1")); featureMenuItem.Checked = ea == StringDecoder.DecodeString("0");
+            featureMenuItem.Checked = GetGeneralSettingValueToString(StringDecoder.DecodeString("gůɬͱ"), StringDecoder.DecodeString("1")) == StringDecoder.DecodeString("0");
             if (GetGeneralSettingValueToString(StringDecoder.DecodeString(""), null) == StringDecoder.DecodeString("0")) { featureEnabled = true; } featureActionMenuItem.Enabled = featureEnabled;
 
-            string eb = GetGeneralSettingValueToString(StringDecoder.DecodeString("uűɵ"), StringDecoder.DecodeString("1"));
-            hiddenOptionMenuItem.Checked = eb == StringDecoder.DecodeString("0"); hiddenOptionMenuItem.Visible = false;
+            hiddenOptionMenuItem.Checked = GetGeneralSettingValueToString(StringDecoder.DecodeString("uűɵ"), StringDecoder.DecodeString("1")) == StringDecoder.DecodeString("0"); hiddenOptionMenuItem.Visible = false;
             
 
             RefreshCheckBoxColors();
@@ -366,29 +364,29 @@ namespace PlayNow {
 
             //init datatable
             PlaylistTable = new DataTable();
-            foreach (string ec in columnNames) { if (ec == StringDecoder.DecodeString("")) { PlaylistTable.Columns.Add(ec, typeof(JToken[])); } else { PlaylistTable.Columns.Add(ec, typeof(string)); } }
+            foreach (string columnName in columnNames) { if (columnName == StringDecoder.DecodeString("")) { PlaylistTable.Columns.Add(columnName, typeof(JToken[])); } else { PlaylistTable.Columns.Add(columnName, typeof(string)); } }
             
-            FillTrackTable(l, false);
+            FillTrackTable(tracks, false);
             
             /*auto backup file*/
             try {
                 if (!Directory.Exists(StringDecoder.DecodeString(""))) { CreateDirectoryAndWait(StringDecoder.DecodeString("")); }
-                string ed = StringDecoder.DecodeString("") + Path.GetFileName(currentFilePath);
-                DeleteFileIfExists(ed); File.Copy(currentFilePath, ed);
+                string backupPath = StringDecoder.DecodeString("") + Path.GetFileName(currentFilePath);
+                DeleteFileIfExists(backupPath); File.Copy(currentFilePath, backupPath);
             } catch (Exception) {
             }
 
             /*auto select*/
             PlaylistPanel.Visible = false; clickEnabled = true;
             if (playlistGrid.SelectedRows.Count == 1) { PlaylistPanel.Visible = true; if (restoreRow) {
-                    string dn = GetGeneralSettingValueToString(StringDecoder.DecodeString(""), StringDecoder.DecodeString("^"));
-                    foreach (DataGridViewRow dr in playlistGrid.Rows) { if (dr.IsNewRow) { continue; }
-                        object dv = dr.Cells[StringDecoder.DecodeString("kť")].Value;
-                        if (dv == null) { continue; }
-                        if (dv.ToString() == dn) {
-                            playlistGrid.CurrentCell = dr.Cells[0];
-                            playlistGrid.FirstDisplayedScrollingRowIndex = dr.Index;
-                            dr.Selected = true;
+                    string lastSelectedId = GetGeneralSettingValueToString(StringDecoder.DecodeString(""), StringDecoder.DecodeString("^"));
+                    foreach (DataGridViewRow row in playlistGrid.Rows) { if (row.IsNewRow) { continue; }
+                        object rowId = row.Cells[StringDecoder.DecodeString("kť")].Value;
+                        if (rowId == null) { continue; }
+                        if (rowId.ToString() == lastSelectedId) {
+                            playlistGrid.CurrentCell = row.Cells[0];
+                            playlistGrid.FirstDisplayedScrollingRowIndex = row.Index;
+                            row.Selected = true;
                             break;
                         } } } SetTitleLabel(true); PlayTrack(0); }
 
@@ -396,26 +394,26 @@ namespace PlayNow {
 
             //dropdown files onto the program
             if (commandLineArgs.Length >= 2) {
-                List<string> ef = new List<string>();
-                for (INT eg1 = 1; eg1 < commandLineArgs.Length; ++eg1) {
-                    string eg = commandLineArgs[eg1];
-                    if (File.Exists(eg)) {
-                        string eh = Path.GetExtension(eg);
-                        if (eh.ToLower() == StringDecoder.DecodeString("+Ůɰͭѯ") || eh.ToLower() == StringDecoder.DecodeString("")) { continue; }
-                        ef.Add(eg); continue;
+                List<string> droppedFiles = new List<string>();
+                for (INT argIndex = 1; argIndex < commandLineArgs.Length; ++argIndex) {
+                    string arg = commandLineArgs[argIndex];
+                    if (File.Exists(arg)) {
+                        string extension = Path.GetExtension(arg);
+                        if (extension.ToLower() == StringDecoder.DecodeString("+Ůɰͭѯ") || extension.ToLower() == StringDecoder.DecodeString("")) { continue; }
+                        droppedFiles.Add(arg); continue;
                     }
-                    if (!Directory.Exists(eg)) { continue; }
-                    foreach (string ei in Directory.EnumerateFiles(eg, StringDecoder.DecodeString("+"), SearchOption.AllDirectories)) { ef.Add(ei); }
+                    if (!Directory.Exists(arg)) { continue; }
+                    foreach (string file in Directory.EnumerateFiles(arg, StringDecoder.DecodeString("+"), SearchOption.AllDirectories)) { droppedFiles.Add(file); }
                 }
-                if (ef.Count > 0) {
-                    ShowImportProgress(ef.Count, 0, true, null);
-                    List<string> ej = new List<string>();
-                    foreach (string ek in ef) { if (AddPageRecord(ek, null) == ek) { ej.Add(Path.GetFileName(ek)); } }
-                    ReportImportResults(ej, ef.Count);
+                if (droppedFiles.Count > 0) {
+                    ShowImportProgress(droppedFiles.Count, 0, true, null);
+                    List<string> imported = new List<string>();
+                    foreach (string file in droppedFiles) { if (AddPageRecord(file, null) == file) { imported.Add(Path.GetFileName(file)); } }
+                    ReportImportResults(imported, droppedFiles.Count);
                 }
             }
 
-            if (x) { UpdatePlaylistSelection(); }
+            if (tracksUpgraded) { UpdatePlaylistSelection(); }
 
         }
 

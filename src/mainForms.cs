@@ -99,7 +99,7 @@ namespace PlayNow
                 int srcVal = int.Parse(singleSrc[StringDecoder.DecodeString("w")].ToString());
                 int stateIndex = int.Parse(singleSrc[StringDecoder.DecodeString("r")].ToString());
 
-                bool exitFlag = CheckedStates[stateIndex];
+                bool isChecked = CheckedStates[stateIndex];
 
                 string setPipesDevName = DefaultTexts[devID];
                 if (singleSrc[StringDecoder.DecodeString("u")] != null)
@@ -114,8 +114,7 @@ namespace PlayNow
                     string srcPathAlternative = SearchSrcDir(srcPath);
                     if (srcPathAlternative != StringDecoder.DecodeString(""))
                     {
-                        System.Windows.Forms.DialogResult dialogResult = msg(44, srcPathAlternative);
-                        if (dialogResult == System.Windows.Forms.DialogResult.Yes)
+                        if (msg(44, srcPathAlternative) == System.Windows.Forms.DialogResult.Yes)
                         {
                             srcPath = srcPathAlternative;
                             singleSrc[StringDecoder.DecodeString("tŢɶͩ")] = srcPathAlternative;
@@ -129,11 +128,11 @@ namespace PlayNow
                 //------------对src地址是否存在进行判断------------
                 if (File.Exists(srcPath))
                 {
-                    int bassStreamFaader = Bass.BASS_StreamCreateFile(srcPath, 0, 0, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT);
-                    if (bassStreamFaader == 0) { continue; }
+                    int stream = Bass.BASS_StreamCreateFile(srcPath, 0, 0, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT);
+                    if (stream == 0) { continue; }
                     if (currentBassSampleRate == 0)
                     {
-                        currentBassSampleRate = Bass.BASS_ChannelGetInfo(bassStreamFaader).freq;
+                        currentBassSampleRate = Bass.BASS_ChannelGetInfo(stream).freq;
                         mixerStr = BassMix.BASS_Mixer_StreamCreate(currentBassSampleRate, 2, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT);
                     }
                     int maxGainDB = 32767;
@@ -143,22 +142,22 @@ namespace PlayNow
                     }
 
                     SetDspSlot(mixerStr, maxGainDB, devID);
-                    BassMix.BASS_Mixer_StreamAddChannel(mixerStr, bassStreamFaader, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT);
-                    ChannelHandles.Add(bassStreamFaader);
+                    BassMix.BASS_Mixer_StreamAddChannel(mixerStr, stream, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT);
+                    ChannelHandles.Add(stream);
                     SlotIndices.Add(devID);
                     srcScrollList[devID].Visible = true;
                     srcCheckBoxList[devID].Text = setPipesDevName;
 
                     srcValLabelList[devID].Visible = true;
                     srcValLabelList[devID].Text = srcVal.ToString();
-                    if (exitFlag)
+                    if (isChecked)
                     {
-                        Bass.BASS_ChannelSetAttribute(bassStreamFaader, BASSAttribute.BASS_ATTRIB_VOL, (srcVal / 100f));
+                        Bass.BASS_ChannelSetAttribute(stream, BASSAttribute.BASS_ATTRIB_VOL, (srcVal / 100f));
                         srcCheckBoxList[devID].Checked = true;
                     }
                     else
                     {
-                        Bass.BASS_ChannelSetAttribute(bassStreamFaader, BASSAttribute.BASS_ATTRIB_VOL, 0f);
+                        Bass.BASS_ChannelSetAttribute(stream, BASSAttribute.BASS_ATTRIB_VOL, 0f);
                         srcCheckBoxList[devID].Checked = false;
                     }
                 }
@@ -243,11 +242,11 @@ namespace PlayNow
                             newSrcVal = 100;
                         }
 
-                        int currentGradientDevID = SlotIndices.IndexOf(i);
-                        if (currentGradientDevID > -1)
+                        int trackIndex = SlotIndices.IndexOf(i);
+                        if (trackIndex > -1)
                         {
-                            Bass.BASS_ChannelSetAttribute(ChannelHandles[currentGradientDevID], BASSAttribute.BASS_ATTRIB_VOL, newSrcVal / 100f);
-                            Tracks[currentGradientDevID][StringDecoder.DecodeString("w")] = newSrcVal.ToString();
+                            Bass.BASS_ChannelSetAttribute(ChannelHandles[trackIndex], BASSAttribute.BASS_ATTRIB_VOL, newSrcVal / 100f);
+                            Tracks[trackIndex][StringDecoder.DecodeString("w")] = newSrcVal.ToString();
                             WriteNewSepSrcValue(Tracks, 0, StringDecoder.DecodeString(""));
                             srcValLabelList[i].Text = newSrcVal.ToString();
                         }
@@ -264,19 +263,17 @@ namespace PlayNow
 
             for (int i = 0; i < srcValLabelList.Length; i++)
             {
-                Label sndr = sender;
-                Label cb = srcValLabelList[i];
-                if (sndr == cb)
+                if (sender == srcValLabelList[i])
                 {
-                    int currentGradientDevID = SlotIndices.IndexOf(i);
-                    if (currentGradientDevID > -1)
+                    int trackIndex = SlotIndices.IndexOf(i);
+                    if (trackIndex > -1)
                     {
-                        Tracks[currentGradientDevID][StringDecoder.DecodeString("w")] = StringDecoder.DecodeString("2Ĳȱ");
+                        Tracks[trackIndex][StringDecoder.DecodeString("w")] = StringDecoder.DecodeString("2Ĳȱ");
                         WriteNewSepSrcValue(Tracks, 0, StringDecoder.DecodeString(""));
                         srcValLabelList[i].Text = StringDecoder.DecodeString("2Ĳȱ");
                         if (srcCheckBoxList[i].Checked)
                         {
-                            Bass.BASS_ChannelSetAttribute(ChannelHandles[currentGradientDevID], BASSAttribute.BASS_ATTRIB_VOL, 1f);
+                            Bass.BASS_ChannelSetAttribute(ChannelHandles[trackIndex], BASSAttribute.BASS_ATTRIB_VOL, 1f);
                         }
                     }
                 }
@@ -289,13 +286,13 @@ namespace PlayNow
             setMasterVol(true);
         }
 
-        private void setMasterVol(bool eachSrcMixerVolFlag = false)
+        private void setMasterVol(bool toggle = false)
         {
             int bassOrWindowsMixer = (int)GeneralSettings[StringDecoder.DecodeString("")];
             Panel[] srcScrollList = new Panel[] { SlotPanel1, SlotPanel2, SlotPanel3, SlotPanel4, SlotPanel5, SlotPanel6, SlotPanel7, SlotPanel8, SlotPanel9 };
             CheckBox[] srcCheckBoxList = srcsCB;
 
-            int settingValue = eachSrcMixerVolFlag ? bassOrWindowsMixer ^ 1 : bassOrWindowsMixer;
+            int settingValue = toggle ? bassOrWindowsMixer ^ 1 : bassOrWindowsMixer;
 
             if (settingValue == 1)
             {
@@ -325,7 +322,7 @@ namespace PlayNow
         private void SetSelfUnique(object sender, EventArgs e)
         {
             CheckBox[] srcCheckBoxList = srcsCB;
-            List<int> checkBoxFalseNumber = new List<int>();
+            List<int> slotsToUncheck = new List<int>();
             for (int i = 0; i < srcCheckBoxList.Length; i++)
             {
                 if (SlotIndices.IndexOf(i) >= 0)
@@ -337,12 +334,12 @@ namespace PlayNow
                     }
                     else
                     {
-                        checkBoxFalseNumber.Add(i);
+                        slotsToUncheck.Add(i);
                     }
                 }
             }
 
-            foreach (int i in checkBoxFalseNumber)
+            foreach (int i in slotsToUncheck)
             {
                 srcCheckBoxList[i].Checked = false;
             }
@@ -374,14 +371,14 @@ namespace PlayNow
             {
                 for (int i = 0; i < srcCheckBoxList.Length; i++)
                 {
-                    int gradientSourceStart = SlotIndices.IndexOf(i) + 1;
-                    if (gradientSourceStart == SlotIndices.Count)
+                    int nextIndex = SlotIndices.IndexOf(i) + 1;
+                    if (nextIndex == SlotIndices.Count)
                     {
-                        gradientSourceStart = 0;
+                        nextIndex = 0;
                     }
                     if (srcCheckBoxList[i].Checked)
                     {
-                        srcCheckBoxList[SlotIndices[gradientSourceStart]].Checked = true;
+                        srcCheckBoxList[SlotIndices[nextIndex]].Checked = true;
                         srcCheckBoxList[i].Checked = false;
                         return;
                     }
@@ -493,10 +490,10 @@ namespace PlayNow
                 {
                     if (ctrl.Equals(srcCheckBoxList[i]))
                     {
-                        int indexTemp = SlotIndices.IndexOf(i);
-                        if (indexTemp > -1)
+                        int trackIndex = SlotIndices.IndexOf(i);
+                        if (trackIndex > -1)
                         {
-                            srcFileDir = Tracks[indexTemp][StringDecoder.DecodeString("tŢɶͩ")].ToString();
+                            srcFileDir = Tracks[trackIndex][StringDecoder.DecodeString("tŢɶͩ")].ToString();
                         }
                         break;
                     }
@@ -510,9 +507,7 @@ namespace PlayNow
             else if (File.Exists(srcFileDir))
             {
                 Clipboard.SetText(srcFileDir);
-                System.Windows.Forms.DialogResult dialogResult = msg(34, srcFileDir);
-
-                if (dialogResult == System.Windows.Forms.DialogResult.Yes)
+                if (msg(34, srcFileDir) == System.Windows.Forms.DialogResult.Yes)
                 {
                     Process.Start(Path.GetDirectoryName(srcFileDir));
                     MinimizeChildWindows(true);
