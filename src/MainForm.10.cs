@@ -364,7 +364,7 @@ namespace PlayNow
 					commentBox.Focus();
 					break;
 				case Keys.M | Keys.Control:
-					SetCyclicItemText(op, cz, 0, true, es);
+					SetCyclicItemText(ListModeButton, cz, 0, true, es);
 					break;
 				case Keys.N | Keys.Control:
 					// Cycles through four channel modes: from 3 the next is (3 + 1) % 4 = 0.
@@ -399,10 +399,10 @@ namespace PlayNow
 					break;
 				// Ctrl+plus and Ctrl+period call aqp with the same argument.
 				case Keys.Oemplus | Keys.Control:
-					aqp(StringDecoder.DecodeString("GŦɬ͵"));
+					ResetButtonValue(StringDecoder.DecodeString("GŦɬ͵"));
 					break;
 				case Keys.OemPeriod | Keys.Control:
-					aqp(StringDecoder.DecodeString("GŦɬ͵"));
+					ResetButtonValue(StringDecoder.DecodeString("GŦɬ͵"));
 					break;
 				case Keys.Oemcomma | Keys.Control:
 					BalanceButton.Text = StringDecoder.DecodeString("1");

@@ -13,7 +13,7 @@ namespace PlayNow
         private IContainer components = null;
         private Button BalanceButton, GainButton, TempoButton2, BpmButton, PitchButton, TempoButton, VolumeButton, StartButton, ActionButton, actionButton;
         private Button hundredsButton, tensButton, onesButton, tenthsButton, scaleButton, playButton, PlayPauseButton, ModeButton, ChannelModeButton, ListModeButton;
-        private Button ToggleButton, MergeButton, SyncButton, eqButton, privateEqButton, autoOffsetButton, extraInfoButton, resetButton, op, lp, nr, modeMenuItem;
+        private Button ToggleButton, MergeButton, SyncButton, eqButton, privateEqButton, autoOffsetButton, extraInfoButton, resetButton;
         private Button ToolButton1, ToolButton2, ToolButton3, ToolButton4, ToolButton5, ToolButton6, ToolButton7, ToolButton8, ToolButton9;
         private Button ToolButton10, ToolButton11, ToolButton12, ToolButton13, ToolButton14, ToolButton15, ToolButton16, ToolButton17, ToolButton18;
         private CheckBox FxToggleOne, FxToggleTwo, ExtraOptionsCheckBox, FxToggleFour, FxCheckBox, RepeatCheck, SaveSettingsCheckBox, autoOffsetCheck;
@@ -22,7 +22,7 @@ namespace PlayNow
         private CheckBox SlotCheck1, SlotCheck2, SlotCheck3, SlotCheck4, SlotCheck5, SlotCheck6, SlotCheck7, SlotCheck8, SlotCheck9;
         private Label TempoBarLabel, TempoBarFill, VolumeTrackLabel, VolumeFillLabel, SliderTrackLabel, SliderThumbLabel, ProgressBarLabel, ProgressBarBackLabel, progressLabel;
         private Label TimeLabel, TitleLabel, TitleLabel2, focusLabel, RecordingIndicator, statusLabel, statusLabel2, noticeLabel, infoLabel;
-        private Label extraInfoLabel, extraInfoLabel2, extraInfoLabel3, kj, ko, lw, nt, qk, ns;
+        private Label extraInfoLabel, extraInfoLabel2, extraInfoLabel3, kj, ko, qk, ns;
         private Label SlotLabel1, SlotLabel2, SlotLabel3, SlotLabel4, SlotLabel5, SlotLabel6, SlotLabel7, SlotLabel8, SlotLabel9;
         private GroupBox OptionsPanel;
         private Panel TempoBarPanel, trackPanel, loopPanel, loopPanelA, loopPanelB, extraPanel, progressPanel, detailPanel;
@@ -32,7 +32,7 @@ namespace PlayNow
         internal DataGridView playlistGrid;
         private MenuStrip MenuBar;
         private ToolStripMenuItem FileMenuItem, EditMenuItem, ExportMenuItem, EditModeMenuItem, DoneMenuItem, viewMenuItem, deleteMenuItem;
-        private ToolStripMenuItem devicesMenu, defaultDeviceItem, mk, recordDeviceMenu, userTypeMenu, GroupsMenu, AddToGroupMenu, PresetsMenu, trackMenuItem;
+        private ToolStripMenuItem devicesMenu, defaultDeviceItem, recordDeviceMenu, userTypeMenu, GroupsMenu, AddToGroupMenu, PresetsMenu, trackMenuItem;
         private ToolStripMenuItem DisplayStyleOne, DisplayStyleTwo, DisplayStyleThree, FirstModeItem, SecondModeItem, ThirdModeItem, modelItemA, modelItemB, modelItemC;
         private ToolStripMenuItem ratioItem0, ratioItem1, ratioItem2, ratioItem3, ratioItem4, ratioItem5, ratioItem6, ratioItem7, ratioItem8, ratioItem9;
         private ToolStripMenuItem optionItem, repeatItem, muteItem, rememberMenu, resetMenu, topMostMenuItem, toggleMenuItem, autoSaveMenuItem, altModeMenuItem;
@@ -71,12 +71,8 @@ namespace PlayNow
             playButton = new Button();
             PlayPauseButton = new Button();
             ModeButton = new Button();
-            nr = ModeButton;
             ChannelModeButton = new Button();
-            lp = ChannelModeButton;
             ListModeButton = new Button();
-            op = ListModeButton;
-            modeMenuItem = ListModeButton;
             ToggleButton = new Button();
             MergeButton = new Button();
             SyncButton = new Button();
@@ -153,10 +149,8 @@ namespace PlayNow
             SlotCheck9 = new CheckBox();
             TempoBarLabel = new Label();
             TempoBarFill = new Label();
-            nt = TempoBarFill;
             VolumeTrackLabel = new Label();
             VolumeFillLabel = new Label();
-            lw = VolumeFillLabel;
             SliderTrackLabel = new Label();
             SliderThumbLabel = new Label();
             ProgressBarLabel = new Label();
@@ -225,7 +219,6 @@ namespace PlayNow
             devicesMenu = new ToolStripMenuItem();
             defaultDeviceItem = new ToolStripMenuItem();
             recordDeviceMenu = new ToolStripMenuItem();
-            mk = recordDeviceMenu;
             userTypeMenu = new ToolStripMenuItem();
             GroupsMenu = new ToolStripMenuItem();
             AddToGroupMenu = new ToolStripMenuItem();

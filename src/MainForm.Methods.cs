@@ -492,11 +492,6 @@ namespace PlayNow
             GainButton.Text = "0";
         }
 
-        private void aqp(string mode)
-        {
-            ResetButtonValue(mode);
-        }
-
         private void SetSliderValue(string key, int delta)
         {
             GeneralSettings[key] = int.Parse(GetGeneralSettingValueToString(key, 0)) + delta;

@@ -132,7 +132,7 @@ namespace PlayNow
             art();
             devicesMenu.DropDownOpening += new System.EventHandler(PopulateDeviceMenu);
             defaultDeviceItem.Click += new System.EventHandler(OnDeviceMenuItemClick2);
-            System.Windows.Forms.Control[] wheelControls = new System.Windows.Forms.Control[] { BalanceButton, GainButton, TempoButton2, BpmButton, PitchButton, StartButton, tenthsButton, scaleButton, ActionButton, op, lp, hundredsButton, tensButton, onesButton, actionButton, VolumeButton, offsetTextBox, playButton, TempoButton, nr, lw, VolumeTrackLabel, nt, TempoBarLabel, SliderThumbLabel, SliderTrackLabel, ProgressBarLabel, kj, ProgressBarBackLabel, ko, TimeLabel, progressLabel, qk };
+            System.Windows.Forms.Control[] wheelControls = new System.Windows.Forms.Control[] { BalanceButton, GainButton, TempoButton2, BpmButton, PitchButton, StartButton, tenthsButton, scaleButton, ActionButton, ListModeButton, ChannelModeButton, hundredsButton, tensButton, onesButton, actionButton, VolumeButton, offsetTextBox, playButton, TempoButton, ModeButton, VolumeFillLabel, VolumeTrackLabel, TempoBarFill, TempoBarLabel, SliderThumbLabel, SliderTrackLabel, ProgressBarLabel, kj, ProgressBarBackLabel, ko, TimeLabel, progressLabel, qk };
             for (int i = 0; i < wheelControls.Length; i++)
             {
                 wheelControls[i].MouseWheel += new System.Windows.Forms.MouseEventHandler(OnControlMouseWheel);
@@ -207,11 +207,11 @@ namespace PlayNow
             {
                 SetSliderValue(StringDecoder.DecodeString("cŢɫͯ"), delta);
             }
-            else if (sender.Equals(op))
+            else if (sender.Equals(ListModeButton))
             {
                 SetCyclicItemText((System.Windows.Forms.Button)sender, cz, delta, false, es);
             }
-            else if (sender.Equals(lp))
+            else if (sender.Equals(ChannelModeButton))
             {
                 int mode = channelModeIndex - delta;
                 if (mode < 0)
@@ -250,7 +250,7 @@ namespace PlayNow
                     ApplyNumericText(button, delta, 435, 446, false, StringDecoder.DecodeString("JŻ"));
                 }
             }
-            else if (sender.Equals(nr))
+            else if (sender.Equals(ModeButton))
             {
                 CycleMode(delta);
             }
@@ -258,11 +258,11 @@ namespace PlayNow
             {
                 ApplyNumericText((System.Windows.Forms.Button)sender, delta, 0, 100, false, StringDecoder.DecodeString(""));
             }
-            else if (sender.Equals(lw) || sender.Equals(VolumeTrackLabel))
+            else if (sender.Equals(VolumeFillLabel) || sender.Equals(VolumeTrackLabel))
             {
                 ApplyNumericText(VolumeButton, delta, 0, 100, false, StringDecoder.DecodeString("RŬɮﰛ"));
             }
-            else if (sender.Equals(nt) || sender.Equals(TempoBarLabel))
+            else if (sender.Equals(TempoBarFill) || sender.Equals(TempoBarLabel))
             {
                 ApplyNumericText(TempoButton, delta, 0, 100, false, StringDecoder.DecodeString(""));
             }
@@ -360,7 +360,7 @@ namespace PlayNow
 
         private void PopulateDeviceMenu(string selectedName = "default", BASS_DEVICEINFO[] devices = null)
         {
-            mk.DropDownItems.Clear();
+            recordDeviceMenu.DropDownItems.Clear();
             if (devices == null)
             {
                 devices = Bass.BASS_RecordGetDeviceInfos();
@@ -386,7 +386,7 @@ namespace PlayNow
                     }
 
                     menuItem.Click += new System.EventHandler(OnDeviceMenuItemClick);
-                    mk.DropDownItems.Add(menuItem);
+                    recordDeviceMenu.DropDownItems.Add(menuItem);
                 }
             }
         }
@@ -394,7 +394,7 @@ namespace PlayNow
         private void OnDeviceMenuItemClick(object sender, System.EventArgs e)
         {
             string selectedName = ((System.Windows.Forms.ToolStripMenuItem)sender).Text;
-            System.Collections.IEnumerator enumMenuItem = mk.DropDownItems.GetEnumerator();
+            System.Collections.IEnumerator enumMenuItem = recordDeviceMenu.DropDownItems.GetEnumerator();
             try
             {
                 while (enumMenuItem.MoveNext())

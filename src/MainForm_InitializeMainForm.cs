@@ -274,12 +274,12 @@ namespace PlayNow {
             }
 
             playMode = GetIntSetting(StringDecoder.DecodeString("jŶɧͧѳ"));
-            string modeMenuText = modeMenuItem.Text;
+            string modeMenuText = ListModeButton.Text;
             if (modeMenuText.IndexOf(StringDecoder.DecodeString(".")) >= 0) {
                 string[] modeNames = modeMenuText.Split('/')[1].Split(',');
                 for (INT modeIndex = 0; modeIndex < modeNames.Length; ++modeIndex) { cz[modeIndex] = modeNames[modeIndex]; }
             }
-            modeMenuItem.Text = es + cz[playMode];
+            ListModeButton.Text = es + cz[playMode];
 
             channelModeIndex = GetIntSetting(StringDecoder.DecodeString(""));
             SetChannelMode(channelModeIndex);

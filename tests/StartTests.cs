@@ -12,7 +12,7 @@ namespace PlayNow.Tests
         public void StartBuildsTheWindowAndLoadStopsAtTheHiddenDataFolder()
         {
             var form = new MainForm();
-            Assert.Same(App.Get<Button>(form, "op"), App.Get<Button>(form, "ListModeButton"));
+            Assert.NotNull(App.Get<Button>(form, "ListModeButton"));
             var error = Assert.Throws<ArgumentException>(() => App.Call(form, "InitializeMainForm", form, EventArgs.Empty));
             Assert.Contains("CreateDirectoryAndWait", error.StackTrace);
             form.Dispose();
