@@ -17,16 +17,16 @@ namespace PlayNow
     public class FormEQ : Form
     {
         public MainForm Master;
-        private bool isOnLoad = false;
-        private string[] strTabDelim = {StringDecoder.DecodeString("斴袌瑹逳"),
+        private bool isLoaded = false;
+        private string[] registerButtonTexts = {StringDecoder.DecodeString("斴袌瑹逳"),
                                         StringDecoder.DecodeString("丏柼㉎䳟彙")};
         private string analyzeButtonText = StringDecoder.DecodeString("");
-        private int isCustomModeFlg = 0;
+        private int eqMode = 0;
         private Label[] LabelsTextBox = new Label[19];
         private Label[] LabelsTrackBar = new Label[19];
         public DataView DataView;
         private bool isIrregularClose = false;
-        private bool isSelectRow = false;
+        private bool isRegistering = false;
         private int countDown = 0;
 
         private IContainer components;
@@ -164,7 +164,7 @@ namespace PlayNow
 
         private void FormEQ_Load(object sender, EventArgs e)
         {
-            this.isOnLoad = false;
+            this.isLoaded = false;
             this.label42.Visible = false;
             this.LabelsTextBox = new Label[19]
             {
@@ -212,21 +212,21 @@ namespace PlayNow
             };
             if ((this.Text == StringDecoder.DecodeString("ヘㆺɇ͐")))
             {
-                this.isCustomModeFlg = 1;
+                this.eqMode = 1;
                 string eqString = this.Master.GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString().Replace(StringDecoder.DecodeString("^"), "");
                 int enabledDigit = this.Master.EQ_ButtonStatus / 10;
                 this.ApplyEQString(eqString, enabledDigit);
             }
             else if ((this.Text == StringDecoder.DecodeString("倏匦ɇ͐")))
             {
-                this.isCustomModeFlg = 0;
+                this.eqMode = 0;
                 string eqString = this.Master.priv_eq.Replace(StringDecoder.DecodeString("^"), "");
                 int enabledDigit = this.Master.EQ_ButtonStatus % 10;
                 this.ApplyEQString(eqString, enabledDigit);
             }
             else
             {
-                this.isCustomModeFlg = 2;
+                this.eqMode = 2;
                 this.Width = this.panelEQ.Width + 17;
                 this.Height = this.panelEQ.Height + 43;
                 this.Left = this.Master.Left + this.Master.Width - this.Width;
@@ -236,7 +236,7 @@ namespace PlayNow
             this.buttonRegister.Visible = false;
             this.timerRefresh.Start();
             this.ApplyColors();
-            this.isOnLoad = true;
+            this.isLoaded = true;
         }
 
         private void ApplyEQString(string strEQ, int enabledDigit)
@@ -356,7 +356,7 @@ namespace PlayNow
         private void timerRefresh_Tick(object sender, EventArgs e)
         {
             int[] gainList = this.Master.GainList;
-            if (this.isCustomModeFlg < 2)
+            if (this.eqMode < 2)
             {
                 for (int i = 0; i < 19; ++i)
                 {
@@ -365,7 +365,7 @@ namespace PlayNow
                         this.LabelsTextBox[i].Height = height;
                 }
             }
-            if (this.isCustomModeFlg == 2)
+            if (this.eqMode == 2)
             {
                 for (int i = 0; i < 19; ++i)
                     this.LabelsTextBox[i].Height = 300 - (gainList[i] + 15) * 10;
@@ -391,7 +391,7 @@ namespace PlayNow
         public bool irregularClose()
         {
             this.isIrregularClose = true;
-            if (this.isCustomModeFlg == 0)
+            if (this.eqMode == 0)
             {
                 this.isIrregularClose = true;
                 this.Close();
@@ -403,7 +403,7 @@ namespace PlayNow
 
         private void FormEQ_FormClosed(object sender, FormClosedEventArgs e)
         {
-            if (this.isCustomModeFlg == 2)
+            if (this.eqMode == 2)
             {
                 this.Master.btn_showAutoOffset_Visible();
             }
@@ -425,12 +425,12 @@ namespace PlayNow
             }
             if (!this.checkBoxEQ.Checked)
                 eqString = StringDecoder.DecodeString("^") + eqString;
-            if (this.isCustomModeFlg == 0 && !this.isIrregularClose)
+            if (this.eqMode == 0 && !this.isIrregularClose)
             {
                 this.Master.WriteNewValue(StringDecoder.DecodeString("gŰ"), eqString, 0);
                 return;
             }
-            if (this.isCustomModeFlg == 1 && (this.checkBoxEQ.Checked | forceSave))
+            if (this.eqMode == 1 && (this.checkBoxEQ.Checked | forceSave))
             {
                 this.Master.GeneralSettings[StringDecoder.DecodeString("gŰ")] = (JToken)eqString;
             }
@@ -442,7 +442,7 @@ namespace PlayNow
 
         private void checkBoxEQ_Click(object sender, EventArgs e)
         {
-            switch (this.isCustomModeFlg)
+            switch (this.eqMode)
             {
                 case 0:
                     if (this.checkBoxEQ.Checked)
@@ -512,9 +512,9 @@ namespace PlayNow
 
         private void dataGridViewPreset_SelectionChanged(object sender, EventArgs e)
         {
-            if (!this.isOnLoad || this.dataGridViewPreset.SelectedRows.Count != 1)
+            if (!this.isLoaded || this.dataGridViewPreset.SelectedRows.Count != 1)
                 return;
-            if (this.isSelectRow)
+            if (this.isRegistering)
             {
                 this.dataGridViewPreset.ClearSelection();
                 return;
@@ -538,7 +538,7 @@ namespace PlayNow
 
         private void textBoxName_TextChanged(object sender, EventArgs e)
         {
-            if (!this.isOnLoad)
+            if (!this.isLoaded)
                 return;
             string presetName = this.textBoxName.Text;
             if (presetName == "")
@@ -549,20 +549,20 @@ namespace PlayNow
             try
             {
                 if (this.Master.EQTable.Rows.Cast<DataRow>().Where(row => row[StringDecoder.DecodeString("jŢɯͤ")].ToString() == presetName).Any())
-                    this.buttonRegister.Text = this.strTabDelim[1];
+                    this.buttonRegister.Text = this.registerButtonTexts[1];
                 else
-                    this.buttonRegister.Text = this.strTabDelim[0];
+                    this.buttonRegister.Text = this.registerButtonTexts[0];
             }
             catch (Exception)
             {
-                this.buttonRegister.Text = this.strTabDelim[0];
+                this.buttonRegister.Text = this.registerButtonTexts[0];
             }
             this.buttonRegister.Visible = true;
         }
 
         private void buttonRegister_Click(object sender, EventArgs e)
         {
-            this.isSelectRow = true;
+            this.isRegistering = true;
             string eqString = "";
             for (int index = 0; index < 19; ++index)
             {
@@ -570,7 +570,7 @@ namespace PlayNow
                 eqString += this.Master.Get36baseStr(storedGain, 1, false);
             }
             string presetName = this.textBoxName.Text;
-            if (this.buttonRegister.Text == this.strTabDelim[0])
+            if (this.buttonRegister.Text == this.registerButtonTexts[0])
             {
                 DataRow newRow = this.Master.EQTable.NewRow();
                 newRow[StringDecoder.DecodeString("jŢɯͤ")] = presetName;
@@ -595,7 +595,7 @@ namespace PlayNow
                 catch (Exception)
                 {
                     this.Master.msg(103, "");
-                    this.isSelectRow = false;
+                    this.isRegistering = false;
                     return;
                 }
                 this.label42.Visible = true;
@@ -606,7 +606,7 @@ namespace PlayNow
             this.dataGridViewPreset.EndEdit();
             ((DataRowView)this.dataGridViewPreset.CurrentRow.DataBoundItem).EndEdit();
             DataGridViewRow savedRow = this.dataGridViewPreset.Rows.Cast<DataGridViewRow>().FirstOrDefault<DataGridViewRow>(row => row.Cells[StringDecoder.DecodeString("jŢɯͤ")].Value.Equals(presetName));
-            this.isSelectRow = false;
+            this.isRegistering = false;
             if (savedRow == null)
                 return;
             savedRow.Selected = true;
@@ -615,7 +615,7 @@ namespace PlayNow
         private void buttonRevert_Click(object sender, EventArgs e)
         {
             string eqString = "";
-            switch (this.isCustomModeFlg)
+            switch (this.eqMode)
             {
                 case 1:
                     eqString = this.Master.GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString().Replace(StringDecoder.DecodeString("^"), "");
@@ -637,7 +637,7 @@ namespace PlayNow
         {
             if (e.Button != MouseButtons.Right)
                 return;
-            this.isOnLoad = false;
+            this.isLoaded = false;
             DataGridViewRow row = null;
             try
             {
@@ -647,12 +647,12 @@ namespace PlayNow
             catch (Exception)
             {
                 this.Master.msg(103, "");
-                this.isOnLoad = true;
+                this.isLoaded = true;
                 return;
             }
             this.dataGridViewPreset.ClearSelection();
             this.AdjustGridWidth();
-            this.isOnLoad = true;
+            this.isLoaded = true;
             this.textBoxName.Text = "";
         }
 
@@ -741,8 +741,8 @@ namespace PlayNow
                             SiteCache.SplitSite = CallSite<Func<CallSite, object, char, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.None, StringDecoder.DecodeString("VŴɯͫѵ"), null, typeof(FormEQ), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null) }));
                         object value = GetDynamicMember(ref SiteCache.ValueGetSite, StringDecoder.DecodeString("PŦɺ͵"), control);
                         string[] parts = ConvertDynamic(ref SiteCache.StringArrayConvertSite, SiteCache.SplitSite.Target(SiteCache.SplitSite, value, ','));
-                        this.strTabDelim[0] = parts[0];
-                        this.strTabDelim[1] = parts[parts.Length - 1];
+                        this.registerButtonTexts[0] = parts[0];
+                        this.registerButtonTexts[1] = parts[parts.Length - 1];
                     }
                     else if (name == StringDecoder.DecodeString("\\Ŋɕ"))
                     {

@@ -24,7 +24,7 @@ namespace PlayNow
 					ShowKeysInfo();
 					break;
 				case Keys.O | Keys.Control:
-					agq();
+					ImportFilesFromDialog();
 					break;
 				case Keys.T | Keys.Control:
 					ResizeLayout();
@@ -65,7 +65,7 @@ namespace PlayNow
 					// other guarded keys, which pass false.
 					if (Mode == 1 && !IsTextBoxFocused(true))
 					{
-						setMasterVol(true);
+						UpdateSlotPanelsVisibility(true);
 					}
 					break;
 				case Keys.D1:
@@ -180,8 +180,8 @@ namespace PlayNow
 					autoOffsetCheck.Checked = !autoOffsetCheck.Checked;
 					break;
 				case Keys.F2:
-					ApplyBpmInput();
-					StartButton.Focus();
+					ApplyTapTempo();
+					TapTempoButton.Focus();
 					break;
 				case Keys.F3:
 					// The EQ toggle is skipped while its checkbox is hidden, so the key has no
@@ -199,23 +199,23 @@ namespace PlayNow
 					DispatchCommand(0);
 					break;
 				case Keys.F6:
-					MoveTrack(-1);
+					JumpToMarker(-1);
 					break;
 				case Keys.F7:
-					MoveTrack(0);
+					JumpToMarker(0);
 					break;
 				case Keys.F8:
-					MoveTrack(1);
+					JumpToMarker(1);
 					break;
 				case Keys.F9:
 					CycleMode(0);
 					break;
 				case Keys.F10:
-					agz();
+					ToggleMenuBar();
 					e.Handled = true;
 					break;
 				case Keys.F11:
-					afx();
+					ShowEffectsForm();
 					break;
 				case Keys.F12:
 					AddLoopPointNear(true, 0L);
@@ -238,19 +238,19 @@ namespace PlayNow
 						// Plain key steps by the given amount and Shift by its negative, within
 						// fixed bounds: balance -24 to 36 by 1, tempo 5 to 400 by 5, pitch 20 to
 						// 200 by 5, BPM 30 to 300 by 1.
-						ApplyNumericText(BalanceButton, 1, -24, 36, true, StringDecoder.DecodeString(""));
+						ApplyNumericText(SemitoneButton, 1, -24, 36, true, StringDecoder.DecodeString(""));
 					}
 					break;
 				case Keys.OemPeriod:
 					if (!IsTextBoxFocused(false))
 					{
-						aqq(GainButton, 10);
+						StepCents(CentsButton, 10);
 					}
 					break;
 				case Keys.Oemplus:
 					if (!IsTextBoxFocused(false))
 					{
-						aqr(1);
+						StepCentsCoarse(1);
 					}
 					break;
 				case Keys.OemQuestion:
@@ -270,7 +270,7 @@ namespace PlayNow
 				case Keys.OemCloseBrackets:
 					if (!IsTextBoxFocused(false))
 					{
-						ApplyNumericText(PitchButton, 5, 20, 200, false, StringDecoder.DecodeString(""));
+						ApplyNumericText(TrackVolumeButton, 5, 20, 200, false, StringDecoder.DecodeString(""));
 					}
 					break;
 				// Shift+F1 and Shift+F2 act only while auto offset is on; the offset action steps
@@ -295,33 +295,33 @@ namespace PlayNow
 					}
 					break;
 				case Keys.F9 | Keys.Shift:
-					if (ns.Visible)
+					if (TempoBarStepLabel.Visible)
 					{
 						FormatTimeLabel();
 					}
 					break;
 				case Keys.F11 | Keys.Shift:
-					aga();
+					CloseEffectsForm();
 					break;
 				case Keys.F12 | Keys.Shift:
-					ApplyModeChange();
+					ClearLoopMarkers();
 					break;
 				case Keys.Oemplus | Keys.Shift:
 					if (!IsTextBoxFocused(false))
 					{
-						aqr(-1);
+						StepCentsCoarse(-1);
 					}
 					break;
 				case Keys.Oemcomma | Keys.Shift:
 					if (!IsTextBoxFocused(false))
 					{
-						ApplyNumericText(BalanceButton, -1, -24, 36, true, StringDecoder.DecodeString(""));
+						ApplyNumericText(SemitoneButton, -1, -24, 36, true, StringDecoder.DecodeString(""));
 					}
 					break;
 				case Keys.OemPeriod | Keys.Shift:
 					if (!IsTextBoxFocused(false))
 					{
-						aqq(GainButton, -10);
+						StepCents(CentsButton, -10);
 					}
 					break;
 				case Keys.OemQuestion | Keys.Shift:
@@ -333,7 +333,7 @@ namespace PlayNow
 				case Keys.OemCloseBrackets | Keys.Shift:
 					if (!IsTextBoxFocused(false))
 					{
-						ApplyNumericText(PitchButton, -5, 20, 200, false, StringDecoder.DecodeString(""));
+						ApplyNumericText(TrackVolumeButton, -5, 20, 200, false, StringDecoder.DecodeString(""));
 					}
 					break;
 				case Keys.OemBackslash | Keys.Shift:
@@ -346,7 +346,7 @@ namespace PlayNow
 					SetSliderValue(StringDecoder.DecodeString("wťɷͫѮ"), 0);
 					break;
 				case Keys.E | Keys.Control:
-					negativeCheckBox.Checked = !negativeCheckBox.Checked;
+					recordCheckBox.Checked = !recordCheckBox.Checked;
 					break;
 				case Keys.G | Keys.Control:
 					SetSliderValue(StringDecoder.DecodeString("cŢɫͯ"), 0);
@@ -364,7 +364,7 @@ namespace PlayNow
 					commentBox.Focus();
 					break;
 				case Keys.M | Keys.Control:
-					SetCyclicItemText(ListModeButton, cz, 0, true, es);
+					SetCyclicItemText(ListModeButton, playModeNames, 0, true, playModePrefix);
 					break;
 				case Keys.N | Keys.Control:
 					// Cycles through four channel modes: from 3 the next is (3 + 1) % 4 = 0.
@@ -377,7 +377,7 @@ namespace PlayNow
 					UpdatePlaylistSelection();
 					break;
 				case Keys.W | Keys.Control:
-					RestoreLastFile();
+					ToggleWasapiDevice();
 					break;
 				case Keys.Y | Keys.Control:
 					if (!IsTextBoxFocused(false))
@@ -405,13 +405,13 @@ namespace PlayNow
 					ResetButtonValue(StringDecoder.DecodeString("GŦɬ͵"));
 					break;
 				case Keys.Oemcomma | Keys.Control:
-					BalanceButton.Text = StringDecoder.DecodeString("1");
+					SemitoneButton.Text = StringDecoder.DecodeString("1");
 					break;
 				case Keys.OemQuestion | Keys.Control:
 					TempoButton2.Text = StringDecoder.DecodeString("2Ĳȱ");
 					break;
 				case Keys.OemCloseBrackets | Keys.Control:
-					PitchButton.Text = StringDecoder.DecodeString("2Ĳȱ");
+					TrackVolumeButton.Text = StringDecoder.DecodeString("2Ĳȱ");
 					break;
 				case Keys.OemBackslash | Keys.Control:
 					// Ctrl+backslash writes Bpm into the BPM button only when it is at least 30,
@@ -428,16 +428,16 @@ namespace PlayNow
 					LoadSavedPlaylist();
 					break;
 				case Keys.Oemcomma | Keys.Shift | Keys.Control:
-					FxToggleOne.Checked = !FxToggleOne.Checked;
+					SemitoneBypassCheck.Checked = !SemitoneBypassCheck.Checked;
 					break;
 				case Keys.OemPeriod | Keys.Shift | Keys.Control:
-					FxToggleTwo.Checked = !FxToggleTwo.Checked;
+					CentsBypassCheck.Checked = !CentsBypassCheck.Checked;
 					break;
 				case Keys.OemQuestion | Keys.Shift | Keys.Control:
-					ExtraOptionsCheckBox.Checked = !ExtraOptionsCheckBox.Checked;
+					TempoBypassCheck.Checked = !TempoBypassCheck.Checked;
 					break;
 				case Keys.OemCloseBrackets | Keys.Shift | Keys.Control:
-					FxToggleFour.Checked = !FxToggleFour.Checked;
+					TrackVolumeBypassCheck.Checked = !TrackVolumeBypassCheck.Checked;
 					break;
 				// Unlisted keys return without setting Handled, so they keep their normal
 				// behaviour.

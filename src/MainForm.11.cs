@@ -77,7 +77,7 @@ namespace PlayNow
 			}
 		}
 
-		private void OnModeButtonClick2(object sender, EventArgs e)
+		private void OnModeButtonClick(object sender, EventArgs e)
 		{
 			CycleMode(0);
 		}
@@ -149,7 +149,7 @@ namespace PlayNow
 				ModeValue = GetIntSetting(StringDecoder.DecodeString(""));
 			}
 
-			ApplyEqualizerPreset(ActiveTabIndex, ModeValue, false);
+			ApplyChannelMixPreset(ActiveTabIndex, ModeValue, false);
 
 			RefreshVolumeDisplay();
 		}
@@ -179,11 +179,11 @@ namespace PlayNow
 				return;
 			}
 			ModeValue = int.Parse(parts[1]);
-			ApplyEqualizerPreset(ActiveTabIndex, ModeValue, false);
+			ApplyChannelMixPreset(ActiveTabIndex, ModeValue, false);
 			RefreshVolumeDisplay();
 		}
 
-		private void OnGainChanged(object sender, EventArgs e)
+		private void OnVolumeButtonTextChanged(object sender, EventArgs e)
 		{
 			if (!clickEnabled)
 			{
@@ -213,7 +213,7 @@ namespace PlayNow
 			VolumeFillLabel.Width = ClampIndex((int)fillWidth, VolumeTrackLabel.Width);
 		}
 
-		private void OnEffectButtonClick(object sender, EventArgs e)
+		private void OnEffectButtonTextChanged(object sender, EventArgs e)
 		{
 			if (!isRunning)
 			{
@@ -221,19 +221,19 @@ namespace PlayNow
 			}
 			Button[] effectButtons = new Button[]
 			{
-				BalanceButton
-				,GainButton
+				SemitoneButton
+				,CentsButton
 				,TempoButton2
 				,BpmButton
-				,PitchButton
+				,TrackVolumeButton
 			};
 			CheckBox[] bypassChecks = new CheckBox[]
 			{
-				FxToggleOne
-				,FxToggleTwo
-				,ExtraOptionsCheckBox
-				,ExtraOptionsCheckBox
-				,FxToggleFour
+				SemitoneBypassCheck
+				,CentsBypassCheck
+				,TempoBypassCheck
+				,TempoBypassCheck
+				,TrackVolumeBypassCheck
 			};
 			int index = Array.IndexOf<Button>(effectButtons, (Button)sender);
 			if (bypassChecks[index].Checked)
@@ -246,7 +246,7 @@ namespace PlayNow
 				case 0:
 				case 1:
 				{
-					ApplyChannelVolume();
+					ApplyPitch();
 					break;
 				}
 				case 2:
@@ -256,49 +256,49 @@ namespace PlayNow
 				}
 				case 3:
 				{
-					ApplyPitchReset();
+					ApplyBpmSetting();
 					break;
 				}
 				case 4:
 				{
-					ApplyRepeatCount();
+					ApplyTrackVolume();
 					break;
 				}
 			}
 		}
 
-		private void ApplyChannelVolume()
+		private void ApplyPitch()
 		{
 			float semitones;
-			float.TryParse(BalanceButton.Text, out semitones);
-			string gainText = GainButton.Text;
+			float.TryParse(SemitoneButton.Text, out semitones);
+			string gainText = CentsButton.Text;
 			string centsText = gainText;
 			float cents;
-			if (IsRepeatEnabled2)
+			if (IsAltCentsNotation)
 			{
 				centsText = gainText.Replace(signPlaceholder, StringDecoder.DecodeString("-"));
 				cents = ParseSignedValue(centsText);
 			}
 			else
 			{
-				float.TryParse(GainButton.Text, out cents);
+				float.TryParse(CentsButton.Text, out cents);
 			}
-			if (FxToggleOne.Checked)
+			if (SemitoneBypassCheck.Checked)
 			{
 				semitones = 0f;
 			}
-			if (FxToggleTwo.Checked)
+			if (CentsBypassCheck.Checked)
 			{
 				cents = 0f;
 			}
 			semitones += cents / 100f;
 			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO_PITCH, semitones);
 			WriteNewValue(StringDecoder.DecodeString("gŦɬ͵"), centsText, 0);
-			if (IsPaused2)
+			if (IsBossKeyEnabled)
 			{
 				return;
 			}
-			WriteNewValue(StringDecoder.DecodeString("hŧɸ"), BalanceButton.Text, 0);
+			WriteNewValue(StringDecoder.DecodeString("hŧɸ"), SemitoneButton.Text, 0);
 		}
 
 		private void ApplyTempoSetting()
@@ -311,16 +311,16 @@ namespace PlayNow
 				{
 					float bpm = 0f;
 					float.TryParse(BpmButton.Text, out bpm);
-					ApplyRateOffset(bpm);
+					ApplyTargetBpm(bpm);
 					return;
 				}
 			}
 
 			BpmButton.Text = Bpm.ToString();
-			ApplyPitchOffset(tempo);
+			ApplyTempo(tempo);
 		}
 
-		private void ApplyPitchReset()
+		private void ApplyBpmSetting()
 		{
 			float bpm;
 			float.TryParse(BpmButton.Text, out bpm);
@@ -328,16 +328,16 @@ namespace PlayNow
 			{
 				float tempo;
 				float.TryParse(TempoButton2.Text, out tempo);
-				ApplyPitchOffset(tempo);
+				ApplyTempo(tempo);
 			}
 			else
 			{
 				TempoButton2.Text = StringDecoder.DecodeString("2Ĳȱ");
-				ApplyRateOffset(bpm);
+				ApplyTargetBpm(bpm);
 			}
 		}
 
-		private void ApplyPitchOffset(float tempo)
+		private void ApplyTempo(float tempo)
 		{
 			if (tempo < 5f)
 			{
@@ -357,7 +357,7 @@ namespace PlayNow
 			WriteNewValue(StringDecoder.DecodeString("wųɝ͵"), BpmButton.Text, 0);
 		}
 
-		private void ApplyRateOffset(float bpm)
+		private void ApplyTargetBpm(float bpm)
 		{
 			if (bpm < 30f)
 			{
@@ -369,10 +369,10 @@ namespace PlayNow
 			WriteNewValue(StringDecoder.DecodeString("wųɝͱ"), TempoButton2.Text, 0);
 		}
 
-		private void ApplyRepeatCount()
+		private void ApplyTrackVolume()
 		{
 			int trackVolume;
-			int.TryParse(PitchButton.Text, out trackVolume);
+			int.TryParse(TrackVolumeButton.Text, out trackVolume);
 			if (trackVolume <= 19)
 			{
 				return;
@@ -385,19 +385,19 @@ namespace PlayNow
 			{
 				WriteNewValue(StringDecoder.DecodeString("uŭɭ"), trackVolume.ToString(), 0);
 			}
-			LastLoopIndex = trackVolume;
+			TrackVolumePercent = trackVolume;
 		}
 
-		private void ApplyVolumeSetting(int pan)
+		private void ApplyPan(int pan)
 		{
 			float panLevel = pan / 100f;
 			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_PAN, panLevel);
 			GeneralSettings[StringDecoder.DecodeString("sţɯ")] = pan;
 		}
 
-		private void ComputeFadeLevel()
+		private void ApplyBaseVolume()
 		{
-			float level = LastSeenVolume / 2f * (LastLoopIndex / 100f);
+			float level = LastSeenVolume / 2f * (TrackVolumePercent / 100f);
 			if (level > 1f)
 			{
 				level = 1f;
@@ -406,10 +406,10 @@ namespace PlayNow
 			SetChannelVolume(BaseVolume, 0);
 
 			CurrentVolume = LastSeenVolume;
-			CurrentLoopIndex = LastLoopIndex;
+			AppliedTrackVolumePercent = TrackVolumePercent;
 		}
 
-		private bool IsAtFadeLevel()
+		private bool IsAtBaseVolume()
 		{
 			float volume = 0f;
 			Bass.BASS_ChannelGetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_VOL, ref volume);
@@ -439,7 +439,7 @@ namespace PlayNow
 			GeneralSettings[StringDecoder.DecodeString("")] = mode;
 		}
 
-		private void OnRecordToggleClick(object sender, EventArgs e)
+		private void OnRecordCheckChanged(object sender, EventArgs e)
 		{
 			ToggleRecording();
 			AdjustTextColorAndHoverColorOnTheCheckbox(sender, false);
@@ -452,7 +452,7 @@ namespace PlayNow
 				return;
 			}
 
-			if (negativeCheckBox.Checked)
+			if (recordCheckBox.Checked)
 			{
 				if (eqForm != null && eqForm.Visible)
 				{
@@ -502,13 +502,13 @@ namespace PlayNow
 			EQ_GUI_Enable();
 		}
 
-		private void OnAutoEqualizeClick(object sender, EventArgs e)
+		private void OnRecordTimerTick(object sender, EventArgs e)
 		{
 			int[] source_Hz = fft_Hz(recChannel);
 			if (source_Hz.Length < 1)
 			{
 				recordTimer.Stop();
-				negativeCheckBox.Checked = false;
+				recordCheckBox.Checked = false;
 				msg(37, StringDecoder.DecodeString("!"));
 			}
 			else
@@ -538,11 +538,11 @@ namespace PlayNow
 		{
 		}
 
-		private void OnSeekBarChanged(object sender, EventArgs e)
+		private void OnPanButtonTextChanged(object sender, EventArgs e)
 		{
 			int pan = 0;
 			int centerOffset = (SliderTrackLabel.Width - SliderThumbLabel.Width) / 2;
-			string panText = ActionButton.Text;
+			string panText = PanButton.Text;
 			if (panText.Length < 1)
 			{
 				return;
@@ -564,20 +564,20 @@ namespace PlayNow
 				}
 			}
 			SliderThumbLabel.Left = this.ComputeSliderThumbLeft(thumbOffset);
-			this.ApplyVolumeSetting(pan);
+			this.ApplyPan(pan);
 			GeneralSettings[StringDecoder.DecodeString("sţɯ")] = pan;
 		}
 
-		private void OnSeekBarMouseUp(object sender, MouseEventArgs e)
+		private void OnPanButtonMouseUp(object sender, MouseEventArgs e)
 		{
-			this.ActionButton.Text = StringDecoder.DecodeString("B");
+			this.PanButton.Text = StringDecoder.DecodeString("B");
 			FocusStatusLabel();
 		}
 
 		private void OnOpenEqualizerClick(object sender, EventArgs e)
 		{
 			FocusStatusLabel();
-			this.negativeCheckBox.Checked = true;
+			this.recordCheckBox.Checked = true;
 			autoOffsetButton.Visible = false;
 			this.eqForm = new FormEQ();
 			this.eqForm.Master = this;
@@ -613,7 +613,7 @@ namespace PlayNow
 			{
 				dialogForm.Close();
 			}
-			if (settingsDirty)
+			if (autoSaveEnabled)
 			{
 				if (new FileInfo(currentFilePath).Length != lastSavedSize)
 				{
@@ -641,12 +641,12 @@ namespace PlayNow
 				if (playlistGrid.SelectedRows.Count == 1)
 				{
 					string selectedId = ReadSelectedValue(StringDecoder.DecodeString("kť"));
-					TryOpenFile(LyricsTextBox.Text, selectedId);
+					WriteOrDeleteFile(LyricsTextBox.Text, selectedId);
 				}
 			}
 			SaveAllSettings();
 			lastSavedSize = new FileInfo(currentFilePath).Length;
-			autoSaveTimer.Enabled = settingsDirty;
+			autoSaveTimer.Enabled = autoSaveEnabled;
 		}
 
 		private void OnMainFormClosed(object sender, FormClosedEventArgs e)
@@ -723,7 +723,7 @@ namespace PlayNow
 
 		private void OnSearchButtonClick(object sender, EventArgs e)
 		{
-			SetCyclicItemText(ListModeButton, cz, 0, true, es);
+			SetCyclicItemText(ListModeButton, playModeNames, 0, true, playModePrefix);
 		}
 
 		private void OnSelectionIndexChanged(object sender, EventArgs e)
@@ -732,7 +732,7 @@ namespace PlayNow
 			{
 				return;
 			}
-			playMode = Array.IndexOf(cz, ListModeButton.Text.Replace(es, StringDecoder.DecodeString("")));
+			playMode = Array.IndexOf(playModeNames, ListModeButton.Text.Replace(playModePrefix, StringDecoder.DecodeString("")));
 			NeedsRefresh = true;
 			GeneralSettings[StringDecoder.DecodeString("jŶɧͧѳ")] = playMode;
 		}

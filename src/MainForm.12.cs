@@ -25,11 +25,11 @@ namespace PlayNow
             int index;
             #region Available Buttons
             Button[] valueButtons = new Button[] {
-                BalanceButton,
-                GainButton,
+                SemitoneButton,
+                CentsButton,
                 TempoButton2,
                 BpmButton,
-                PitchButton,
+                TrackVolumeButton,
             };
             #endregion
             #region commands
@@ -54,7 +54,7 @@ namespace PlayNow
                         ApplyNumericText(valueButtons[group], ButtonValues[index], -24, 36, true, "");
                         break;
                     case 1:
-                        if (IsRepeatEnabled2)
+                        if (IsAltCentsNotation)
                         {
                             i = index - 4 * group;
                             ApplyBandValue(i);
@@ -83,7 +83,7 @@ namespace PlayNow
             switch (index)
             {
                 case 0:
-                    if (IsPaused2)
+                    if (IsBossKeyEnabled)
                     {
                         msg(25, "");
                         break;
@@ -103,7 +103,7 @@ namespace PlayNow
         void ClearAllCheckboxes()
         {
             IsResetting = true;
-            CheckBox[] bypassCheckBoxes = new CheckBox[] { FxToggleOne, FxToggleTwo, ExtraOptionsCheckBox, FxToggleFour };
+            CheckBox[] bypassCheckBoxes = new CheckBox[] { SemitoneBypassCheck, CentsBypassCheck, TempoBypassCheck, TrackVolumeBypassCheck };
 
             int i;
             for (i = 0; i < bypassCheckBoxes.Length; i++)
@@ -118,7 +118,7 @@ namespace PlayNow
         {
             if (IsResetting == true) { return; }
             CheckBox checkBox = (CheckBox)sender;
-            CheckBox[] bypassCheckBoxes = new CheckBox[] { FxToggleOne, FxToggleTwo, ExtraOptionsCheckBox, FxToggleFour };
+            CheckBox[] bypassCheckBoxes = new CheckBox[] { SemitoneBypassCheck, CentsBypassCheck, TempoBypassCheck, TrackVolumeBypassCheck };
 
             int CheckBoxIndex = Array.IndexOf(bypassCheckBoxes, checkBox);
 
@@ -129,17 +129,17 @@ namespace PlayNow
                     case 0:
                         float gainPitch = 0.0f;
                         float gainValue;
-                        if (FxToggleTwo.Checked)
+                        if (CentsBypassCheck.Checked)
                         {
                             gainValue = 0.0f;
                         }
-                        else if (IsRepeatEnabled2)
+                        else if (IsAltCentsNotation)
                         {
-                            gainValue = ParseSignedValue(GainButton.Text.Replace(signPlaceholder, StringDecoder.DecodeString("-")));
+                            gainValue = ParseSignedValue(CentsButton.Text.Replace(signPlaceholder, StringDecoder.DecodeString("-")));
                         }
                         else
                         {
-                            float.TryParse(GainButton.Text, out gainValue);
+                            float.TryParse(CentsButton.Text, out gainValue);
                         }
                         gainPitch += gainValue / 100f;
                         Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO_PITCH, gainPitch);
@@ -147,8 +147,8 @@ namespace PlayNow
                     case 1:
                         float balancePitch = 0.0f;
                         float balanceValue;
-                        float.TryParse(BalanceButton.Text, out balanceValue);
-                        if (FxToggleOne.Checked)
+                        float.TryParse(SemitoneButton.Text, out balanceValue);
+                        if (SemitoneBypassCheck.Checked)
                         {
                             balanceValue = 0f;
                         }
@@ -159,7 +159,7 @@ namespace PlayNow
                         Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO, 0f);
                         break;
                     case 3:
-                        LastLoopIndex = 100;
+                        TrackVolumePercent = 100;
                         break;
                     default:
                         break;
@@ -170,22 +170,22 @@ namespace PlayNow
                 switch (CheckBoxIndex)
                 {
                     case 0:
-                        ApplyChannelVolume();
+                        ApplyPitch();
                         break;
                     case 1:
-                        ApplyChannelVolume();
+                        ApplyPitch();
                         break;
                     case 2:
                         ApplyTempoSetting();
                         break;
                     case 3:
-                        ApplyRepeatCount();
+                        ApplyTrackVolume();
                         break;
                     default:
                         break;
                 }
             }
-            CheckBox[] checkboxesArray = new CheckBox[] { FxToggleOne, FxToggleTwo, ExtraOptionsCheckBox, FxToggleFour };
+            CheckBox[] checkboxesArray = new CheckBox[] { SemitoneBypassCheck, CentsBypassCheck, TempoBypassCheck, TrackVolumeBypassCheck };
             AdjustHoverColorOnTheBypassCheckbox(checkboxesArray[CheckBoxIndex]);
         }
         
@@ -567,8 +567,8 @@ namespace PlayNow
                         DeleteGroup(groupNames[y]);
                     }
                 }
-                OpenFileSafely(strTrackTableLine);
-                OpenFileSafely(strTrackTableLine + "ʽ");
+                DeleteFileSafely(strTrackTableLine);
+                DeleteFileSafely(strTrackTableLine + "ʽ");
             }
             playlistGrid.ClearSelection();
             InitializeAudio(true);

@@ -13,7 +13,7 @@ namespace PlayNow
     public partial class MainForm : Form
     {
 
-        private void HandleSkipForward(object sender, EventArgs e)
+        private void OnNextTrackClicked(object sender, EventArgs e)
         {
             DispatchCommand(1);
         }
@@ -32,7 +32,7 @@ namespace PlayNow
             string selectedTrackId = ReadSelectedValue(StringDecoder.DecodeString("kť"));
             if (LyricsTextBox.Visible)
             {
-                TryOpenFile(LyricsTextBox.Text, selectedTrackId);
+                WriteOrDeleteFile(LyricsTextBox.Text, selectedTrackId);
             }
 
             if (selectedTrackId != currentTrackId && currentTrackId != "")
@@ -61,18 +61,18 @@ namespace PlayNow
                 case 1:
                     if (NeedsRefresh)
                     {
-                        SortAndFocusTrack(selectedTrackId);
+                        ShuffleFromTrack(selectedTrackId);
                     }
 
-                    currentRow = sortedRows.First(r => r.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == selectedTrackId);
-                    listIndex = sortedRows.IndexOf(currentRow) + 1;
-                    if (listIndex == sortedRows.Count)
+                    currentRow = shuffledRows.First(r => r.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == selectedTrackId);
+                    listIndex = shuffledRows.IndexOf(currentRow) + 1;
+                    if (listIndex == shuffledRows.Count)
                     {
                         listIndex = 0;
                         NeedsRefresh = true;
                     }
 
-                    dgvIndex = sortedRows[listIndex].Index;
+                    dgvIndex = shuffledRows[listIndex].Index;
                     if (dgvIndex < 0)
                     {
                         NeedsRefresh = true;
@@ -121,12 +121,12 @@ namespace PlayNow
                 case 5:
                     if (NeedsRefresh)
                     {
-                        SortAndFocusTrack(selectedTrackId);
+                        ShuffleFromTrack(selectedTrackId);
                     }
 
                     targetArtist = ReadSelectedValue("tAlbumArtist");
 
-                    sameArtistRows = sortedRows.Where(r => r.Cells["tAlbumArtist"].Value.ToString() == targetArtist);
+                    sameArtistRows = shuffledRows.Where(r => r.Cells["tAlbumArtist"].Value.ToString() == targetArtist);
 
                     if (sameArtistRows.Any())
                     {
@@ -155,7 +155,7 @@ namespace PlayNow
 
             if (startRow == dgvIndex)
             {
-                aeg();
+                RestartTrack();
                 return;
             }
 
@@ -170,7 +170,7 @@ namespace PlayNow
             {
                 playlistGrid.CurrentCell = playlistGrid[0, dgvIndex];
 
-                Task.Run(() => asc());
+                Task.Run(() => PlaySelectedTrack());
                 
             }
             catch (Exception)
@@ -178,18 +178,18 @@ namespace PlayNow
                 msg(30, "");
 
                 NeedsRefresh = true;
-                isEditing = false;
+                isSwitchingTrack = false;
             }
         }
 
-        private void SortAndFocusTrack(string trackId)
+        private void ShuffleFromTrack(string trackId)
         {
-            sortedRows = playlistGrid.Rows.Cast<DataGridViewRow>().OrderBy(row => Guid.NewGuid()).ToList();
+            shuffledRows = playlistGrid.Rows.Cast<DataGridViewRow>().OrderBy(row => Guid.NewGuid()).ToList();
 
-            DataGridViewRow trackRow = sortedRows.First(row => row.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == trackId);
+            DataGridViewRow trackRow = shuffledRows.First(row => row.Cells[StringDecoder.DecodeString("kť")].Value.ToString() == trackId);
 
-            sortedRows.Remove(trackRow);
-            sortedRows.Insert(0, trackRow);
+            shuffledRows.Remove(trackRow);
+            shuffledRows.Insert(0, trackRow);
 
             NeedsRefresh = false;
         }
@@ -259,7 +259,7 @@ namespace PlayNow
 
             try
             {
-                JToken track = tracks.First(asd);
+                JToken track = tracks.First(IsCurrentTrackToken);
 
                 int columnIndex = Array.IndexOf(columnNames, StringDecoder.DecodeString("uŭɭ"));
                 while (columnIndex < Array.IndexOf(columnNames, StringDecoder.DecodeString("lŦɣͥ")))
@@ -313,7 +313,7 @@ namespace PlayNow
             }
         }
 
-        private void ApplySearchFilter(object sender, PreviewKeyDownEventArgs e)
+        private void OnMemoKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
             if (e.KeyData != Keys.Enter)
             {
@@ -326,16 +326,16 @@ namespace PlayNow
 
             if (sender.Equals(commentBox))
             {
-                string oldEntry = fileNames.FirstOrDefault(entry => entry.StartsWith(StringDecoder.DecodeString("!")));
+                string oldEntry = memoLines.FirstOrDefault(entry => entry.StartsWith(StringDecoder.DecodeString("!")));
 
                 if (!string.IsNullOrEmpty(oldEntry))
                 {
-                    fileNames.Remove(oldEntry);
+                    memoLines.Remove(oldEntry);
                 }
 
                 if (inputTextBoxText != "")
                 {
-                    fileNames.Add(StringDecoder.DecodeString("!") + inputTextBoxText);
+                    memoLines.Add(StringDecoder.DecodeString("!") + inputTextBoxText);
                 }
             }
             else
@@ -356,12 +356,12 @@ namespace PlayNow
                             posStr = Get92BaseStr(segmentStart, 3, true)
                         };
 
-                        string oldEntry = fileNames.FirstOrDefault(entry => entry.StartsWith(startKey.posStr));
-                        if (!string.IsNullOrEmpty(oldEntry)) { fileNames.Remove(oldEntry); }
+                        string oldEntry = memoLines.FirstOrDefault(entry => entry.StartsWith(startKey.posStr));
+                        if (!string.IsNullOrEmpty(oldEntry)) { memoLines.Remove(oldEntry); }
 
                         if (inputTextBoxText != "")
                         {
-                            fileNames.Add(startKey.posStr + StringDecoder.DecodeString("!") + inputTextBoxText);
+                            memoLines.Add(startKey.posStr + StringDecoder.DecodeString("!") + inputTextBoxText);
                         }
                         break;
                     }
@@ -371,7 +371,7 @@ namespace PlayNow
 
             }
 
-            SavePlaylistFile();
+            SaveMemoLines();
 
             statusLabel.Visible = true;
             statusLabel.Refresh();
@@ -384,21 +384,21 @@ namespace PlayNow
 
         }
 
-        private void SavePlaylistFile()
+        private void SaveMemoLines()
         {
             string trackId = ReadSelectedValue(StringDecoder.DecodeString("kť"));
 
-            if (fileNames.Count <= 0)
+            if (memoLines.Count <= 0)
             {
-                OpenFileSafely(trackId + StringDecoder.DecodeString("]Ŭ"));
+                DeleteFileSafely(trackId + StringDecoder.DecodeString("]Ŭ"));
 
                 return;
             }
 
-            fileNames.Sort();
-            string joinedEntries = string.Join(StringDecoder.DecodeString("\u000B"), fileNames.ToArray());
+            memoLines.Sort();
+            string joinedEntries = string.Join(StringDecoder.DecodeString("\u000B"), memoLines.ToArray());
 
-            TryOpenFile(joinedEntries, trackId + StringDecoder.DecodeString("]Ŭ"));
+            WriteOrDeleteFile(joinedEntries, trackId + StringDecoder.DecodeString("]Ŭ"));
 
             return;
         }
@@ -418,19 +418,19 @@ namespace PlayNow
             if (optionItem.Checked)
             {
                 GeneralSettings[""] = 1;
-                toggleState = -1;
+                seekDirection = -1;
                 return;
             }
 
             GeneralSettings[""] = 0;
-            toggleState = 1;
+            seekDirection = 1;
             
         }
 
         private void LoadOptionState()
         {
-            toggleState = GetIntSetting("") * -2 + 1;
-            if (toggleState != 1)
+            seekDirection = GetIntSetting("") * -2 + 1;
+            if (seekDirection != 1)
             {
                 optionItem.Checked = true;
             }
@@ -459,13 +459,13 @@ namespace PlayNow
             IsRepeatEnabled = true;
         }
 
-        bool LoadMuteState()
+        bool LoadCheckUpdatesState()
         {
             GetGeneralSettingValueToString(StringDecoder.DecodeString("vŲɥ"), 1);
 
             bool muted = CheckedStates[GetIntSetting(StringDecoder.DecodeString("vŲɥ"))];
 
-            muteItem.Checked = muted;
+            checkUpdatesItem.Checked = muted;
             return muted;
         }
 
@@ -618,7 +618,7 @@ namespace PlayNow
 
         private void OnPlayClicked(object sender, EventArgs e)
         {
-            Task.Run(() => asc());
+            Task.Run(() => PlaySelectedTrack());
         }
 
         private void OnPanelMouseUp(object sender, MouseEventArgs e)

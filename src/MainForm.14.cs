@@ -57,7 +57,7 @@ namespace PlayNow
 				}
 				else if (controlName.IndexOf(StringDecoder.DecodeString("\\Ŏɑ")) > -1)
 				{
-					if (IsSeeking)
+					if (IsLoopActive)
 					{
 						current.GetType().GetProperty("BackColor")?.SetValue(current, loopEnableColor, null);
 					}
@@ -126,7 +126,7 @@ namespace PlayNow
 					Update((dynamic)current);
 				}
 			}
-			CheckShuffleStatus();
+			RefreshSlotCheckBoxColors();
 			RefreshCheckBoxColors();
 		}
 	}

@@ -121,7 +121,7 @@ namespace PlayNow
                         var content = String.Join(
                             StringDecoder.DecodeString("\u000B"),
                             resultList.ToArray());
-                        TryOpenFile(
+                        WriteOrDeleteFile(
                             content,
                             fileName + StringDecoder.DecodeString("]Ŭ"));
                     }
@@ -129,7 +129,7 @@ namespace PlayNow
             }
             return entries;
         }
-        private void OnChannelCheckChanged(object sender, EventArgs e)
+        private void OnLoopCheckBoxClick(object sender, EventArgs e)
         {
             var boxes = checkBoxes.ToArray();
             for (int n = 1; n < boxes.Length; n++)
@@ -148,9 +148,9 @@ namespace PlayNow
                 }
             }
         }
-        private void OnRememberSettingsToggled(object sender, EventArgs e)
+        private void OnCheckUpdatesClick(object sender, EventArgs e)
         {
-            if (muteItem.Checked)
+            if (checkUpdatesItem.Checked)
             {
                 GeneralSettings[StringDecoder.DecodeString("vŲɥ")] = 1;
                 CheckVersionAsync(GetFileVersionNumber().ToString());
@@ -398,7 +398,7 @@ namespace PlayNow
             }
             if (Mode == 1)
             {
-                var boxes = srcsCB;
+                var boxes = slotCheckBoxes;
                 if (SlotIndices.IndexOf(slot) > -1)
                 {
                     boxes[slot].Checked = !boxes[slot].Checked;
@@ -410,7 +410,7 @@ namespace PlayNow
         private void OnChannelStateChanged(object sender, EventArgs e)
         {
             AdjustTextColorAndHoverColorOnTheCheckbox(sender, false);
-            System.Windows.Forms.CheckBox[] boxes = srcsCB;
+            System.Windows.Forms.CheckBox[] boxes = slotCheckBoxes;
 
             if (!isRunning)
             {
@@ -419,7 +419,7 @@ namespace PlayNow
 
             string browseResult;
 
-            var labels = srcuValList;
+            var labels = slotVolumeLabels;
 
             int n = 0;
 

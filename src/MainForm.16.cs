@@ -17,7 +17,7 @@ namespace PlayNow
         private void StartSeparation(object sender, EventArgs e)
         {
             bool verified = IsUserVerified();
-            string pluginPath = GetConfigFilePath();
+            string pluginPath = GetSeparatorPath();
             string savesDir = GetGeneralSettingValueToString("SaveFilesPath", null);
             if (savesDir == string.Empty)
             {
@@ -227,7 +227,7 @@ namespace PlayNow
             if (source == null)
                 return;
 
-            CheckBox[] boxes = srcsCB;
+            CheckBox[] boxes = slotCheckBoxes;
             for (int i = 0; i < boxes.Length; i++)
             {
                 if (source.Equals(boxes[i]))
@@ -271,7 +271,7 @@ namespace PlayNow
             return content == Environment.UserName + suffix;
         }
 
-        private string GetConfigFilePath()
+        private string GetSeparatorPath()
         {
             string dir = Path.GetDirectoryName(GetExecutablePath());
             string first = Path.Combine(dir, "separator.exe");
@@ -289,7 +289,7 @@ namespace PlayNow
             if (source == null)
                 return;
 
-            CheckBox[] boxes = srcsCB;
+            CheckBox[] boxes = slotCheckBoxes;
             for (int i = 0; i < boxes.Length; i++)
             {
                 if (!source.Equals(boxes[i]))
@@ -327,7 +327,7 @@ namespace PlayNow
             if (source == null)
                 return;
 
-            CheckBox[] boxes = srcsCB;
+            CheckBox[] boxes = slotCheckBoxes;
             for (int i = 0; i < boxes.Length; i++)
             {
                 if (!source.Equals(boxes[i]))

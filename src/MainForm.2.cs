@@ -39,7 +39,7 @@ namespace PlayNow
         private void UpdateButtonText(int delta)
         {
             string newText = StringDecoder.DecodeString("^");
-            string text = ActionButton.Text;
+            string text = PanButton.Text;
             if (text.Length < 1) { return; }
             string firstChar = text[0].ToString();
             if (firstChar == StringDecoder.DecodeString("M"))
@@ -67,7 +67,7 @@ namespace PlayNow
                 if (delta > 0) { newText = "+" + delta; }
                 else { newText = "-" + delta * -1; }
             }
-            ActionButton.Text = newText;
+            PanButton.Text = newText;
         }
         private void SetCyclicItemText(Control ctrl, string[] items, int amount, bool loop, string prefix = "")
         {

@@ -36,7 +36,7 @@ namespace PlayNow
                 this.currentFile = wDeviceRateS;
             }
 
-            this.isActive = false;
+            this.isWasapiActive = false;
             this.Text = this.baseTitle;
 
             this.activeDeviceId = -1;
@@ -82,7 +82,7 @@ namespace PlayNow
                             if (BassWasapi.BASS_WASAPI_Start() == true)
                             {
                                 this.activeDeviceId = deviceId;
-                                this.isActive = true;
+                                this.isWasapiActive = true;
                                 this.Text = this.baseTitle + " (WASAPI)";
                                 return true;
                             }
@@ -106,7 +106,7 @@ namespace PlayNow
 
                 this.GeneralSettings[CFG.WasAPIDevice] = CFG.WasAPIDeviceDefault;
                 this.GeneralSettings[CFG.WasAPIRate] = CFG.WasAPIRateDefault;
-                this.isActive = false;
+                this.isWasapiActive = false;
                 this.deviceName = CFG.WasAPIDeviceDefault;
                 this.currentFile = CFG.WasAPIRateDefault;
             }
@@ -133,7 +133,7 @@ namespace PlayNow
             this.defaultDeviceItem.Text = this.menuLabel;
 
             string wDevice = this.GetGeneralSettingValueToString(CFG.WasAPIDevice, CFG.WasAPIDeviceDefault).Trim();
-            bool wasapiActive = this.isActive;
+            bool wasapiActive = this.isWasapiActive;
             this.defaultDeviceItem.Checked = wasapiActive == false || wDevice.Length == 0;
             this.defaultDeviceItem.CheckOnClick = false;
 
@@ -162,7 +162,7 @@ namespace PlayNow
                         Checked = wasapiActive == true && string.Equals(wDevice, device.name, StringComparison.OrdinalIgnoreCase),
                     };
 
-                    menuItem.Click += this.OnDeviceMenuItemClick2;
+                    menuItem.Click += this.OnWasapiDeviceMenuItemClick;
                     this.devicesMenu.DropDownItems.Add(menuItem);
                 }
             }
@@ -173,7 +173,7 @@ namespace PlayNow
         /// </summary>
         /// <param name="sender">Возбудитель.</param>
         /// <param name="e">Объект события.</param>
-        private void OnDeviceMenuItemClick2(object sender, EventArgs e)
+        private void OnWasapiDeviceMenuItemClick(object sender, EventArgs e)
         {
             ToolStripMenuItem menuItem = sender as ToolStripMenuItem;
             if (menuItem == null)
@@ -193,14 +193,14 @@ namespace PlayNow
 
             if (wDevice != null)
             {
-                this.PlayFile(wDevice);
+                this.SwitchWasapiDevice(wDevice);
             }
         }
 
         /// <summary>
         /// Выбор WASAPI.
         /// </summary>
-        private void RestoreLastFile()
+        private void ToggleWasapiDevice()
         {
             string wDevice = this.GetGeneralSettingValueToString(CFG.WasAPIDevice, CFG.WasAPIDeviceDefault).Trim();
 
@@ -219,14 +219,14 @@ namespace PlayNow
                 return;
             }
 
-            this.PlayFile(this.isActive ? CFG.WasAPIDeviceDefault : this.currentFile);
+            this.SwitchWasapiDevice(this.isWasapiActive ? CFG.WasAPIDeviceDefault : this.currentFile);
         }
 
         /// <summary>
         /// Выбор WASAPI.
         /// </summary>
         /// <param name="wDeviceName">Имя устройства.</param>
-        private void PlayFile(string wDeviceName)
+        private void SwitchWasapiDevice(string wDeviceName)
         {
             if (wDeviceName == null)
             {
@@ -286,9 +286,9 @@ namespace PlayNow
         /// </summary>
         private void StopPlayback()
         {
-            this.ReleaseStream2();
+            this.ReleaseCountIn();
 
-            if (this.isActive == true || this.mixerHandle != 0)
+            if (this.isWasapiActive == true || this.mixerHandle != 0)
             {
                 BassWasapi.BASS_WASAPI_Stop(false);
 
@@ -302,7 +302,7 @@ namespace PlayNow
 
             this.mixerHandle = 0;
             this.activeDeviceId = -1;
-            this.isActive = false;
+            this.isWasapiActive = false;
             this.Text = this.baseTitle;
 
             this.wasapiCallback = null;
@@ -314,7 +314,7 @@ namespace PlayNow
         /// </summary>
         private void ResumeWasapi()
         {
-            if (this.isActive == true)
+            if (this.isWasapiActive == true)
             {
                 BassWasapi.BASS_WASAPI_Start();
             }
@@ -326,7 +326,7 @@ namespace PlayNow
         /// <param name="chan">Канал BASS.</param>
         private void AddChannelToMixer(int chan)
         {
-            if (this.isActive == true)
+            if (this.isWasapiActive == true)
             {
                 if (this.mixerHandle != 0)
                 {
@@ -347,7 +347,7 @@ namespace PlayNow
         private int CreateStreamFromFile(string file, BASSFlag flags)
         {
             BASSFlag streamFlags = flags;
-            if (this.isActive == true)
+            if (this.isWasapiActive == true)
             {
                 streamFlags |= BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT;
             }
@@ -364,9 +364,9 @@ namespace PlayNow
         /// <param name="restart">Флаг для запуска.</param>
         private void PlayChannel(int channel, bool restart)
         {
-            if (this.isActive == true)
+            if (this.isWasapiActive == true)
             {
-                if (this.isPaused == false)
+                if (this.isWasapiPlaying == false)
                 {
                     Bass.BASS_ChannelPlay(this.mixerHandle, false);
                     BassWasapi.BASS_WASAPI_Start();
@@ -385,9 +385,9 @@ namespace PlayNow
         /// <returns>True - если BASS-поток воспроизводится.</returns>
         private bool IsPlaying()
         {
-            if (this.isActive == true)
+            if (this.isWasapiActive == true)
             {
-                return this.isPaused;
+                return this.isWasapiPlaying;
             }
 
             return Bass.BASS_ChannelIsActive(this.channelHandle) == BASSActive.BASS_ACTIVE_PLAYING;
@@ -399,9 +399,9 @@ namespace PlayNow
         private void StartPlayback()
         {
             this.isStarted = true;
-            if (this.isActive == true)
+            if (this.isWasapiActive == true)
             {
-                this.isPaused = true;
+                this.isWasapiPlaying = true;
                 BassMix.BASS_Mixer_ChannelFlags(this.channelHandle, BASSFlag.BASS_DEFAULT, BASSFlag.BASS_MIXER_PAUSE);
                 Bass.BASS_ChannelPlay(this.mixerHandle, false);
                 BassWasapi.BASS_WASAPI_Start();
@@ -417,9 +417,9 @@ namespace PlayNow
         /// </summary>
         private void PausePlayback()
         {
-            if (this.isActive == true)
+            if (this.isWasapiActive == true)
             {
-                this.isPaused = false;
+                this.isWasapiPlaying = false;
                 BassMix.BASS_Mixer_ChannelFlags(this.channelHandle, BASSFlag.BASS_MIXER_PAUSE, BASSFlag.BASS_MIXER_PAUSE);
                 BassWasapi.BASS_WASAPI_Stop(true);
             }
@@ -434,9 +434,9 @@ namespace PlayNow
         /// </summary>
         private void ReleaseStream()
         {
-            if (this.isActive == true)
+            if (this.isWasapiActive == true)
             {
-                this.isPaused = false;
+                this.isWasapiPlaying = false;
             }
 
             Bass.BASS_ChannelStop(this.channelHandle);
@@ -445,7 +445,7 @@ namespace PlayNow
 
             this.channelHandle = 0;
 
-            if (this.isActive == true)
+            if (this.isWasapiActive == true)
             {
                 this.StopPlayback();
                 this.InitializeAudio(true);
@@ -461,7 +461,7 @@ namespace PlayNow
         /// <returns>Количество байтов, фактически записанных в буфер.</returns>
         private int FillWasapiBuffer(IntPtr bufferPtr, int length, IntPtr user)
         {
-            if (this.isActive == true)
+            if (this.isWasapiActive == true)
             {
                 if (this.mixerHandle != 0)
                 {

@@ -135,7 +135,7 @@ namespace PlayNow
 		{
 			string jsonSettingName;
 			int defaultValue;
-			if (this.isActive)
+			if (this.isWasapiActive)
 			{
 				jsonSettingName = "USE_NEW_TAB";
 				defaultValue = -440;

@@ -46,7 +46,7 @@ namespace PlayNow {
             int newRate = frequency > 44100 ? 44100 : frequency;
             if (newRate != sampleRate) {
                 sampleRate = newRate;
-                if (!isActive) {
+                if (!isWasapiActive) {
                     Bass.BASS_Free();
                     Bass.BASS_Init(-1, sampleRate, BASSInit.BASS_DEVICE_DEFAULT, IntPtr.Zero);
                     sourceStream = Bass.BASS_StreamCreateFile(path, 0L, 0L, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT);
@@ -102,12 +102,12 @@ namespace PlayNow {
                 AttachStreamProcessor(channelHandle, trackGain);
             }
             BASSFlag tempoFlags = BASSFlag.BASS_SAMPLE_FLOAT;
-            if (isActive) {
+            if (isWasapiActive) {
                 tempoFlags |= BASSFlag.BASS_STREAM_DECODE;
             }
             channelHandle = BassFx.BASS_FX_TempoCreate(channelHandle, tempoFlags);
             AddChannelToMixer(channelHandle);
-            ComputeFadeLevel();
+            ApplyBaseVolume();
             Bpm = int.Parse(ReadSelectedValue(StringDecoder.DecodeString("aŲɬ")));
             this.Invoke(new Action(RefreshBpmDisplay));
             autoOffsetValue = int.Parse(ReadSelectedValue(StringDecoder.DecodeString("fūɶͬѵ")));
@@ -123,7 +123,7 @@ namespace PlayNow {
             }
             this.Invoke(new Action(UpdateOffsetDisplay));
             string balanceText = ReadSelectedValue(StringDecoder.DecodeString("hŧɸ"));
-            if (IsPaused2) {
+            if (IsBossKeyEnabled) {
                 balanceText = GenerateRandomKey(2);
             }
             string gainText = ReadSelectedValue(StringDecoder.DecodeString("gŦɬ͵"));
@@ -139,12 +139,12 @@ namespace PlayNow {
                 pitchText = ReadSelectedValue(StringDecoder.DecodeString("uŭɭ"));
             }
             this.Invoke(new Action<string, string, string, string, string>(ShowTrackInfo), new object[]{balanceText, gainText, tempoText, bpmText, pitchText});
-            this.Invoke(new Action(ApplyChannelVolume));
+            this.Invoke(new Action(ApplyPitch));
             this.Invoke(new Action(ApplyTempoSetting));
-            this.Invoke(new Action(ApplyPitchReset));
-            this.Invoke(new Action(ApplyRepeatCount));
-            ApplyEqualizerPreset(ActiveTabIndex, ModeValue, true);
-            ApplyVolumeSetting(GetIntSetting(StringDecoder.DecodeString("sţɯ")));
+            this.Invoke(new Action(ApplyBpmSetting));
+            this.Invoke(new Action(ApplyTrackVolume));
+            ApplyChannelMixPreset(ActiveTabIndex, ModeValue, true);
+            ApplyPan(GetIntSetting(StringDecoder.DecodeString("sţɯ")));
             string generalEq = GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString();
             priv_eq = ReadSelectedValue(StringDecoder.DecodeString("gŰ"));
             EQ_ButtonStatus = 0;
@@ -158,7 +158,7 @@ namespace PlayNow {
             float bandwidth = 0.6f;
             switch (EQ_ButtonStatus) {
             case 0:
-                ApplyEqualizerBands(channelHandle, bandwidth, GainListDummyZero, false);
+                ApplyEqualizerBands(channelHandle, bandwidth, FlatGainList, false);
                 break;
             case 1:
                 for (int band = 0; band < 19; band++) {
@@ -195,7 +195,7 @@ namespace PlayNow {
             this.Invoke(new Action<string, int>(SetCheckedFlags), new object[]{checkedFlags, flagCount});
             string lyricsSource = ReadSelectedValue(StringDecoder.DecodeString("kť"));
             this.Invoke(new Action<string>(SetLyricsSource), new object[]{lyricsSource});
-            lastPosition = -1L;
+            currentSegmentStart = -1L;
             if (LyricsTextBox.Visible) {
                 this.Invoke(new Action<string>(LoadLyricsFile), new object[]{lyricsSource});
             }
@@ -222,7 +222,7 @@ namespace PlayNow {
         }
 
         private void ShowTrackInfo(string balanceText, string gainText, string tempoText, string bpmText, string pitchText) {
-            BalanceButton.Text = balanceText;
+            SemitoneButton.Text = balanceText;
             if (gainText.IndexOf(StringDecoder.DecodeString("-")) > -1) {
                 SetGainMode(StringDecoder.DecodeString("JŻ"));
                 gainText = gainText.Replace(StringDecoder.DecodeString("-"), signPlaceholder);
@@ -232,14 +232,14 @@ namespace PlayNow {
                     gainText += StringDecoder.DecodeString(",ı");
                 }
             }
-            GainButton.Text = gainText;
+            CentsButton.Text = gainText;
             TempoButton2.Text = tempoText;
             if (int.Parse(bpmText) < 30) {
                 bpmText = Bpm.ToString();
             }
             BpmButton.Text = bpmText;
-            PitchButton.Text = pitchText;
-            if (IsPaused2) {
+            TrackVolumeButton.Text = pitchText;
+            if (IsBossKeyEnabled) {
                 extraInfoLabel.Visible = false;
                 extraInfoButton.Visible = false;
                 extraInfoLabel2.Visible = false;
@@ -252,7 +252,7 @@ namespace PlayNow {
             extraInfoLabel3.Visible = true;
         }
 
-        private void ApplyEqualizerPreset(int preset, int level, bool attach) {
+        private void ApplyChannelMixPreset(int preset, int level, bool attach) {
             float[][] matrix = new float[][]{new float[]{0f, 1f}, new float[]{1f, 1f}};
             float share, rest, scale;
             float[] leftMix, rightMix;
@@ -406,16 +406,16 @@ namespace PlayNow {
             dspSlot8 = null;
         }
 
-        private void TryOpenFile(string content, string fileName) {
+        private void WriteOrDeleteFile(string content, string fileName) {
             string fullPath = StringDecoder.DecodeString("") + fileName;
             if (content == StringDecoder.DecodeString("")) {
-                OpenFileSafely(fileName);
+                DeleteFileSafely(fileName);
                 return;
             }
             WriteFileWithRetry(content, fullPath);
         }
 
-        private void OpenFileSafely(string fileName) {
+        private void DeleteFileSafely(string fileName) {
             try {
                 string fullPath = StringDecoder.DecodeString("") + fileName;
                 DeleteFileIfExists(fullPath);

@@ -7,33 +7,33 @@ namespace PlayNow
 {
     public partial class MainForm : Form
     {
-        void OnBpmInputClick(object sender, MouseEventArgs e)
+        void OnTapTempoMouseDown(object sender, MouseEventArgs e)
         {
-            ApplyBpmInput();
+            ApplyTapTempo();
         }
-        void ApplyBpmInput()
+        void ApplyTapTempo()
         {
             string tapped;
             tapped = ComputeTapTempo();
             int.TryParse(tapped, out int bpm);
             if (bpm <= 300)
-            StartButton.Text = tapped;
+            TapTempoButton.Text = tapped;
             else
             {
                 bpm = 300;
-                StartButton.Text = "300";
+                TapTempoButton.Text = "300";
             }
             Bpm = bpm;
             RefreshBpmDisplay();
         }
-        void OnTapTimerTick(object sender, EventArgs e)
+        void OnTapResetTimerTick(object sender, EventArgs e)
         {
-            if (PlayTimer.ElapsedMilliseconds > 2000)
+            if (TapStopwatch.ElapsedMilliseconds > 2000)
             {
                 TapCount = 0;
                 TapTotal = 0;
-                PlayTimer.Reset();
-                IdleTimer.Stop();
+                TapStopwatch.Reset();
+                TapResetTimer.Stop();
             }
         }
         void RefreshBpmDisplay()
@@ -41,33 +41,33 @@ namespace PlayNow
             if (Bpm < 30)
             {
                 OptionsPanel.Visible = false;
-                ExtraOptionsCheckBox.Left = 194;
-                StartButton.Text = "Auto";
+                TempoBypassCheck.Left = 194;
+                TapTempoButton.Text = "Auto";
                 return;
             }
             OptionsPanel.Visible = true;
-            ExtraOptionsCheckBox.Left = 234;
-            StartButton.Text = Bpm.ToString();
+            TempoBypassCheck.Left = 234;
+            TapTempoButton.Text = Bpm.ToString();
             BpmButton.Text = Bpm.ToString();
             WriteNewValue("BPM", Bpm.ToString(), 0);
         }
         string ComputeTapTempo()
         {
-            if (!IdleTimer.Enabled)
-                IdleTimer.Start();
-            if (!PlayTimer.IsRunning)
+            if (!TapResetTimer.Enabled)
+                TapResetTimer.Start();
+            if (!TapStopwatch.IsRunning)
             {
                 TapCount = 0;
                 TapTotal = 0;
-                PlayTimer.Restart();
+                TapStopwatch.Restart();
                 return "0";
             }
-            long elapsed = PlayTimer.ElapsedMilliseconds;
+            long elapsed = TapStopwatch.ElapsedMilliseconds;
             double tempo = 60000.0 / elapsed;
             TapTotal += tempo;
             TapCount++;
             double average = TapTotal / TapCount;
-            PlayTimer.Restart();
+            TapStopwatch.Restart();
             return Math.Round(average).ToString();
         }
         void RefreshSaveCheckBoxAppearance()
@@ -201,7 +201,7 @@ namespace PlayNow
                 float percent = (float)above / middle * 100;
                 text = string.Format("+{0}% ", (int)percent);
             }
-            ActionButton.Text = text;
+            PanButton.Text = text;
         }
         int ClampIndex(int fillWidth, int barWidth)
         {
@@ -268,12 +268,12 @@ namespace PlayNow
         }
         void UpdatePlaybackUi()
         {
-            bool loopActive = IsSeeking;
+            bool loopActive = IsLoopActive;
             long position = GetCurrentPosition();
             float progress = (float)position / TrackLength * TrackWidth;
             ProgressBarLabel.Width = (int)Math.Round(progress);
-            if (LastSeenVolume != CurrentVolume || LastLoopIndex != CurrentLoopIndex)
-                ComputeFadeLevel();
+            if (LastSeenVolume != CurrentVolume || TrackVolumePercent != AppliedTrackVolumePercent)
+                ApplyBaseVolume();
             double seconds = Bass.BASS_ChannelBytes2Seconds(channelHandle, position);
             if (seconds < 0)
                 seconds = 0;
@@ -303,7 +303,7 @@ namespace PlayNow
                 }
                 else
                 {
-                    if (volume == LastVolumeReading && volume != 0 && LastPosition != position)
+                    if (volume == LastVolumeReading && volume != 0 && LastPolledPosition != position)
                         UpdateCounter++;
                     else
                         UpdateCounter = 0;
@@ -323,7 +323,7 @@ namespace PlayNow
                 int lineStart = text.IndexOf("\r", start) + 1;
                 if (lineStart == 0 || lineStart > length)
                     lineStart = length;
-                if (position < LastPosition)
+                if (position < LastPolledPosition)
                 {
                     LyricsTextBox.SelectionStart = 0;
                     LyricsTextBox.ScrollToCaret();
@@ -335,7 +335,7 @@ namespace PlayNow
             {
                 double remaining = TotalSeconds - seconds;
                 if (remaining < 0.18)
-                    if (position == LastPosition)
+                    if (position == LastPolledPosition)
                     {
                         PausePlayback();
                         ResetPlaybackState();
@@ -345,7 +345,7 @@ namespace PlayNow
                         if (loopActive)
                         {
                             if (FadeCheckBox.Checked)
-                                aeg();
+                                RestartTrack();
                             else
                             {
                                 SeekToPosition(0);
@@ -353,13 +353,13 @@ namespace PlayNow
                             }
                         }
                         else if (SavedCheckState == 1)
-                            aeg();
+                            RestartTrack();
                         else if (SavedCheckState == 0)
                             ChooseNextTrack();
                     }
             }
             if (IsRepeatEnabled)
-                if (position != LastPosition)
+                if (position != LastPolledPosition)
                 if (position > 0)
                     WriteNewValue("Start", position.ToString(), 0);
             if (!IsBatchUpdating)
@@ -378,7 +378,7 @@ namespace PlayNow
                     IsPaused = true;
                 }
             }
-            LastPosition = position;
+            LastPolledPosition = position;
         }
         long FindPositionBetweenChecks(CheckBox[] boxes, int from, int to, long unchanged, long fallback)
         {
@@ -470,8 +470,8 @@ namespace PlayNow
             for (int index = 0; index < gaps.Length; index++)
                 int.TryParse(gaps[index].Text.Substring(gaps[index].Text.Length - 1), out GroupSizes[index]);
             CheckBox[] boxes = checkBoxes.ToArray();
-            IsSeeking = boxes.Any(box => box.Checked);
-            if (IsSeeking)
+            IsLoopActive = boxes.Any(box => box.Checked);
+            if (IsLoopActive)
                 RebuildSelectionFlags(boxes, MarkerPositions.Count - 1);
         }
         void OnLoopTimerTick(object sender, EventArgs e)
@@ -485,18 +485,18 @@ namespace PlayNow
             while (index < last && position >= MarkerPositions[index])
                 index++;
             long start = index > 0 ? MarkerPositions[index - 1] : 0;
-            bool gap = IsSeeking && !boxes[index].Checked && (index < last && boxes[index + 1].Checked && ItemMarkers[index] > 0 || SelectionFlags[index] > 0);
-            if (!IsSeeking || boxes[index].Checked || gap)
+            bool gap = IsLoopActive && !boxes[index].Checked && (index < last && boxes[index + 1].Checked && ItemMarkers[index] > 0 || SelectionFlags[index] > 0);
+            if (!IsLoopActive || boxes[index].Checked || gap)
             {
-                if (start != lastPosition)
+                if (start != currentSegmentStart)
                 {
-                    if (IsSeeking)
+                    if (IsLoopActive)
                         SetChannelVolume(gap ? 0 : BaseVolume);
                     PositionMatcher matcher = new PositionMatcher { posStr = Get92BaseStr(start, 3, true) };
-                    string memo = fileNames.FirstOrDefault(matcher.bfd);
+                    string memo = memoLines.FirstOrDefault(matcher.MatchesPosition);
                     memoBox.Text = memo == null ? "" : GetTextAfterMarker(memo);
                 }
-                lastPosition = start;
+                currentSegmentStart = start;
                 return;
             }
             long target = FindPositionBetweenChecks(boxes, index + 1, last, -1, -1);

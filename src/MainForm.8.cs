@@ -31,7 +31,7 @@ namespace PlayNow
             }
             else
             {
-                TryOpenFile(LyricsTextBox.Text, fileName);
+                WriteOrDeleteFile(LyricsTextBox.Text, fileName);
                 LyricsTextBox.Visible = false;
             }
             AdjustTextColorAndHoverColorOnTheCheckbox(sender, false);
@@ -83,7 +83,7 @@ namespace PlayNow
                         }
                         else
                         {
-                            aeg();
+                            RestartTrack();
                         }
                         if (IsPlaying())
                         {
@@ -95,7 +95,7 @@ namespace PlayNow
                     {
                         PausePlayback();
                         PlayPauseButton.Text = StringDecoder.DecodeString("▷");
-                        ReleaseStream2();
+                        ReleaseCountIn();
                     }
             }
         }
@@ -125,7 +125,7 @@ namespace PlayNow
             }
             offsetTextBox.Text = savedOffset.ToString();
         }
-        bool TryBuildOffsetWav(string sourcePath, int intervalMs, int repeatCount, int offsetMs, out string outputPath)
+        bool TryBuildCountInWav(string sourcePath, int intervalMs, int repeatCount, int offsetMs, out string outputPath)
         {
             outputPath = null;
             if (intervalMs <= 0 || repeatCount < 1 || !System.IO.File.Exists(sourcePath))
@@ -226,18 +226,18 @@ namespace PlayNow
                 return false;
             }
         }
-        void OnPlaybackEnd(int handle, int channel, int data, IntPtr user)
+        void OnCountInOffsetReached(int handle, int channel, int data, IntPtr user)
         {
-            StopPlayback2();
+            StartTrackAfterCountIn();
         }
-        void OnSyncTriggered(int handle, int channel, int data, IntPtr user)
+        void OnCountInEnd(int handle, int channel, int data, IntPtr user)
         {
-            _ = System.Threading.Tasks.Task.Run(ReleaseStream2);
+            _ = System.Threading.Tasks.Task.Run(ReleaseCountIn);
         }
-        void ReleaseStream2()
+        void ReleaseCountIn()
         {
-            int stream = streamHandle2;
-            streamHandle2 = 0;
+            int stream = countInStream;
+            countInStream = 0;
             if (stream != 0)
             {
                 try
@@ -262,23 +262,23 @@ namespace PlayNow
                 }
             }
 
-            playbackEndSync = null;
-            positionSync = null;
-            endSyncHandle = 0; // Reset the SYNCPROC handles here
-            isStopped = false;
+            countInOffsetSync = null;
+            countInEndSync = null;
+            countInOffsetSyncHandle = 0; // Reset the SYNCPROC handles here
+            isCountInDone = false;
         }
-        void StopPlayback2()
+        void StartTrackAfterCountIn()
         {
-            if (isStopped)
+            if (isCountInDone)
             {
                 return;
             }
 
-            isStopped = true;
+            isCountInDone = true;
             isStarted = true;
-            if (isActive)
+            if (isWasapiActive)
             {
-                isPaused = true;
+                isWasapiPlaying = true;
                 BassMix.BASS_Mixer_ChannelFlags(channelHandle, BASSFlag.BASS_DEFAULT, BASSFlag.BASS_MIXER_PAUSE);
                 return;
             }
@@ -301,17 +301,17 @@ namespace PlayNow
                 Bass.BASS_ChannelPlay(channelHandle, false);
             }
         }
-        bool PlayFile(int repeatCount, int intervalMs, int offsetMs)
+        bool PlayCountIn(int repeatCount, int intervalMs, int offsetMs)
         {
-            ReleaseStream2();
+            ReleaseCountIn();
             string wavPath;
-            if (!TryBuildOffsetWav(StringDecoder.DecodeString(""), intervalMs, repeatCount, offsetMs, out wavPath))
+            if (!TryBuildCountInWav(StringDecoder.DecodeString(""), intervalMs, repeatCount, offsetMs, out wavPath))
             {
                 return false;
             }
 
             BASSFlag flags = 0;
-            if (isActive)
+            if (isWasapiActive)
             {
                 flags |= BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT;
             }
@@ -331,37 +331,37 @@ namespace PlayNow
 
             AddChannelToMixer(stream);
             tempFilePath = wavPath;
-            streamHandle2 = stream;
-            isStopped = false;
-            fadeMilliseconds = System.Math.Max(0, offsetMs);
-            positionSync = OnSyncTriggered;
-            Bass.BASS_ChannelSetSync(stream, BASSSync.BASS_SYNC_END, 0, positionSync, System.IntPtr.Zero);
+            countInStream = stream;
+            isCountInDone = false;
+            countInOffsetMs = System.Math.Max(0, offsetMs);
+            countInEndSync = OnCountInEnd;
+            Bass.BASS_ChannelSetSync(stream, BASSSync.BASS_SYNC_END, 0, countInEndSync, System.IntPtr.Zero);
             Bass.BASS_ChannelSetAttribute(stream, BASSAttribute.BASS_ATTRIB_VOL, LastSeenVolume * 0.7f);
             if (offsetMs > 0)
             {
-                playbackEndSync = OnPlaybackEnd;
-                long syncPosition = Bass.BASS_ChannelSeconds2Bytes(stream, fadeMilliseconds / 1000.0);
-                endSyncHandle = Bass.BASS_ChannelSetSync(stream, BASSSync.BASS_SYNC_POS | BASSSync.BASS_SYNC_MIXTIME | BASSSync.BASS_SYNC_ONETIME, syncPosition, playbackEndSync, System.IntPtr.Zero);
+                countInOffsetSync = OnCountInOffsetReached;
+                long syncPosition = Bass.BASS_ChannelSeconds2Bytes(stream, countInOffsetMs / 1000.0);
+                countInOffsetSyncHandle = Bass.BASS_ChannelSetSync(stream, BASSSync.BASS_SYNC_POS | BASSSync.BASS_SYNC_MIXTIME | BASSSync.BASS_SYNC_ONETIME, syncPosition, countInOffsetSync, System.IntPtr.Zero);
             }
             else
             {
-                StopPlayback2();
+                StartTrackAfterCountIn();
             }
 
-            if (isActive)
+            if (isWasapiActive)
             {
                 BassMix.BASS_Mixer_ChannelFlags(stream, BASSFlag.BASS_DEFAULT, BASSFlag.BASS_MIXER_PAUSE);
                 Bass.BASS_ChannelPlay(mixerHandle, false);
                 if (!BassWasapi.BASS_WASAPI_Start())
                 {
-                    ReleaseStream2();
+                    ReleaseCountIn();
                     return false;
                 }
 
                 BassMix.BASS_Mixer_ChannelFlags(stream, BASSFlag.BASS_DEFAULT, BASSFlag.BASS_MIXER_PAUSE);
             }
 
-            if (isActive)
+            if (isWasapiActive)
             {
                 BassMix.BASS_Mixer_ChannelFlags(stream, BASSFlag.BASS_DEFAULT, BASSFlag.BASS_MIXER_PAUSE);
             }
@@ -373,9 +373,9 @@ namespace PlayNow
         {
             System.Threading.Thread.Sleep(delayMs);
             SeekToPosition(0);
-            if (isActive)
+            if (isWasapiActive)
             {
-                isPaused = true;
+                isWasapiPlaying = true;
                 BassMix.BASS_Mixer_ChannelFlags(channelHandle, BASSFlag.BASS_DEFAULT, BASSFlag.BASS_MIXER_PAUSE);
                 Bass.BASS_ChannelPlay(mixerHandle, true);
                 BassWasapi.BASS_WASAPI_Start();
@@ -384,7 +384,7 @@ namespace PlayNow
             Bass.BASS_ChannelPlay(channel, true);
             isStarted = true;
             SeekToPosition(position);
-            isEditing = false;
+            isSwitchingTrack = false;
             return true;
         }
         public int[] fft_Hz(int channel)
@@ -446,9 +446,9 @@ namespace PlayNow
             Bass.BASS_RecordFree();
             if (!TryFindSavedDevice())
             {
-                if (negativeCheckBox.Checked)
+                if (recordCheckBox.Checked)
                 {
-                    negativeCheckBox.Checked = false;
+                    recordCheckBox.Checked = false;
                 }
                 msg(37, StringDecoder.DecodeString("!"));
                 return -1;
@@ -613,7 +613,7 @@ namespace PlayNow
                     eqButton.Visible = true;
                     break;
             }
-            if (negativeCheckBox.Checked)
+            if (recordCheckBox.Checked)
             {
                 EQ_GUI_Disable();
             }

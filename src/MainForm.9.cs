@@ -132,9 +132,9 @@ namespace PlayNow
 		
 		public long? ReplaceLoopBar(int index, double offsetSeconds, bool showMessage)
 		{
-			if (this.IsSeeking)
+			if (this.IsLoopActive)
 			{
-				this.IsSeeking = false;
+				this.IsLoopActive = false;
 				this.memoPending = true;
 			}
 			bool wasChecked = this.checkBoxes[index + 1].Checked;
@@ -165,7 +165,7 @@ namespace PlayNow
 		{
 			if (this.memoPending)
 			{
-				this.IsSeeking = true;
+				this.IsLoopActive = true;
 				this.memoPending = false;
 			}
 			if (!string.IsNullOrEmpty(this.memoText))
@@ -173,17 +173,17 @@ namespace PlayNow
 				string memo = this.memoText;
 				this.memoText = null;
 				string prefix = this.Get92BaseStr(position, 3, true);
-				this.fileNames.Add(prefix + StringDecoder.DecodeString("!") + memo);
-				this.SavePlaylistFile();
+				this.memoLines.Add(prefix + StringDecoder.DecodeString("!") + memo);
+				this.SaveMemoLines();
 				Thread.Sleep(50);
-				if (position == this.lastPosition)
+				if (position == this.currentSegmentStart)
 				{
 					this.memoBox.Text = memo;
 				}
 			}
 		}
 		
-		private void ApplyModeChange()
+		private void ClearLoopMarkers()
 		{
 			string column;
 			if (this.Mode != 1)
@@ -198,9 +198,9 @@ namespace PlayNow
 			this.WriteNewValue(column, StringDecoder.DecodeString(""), 0);
 		}
 		
-		private void OnModeButtonClick(object sender, EventArgs e)
+		private void OnClearMarkersClick(object sender, EventArgs e)
 		{
-			this.ApplyModeChange();
+			this.ClearLoopMarkers();
 		}
 		
 		private void ResetLoopUi()
@@ -231,12 +231,12 @@ namespace PlayNow
 		private string BuildMemoText()
 		{
 			List<string> entries = new List<string>();
-			string first = this.fileNames.FirstOrDefault(new Func<string, bool>(MainForm.DelegateCache.FilterSource.IsFirstMatch));
+			string first = this.memoLines.FirstOrDefault(new Func<string, bool>(MainForm.DelegateCache.FilterSource.IsFirstMatch));
 			if (!string.IsNullOrEmpty(first))
 			{
 				entries.Add(first);
 			}
-			string second = this.fileNames.FirstOrDefault(new Func<string, bool>(MainForm.DelegateCache.FilterSource.IsSecondMatch));
+			string second = this.memoLines.FirstOrDefault(new Func<string, bool>(MainForm.DelegateCache.FilterSource.IsSecondMatch));
 			if (!string.IsNullOrEmpty(second))
 			{
 				entries.Add(second);
@@ -257,17 +257,17 @@ namespace PlayNow
 					width = entry.posStr.Length;
 				}
 				markerText += entry.posStr;
-				string line = this.fileNames.FirstOrDefault(new Func<string, bool>(entry.MatchesPosition));
+				string line = this.memoLines.FirstOrDefault(new Func<string, bool>(entry.MatchesPosition));
 				if (!string.IsNullOrEmpty(line))
 				{
 					entries.Add(line);
 				}
 			}
 			entries.Sort();
-			if (entries != this.fileNames)
+			if (entries != this.memoLines)
 			{
-				this.fileNames = entries;
-				this.SavePlaylistFile();
+				this.memoLines = entries;
+				this.SaveMemoLines();
 			}
 			return markerText;
 		}

@@ -43,19 +43,19 @@ namespace PlayNow
         private JToken[] Tracks, VST_settings;
         private DataTable PlaylistTable, SavedLists;
         private DataView PlaylistView;
-        private List<DataGridViewRow> sortedRows;
+        private List<DataGridViewRow> shuffledRows;
         private List<CheckBox> checkBoxes;
-        private List<string> fileNames, LinkTemplates, iw, ja, markedItems = new List<string>();
+        private List<string> memoLines, LinkTemplates, iw, ja, markedItems = new List<string>();
         private List<string[]> GroupDefinitions;
         private List<long> MarkerPositions;
         private Dictionary<string, int> iz;
-        private string[] commandLineArgs, ButtonTexts, LabelTexts, columnNames, cz, channelModeLabels, DefaultTexts, messageTable, progressMessages;
+        private string[] commandLineArgs, ButtonTexts, LabelTexts, columnNames, playModeNames, channelModeLabels, DefaultTexts, messageTable, progressMessages;
         private string accumulatedText, baseTitle, buttonLabel, channelModePrefix, checkBoxHint, currentFile, currentFilePath, currentTrackId, deviceName,
-            er, es, ey, iv, lastDirectory, memoText, menuLabel, primaryUnitLabel, secondaryUnitLabel, signPlaceholder = StringDecoder.DecodeString("-"), startDevice, tempFilePath,
+            er, playModePrefix, ey, iv, lastDirectory, memoText, menuLabel, primaryUnitLabel, secondaryUnitLabel, signPlaceholder = StringDecoder.DecodeString("-"), startDevice, tempFilePath,
             hundredsLabel, tensLabel, onesLabel, scaleLabel, tenthsLabel, userMailAddress, WebsiteUrl;
         private string stemname_vocals_cn, stemname_vocals_en, stemname_instrumental_cn, stemname_instrumental_en, stemname_sample_cn, stemname_sample_en,
             stemname_effect, vocals_availible_format, instrumental_availible_format;
-        private int[] BossKeyVals, ButtonValues, columnIndexes, fft_index, GainListDummyZero, GroupSizes, ItemMarkers, levelTable, SelectionFlags;
+        private int[] BossKeyVals, ButtonValues, columnIndexes, fft_index, FlatGainList, GroupSizes, ItemMarkers, levelTable, SelectionFlags;
         private bool[] CheckedStates;
         private double[] equalizerGains;
         private float[] paramValues;
@@ -63,24 +63,24 @@ namespace PlayNow
         private MessageBoxIcon[] iconsTable;
         private MessageBoxDefaultButton[] defaultButtonsTable;
         private Color lineColor, loopBox_SelectedColor, loopEnableColor;
-        private Stopwatch PlayTimer;
-        private int activeMode, ActiveTabIndex, autoOffsetValue, Bpm, cb, channelModeIndex, CurrentLoopIndex, currentTrack, hideCountdown, LastLoopIndex,
-            MaxRecords, Mode, ModeValue, Offset, playMode, SavedCheckState, savedOffset, StableFrameCount, TapCount, toggleState, UpdateCounter;
-        private long ElapsedTicks, LastPosition, lastPosition, lastSavedSize, projectFileSize, seekPosition, TotalTicks, TrackLength, trackStartPosition;
+        private Stopwatch TapStopwatch;
+        private int searchBoxMode, ActiveTabIndex, autoOffsetValue, Bpm, cb, channelModeIndex, AppliedTrackVolumePercent, referencePitch, hideCountdown, TrackVolumePercent,
+            MaxRecords, Mode, ModeValue, Offset, playMode, SavedCheckState, savedOffset, StableFrameCount, TapCount, seekDirection, UpdateCounter;
+        private long ElapsedTicks, LastPolledPosition, currentSegmentStart, lastSavedSize, projectFileSize, seekPosition, TotalTicks, TrackLength, trackStartPosition;
         private float BaseVolume, CurrentVolume, defaultVolume, effectLevel, LastSeenVolume, LastVolumeReading, lockedTempo, MaxLevel, MinLevel;
         private double TapTotal, TotalSeconds;
-        private bool advancedMode, altModeEnabled, clickEnabled, effectEnabled, exitRequested, featureEnabled, IsBatchUpdating, IsDeleting, isEditing,
-            IsEditMode, isEncrypted, isKeyValid, isNewProject, IsPaused, IsPaused2, IsRepeatEnabled, IsRepeatEnabled2, IsResetting, isRunning,
-            IsSeeking, memoPending, NeedsRefresh, privateMode, settingsDirty, tempoLocked;
+        private bool advancedMode, altModeEnabled, clickEnabled, effectEnabled, exitRequested, featureEnabled, IsBatchUpdating, IsDeleting, isSwitchingTrack,
+            IsEditMode, isEncrypted, isKeyValid, isNewProject, IsPaused, IsBossKeyEnabled, IsRepeatEnabled, IsAltCentsNotation, IsResetting, isRunning,
+            IsLoopActive, memoPending, NeedsRefresh, privateMode, autoSaveEnabled, tempoLocked;
 
         // audio (BASS handles and callbacks)
         private List<int> ChannelHandles, SlotIndices;
         private float[][] channelMatrix;
         private byte[] audioBuffer;
-        private int activeDeviceId, _byteswritten, channelHandle, ChorusCh, PhaserCh, endSyncHandle, eqFxHandle, fadeMilliseconds, FallbackChannelHandle, mixerHandle, recordDevice, sampleRate, sourceStream, streamHandle2, trackGain;
-        private bool isActive, isPaused, isStarted, isStopped;
+        private int activeDeviceId, _byteswritten, channelHandle, ChorusCh, PhaserCh, countInOffsetSyncHandle, eqFxHandle, countInOffsetMs, FallbackChannelHandle, mixerHandle, recordDevice, sampleRate, sourceStream, countInStream, trackGain;
+        private bool isWasapiActive, isWasapiPlaying, isStarted, isCountInDone;
         private DSPPROC matrixProc, streamProc, dspSlot0, dspSlot1, dspSlot2, dspSlot3, dspSlot4, dspSlot5, dspSlot6, dspSlot7, dspSlot8;
-        private SYNCPROC positionSync, playbackEndSync;
+        private SYNCPROC countInEndSync, countInOffsetSync;
         private RECORDPROC _myRecProc;
         private WASAPIPROC wasapiCallback;
     }

@@ -37,7 +37,7 @@ namespace PlayNow
             return row[StringDecoder.DecodeString("kť")].ToString() == ReadSelectedValue(StringDecoder.DecodeString("kť"));
         }
 
-        private bool asd(JToken track)
+        private bool IsCurrentTrackToken(JToken track)
         {
             return (string)track[StringDecoder.DecodeString("kť")] == ReadSelectedValue(StringDecoder.DecodeString("kť"));
         }
@@ -123,7 +123,7 @@ namespace PlayNow
         }
 
         // Import: Ctrl+O, a path typed in the search box (mode 2), files dropped on the program.
-        private void agq()
+        private void ImportFilesFromDialog()
         {
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Multiselect = true;
@@ -214,9 +214,9 @@ namespace PlayNow
             box.FlatAppearance.MouseOverBackColor = box.Checked ? checkBoxColor : subColor;
         }
 
-        private void CheckShuffleStatus()
+        private void RefreshSlotCheckBoxColors()
         {
-            foreach (CheckBox box in srcsCB.Concat(new CheckBox[] { SaveSettingsCheckBox, loadLyricsCheck, negativeCheckBox, compactCheckBox }))
+            foreach (CheckBox box in slotCheckBoxes.Concat(new CheckBox[] { SaveSettingsCheckBox, loadLyricsCheck, recordCheckBox, compactCheckBox }))
             {
                 AdjustTextColorAndHoverColorOnTheCheckbox(box, false);
             }
@@ -302,8 +302,8 @@ namespace PlayNow
         private void SetLyricsSource(string id)
         {
             string path = StringDecoder.DecodeString("") + id + StringDecoder.DecodeString("]Ŭ");
-            fileNames = File.Exists(path) ? File.ReadAllText(path, Encoding.GetEncoding(StringDecoder.DecodeString("PŐɅ̯й"))).Split(new string[] { StringDecoder.DecodeString("\u000B") }, StringSplitOptions.None).ToList() : new List<string>();
-            commentBox.Text = GetTextAfterMarker(fileNames.FirstOrDefault(s => s.StartsWith(StringDecoder.DecodeString("!"))) ?? "");
+            memoLines = File.Exists(path) ? File.ReadAllText(path, Encoding.GetEncoding(StringDecoder.DecodeString("PŐɅ̯й"))).Split(new string[] { StringDecoder.DecodeString("\u000B") }, StringSplitOptions.None).ToList() : new List<string>();
+            commentBox.Text = GetTextAfterMarker(memoLines.FirstOrDefault(s => s.StartsWith(StringDecoder.DecodeString("!"))) ?? "");
             memoBox.Text = "";
         }
 
@@ -354,12 +354,12 @@ namespace PlayNow
             checkBoxes[index].Checked = !checkBoxes[index].Checked;
         }
 
-        private void afx()
+        private void ShowEffectsForm()
         {
             OnFxButtonClick(FxCheckBox, EventArgs.Empty);
         }
 
-        private void aga()
+        private void CloseEffectsForm()
         {
             if (EffectsForm != null && EffectsForm.Visible)
             {
@@ -367,7 +367,7 @@ namespace PlayNow
             }
         }
 
-        private void agz()
+        private void ToggleMenuBar()
         {
             MenuBar.Visible = !MenuBar.Visible;
         }
@@ -393,29 +393,29 @@ namespace PlayNow
         }
 
         // Start of a track: from its beginning, after the count-in clicks when the track has them (autoOffsetValue = clicks, Bpm = their pace).
-        private void aeg()
+        private void RestartTrack()
         {
             PausePlayback();
             SeekToPosition(0);
-            if (autoOffsetValue < 1 || Bpm < 30 || !PlayFile(autoOffsetValue, 60000 / Bpm, savedOffset))
+            if (autoOffsetValue < 1 || Bpm < 30 || !PlayCountIn(autoOffsetValue, 60000 / Bpm, savedOffset))
             {
                 StartWithDelay(channelHandle, 0, 0);
             }
-            isEditing = false;
+            isSwitchingTrack = false;
         }
 
-        private void asc()
+        private void PlaySelectedTrack()
         {
             Invoke(new Action<bool>(SetTitleLabel), true);
             PlayTrack(0);
-            aeg();
+            RestartTrack();
         }
 
-        private void AdvanceTrack()
+        private void StartPreviousTrack()
         {
             if (LyricsTextBox.Visible)
             {
-                TryOpenFile(LyricsTextBox.Text, ReadSelectedValue(StringDecoder.DecodeString("kť")));
+                WriteOrDeleteFile(LyricsTextBox.Text, ReadSelectedValue(StringDecoder.DecodeString("kť")));
             }
             int row = playlistGrid.CurrentRow.Index;
             StartTrackAt(row, row > 0 ? row - 1 : playlistGrid.Rows.Count - 1);
@@ -423,12 +423,12 @@ namespace PlayNow
 
         private void ResetPlayback()
         {
-            ReleaseStream2();
+            ReleaseCountIn();
         }
 
         private void ResetPlaybackState()
         {
-            lastPosition = -1L;
+            currentSegmentStart = -1L;
         }
 
         private void ShutdownPlayer()
@@ -449,13 +449,13 @@ namespace PlayNow
         {
             System.Threading.Thread.Sleep(milliseconds);
             PausePlayback();
-            ComputeFadeLevel();
+            ApplyBaseVolume();
         }
 
-        // Gain (cents) button: in the second notation (IsRepeatEnabled2) "-" is shown as signPlaceholder.
+        // Cents button: in the second notation (IsAltCentsNotation) "-" is shown as signPlaceholder.
         private void SetGainMode(string mode)
         {
-            IsRepeatEnabled2 = mode == StringDecoder.DecodeString("JŻ");
+            IsAltCentsNotation = mode == StringDecoder.DecodeString("JŻ");
         }
 
         private float ParseSignedValue(string text)
@@ -465,9 +465,9 @@ namespace PlayNow
             return value;
         }
 
-        private void aqq(Button button, int delta)
+        private void StepCents(Button button, int delta)
         {
-            if (!IsRepeatEnabled2)
+            if (!IsAltCentsNotation)
             {
                 ApplyNumericText(button, delta, -500, 500, true, "");
                 return;
@@ -476,20 +476,20 @@ namespace PlayNow
             button.Text = value.ToString().Replace(StringDecoder.DecodeString("-"), signPlaceholder);
         }
 
-        private void aqr(int delta)
+        private void StepCentsCoarse(int delta)
         {
-            aqq(GainButton, delta * ButtonValues[5]);
+            StepCents(CentsButton, delta * ButtonValues[5]);
         }
 
         private void ApplyBandValue(int step)
         {
-            aqq(GainButton, ButtonValues[4 + step]);
+            StepCents(CentsButton, ButtonValues[4 + step]);
         }
 
         private void ResetButtonValue(string mode)
         {
             SetGainMode(mode);
-            GainButton.Text = "0";
+            CentsButton.Text = "0";
         }
 
         private void SetSliderValue(string key, int delta)
@@ -515,7 +515,7 @@ namespace PlayNow
         // Sources (slots 0..8) of a multi-track song.
         private void RefreshTrackControls()
         {
-            CheckBox[] boxes = srcsCB;
+            CheckBox[] boxes = slotCheckBoxes;
             for (int i = 0; i < boxes.Length; i++)
             {
                 boxes[i].Text = DefaultTexts[i];
@@ -525,7 +525,7 @@ namespace PlayNow
         private void OnTrackMenuItemClick(object sender, EventArgs e)
         {
             int target = int.Parse(((ToolStripItem)sender).Name.Split('_')[1]);
-            int source = Array.IndexOf(srcsCB, TrackMenu.SourceControl);
+            int source = Array.IndexOf(slotCheckBoxes, TrackMenu.SourceControl);
             foreach (JToken track in Tracks)
             {
                 int slot = int.Parse(track[StringDecoder.DecodeString("o")].ToString());
@@ -559,7 +559,7 @@ namespace PlayNow
 
         private void ApplyMixerDefaults(bool toggleMixerMode)
         {
-            Invoke(new Action<bool>(setMasterVol), toggleMixerMode);
+            Invoke(new Action<bool>(UpdateSlotPanelsVisibility), toggleMixerMode);
         }
 
         private int GetCurrentModeValue()

@@ -17,9 +17,9 @@ namespace PlayNow
             GroupDefinitions = new List<string[]>();
             cb = 32767;
             GainList = new int[19];
-            GainListDummyZero = new int[19];
+            FlatGainList = new int[19];
             LastSeenVolume = 1f;
-            LastLoopIndex = 100;
+            TrackVolumePercent = 100;
             Bpm = -1;
             GroupSizes = new int[3];
             columnNames = new string[]
@@ -36,7 +36,7 @@ namespace PlayNow
             };
             MaxLevel = 32767f;
             paramValues = new float[] { -0.1f, 0f };
-            cz = new string[]
+            playModeNames = new string[]
             {
                 StringDecoder.DecodeString("ラㆻ㋉"), StringDecoder.DecodeString("コ㇠㋗㏪"), StringDecoder.DecodeString("ロㇰ㋂㏡"),
                 StringDecoder.DecodeString("ヮ㇓㋾㎸"), StringDecoder.DecodeString("イㇹ㋂㎠㒻㗉"), StringDecoder.DecodeString("イㇹ㋅㏠㓗㗪")
@@ -44,9 +44,9 @@ namespace PlayNow
             playMode = -1;
             LabelTexts = new string[] { StringDecoder.DecodeString("ヮㇸ㋔隉巊"), StringDecoder.DecodeString("ヮㇸ㋔卞潣") };
             ButtonTexts = new string[] { StringDecoder.DecodeString("朣睳鄵㏚㒺㗷㚑轪焻"), StringDecoder.DecodeString("朠睲鄺㏛㒹㗶㚖遝聪瀻") };
-            currentTrack = 440;
-            toggleState = 1;
-            fileNames = new List<string>();
+            referencePitch = 440;
+            seekDirection = 1;
+            memoLines = new List<string>();
             CheckedStates = new bool[] { false, true };
             defaultVolume = 0.4f;
             sampleRate = 44100;
@@ -63,7 +63,7 @@ namespace PlayNow
             scaleLabel = StringDecoder.DecodeString("培熻ﴛ");
             tenthsLabel = StringDecoder.DecodeString("毗犅ﴛ");
             er = StringDecoder.DecodeString("テㇻ㋘㏬㒠㖹؈܋");
-            es = StringDecoder.DecodeString("");
+            playModePrefix = StringDecoder.DecodeString("");
             hundredsLabel = StringDecoder.DecodeString("姏熺Ȉ̋");
             tensLabel = StringDecoder.DecodeString("丩钐Ȉ̋");
             onesLabel = StringDecoder.DecodeString("絆熺Ȉ̋");
@@ -103,10 +103,10 @@ namespace PlayNow
             };
             ChorusCh = -1;
             PhaserCh = -1;
-            PlayTimer = new Stopwatch();
-            LastPosition = -1L;
+            TapStopwatch = new Stopwatch();
+            LastPolledPosition = -1L;
             IsPaused = true;
-            lastPosition = -1L;
+            currentSegmentStart = -1L;
             LastVolumeReading = -1f;
             fft_index = new int[] { 2, 3, 4, 5, 7, 10, 14, 20, 28, 40, 55, 77, 110, 166, 221, 331, 442, 663, 1024 };
             MarkerPositions = new List<long>();
@@ -119,7 +119,7 @@ namespace PlayNow
                 StringDecoder.DecodeString("導"), StringDecoder.DecodeString("朂崎")
             };
             NormalSize = new System.Drawing.Size(fullWidth, compactHeight);
-            settingsDirty = true;
+            autoSaveEnabled = true;
             NeedsRefresh = true;
             currentTrackId = StringDecoder.DecodeString("");
             levelTable = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 15, 20, 25, 30, 35, 40, 45, 50, 55, 60, 70, 80, 90, 100, 110, 120, 130, 140, 150, 160, 200, 240, 280, 320, 360, 400 };
@@ -129,47 +129,47 @@ namespace PlayNow
             iw = new List<string>();
             iz = new Dictionary<string, int>();
             ja = new List<string>();
-            art();
+            InitializeComponent();
             devicesMenu.DropDownOpening += new System.EventHandler(PopulateDeviceMenu);
-            defaultDeviceItem.Click += new System.EventHandler(OnDeviceMenuItemClick2);
-            System.Windows.Forms.Control[] wheelControls = new System.Windows.Forms.Control[] { BalanceButton, GainButton, TempoButton2, BpmButton, PitchButton, StartButton, tenthsButton, scaleButton, ActionButton, ListModeButton, ChannelModeButton, hundredsButton, tensButton, onesButton, actionButton, VolumeButton, offsetTextBox, playButton, TempoButton, ModeButton, VolumeFillLabel, VolumeTrackLabel, TempoBarFill, TempoBarLabel, SliderThumbLabel, SliderTrackLabel, ProgressBarLabel, kj, ProgressBarBackLabel, ko, TimeLabel, progressLabel, qk };
+            defaultDeviceItem.Click += new System.EventHandler(OnWasapiDeviceMenuItemClick);
+            System.Windows.Forms.Control[] wheelControls = new System.Windows.Forms.Control[] { SemitoneButton, CentsButton, TempoButton2, BpmButton, TrackVolumeButton, TapTempoButton, tenthsButton, scaleButton, PanButton, ListModeButton, ChannelModeButton, hundredsButton, tensButton, onesButton, actionButton, VolumeButton, offsetTextBox, playButton, TempoButton, ModeButton, VolumeFillLabel, VolumeTrackLabel, TempoBarFill, TempoBarLabel, SliderThumbLabel, SliderTrackLabel, ProgressBarLabel, ProgressBarTrackLabel, ProgressBarBackLabel, ProgressBarBackTrackLabel, TimeLabel, progressLabel, progressTrackLabel };
             for (int i = 0; i < wheelControls.Length; i++)
             {
                 wheelControls[i].MouseWheel += new System.Windows.Forms.MouseEventHandler(OnControlMouseWheel);
             }
-            System.Windows.Forms.Control[] loopCheckBoxes = new System.Windows.Forms.Control[] { FadeCheckBox, jg, jh, ji, jj, jk, jl, jm, jn, jo, kp, kq, kr, ks, kt, ku, tb, tc, td, te, tf, tg, th, ti, tj, tk };
+            System.Windows.Forms.Control[] loopCheckBoxes = new System.Windows.Forms.Control[] { FadeCheckBox, loopCheckBoxB, loopCheckBoxC, loopCheckBoxD, loopCheckBoxE, loopCheckBoxF, loopCheckBoxG, loopCheckBoxH, loopCheckBoxI, loopCheckBoxJ, loopCheckBoxK, loopCheckBoxL, loopCheckBoxM, loopCheckBoxN, loopCheckBoxO, loopCheckBoxP, loopCheckBoxQ, loopCheckBoxR, loopCheckBoxS, loopCheckBoxT, loopCheckBoxU, loopCheckBoxV, loopCheckBoxW, loopCheckBoxX, loopCheckBoxY, loopCheckBoxZ };
             for (int i = 0; i < loopCheckBoxes.Length; i++)
             {
-                loopCheckBoxes[i].MouseWheel += new System.Windows.Forms.MouseEventHandler(OnCheckBoxMouseWheel);
+                loopCheckBoxes[i].MouseWheel += new System.Windows.Forms.MouseEventHandler(OnLoopCheckBoxMouseWheel);
                 ((System.Windows.Forms.CheckBox)loopCheckBoxes[i]).CheckedChanged += new System.EventHandler(OnLoopChecksChanged);
             }
-            System.Windows.Forms.Control[] slotCheckBoxes = new System.Windows.Forms.Control[] { SlotCheck1, SlotCheck2, SlotCheck3, SlotCheck4, SlotCheck5, SlotCheck6, SlotCheck7, SlotCheck8, SlotCheck9 };
-            for (int i = 0; i < slotCheckBoxes.Length; i++)
+            System.Windows.Forms.Control[] slotWheelBoxes = new System.Windows.Forms.Control[] { SlotCheck1, SlotCheck2, SlotCheck3, SlotCheck4, SlotCheck5, SlotCheck6, SlotCheck7, SlotCheck8, SlotCheck9 };
+            for (int i = 0; i < slotWheelBoxes.Length; i++)
             {
-                slotCheckBoxes[i].MouseWheel += new System.Windows.Forms.MouseEventHandler(SrcCheckBox_MouseWheel);
+                slotWheelBoxes[i].MouseWheel += new System.Windows.Forms.MouseEventHandler(SrcCheckBox_MouseWheel);
             }
         }
 
         private void OnControlMouseWheel(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             int delta = e.Delta / 120;
-            if (sender.Equals(BalanceButton))
+            if (sender.Equals(SemitoneButton))
             {
-                if (IsPaused2)
+                if (IsBossKeyEnabled)
                 {
                     return;
                 }
                 ApplyNumericText((System.Windows.Forms.Button)sender, delta, -24, 36, true, StringDecoder.DecodeString(""));
             }
-            else if (sender.Equals(GainButton))
+            else if (sender.Equals(CentsButton))
             {
                 if (System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Shift)
                 {
-                    aqr(delta);
+                    StepCentsCoarse(delta);
                 }
                 else
                 {
-                    aqq((System.Windows.Forms.Button)sender, delta);
+                    StepCents((System.Windows.Forms.Button)sender, delta);
                 }
             }
             else if (sender.Equals(TempoButton2))
@@ -180,15 +180,15 @@ namespace PlayNow
             {
                 ApplyNumericText((System.Windows.Forms.Button)sender, delta, 30, 300, false, StringDecoder.DecodeString(""));
             }
-            else if (sender.Equals(PitchButton))
+            else if (sender.Equals(TrackVolumeButton))
             {
                 ApplyNumericText((System.Windows.Forms.Button)sender, delta, 20, 200, false, StringDecoder.DecodeString(""));
             }
-            else if (sender.Equals(ActionButton))
+            else if (sender.Equals(PanButton))
             {
                 UpdateButtonText(delta);
             }
-            else if (sender.Equals(StartButton))
+            else if (sender.Equals(TapTempoButton))
             {
                 System.Windows.Forms.Button button = (System.Windows.Forms.Button)sender;
                 ApplyNumericText(button, delta, 30, 300, false, StringDecoder.DecodeString(""));
@@ -209,7 +209,7 @@ namespace PlayNow
             }
             else if (sender.Equals(ListModeButton))
             {
-                SetCyclicItemText((System.Windows.Forms.Button)sender, cz, delta, false, es);
+                SetCyclicItemText((System.Windows.Forms.Button)sender, playModeNames, delta, false, playModePrefix);
             }
             else if (sender.Equals(ChannelModeButton))
             {
@@ -270,15 +270,15 @@ namespace PlayNow
             {
                 UpdateButtonText(delta);
             }
-            else if (sender.Equals(ProgressBarLabel) || sender.Equals(kj))
+            else if (sender.Equals(ProgressBarLabel) || sender.Equals(ProgressBarTrackLabel))
             {
-                SeekRelative(delta * equalizerGains[8] * toggleState);
+                SeekRelative(delta * equalizerGains[8] * seekDirection);
             }
-            else if (sender.Equals(ProgressBarBackLabel) || sender.Equals(ko))
+            else if (sender.Equals(ProgressBarBackLabel) || sender.Equals(ProgressBarBackTrackLabel))
             {
-                SeekRelative(delta * equalizerGains[9] * toggleState);
+                SeekRelative(delta * equalizerGains[9] * seekDirection);
             }
-            else if (sender.Equals(progressLabel) || sender.Equals(qk))
+            else if (sender.Equals(progressLabel) || sender.Equals(progressTrackLabel))
             {
                 UpdateProgressBar(delta, 0);
             }
@@ -288,7 +288,7 @@ namespace PlayNow
             }
         }
 
-        private void OnCheckBoxMouseWheel(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void OnLoopCheckBoxMouseWheel(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             int delta = e.Delta / 120;
             bool paused = IsPaused;
@@ -309,7 +309,7 @@ namespace PlayNow
                 {
                     int markerIndex = i - 1;
                     EscapeOriginalBlockMemoTemporary(markerIndex);
-                    double offsetSeconds = delta * step * toggleState;
+                    double offsetSeconds = delta * step * seekDirection;
                     ReplaceLoopBar(markerIndex, offsetSeconds, false);
                     break;
                 }
@@ -326,7 +326,7 @@ namespace PlayNow
             PositionMatcher matcher = new PositionMatcher();
             long position = MarkerPositions[index];
             matcher.posStr = Get92BaseStr(position, 3, true);
-            string found = System.Linq.Enumerable.FirstOrDefault(fileNames, new Func<string, bool>(matcher.bfd));
+            string found = System.Linq.Enumerable.FirstOrDefault(memoLines, new Func<string, bool>(matcher.MatchesPosition));
             if (!string.IsNullOrEmpty(found))
             {
                 memoText = GetTextAfterMarker(found);
@@ -358,7 +358,7 @@ namespace PlayNow
             return line.Substring(line.IndexOf(StringDecoder.DecodeString("!")) + 1);
         }
 
-        private void PopulateDeviceMenu(string selectedName = "default", BASS_DEVICEINFO[] devices = null)
+        private void PopulateRecordDeviceMenu(string selectedName = "default", BASS_DEVICEINFO[] devices = null)
         {
             recordDeviceMenu.DropDownItems.Clear();
             if (devices == null)
@@ -385,13 +385,13 @@ namespace PlayNow
                         SelectRecordDevice(device.name);
                     }
 
-                    menuItem.Click += new System.EventHandler(OnDeviceMenuItemClick);
+                    menuItem.Click += new System.EventHandler(OnRecordDeviceMenuItemClick);
                     recordDeviceMenu.DropDownItems.Add(menuItem);
                 }
             }
         }
 
-        private void OnDeviceMenuItemClick(object sender, System.EventArgs e)
+        private void OnRecordDeviceMenuItemClick(object sender, System.EventArgs e)
         {
             string selectedName = ((System.Windows.Forms.ToolStripMenuItem)sender).Text;
             System.Collections.IEnumerator enumMenuItem = recordDeviceMenu.DropDownItems.GetEnumerator();
@@ -430,7 +430,7 @@ namespace PlayNow
                 {
                     recordDevice = i;
                     GeneralSettings[StringDecoder.DecodeString("マヱㇳ㋽㎨㕉")] = name;
-                    if (negativeCheckBox.Checked)
+                    if (recordCheckBox.Checked)
                     {
                         StartRec(true);
                     }

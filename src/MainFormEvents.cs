@@ -38,37 +38,37 @@ namespace PlayNow
             }
         }
 
-        private void OnMenuAllClicked(object s, EventArgs e) {
+        private void OnPreviousTrackClicked(object s, EventArgs e) {
             DispatchCommand(-1);
         }
 
         private void DispatchCommand(int type) {
-            if(isEditing) {
+            if(isSwitchingTrack) {
                 msg(35, StringDecoder.DecodeString(""));
                 return;
             }
-            isEditing = true;
+            isSwitchingTrack = true;
             switch (type)
             {
                 case 1:
                     ChooseNextTrack();
                     return;
                 case -1:
-                    AdvanceTrack();
+                    StartPreviousTrack();
                     return;
                 case 0:
-                    aeg();
+                    RestartTrack();
                     return;
             }
         }
 
-        private void MoveTrack(int direction) {
-            int markerIndex = MarkerPositions.IndexOf(lastPosition);
+        private void JumpToMarker(int direction) {
+            int markerIndex = MarkerPositions.IndexOf(currentSegmentStart);
             if (direction == -1) {
                 long target = 0L;
                 if (markerIndex > 0) {
                     int previous = markerIndex - 1;
-                    if (IsSeeking && previous > -1) {
+                    if (IsLoopActive && previous > -1) {
                         CheckBox[] boxes = checkBoxes.ToArray();
                         do {
                             if (boxes[previous + 1].Checked) {
@@ -89,7 +89,7 @@ namespace PlayNow
                     SeekToPosition(MarkerPositions[markerIndex + 1]);
                 }
             } else {
-                SeekToPosition(lastPosition);
+                SeekToPosition(currentSegmentStart);
             }
             if (!IsPlaying()) {
                 TogglePlayback();
@@ -97,15 +97,15 @@ namespace PlayNow
         }
 
         private void OnPreviousClicked(object s, EventArgs e) {
-            MoveTrack(-1);
+            JumpToMarker(-1);
         }
 
         private void OnNextClicked(object s, EventArgs e) {
-            MoveTrack(1);
+            JumpToMarker(1);
         }
 
-        private void OnPlayClicked2(object s, EventArgs e) {
-            MoveTrack(0);
+        private void OnReplaySegmentClicked(object s, EventArgs e) {
+            JumpToMarker(0);
         }
 
         private void OnShowInfoClicked(object s, EventArgs e) {
@@ -127,7 +127,7 @@ namespace PlayNow
             if (searchBox.Text.Trim() == StringDecoder.DecodeString("")) {
                 return;
             }
-            int mode = activeMode;
+            int mode = searchBoxMode;
             if (mode == 1) {
                 if (e.KeyData == (Keys.Shift | Keys.Enter)) {
                     RunSearch(5);
@@ -151,18 +151,18 @@ namespace PlayNow
 
         private void OnRememberToggled(object s, EventArgs e) {
             if (rememberMenu.Checked) {
-                activeMode = 1;
+                searchBoxMode = 1;
                 GeneralSettings[StringDecoder.DecodeString("iűɠͩѸ")] = 1;
                 resetMenu.Checked = false;
             } else {
-                activeMode = 0;
+                searchBoxMode = 0;
                 GeneralSettings[StringDecoder.DecodeString("iűɠͩѸ")] = 0;
             }
         }
 
         private void OnImportModeToggled(object s, EventArgs e) {
-            activeMode = resetMenu.Checked ? 2 : 0;
-            GeneralSettings[StringDecoder.DecodeString("iűɠͩѸ")] = activeMode;
+            searchBoxMode = resetMenu.Checked ? 2 : 0;
+            GeneralSettings[StringDecoder.DecodeString("iűɠͩѸ")] = searchBoxMode;
             if (resetMenu.Checked) {
                 rememberMenu.Checked = false;
             }
@@ -179,13 +179,13 @@ namespace PlayNow
         }
 
         private void OnAutoSaveToggled(object s, EventArgs e) {
-            settingsDirty = autoSaveMenuItem.Checked;
-            GeneralSettings[StringDecoder.DecodeString("")] = settingsDirty ? 1 : 0;
+            autoSaveEnabled = autoSaveMenuItem.Checked;
+            GeneralSettings[StringDecoder.DecodeString("")] = autoSaveEnabled ? 1 : 0;
         }
 
         private void OnBossKeyToggled(object s, EventArgs e) {
-            IsPaused2 = bossKeyMenuItem.Checked;
-            GeneralSettings[StringDecoder.DecodeString("")] = (IsPaused2 ? 1 : 0) + "," + BossKeyVals[0] + "," + BossKeyVals[1];
+            IsBossKeyEnabled = bossKeyMenuItem.Checked;
+            GeneralSettings[StringDecoder.DecodeString("")] = (IsBossKeyEnabled ? 1 : 0) + "," + BossKeyVals[0] + "," + BossKeyVals[1];
         }
 
         private void OnAutoSaveTimerTick(object s, EventArgs e) {

@@ -168,7 +168,7 @@ namespace PlayNow {
             INT savedVersion = GetGeneralSettingValueToString(StringDecoder.DecodeString("uŧɳ"), null) == StringDecoder.DecodeString("") ? 1002 : GetIntSetting(StringDecoder.DecodeString("uŧɳ"));
             if (savedVersion < 1003 && currentVersion > 1002) { tracks = RewriteTrackFiles(tracks); tracksUpgraded = true; }
 
-            BOOLEAN muted = LoadMuteState();
+            BOOLEAN muted = LoadCheckUpdatesState();
             if (savedVersion != currentVersion) {
                 CheckVersionAsync(string.Format(StringDecoder.DecodeString(""), savedVersion, currentVersion));
             } else if (muted) { CheckVersionAsync(currentVersion.ToString()); }
@@ -261,7 +261,7 @@ namespace PlayNow {
                 AddPresetMenuItem(preset);
             }
 
-            PopulateDeviceMenu(StringDecoder.DecodeString(""), recordDevices);
+            PopulateRecordDeviceMenu(StringDecoder.DecodeString(""), recordDevices);
 
             RecordingDeviceSelection deviceSelection = new RecordingDeviceSelection();
             deviceSelection.recdev = GeneralSettings[StringDecoder.DecodeString("")].ToString();
@@ -277,9 +277,9 @@ namespace PlayNow {
             string modeMenuText = ListModeButton.Text;
             if (modeMenuText.IndexOf(StringDecoder.DecodeString(".")) >= 0) {
                 string[] modeNames = modeMenuText.Split('/')[1].Split(',');
-                for (INT modeIndex = 0; modeIndex < modeNames.Length; ++modeIndex) { cz[modeIndex] = modeNames[modeIndex]; }
+                for (INT modeIndex = 0; modeIndex < modeNames.Length; ++modeIndex) { playModeNames[modeIndex] = modeNames[modeIndex]; }
             }
-            ListModeButton.Text = es + cz[playMode];
+            ListModeButton.Text = playModePrefix + playModeNames[playMode];
 
             channelModeIndex = GetIntSetting(StringDecoder.DecodeString(""));
             SetChannelMode(channelModeIndex);
@@ -308,16 +308,16 @@ namespace PlayNow {
             if (actionText == StringDecoder.DecodeString("1")) {
                 actionText = StringDecoder.DecodeString("B");
             } else { if (actionText[0].ToString() == StringDecoder.DecodeString(",")) { actionText = actionText.Replace(StringDecoder.DecodeString(","), StringDecoder.DecodeString("")); } else { actionText = StringDecoder.DecodeString("") + actionText; } }
-            ActionButton.Text = actionText;
+            PanButton.Text = actionText;
 
             ToolStripMenuItem[] displayStyleItems = new []{ DisplayStyleOne, DisplayStyleTwo, DisplayStyleThree }; displayStyleItems[GetIntSetting(StringDecoder.DecodeString(""))].Checked = true;
-            currentTrack = GetIntSetting(StringDecoder.DecodeString("jŻ")); playButton.Text = string.Format(StringDecoder.DecodeString("~Ĵɾ͊ѻ"), currentTrack);
+            referencePitch = GetIntSetting(StringDecoder.DecodeString("jŻ")); playButton.Text = string.Format(StringDecoder.DecodeString("~Ĵɾ͊ѻ"), referencePitch);
 
             defaultVolume = GetIntSetting(StringDecoder.DecodeString("")) / 100.0f;
             toggleMenuItem.Checked = CheckedStates[GetIntSetting(StringDecoder.DecodeString(""))];
 
-            LoadOptionState(); LoadLoopState(); settingsDirty = CheckedStates[GetIntSetting(StringDecoder.DecodeString(""))];
-            autoSaveMenuItem.Checked = settingsDirty;
+            LoadOptionState(); LoadLoopState(); autoSaveEnabled = CheckedStates[GetIntSetting(StringDecoder.DecodeString(""))];
+            autoSaveMenuItem.Checked = autoSaveEnabled;
 
 
             INT recordInterval = GetIntSetting(StringDecoder.DecodeString(""));
@@ -327,16 +327,16 @@ namespace PlayNow {
             progressLabel.Width = 70 - levelIndex * 2;
 
 
-            activeMode = GetIntSetting(StringDecoder.DecodeString("iűɠͩѸ"));
-            rememberMenu.Checked = activeMode == 1; resetMenu.Checked = activeMode == 2;
+            searchBoxMode = GetIntSetting(StringDecoder.DecodeString("iűɠͩѸ"));
+            rememberMenu.Checked = searchBoxMode == 1; resetMenu.Checked = searchBoxMode == 2;
 
             altModeEnabled = CheckedStates[GetIntSetting(StringDecoder.DecodeString(""))];
             altModeMenuItem.Checked = altModeEnabled;
 
             string[] bossKeyParts = GeneralSettings[StringDecoder.DecodeString("")].ToString().Split(',');
-            IsPaused2 = CheckedStates[int.Parse(bossKeyParts[0])];
+            IsBossKeyEnabled = CheckedStates[int.Parse(bossKeyParts[0])];
             BossKeyVals[0] = int.Parse(bossKeyParts[1]); BossKeyVals[1] = int.Parse(bossKeyParts[2]);
-            if (IsPaused2) { bossKeyMenuItem.Checked = true; }
+            if (IsBossKeyEnabled) { bossKeyMenuItem.Checked = true; }
 
             LoadTimerIntervals();
 

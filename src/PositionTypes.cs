@@ -7,7 +7,7 @@ namespace PlayNow
     internal class PositionMatcher
     {
         public string posStr;
-        public bool bfd(string s) { return s.StartsWith(posStr); }
+        public bool MatchesPosition(string s) { return s.StartsWith(posStr); }
     }
 
     internal class PositionInfo

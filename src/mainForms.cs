@@ -73,8 +73,8 @@ namespace PlayNow
         private int InitAllBassPipes(int mixerStr)
         {
             Panel[] srcScrollList = new Panel[] { SlotPanel1, SlotPanel2, SlotPanel3, SlotPanel4, SlotPanel5, SlotPanel6, SlotPanel7, SlotPanel8, SlotPanel9 };
-            CheckBox[] srcCheckBoxList = srcsCB;
-            Label[] srcValLabelList = srcuValList;
+            CheckBox[] srcCheckBoxList = slotCheckBoxes;
+            Label[] srcValLabelList = slotVolumeLabels;
 
             int currentBassSampleRate = 0;
 
@@ -173,7 +173,7 @@ namespace PlayNow
             }
             SetBypassNotExitSrcs(srcCheckBoxList);
             SetMergeButtonVisibility(srcCheckBoxList);
-            setMasterVol(false);
+            UpdateSlotPanelsVisibility(false);
             return mixerStr;
         }
 
@@ -222,8 +222,8 @@ namespace PlayNow
 
         private void SrcCheckBox_MouseWheel(object sender, MouseEventArgs e)
         {
-            CheckBox[] srcCheckBoxList = srcsCB;
-            Label[] srcValLabelList = srcuValList;
+            CheckBox[] srcCheckBoxList = slotCheckBoxes;
+            Label[] srcValLabelList = slotVolumeLabels;
             int wheelSteps = e.Delta / 120;
 
             if (((CheckBox)sender).Checked)
@@ -258,8 +258,8 @@ namespace PlayNow
 
         private void SetLabelClick(Label sender)
         {
-            Label[] srcValLabelList = srcuValList;
-            CheckBox[] srcCheckBoxList = srcsCB;
+            Label[] srcValLabelList = slotVolumeLabels;
+            CheckBox[] srcCheckBoxList = slotCheckBoxes;
 
             for (int i = 0; i < srcValLabelList.Length; i++)
             {
@@ -283,14 +283,14 @@ namespace PlayNow
         //---btnEnableAllSrcs_Click----
         private void btnEnableAllSrcs_Click(object sender, EventArgs e)
         {
-            setMasterVol(true);
+            UpdateSlotPanelsVisibility(true);
         }
 
-        private void setMasterVol(bool toggle = false)
+        private void UpdateSlotPanelsVisibility(bool toggle = false)
         {
             int bassOrWindowsMixer = (int)GeneralSettings[StringDecoder.DecodeString("")];
             Panel[] srcScrollList = new Panel[] { SlotPanel1, SlotPanel2, SlotPanel3, SlotPanel4, SlotPanel5, SlotPanel6, SlotPanel7, SlotPanel8, SlotPanel9 };
-            CheckBox[] srcCheckBoxList = srcsCB;
+            CheckBox[] srcCheckBoxList = slotCheckBoxes;
 
             int settingValue = toggle ? bassOrWindowsMixer ^ 1 : bassOrWindowsMixer;
 
@@ -321,7 +321,7 @@ namespace PlayNow
 
         private void SetSelfUnique(object sender, EventArgs e)
         {
-            CheckBox[] srcCheckBoxList = srcsCB;
+            CheckBox[] srcCheckBoxList = slotCheckBoxes;
             List<int> slotsToUncheck = new List<int>();
             for (int i = 0; i < srcCheckBoxList.Length; i++)
             {
@@ -348,7 +348,7 @@ namespace PlayNow
 
         private void btnDisableOtherSrcs_Click(object sender, EventArgs e)
         {
-            CheckBox[] srcCheckBoxList = srcsCB;
+            CheckBox[] srcCheckBoxList = slotCheckBoxes;
 
             int bypassCounter = CountBypass(srcCheckBoxList);
 
@@ -386,7 +386,7 @@ namespace PlayNow
             }
         }
 
-        private CheckBox[] srcsCB
+        private CheckBox[] slotCheckBoxes
         {
             get
             {
@@ -394,7 +394,7 @@ namespace PlayNow
             }
         }
 
-        private Label[] srcuValList
+        private Label[] slotVolumeLabels
         {
             get
             {
@@ -406,7 +406,7 @@ namespace PlayNow
             Process.Start(WebsiteUrl);
         }
 
-        private void OnClickTop(object sender, EventArgs e)
+        private void OnFirstModeItemClick(object sender, EventArgs e)
         {
             FirstModeItem.Checked = true;
             SecondModeItem.Checked = false;
@@ -414,7 +414,7 @@ namespace PlayNow
             GeneralSettings[StringDecoder.DecodeString("")] = 4;
         }
 
-        private void OnClickNoSet(object sender, EventArgs e)
+        private void OnSecondModeItemClick(object sender, EventArgs e)
         {
             FirstModeItem.Checked = false;
             SecondModeItem.Checked = true;
@@ -422,7 +422,7 @@ namespace PlayNow
             GeneralSettings[StringDecoder.DecodeString("")] = 6;
         }
 
-        private void Onclick180(object sender, EventArgs e)
+        private void OnThirdModeItemClick(object sender, EventArgs e)
         {
             FirstModeItem.Checked = false;
             SecondModeItem.Checked = false;
@@ -460,12 +460,12 @@ namespace PlayNow
             return maxMHzInt;
         }
 
-        private void contextMenuStrip1_Opening1(object sender, System.ComponentModel.CancelEventArgs e)
+        private void OnTrackMenuOpening(object sender, System.ComponentModel.CancelEventArgs e)
         {
             Control ctrl = TrackMenu.SourceControl;//获取右键点击的控件
             if (ctrl != null)
             {
-                CheckBox[] srcCheckBoxList = srcsCB;
+                CheckBox[] srcCheckBoxList = slotCheckBoxes;
                 for (int i = 0; i < srcCheckBoxList.Length; i++)
                 {
                     if (ctrl.Equals(srcCheckBoxList[i]))
@@ -485,7 +485,7 @@ namespace PlayNow
             Control ctrl = TrackMenu.SourceControl;//获取右键点击的控件
             if (ctrl != null)
             {
-                CheckBox[] srcCheckBoxList = srcsCB;
+                CheckBox[] srcCheckBoxList = slotCheckBoxes;
                 for (int i = 0; i < srcCheckBoxList.Length; i++)
                 {
                     if (ctrl.Equals(srcCheckBoxList[i]))

@@ -105,10 +105,10 @@ namespace PlayNow.Tests
         }
 
         // Loops: with markers at 1 s and 2 s, the checked boxes (keys A–Z) loop while the track plays: the update tick seeks from
-        // an unchecked segment to the next checked one, wrapping to the first, and keeps lastPosition at the segment's start, from
+        // an unchecked segment to the next checked one, wrapping to the first, and keeps currentSegmentStart at the segment's start, from
         // which F6/F7/F8 go to the previous checked segment, replay this one and go to the next; a gap size (Ctrl+J) plays the
         // unchecked segment before a checked one muted, the ones size (Ctrl+K) the one after the last checked; with no box checked
-        // the track plays through, lastPosition still follows it for F6/F7/F8, and the memo box shows the playing segment's memo.
+        // the track plays through, currentSegmentStart still follows it for F6/F7/F8, and the memo box shows the playing segment's memo.
         [Fact]
         public void CheckedSegmentsLoopOnTheUpdateTick()
         {
@@ -135,11 +135,11 @@ namespace PlayNow.Tests
                 Bass.BASS_ChannelSetPosition(t.Channel, second / 10);
                 play.PerformClick();
                 Assert.Equal(new long[] { 10, 10, 10, 10 }, new[] { tick(-1), tick(-1), tick(2.05), tick(-1) });
-                Assert.Equal(second, t.Get<long>("lastPosition"));
+                Assert.Equal(second, t.Get<long>("currentSegmentStart"));
 
                 key(Keys.A); key(Keys.C); key(Keys.B);
                 Assert.Equal(new long[] { 5, 20, 20 }, new[] { tick(0.5), tick(1.5), tick(-1) });
-                Assert.Equal(2 * second, t.Get<long>("lastPosition"));
+                Assert.Equal(2 * second, t.Get<long>("currentSegmentStart"));
                 key(Keys.F6);
                 Assert.Equal(0, tick(-1));
                 key(Keys.F8);
@@ -155,7 +155,7 @@ namespace PlayNow.Tests
                 Assert.Equal(1f, t.Attr(BASSAttribute.BASS_ATTRIB_VOL));
 
                 key(Keys.A); key(Keys.C);
-                App.Set(t.Form, "fileNames", new List<string> { t.Form.Get92BaseStr(second, 3, true) + "!memo B" });
+                App.Set(t.Form, "memoLines", new List<string> { t.Form.Get92BaseStr(second, 3, true) + "!memo B" });
                 var memo = t.Get<TextBox>("memoBox");
                 Func<Keys, string> press = k => { key(k); return tick(-1) + " " + memo.Text; };
                 Assert.Equal(15, tick(1.5));
@@ -207,18 +207,18 @@ namespace PlayNow.Tests
                     Environment.CurrentDirectory = Path.GetTempPath();
                     File.WriteAllText("t1]Ŭ", "x");
                     App.Set(t.Form, "MarkerPositions", new List<long> { 100000, t.Get<long>("TrackLength") });
-                    App.Set(t.Form, "fileNames", new List<string> { t.Form.Get92BaseStr(100000, 3, true) + "!memo" });
+                    App.Set(t.Form, "memoLines", new List<string> { t.Form.Get92BaseStr(100000, 3, true) + "!memo" });
                     Bass.BASS_ChannelSetPosition(t.Channel, 200000);
                     Raise(t.Get<TextBox>("memoBox"), "OnPreviewKeyDown", new PreviewKeyDownEventArgs(Keys.Enter));
-                    Assert.Empty(t.Get<List<string>>("fileNames"));
+                    Assert.Empty(t.Get<List<string>>("memoLines"));
                     Assert.False(File.Exists("t1]Ŭ"));
 
-                    App.Set(t.Form, "fileNames", new List<string> { "!old", "###!memo" });
+                    App.Set(t.Form, "memoLines", new List<string> { "!old", "###!memo" });
                     var box = t.Get<TextBox>("commentBox");
                     box.Text = "new";
                     var error = Assert.Throws<ArgumentNullException>(() => Raise(box, "OnPreviewKeyDown", new PreviewKeyDownEventArgs(Keys.Enter)));
                     Assert.Contains("WriteFileWithRetry", error.StackTrace);
-                    Assert.Equal(new[] { "!new", "###!memo" }.OrderBy(x => x), t.Get<List<string>>("fileNames").OrderBy(x => x));
+                    Assert.Equal(new[] { "!new", "###!memo" }.OrderBy(x => x), t.Get<List<string>>("memoLines").OrderBy(x => x));
                     Assert.False(File.Exists("t1]Ŭ"));
                 }
                 finally
@@ -256,7 +256,7 @@ namespace PlayNow.Tests
         {
             using (var t = new Track())
             {
-                var tap = t.Get<Button>("StartButton");
+                var tap = t.Get<Button>("TapTempoButton");
                 Raise(tap, "OnMouseDown", Click());
                 Assert.Equal(0, t.Get<int>("Bpm"));
                 Assert.False(t.Get<GroupBox>("OptionsPanel").Visible);
@@ -279,12 +279,12 @@ namespace PlayNow.Tests
         {
             using (var t = new Track())
             {
-                t.Get<Button>("BalanceButton").Text = "3";
-                t.Get<Button>("GainButton").Text = "50";
+                t.Get<Button>("SemitoneButton").Text = "3";
+                t.Get<Button>("CentsButton").Text = "50";
                 Assert.Equal(3.5f, t.Attr(BASSAttribute.BASS_ATTRIB_TEMPO_PITCH));
                 Assert.Equal("3", t.Cell("hŧɸ"));
                 Assert.Equal("50", t.Cell("gŦɬ͵"));
-                var bypass = t.Get<CheckBox>("FxToggleOne");
+                var bypass = t.Get<CheckBox>("SemitoneBypassCheck");
                 bypass.Checked = true;
                 Assert.Equal(0.5f, t.Attr(BASSAttribute.BASS_ATTRIB_TEMPO_PITCH));
                 bypass.Checked = false;
@@ -292,9 +292,9 @@ namespace PlayNow.Tests
             }
         }
 
-        // A volume text "label：n" (the form OnGainChanged splits) stores "uŭɭ", redraws button and bar, and the update
+        // A volume text "label：n" (the form OnVolumeButtonTextChanged splits) stores "uŭɭ", redraws button and bar, and the update
         // tick sets BASS_ATTRIB_VOL = master / 2 × track %. The wheel writes the hidden DS("RŬɮﰛ") prefix, which has no '：',
-        // so OnGainChanged stops there. A balance text "M+n" pans left by n %.
+        // so OnVolumeButtonTextChanged stops there. A balance text "M+n" pans left by n %.
         [Fact]
         public void VolumeTextSetsTheLevelAndBalanceTextSetsThePan()
         {
@@ -313,7 +313,7 @@ namespace PlayNow.Tests
                 Assert.Equal("RŬɮﰛ61", volume.Text);
                 Assert.Equal(60, (int)t.Form.GeneralSettings["uŭɭ"]);
 
-                t.Get<Button>("ActionButton").Text = "M+30";
+                t.Get<Button>("PanButton").Text = "M+30";
                 Assert.Equal(-0.3f, t.Attr(BASSAttribute.BASS_ATTRIB_PAN), 3);
                 Assert.Equal(-30, (int)t.Form.GeneralSettings["sţɯ"]);
             }
@@ -435,7 +435,7 @@ namespace PlayNow.Tests
         public void BalanceWheelTextSteps()
         {
             var form = App.Open();
-            var b = App.Get<Button>(form, "ActionButton");
+            var b = App.Get<Button>(form, "PanButton");
             Func<string, int, string> wheel = (text, add) => { b.Text = text; App.Call(form, "UpdateButtonText", add); return b.Text; };
             Assert.Equal("M+4", wheel("M+5", 1));
             Assert.Equal(StringDecoder.DecodeString("B"), wheel("M+5", 5));
@@ -484,9 +484,9 @@ namespace PlayNow.Tests
                 Assert.Equal("5", tempo.Text);
                 Assert.Equal(-95f, t.Attr(BASSAttribute.BASS_ATTRIB_TEMPO));
                 Raise(bar[16], "OnMouseUp", Click());
-                Assert.Equal("110", t.Get<Button>("PitchButton").Text);
+                Assert.Equal("110", t.Get<Button>("TrackVolumeButton").Text);
                 Assert.Equal("110", t.Cell("uŭɭ"));
-                Assert.Equal(110, t.Get<int>("LastLoopIndex"));
+                Assert.Equal(110, t.Get<int>("TrackVolumePercent"));
             }
         }
     }

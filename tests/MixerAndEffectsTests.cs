@@ -82,7 +82,7 @@ namespace PlayNow.Tests
             Assert.Equal(gains.Select(g => (float)g), Gains(form));
             var eqForm = C<FormEQ>(form, "eqForm");
             Assert.Equal("ヘㆺɇ͐", eqForm.Text);
-            Assert.False(C<Button>(form, "eqButton").Visible || App.Get<bool>(eqForm, "isOnLoad"));
+            Assert.False(C<Button>(form, "eqButton").Visible || App.Get<bool>(eqForm, "isLoaded"));
             eqForm.Dispose();
         });
 
@@ -159,13 +159,13 @@ namespace PlayNow.Tests
             eqForm.Dispose();
         });
 
-        // Ticking negativeCheckBox records from the saved device (recordTimer on); unticking frees it and restores the general EQ.
+        // Ticking recordCheckBox records from the saved device (recordTimer on); unticking frees it and restores the general EQ.
         [Fact]
         public void MicCheckBoxStartsAndStopsRecording() => With(new JObject { { "mv顮覘", "Default" }, { "gŰ", Max } }, form =>
         {
             App.Set(form, "clickEnabled", true);
             form.EQ_ButtonStatus = 10;
-            var box = C<CheckBox>(form, "negativeCheckBox");
+            var box = C<CheckBox>(form, "recordCheckBox");
             box.Checked = true;
             int rec = form.recChannel;
             Assert.Equal(BASSActive.BASS_ACTIVE_PLAYING, Bass.BASS_ChannelIsActive(rec));
@@ -181,7 +181,7 @@ namespace PlayNow.Tests
         public void StartRecStopsAtAnUnknownDevice() => With(new JObject { { "mv顮覘", "none" }, { "gŰ", Max } }, form =>
         {
             App.Set(form, "clickEnabled", true);
-            var box = C<CheckBox>(form, "negativeCheckBox");
+            var box = C<CheckBox>(form, "recordCheckBox");
             Assert.Contains("msg", Assert.Throws<ArgumentNullException>(() => box.Checked = true).StackTrace);
             Assert.False(box.Checked);
             Assert.Equal(0, form.recChannel);
@@ -271,7 +271,7 @@ namespace PlayNow.Tests
         });
 
         // SyncButton (SetSelfUnique) inverts the loaded slots; MergeButton keeps the first of several ticked (CountBypass > 1)
-        // or moves one to the next; ToggleButton (setMasterVol) flips the "" setting and its text.
+        // or moves one to the next; ToggleButton (UpdateSlotPanelsVisibility) flips the "" setting and its text.
         [Fact]
         public void SlotButtons() => WithMixer(form =>
         {
@@ -376,7 +376,7 @@ namespace PlayNow.Tests
             Assert.Equal(form.checkBoxColor, C<CheckBox>(form, "FxCheckBox").BackColor);
         });
 
-        // Vocal-cut DSP: ApplyEqualizerPreset(attach: false) builds each preset's matrix and stores its level;
+        // Vocal-cut DSP: ApplyChannelMixPreset(attach: false) builds each preset's matrix and stores its level;
         // ApplyChannelMatrix mixes each frame of a pinned float buffer by it.
         [Fact]
         public void ChannelMatrixPerPreset() => With(null, form =>
@@ -386,7 +386,7 @@ namespace PlayNow.Tests
             foreach (var c in cases)
             {
                 form.GeneralSettings = new JObject();
-                App.Call(form, "ApplyEqualizerPreset", c.preset, 40, false);
+                App.Call(form, "ApplyChannelMixPreset", c.preset, 40, false);
                 Assert.Equal(c.preset, (int)form.GeneralSettings["nūɹ"]);
                 if (c.key != null) Assert.Equal(40, (int)form.GeneralSettings[c.key]);
                 float[] frames = { .5f, .25f, .5f, .25f };

@@ -45,7 +45,7 @@ namespace PlayNow.Tests
         void Key(Keys key) => App.Call(form, "HandleKeyDown", form, new KeyEventArgs(key));
         double Seconds(int channel) => Bass.BASS_ChannelBytes2Seconds(channel, Bass.BASS_ChannelGetPosition(channel));
 
-        // Pumps the UI thread (the background load asc Invokes on it) until its PlayTrack has opened the file in a stream
+        // Pumps the UI thread (the background load PlaySelectedTrack Invokes on it) until its PlayTrack has opened the file in a stream
         // other than the one before, at most 2 s.
         void WaitForReload(int before)
         {
@@ -100,7 +100,7 @@ namespace PlayNow.Tests
         }
 
         // PageDown (DispatchCommand(1) -> ChooseNextTrack, play order 0) makes the next row the selected and current one and
-        // reloads it in the background up to PlayTrack's stop (which leaves isEditing on); the next track counts from that row.
+        // reloads it in the background up to PlayTrack's stop (which leaves isSwitchingTrack on); the next track counts from that row.
         [Fact]
         public void PageDownMarksTheNextTrackAndReloads()
         {
@@ -120,13 +120,13 @@ namespace PlayNow.Tests
             WaitForReload(source);
         }
 
-        // While a command runs (isEditing) the next one is refused at msg(35) (messageTable comes from a hidden file) and nothing moves.
+        // While a command runs (isSwitchingTrack) the next one is refused at msg(35) (messageTable comes from a hidden file) and nothing moves.
         [Fact]
         public void DispatchCommandRefusesWhileEditing()
         {
             Open(1, 2);
             App.Set(form, "playMode", 0);
-            App.Set(form, "isEditing", true);
+            App.Set(form, "isSwitchingTrack", true);
             string before = Get<string>("currentTrackId");
             Assert.Throws<ArgumentNullException>(() => Key(Keys.PageDown));
             Assert.Equal(before, Get<string>("currentTrackId"));
@@ -175,7 +175,7 @@ namespace PlayNow.Tests
             int channel = Load();
             long end = Get<long>("TrackLength");
             Bass.BASS_ChannelSetPosition(channel, end);
-            App.Set(form, "LastPosition", end);
+            App.Set(form, "LastPolledPosition", end);
             App.Set(form, "SavedCheckState", 1);
             App.Call(form, "UpdatePlaybackUi");
             Assert.Equal(Get<int>("TrackWidth"), Get<Label>("ProgressBarLabel").Width);
@@ -236,7 +236,7 @@ namespace PlayNow.Tests
             form.GeneralSettings["WasAPIDevice"] = "Speakers";
             Bass.BASS_Free();
             Assert.True((bool)App.Call(form, "InitializeAudio", false));
-            Assert.False(Get<bool>("isActive"));
+            Assert.False(Get<bool>("isWasapiActive"));
             Assert.Equal(Get<string>("baseTitle"), form.Text);
             Assert.Equal("Speakers", Get<string>("currentFile"));
             Bass.BASS_Free();
@@ -276,13 +276,13 @@ namespace PlayNow.Tests
             Key(Keys.F5);
             Assert.Equal(BASSActive.BASS_ACTIVE_PLAYING, Bass.BASS_ChannelIsActive(channel));
             Assert.True(Seconds(channel) < 0.5);
-            Assert.Equal(0, Get<int>("streamHandle2"));
-            Assert.False(Get<bool>("isEditing"));
+            Assert.Equal(0, Get<int>("countInStream"));
+            Assert.False(Get<bool>("isSwitchingTrack"));
         }
 
-        // TryBuildOffsetWav refuses a bad interval or repeat count, a missing or non-RIFF file, and (hidden chunk ids) a real PCM .wav.
+        // TryBuildCountInWav refuses a bad interval or repeat count, a missing or non-RIFF file, and (hidden chunk ids) a real PCM .wav.
         [Fact]
-        public void TryBuildOffsetWavRefuses()
+        public void TryBuildCountInWavRefuses()
         {
             Open(1);
             string text = Path.GetTempFileName();
@@ -291,7 +291,7 @@ namespace PlayNow.Tests
             foreach (var call in new[] { new object[] { files[0], 0, 1, 0, "" }, new object[] { files[0], 500, 0, 0, "" }, new object[] { text + ".none", 500, 1, 0, "" },
                 new object[] { text, 500, 1, 0, "" }, new object[] { files[0], 500, 2, 0, "" } })
             {
-                Assert.False((bool)App.Call(form, "TryBuildOffsetWav", call));
+                Assert.False((bool)App.Call(form, "TryBuildCountInWav", call));
                 Assert.Null(call[4]);
             }
         }

@@ -364,7 +364,7 @@ namespace PlayNow.Tests
             Assert.Equal("", App.Call(form, "PickRandomProgressMessage"));
         }
 
-        // Ctrl+R stores "AutoPlayOnSave" (start-up reads ""), optionItem the collapsed key "", muteItem off "vŲɥ" = 0.
+        // Ctrl+R stores "AutoPlayOnSave" (start-up reads ""), optionItem the collapsed key "", checkUpdatesItem off "vŲɥ" = 0.
         [Fact]
         public void CtrlRAndOptionMenusStoreTheirSettings()
         {
@@ -376,12 +376,12 @@ namespace PlayNow.Tests
             Assert.Equal(0, (int)Setting("AutoPlayOnSave"));
             Item("optionItem").PerformClick();
             Assert.Equal(1, (int)Setting(""));
-            Assert.Equal(-1, Get<int>("toggleState"));
+            Assert.Equal(-1, Get<int>("seekDirection"));
             Item("optionItem").PerformClick();
             Assert.Equal(0, (int)Setting(""));
-            Assert.Equal(1, Get<int>("toggleState"));
-            Item("muteItem").Checked = true;
-            Item("muteItem").PerformClick();
+            Assert.Equal(1, Get<int>("seekDirection"));
+            Item("checkUpdatesItem").Checked = true;
+            Item("checkUpdatesItem").PerformClick();
             Assert.Equal(0, (int)Setting("vŲɥ"));
         }
 
@@ -402,10 +402,10 @@ namespace PlayNow.Tests
             Assert.True(Get<bool>("IsRepeatEnabled"));
             Assert.Equal(1, (int)Setting(""));
             Item("bossKeyMenuItem").PerformClick();
-            Assert.True(Get<bool>("IsPaused2"));
+            Assert.True(Get<bool>("IsBossKeyEnabled"));
             Assert.Equal("1,0,0", (string)Setting(""));
             Item("autoSaveMenuItem").PerformClick();
-            Assert.True(Get<bool>("settingsDirty"));
+            Assert.True(Get<bool>("autoSaveEnabled"));
             Assert.Equal(1, (int)Setting(""));
             var error = Assert.Throws<ArgumentException>(() => App.Call(Get<Timer>("autoSaveTimer"), "OnTick", EventArgs.Empty));
             Assert.Contains("UpdatePlaylistSelection", error.StackTrace);
@@ -464,17 +464,17 @@ namespace PlayNow.Tests
             finally { File.Delete(zip); }
         }
 
-        // "vŲɥ" defaults to 1; muteItem on stores 1 and stops at the version lookup in "C:\Windows\System32" (absent here);
+        // "vŲɥ" defaults to 1; checkUpdatesItem on stores 1 and stops at the version lookup in "C:\Windows\System32" (absent here);
         // CheckVersionAsync asks only WebsiteUrl ("") and ignores the failure.
         [Fact]
         public void VersionCheckStopsAtTheShellFolderAndIgnoresTheEmptyAddress()
         {
             Open();
-            Assert.True((bool)App.Call(form, "LoadMuteState"));
+            Assert.True((bool)App.Call(form, "LoadCheckUpdatesState"));
             Assert.Equal(1, (int)Setting("vŲɥ"));
             form.GeneralSettings["vŲɥ"] = 0;
-            Item("muteItem").Checked = false;
-            var error = Assert.Throws<NullReferenceException>(() => Item("muteItem").PerformClick());
+            Item("checkUpdatesItem").Checked = false;
+            var error = Assert.Throws<NullReferenceException>(() => Item("checkUpdatesItem").PerformClick());
             Assert.Contains("LoadColumnIndexes", error.StackTrace);
             Assert.Equal(1, (int)Setting("vŲɥ"));
             Assert.Equal("", Get<string>("WebsiteUrl"));
