@@ -1,6 +1,6 @@
 namespace PlayNow
 {
-    // Settings keys and file names that no line shows carry their member's name; "" is the default device (MainForm.4.cs: Length == 0);
+    // Settings keys and file names that no line shows carry their member's name; "" is the default device (MainForm.AudioOutput.cs: Length == 0);
     // "\r" is what the encrypted branch of ReadFileLines must drop to split as File.ReadAllLines does. No licence key.
     internal static class CFG
     {
