@@ -11,9 +11,6 @@ using System.Text;
 using System.Windows.Forms;
 using Un4seen.Bass;
 using Un4seen.Bass.AddOn.Fx;
-using BOOLEAN = System.Boolean;
-using FLOAT = System.Single;
-using INT = System.Int32;
 
 namespace PlayNow {
     public partial class MainForm: Form {
@@ -48,7 +45,7 @@ namespace PlayNow {
             statusLabel2.Visible = false;
             detailPanel.Visible = false;
             
-            for (INT argCount = commandLineArgs.Length, argIndex = 1; argCount > argIndex; ++argIndex) {
+            for (int argCount = commandLineArgs.Length, argIndex = 1; argCount > argIndex; ++argIndex) {
                 string arg = commandLineArgs[argIndex];
                 if (arg == StringDecoder.DecodeString("")) { CreateArchive(); exitRequested = true; return; }
                 if (File.Exists(arg)) {
@@ -56,12 +53,12 @@ namespace PlayNow {
                 }
             }
 
-            for (INT argCount = commandLineArgs.Length, argIndex = 2; argCount > argIndex; ++argIndex) {
+            for (int argCount = commandLineArgs.Length, argIndex = 2; argCount > argIndex; ++argIndex) {
                 string arg = commandLineArgs[argIndex];
                 if (arg.StartsWith(StringDecoder.DecodeString(""))) {
                     string[] topLeft = arg.Replace(StringDecoder.DecodeString(""), StringDecoder.DecodeString("")).Split(',');
-                    Top = INT.Parse(topLeft[0]);
-                    Left = INT.Parse(topLeft[1]);
+                    Top = int.Parse(topLeft[0]);
+                    Left = int.Parse(topLeft[1]);
                 }
             }
 
@@ -163,12 +160,12 @@ namespace PlayNow {
             } else { if (user_type == 5) { ApplyFontToControls(StringDecoder.DecodeString(""), -0.5); } else { ApplyFontToControls(StringDecoder.DecodeString(""), 0); } }
 
             int currentVersion = GetFileVersionNumber();
-            BOOLEAN tracksUpgraded = false;
+            bool tracksUpgraded = false;
 
-            INT savedVersion = GetGeneralSettingValueToString(StringDecoder.DecodeString("uŧɳ"), null) == StringDecoder.DecodeString("") ? 1002 : GetIntSetting(StringDecoder.DecodeString("uŧɳ"));
+            int savedVersion = GetGeneralSettingValueToString(StringDecoder.DecodeString("uŧɳ"), null) == StringDecoder.DecodeString("") ? 1002 : GetIntSetting(StringDecoder.DecodeString("uŧɳ"));
             if (savedVersion < 1003 && currentVersion > 1002) { tracks = RewriteTrackFiles(tracks); tracksUpgraded = true; }
 
-            BOOLEAN muted = LoadCheckUpdatesState();
+            bool muted = LoadCheckUpdatesState();
             if (savedVersion != currentVersion) {
                 CheckVersionAsync(string.Format(StringDecoder.DecodeString(""), savedVersion, currentVersion));
             } else if (muted) { CheckVersionAsync(currentVersion.ToString()); }
@@ -178,14 +175,14 @@ namespace PlayNow {
             
             //add menu item
             string[] linkLines = File.ReadAllLines(StringDecoder.DecodeString(""));
-            for (INT lineIndex = 7; lineIndex + 2 <= linkLines.Length - 1; lineIndex += 3) {
+            for (int lineIndex = 7; lineIndex + 2 <= linkLines.Length - 1; lineIndex += 3) {
                 string menuTitle = linkLines[lineIndex];
                 if (menuTitle == StringDecoder.DecodeString("")) { break; }
                 ToolStripMenuItem linkMenu = new ToolStripMenuItem(); linkMenu.Text = menuTitle;
                 viewMenuItem.DropDownItems.Add(linkMenu);
 
-                INT templateIndex = LinkTemplates.Count; LinkTemplates.Add(linkLines[lineIndex + 1]);
-                for (INT itemIndex = 0; itemIndex < linkLines[lineIndex + 2].Split(',').Length; ++itemIndex) {
+                int templateIndex = LinkTemplates.Count; LinkTemplates.Add(linkLines[lineIndex + 1]);
+                for (int itemIndex = 0; itemIndex < linkLines[lineIndex + 2].Split(',').Length; ++itemIndex) {
                     string itemText = linkLines[lineIndex + 2].Split(',')[itemIndex];
                     ToolStripMenuItem linkItem = new ToolStripMenuItem(); linkItem.Name = string.Format(StringDecoder.DecodeString(""), templateIndex, itemText); linkItem.Text = itemText;
                     linkItem.Click += OnShareClick;
@@ -201,14 +198,14 @@ namespace PlayNow {
             if (File.Exists(groupFilePath)) {
                 advancedMode = true;
                 string[] groupLines = File.ReadAllLines(groupFilePath);
-                INT startLine = 0;
-                for (INT lineIndex = 0; lineIndex < groupLines.Length; ++lineIndex) {
+                int startLine = 0;
+                for (int lineIndex = 0; lineIndex < groupLines.Length; ++lineIndex) {
                     if (groupLines[lineIndex].Contains(StringDecoder.DecodeString(""))) { startLine = lineIndex + 1; break; }
                 }
-                for (INT lineIndex = startLine; lineIndex + 2 <= groupLines.Length - 1; lineIndex += 3) {
+                for (int lineIndex = startLine; lineIndex + 2 <= groupLines.Length - 1; lineIndex += 3) {
                     string groupName = groupLines[lineIndex];
                     if (groupName == StringDecoder.DecodeString("")) { break; }
-                    INT groupIndex = GroupDefinitions.Count; GroupDefinitions.Add(new []{ groupLines[lineIndex + 1], groupLines[lineIndex + 2] });
+                    int groupIndex = GroupDefinitions.Count; GroupDefinitions.Add(new []{ groupLines[lineIndex + 1], groupLines[lineIndex + 2] });
 
                     ToolStripMenuItem groupItem = new ToolStripMenuItem();
                     groupItem.Text = groupName; groupItem.Click += OnGroupMenuClick;
@@ -230,20 +227,20 @@ namespace PlayNow {
                 item.Checked = item.Name.Substring(item.Name.Length - 1) == userTypeCode;
             }
 
-            INT expectedLetter = 65;
+            int expectedLetter = 65;
             foreach (CheckBox box in checkBoxes) {
                 if (expectedLetter != box.Text[0]) { msg(105, StringDecoder.DecodeString("")); exitRequested = true; return; } else { expectedLetter += 1; }
             }
             
             MaxRecords = checkBoxes.Count;
-            SelectionFlags = new INT[MaxRecords];
-            ItemMarkers = new INT[MaxRecords];
+            SelectionFlags = new int[MaxRecords];
+            ItemMarkers = new int[MaxRecords];
 
             TopMost = CheckedStates[GetIntSetting(StringDecoder.DecodeString("wŭɱ"))]; topMostMenuItem.Checked = TopMost;
 
             EQTable = new DataTable();
             EQTable.Columns.Add(StringDecoder.DecodeString("jŢɯͤ")); EQTable.Columns.Add(StringDecoder.DecodeString("`Ţɶ͠"));
-            for (INT presetIndex = 0; presetIndex < eqPresets.Length; ++presetIndex) {
+            for (int presetIndex = 0; presetIndex < eqPresets.Length; ++presetIndex) {
                 DataRow row = EQTable.NewRow();
                 row[StringDecoder.DecodeString("jŢɯͤ")] = eqPresets[presetIndex][StringDecoder.DecodeString("jŢɯͤ")].ToString();
                 row[StringDecoder.DecodeString("`Ţɶ͠")] = eqPresets[presetIndex][StringDecoder.DecodeString("`Ţɶ͠")].ToString();
@@ -252,7 +249,7 @@ namespace PlayNow {
 
             SavedLists = new DataTable();
             SavedLists.Columns.Add(StringDecoder.DecodeString("p"));
-            for (INT presetIndex = 0; presetIndex < searchPresets.Length; ++presetIndex) {
+            for (int presetIndex = 0; presetIndex < searchPresets.Length; ++presetIndex) {
                 DataRow row = SavedLists.NewRow();
                 string preset = searchPresets[presetIndex][StringDecoder.DecodeString("p")].ToString();
                 row[StringDecoder.DecodeString("p")] = preset;
@@ -277,14 +274,14 @@ namespace PlayNow {
             string modeMenuText = ListModeButton.Text;
             if (modeMenuText.IndexOf(StringDecoder.DecodeString(".")) >= 0) {
                 string[] modeNames = modeMenuText.Split('/')[1].Split(',');
-                for (INT modeIndex = 0; modeIndex < modeNames.Length; ++modeIndex) { playModeNames[modeIndex] = modeNames[modeIndex]; }
+                for (int modeIndex = 0; modeIndex < modeNames.Length; ++modeIndex) { playModeNames[modeIndex] = modeNames[modeIndex]; }
             }
             ListModeButton.Text = playModePrefix + playModeNames[playMode];
 
             channelModeIndex = GetIntSetting(StringDecoder.DecodeString(""));
             SetChannelMode(channelModeIndex);
 
-            INT settingValue = GetIntSetting(StringDecoder.DecodeString(""));
+            int settingValue = GetIntSetting(StringDecoder.DecodeString(""));
             GroupSizes[0] = settingValue / 100; GroupSizes[1] = settingValue % 100 / 10; GroupSizes[2] = settingValue % 10;
             RefreshButtonLabels();
 
@@ -320,9 +317,9 @@ namespace PlayNow {
             autoSaveMenuItem.Checked = autoSaveEnabled;
 
 
-            INT recordInterval = GetIntSetting(StringDecoder.DecodeString(""));
+            int recordInterval = GetIntSetting(StringDecoder.DecodeString(""));
             recordTimer.Interval = recordInterval;
-            INT levelIndex = Array.IndexOf(levelTable, recordInterval);
+            int levelIndex = Array.IndexOf(levelTable, recordInterval);
             if (levelIndex < 0) { levelIndex = 0; }
             progressLabel.Width = 70 - levelIndex * 2;
 
@@ -360,7 +357,7 @@ namespace PlayNow {
             RefreshCheckBoxColors();
             effectLevel = float.Parse(GetGeneralSettingValueToString(StringDecoder.DecodeString(""), StringDecoder.DecodeString("1"))); if (effectLevel > 0) { effectEnabled = true; }
 
-            BOOLEAN restoreRow = GetGeneralSettingValueToString(StringDecoder.DecodeString(""), StringDecoder.DecodeString("1")) == StringDecoder.DecodeString("0");
+            bool restoreRow = GetGeneralSettingValueToString(StringDecoder.DecodeString(""), StringDecoder.DecodeString("1")) == StringDecoder.DecodeString("0");
 
             //init datatable
             PlaylistTable = new DataTable();
@@ -395,7 +392,7 @@ namespace PlayNow {
             //dropdown files onto the program
             if (commandLineArgs.Length >= 2) {
                 List<string> droppedFiles = new List<string>();
-                for (INT argIndex = 1; argIndex < commandLineArgs.Length; ++argIndex) {
+                for (int argIndex = 1; argIndex < commandLineArgs.Length; ++argIndex) {
                     string arg = commandLineArgs[argIndex];
                     if (File.Exists(arg)) {
                         string extension = Path.GetExtension(arg);
