@@ -171,7 +171,7 @@ namespace PlayNow
             {
                 RemoveChannelSetting(notExistDev);
             }
-            SetBypassNotExitSrcs(srcCheckBoxList);
+            UpdateSyncButtonVisibility(srcCheckBoxList);
             SetMergeButtonVisibility(srcCheckBoxList);
             UpdateSlotPanelsVisibility(false);
             return mixerStr;
@@ -192,7 +192,7 @@ namespace PlayNow
             return bypassCounter;
         }
 
-        private void SetBypassNotExitSrcs(CheckBox[] srcCheckBoxList)
+        private void UpdateSyncButtonVisibility(CheckBox[] srcCheckBoxList)
         {
             int bypassCounter = CountBypass(srcCheckBoxList);
 
@@ -256,7 +256,7 @@ namespace PlayNow
             }
         }
 
-        private void SetLabelClick(Label sender)
+        private void ResetSlotVolume(Label sender)
         {
             Label[] srcValLabelList = slotVolumeLabels;
             CheckBox[] srcCheckBoxList = slotCheckBoxes;
@@ -280,8 +280,8 @@ namespace PlayNow
             }
         }
 
-        //---btnEnableAllSrcs_Click----
-        private void btnEnableAllSrcs_Click(object sender, EventArgs e)
+        //---OnToggleButtonClick----
+        private void OnToggleButtonClick(object sender, EventArgs e)
         {
             UpdateSlotPanelsVisibility(true);
         }
@@ -319,7 +319,7 @@ namespace PlayNow
             }
         }
 
-        private void SetSelfUnique(object sender, EventArgs e)
+        private void OnInvertSlotsClick(object sender, EventArgs e)
         {
             CheckBox[] srcCheckBoxList = slotCheckBoxes;
             List<int> slotsToUncheck = new List<int>();
@@ -346,7 +346,7 @@ namespace PlayNow
         }
 
 
-        private void btnDisableOtherSrcs_Click(object sender, EventArgs e)
+        private void OnMergeButtonClick(object sender, EventArgs e)
         {
             CheckBox[] srcCheckBoxList = slotCheckBoxes;
 
@@ -401,7 +401,7 @@ namespace PlayNow
                 return new Label[] { SlotLabel1, SlotLabel2, SlotLabel3, SlotLabel4, SlotLabel5, SlotLabel6, SlotLabel7, SlotLabel8, SlotLabel9 };
             }
         }
-        private void OnClickOpenConfListPluginLink(object sender, EventArgs e)
+        private void OnOpenWebsiteClick(object sender, EventArgs e)
         {
             Process.Start(WebsiteUrl);
         }
@@ -430,7 +430,7 @@ namespace PlayNow
             GeneralSettings[StringDecoder.DecodeString("")] = 2;
         }
 
-        private void GradientOnlyOneCheck(object sender, EventArgs e)
+        private void OnThirdOptionClick(object sender, EventArgs e)
         {
             if (((ToolStripMenuItem)sender).Checked)
             {
@@ -479,7 +479,7 @@ namespace PlayNow
             }
         }
 
-        private void FileLocationForClipBoard(object sender, EventArgs e)
+        private void OnCopyFileLocationClick(object sender, EventArgs e)
         {
             string srcFileDir = StringDecoder.DecodeString("");
             Control ctrl = TrackMenu.SourceControl;//获取右键点击的控件

@@ -316,7 +316,7 @@ namespace PlayNow
         {
             return;
         }
-        private void SetMasterCheckState(int mode, JToken[] tracks)
+        private void SetCompactCheckState(int mode, JToken[] tracks)
         {
             compactCheckBox.Checked = mode > -1;
         }
@@ -479,7 +479,7 @@ namespace PlayNow
                 }
                 n = n + 1;
             }
-            SetBypassNotExitSrcs(boxes);
+            UpdateSyncButtonVisibility(boxes);
             SetMergeButtonVisibility(boxes);
         }
         private bool IsPlayableStream(string path)

@@ -115,12 +115,12 @@ namespace PlayNow
         {
             if (autoOffsetValue < 0)
             {
-                actionButton.Text = string.Format(StringDecoder.DecodeString("%┄ɷ͓Ḁҏᜇ᱑"), buttonLabel, autoOffsetValue * -1);
+                countInButton.Text = string.Format(StringDecoder.DecodeString("%┄ɷ͓Ḁҏᜇ᱑"), buttonLabel, autoOffsetValue * -1);
                 autoOffsetCheck.Checked = false;
             }
             else
             {
-                actionButton.Text = string.Format(StringDecoder.DecodeString("%┫ɷ͓Ḁҏᜇ᱑"), buttonLabel, autoOffsetValue);
+                countInButton.Text = string.Format(StringDecoder.DecodeString("%┫ɷ͓Ḁҏᜇ᱑"), buttonLabel, autoOffsetValue);
                 autoOffsetCheck.Checked = true;
             }
             offsetTextBox.Text = savedOffset.ToString();

@@ -11,7 +11,7 @@ namespace PlayNow
         private const int compactHeight = 600;
 
         private IContainer components = null;
-        private Button SemitoneButton, CentsButton, TempoButton2, BpmButton, TrackVolumeButton, TempoButton, VolumeButton, TapTempoButton, PanButton, actionButton;
+        private Button SemitoneButton, CentsButton, TempoButton, BpmButton, TrackVolumeButton, MixLevelButton, VolumeButton, TapTempoButton, PanButton, countInButton;
         private Button hundredsButton, tensButton, onesButton, tenthsButton, scaleButton, playButton, PlayPauseButton, ModeButton, ChannelModeButton, ListModeButton;
         private Button ToggleButton, MergeButton, SyncButton, eqButton, privateEqButton, autoOffsetButton, extraInfoButton, resetButton;
         private Button ToolButton1, ToolButton2, ToolButton3, ToolButton4, ToolButton5, ToolButton6, ToolButton7, ToolButton8, ToolButton9;
@@ -20,12 +20,12 @@ namespace PlayNow
         private CheckBox bossEqCheck, privateEqCheck, compactCheckBox, loadLyricsCheck, recordCheckBox;
         private CheckBox FadeCheckBox, loopCheckBoxB, loopCheckBoxC, loopCheckBoxD, loopCheckBoxE, loopCheckBoxF, loopCheckBoxG, loopCheckBoxH, loopCheckBoxI, loopCheckBoxJ, loopCheckBoxK, loopCheckBoxL, loopCheckBoxM, loopCheckBoxN, loopCheckBoxO, loopCheckBoxP, loopCheckBoxQ, loopCheckBoxR, loopCheckBoxS, loopCheckBoxT, loopCheckBoxU, loopCheckBoxV, loopCheckBoxW, loopCheckBoxX, loopCheckBoxY, loopCheckBoxZ;
         private CheckBox SlotCheck1, SlotCheck2, SlotCheck3, SlotCheck4, SlotCheck5, SlotCheck6, SlotCheck7, SlotCheck8, SlotCheck9;
-        private Label TempoBarLabel, TempoBarFill, VolumeTrackLabel, VolumeFillLabel, SliderTrackLabel, SliderThumbLabel, ProgressBarLabel, ProgressBarBackLabel, progressLabel;
+        private Label MixLevelBarLabel, MixLevelBarFill, VolumeTrackLabel, VolumeFillLabel, SliderTrackLabel, SliderThumbLabel, ProgressBarLabel, ProgressBarBackLabel, progressLabel;
         private Label TimeLabel, TitleLabel, TitleLabel2, focusLabel, RecordingIndicator, statusLabel, statusLabel2, noticeLabel, infoLabel;
-        private Label extraInfoLabel, extraInfoLabel2, extraInfoLabel3, ProgressBarTrackLabel, ProgressBarBackTrackLabel, progressTrackLabel, TempoBarStepLabel;
+        private Label extraInfoLabel, extraInfoLabel2, extraInfoLabel3, ProgressBarTrackLabel, ProgressBarBackTrackLabel, progressTrackLabel, MixLevelStepLabel;
         private Label SlotLabel1, SlotLabel2, SlotLabel3, SlotLabel4, SlotLabel5, SlotLabel6, SlotLabel7, SlotLabel8, SlotLabel9;
         private GroupBox OptionsPanel;
-        private Panel TempoBarPanel, trackPanel, loopPanel, loopPanelA, loopPanelB, extraPanel, progressPanel, detailPanel;
+        private Panel MixLevelBarPanel, trackPanel, loopPanel, loopPanelA, loopPanelB, extraPanel, progressPanel, detailPanel;
         private FlowLayoutPanel HeaderPanel, PlaylistPanel, overlayPanel;
         private FlowLayoutPanel SlotPanel1, SlotPanel2, SlotPanel3, SlotPanel4, SlotPanel5, SlotPanel6, SlotPanel7, SlotPanel8, SlotPanel9;
         private TextBox LyricsTextBox, searchBox, commentBox, memoBox, offsetTextBox;
@@ -55,14 +55,14 @@ namespace PlayNow
             components = new Container();
             SemitoneButton = new Button();
             CentsButton = new Button();
-            TempoButton2 = new Button();
+            TempoButton = new Button();
             BpmButton = new Button();
             TrackVolumeButton = new Button();
-            TempoButton = new Button();
+            MixLevelButton = new Button();
             VolumeButton = new Button();
             TapTempoButton = new Button();
             PanButton = new Button();
-            actionButton = new Button();
+            countInButton = new Button();
             hundredsButton = new Button();
             tensButton = new Button();
             onesButton = new Button();
@@ -147,8 +147,8 @@ namespace PlayNow
             SlotCheck7 = new CheckBox();
             SlotCheck8 = new CheckBox();
             SlotCheck9 = new CheckBox();
-            TempoBarLabel = new Label();
-            TempoBarFill = new Label();
+            MixLevelBarLabel = new Label();
+            MixLevelBarFill = new Label();
             VolumeTrackLabel = new Label();
             VolumeFillLabel = new Label();
             SliderTrackLabel = new Label();
@@ -171,7 +171,7 @@ namespace PlayNow
             ProgressBarTrackLabel = new Label();
             ProgressBarBackTrackLabel = new Label();
             progressTrackLabel = new Label();
-            TempoBarStepLabel = new Label();
+            MixLevelStepLabel = new Label();
             SlotLabel1 = new Label();
             SlotLabel2 = new Label();
             SlotLabel3 = new Label();
@@ -182,7 +182,7 @@ namespace PlayNow
             SlotLabel8 = new Label();
             SlotLabel9 = new Label();
             OptionsPanel = new GroupBox();
-            TempoBarPanel = new Panel();
+            MixLevelBarPanel = new Panel();
             trackPanel = new Panel();
             loopPanel = new Panel();
             loopPanelA = new Panel();
@@ -288,8 +288,8 @@ namespace PlayNow
             FileMenuItem.DropDownItems.AddRange(new ToolStripItem[] { deleteMenuItem, devicesMenu, recordDeviceMenu, optionItem, repeatItem, checkUpdatesItem, rememberMenu, resetMenu, topMostMenuItem, toggleMenuItem, autoSaveMenuItem, altModeMenuItem, bossKeyMenuItem, firstOptionMenuItem, secondOptionMenuItem, thirdOptionMenuItem });
             FileMenuItem.DropDownItems.Add(null, null, OnBrowseFolderClick);
             FileMenuItem.DropDownItems.Add(null, null, OnShowInfoClicked);
-            FileMenuItem.DropDownItems.Add(null, null, HandleModifierKeyDown);
-            FileMenuItem.DropDownItems.Add(null, null, OnClickOpenConfListPluginLink);
+            FileMenuItem.DropDownItems.Add(null, null, OnReloadTrackClick);
+            FileMenuItem.DropDownItems.Add(null, null, OnOpenWebsiteClick);
             EditMenuItem.DropDownItems.AddRange(new ToolStripItem[] { GroupsMenu, PresetsMenu });
             EditMenuItem.DropDownItems.Add(null, null, OnSaveListClick);
             EditMenuItem.DropDownItems.Add(null, null, CutSelection);
@@ -356,7 +356,7 @@ namespace PlayNow
             bossKeyMenuItem.Click += OnBossKeyToggled;
             toggleMenuItem.Click += OnToggleOption;
             secondOptionMenuItem.Click += OnToggleSetting;
-            thirdOptionMenuItem.Click += GradientOnlyOneCheck;
+            thirdOptionMenuItem.Click += OnThirdOptionClick;
             featureActionMenuItem.Click += StartSeparation;
             EditModeMenuItem.Click += EnterEditMode;
             DoneMenuItem.Click += OnExitEditClick;
@@ -373,7 +373,7 @@ namespace PlayNow
             TrackMenu.Items.AddRange(new ToolStripItem[] { trackMenuItem });
             TrackMenu.Items.Add(null, null, OnUnselectTrackClick);
             TrackMenu.Items.Add(null, null, OnDeleteTrackClick);
-            TrackMenu.Items.Add(null, null, FileLocationForClipBoard);
+            TrackMenu.Items.Add(null, null, OnCopyFileLocationClick);
             TrackMenu.Opening += OnTrackMenuOpening;
             TrackMenu.Opened += RebuildTrackMenu;
             labelContextMenu.Opening += OnLabelMenuOpening;
@@ -560,18 +560,18 @@ namespace PlayNow
             progressTrackLabel.Size = new Size(70, 16);
             progressTrackLabel.BorderStyle = BorderStyle.FixedSingle;
             progressTrackLabel.MouseDown += HandleProgressClick;
-            // TempoBarPanel
-            TempoBarPanel.Size = new Size(230, 16);
-            TempoBarPanel.Controls.AddRange(new Control[] { TempoBarFill, TempoBarLabel, TempoBarStepLabel });
-            TempoBarFill.Size = new Size(0, 16);
-            TempoBarFill.BackColor = SystemColors.Highlight;
-            TempoBarFill.MouseDown += OnTempoBarMouseDown;
-            TempoBarLabel.Size = new Size(200, 16);
-            TempoBarLabel.BorderStyle = BorderStyle.FixedSingle;
-            TempoBarLabel.MouseDown += OnTempoBarMouseDown;
-            TempoBarStepLabel.Location = new Point(205, 0);
-            TempoBarStepLabel.Size = new Size(25, 16);
-            TempoBarStepLabel.Click += OnFormatLabelClick;
+            // MixLevelBarPanel
+            MixLevelBarPanel.Size = new Size(230, 16);
+            MixLevelBarPanel.Controls.AddRange(new Control[] { MixLevelBarFill, MixLevelBarLabel, MixLevelStepLabel });
+            MixLevelBarFill.Size = new Size(0, 16);
+            MixLevelBarFill.BackColor = SystemColors.Highlight;
+            MixLevelBarFill.MouseDown += OnMixLevelBarMouseDown;
+            MixLevelBarLabel.Size = new Size(200, 16);
+            MixLevelBarLabel.BorderStyle = BorderStyle.FixedSingle;
+            MixLevelBarLabel.MouseDown += OnMixLevelBarMouseDown;
+            MixLevelStepLabel.Location = new Point(205, 0);
+            MixLevelStepLabel.Size = new Size(25, 16);
+            MixLevelStepLabel.Click += OnMixLevelStepClick;
             // OptionsPanel
             OptionsPanel.Size = new Size(90, 45);
             OptionsPanel.Controls.Add(BpmButton);
@@ -582,10 +582,10 @@ namespace PlayNow
             PlaylistPanel.Controls.AddRange(new Control[] { trackPanel, TimeLabel, PlayPauseButton, playButton, TapTempoButton,
                 SemitoneButton, ToolButton1, ToolButton2, ToolButton3, ToolButton4, SemitoneBypassCheck,
                 CentsButton, ToolButton5, ToolButton6, ToolButton7, ToolButton8, CentsBypassCheck,
-                TempoButton2, ToolButton9, ToolButton10, ToolButton11, ToolButton12, OptionsPanel, ToolButton13, ToolButton14, ToolButton15, ToolButton16, TempoBypassCheck,
+                TempoButton, ToolButton9, ToolButton10, ToolButton11, ToolButton12, OptionsPanel, ToolButton13, ToolButton14, ToolButton15, ToolButton16, TempoBypassCheck,
                 TrackVolumeButton, ToolButton17, ToolButton18, TrackVolumeBypassCheck,
-                TempoButton, ModeButton, TempoBarPanel, VolumeButton, PanButton, ChannelModeButton, ListModeButton,
-                tenthsButton, scaleButton, hundredsButton, tensButton, onesButton, actionButton, autoOffsetCheck, offsetTextBox, autoOffsetButton,
+                MixLevelButton, ModeButton, MixLevelBarPanel, VolumeButton, PanButton, ChannelModeButton, ListModeButton,
+                tenthsButton, scaleButton, hundredsButton, tensButton, onesButton, countInButton, autoOffsetCheck, offsetTextBox, autoOffsetButton,
                 eqButton, bossEqCheck, privateEqButton, privateEqCheck, FxCheckBox, RepeatCheck, SaveSettingsCheckBox, loadLyricsCheck, recordCheckBox, compactCheckBox,
                 extraInfoLabel, extraInfoButton, extraInfoLabel2, extraInfoLabel3, resetButton, loopPanel, loopPanelA, loopPanelB, memoBox, commentBox, extraPanel, progressPanel, detailPanel });
             TimeLabel.AutoSize = true;
@@ -595,17 +595,17 @@ namespace PlayNow
             TapTempoButton.MouseDown += OnTapTempoMouseDown;
             SemitoneButton.Text = "0";
             CentsButton.Text = "0";
-            TempoButton2.Text = "100";
+            TempoButton.Text = "100";
             BpmButton.Text = "120";
             TrackVolumeButton.Text = "100";
             SemitoneButton.TextChanged += OnEffectButtonTextChanged;
             CentsButton.TextChanged += OnEffectButtonTextChanged;
-            TempoButton2.TextChanged += OnEffectButtonTextChanged;
+            TempoButton.TextChanged += OnEffectButtonTextChanged;
             BpmButton.TextChanged += OnEffectButtonTextChanged;
             TrackVolumeButton.TextChanged += OnEffectButtonTextChanged;
             SemitoneButton.MouseUp += AdjustValueOnMouse;
             CentsButton.MouseUp += AdjustValueOnMouse;
-            TempoButton2.MouseUp += AdjustValueOnMouse;
+            TempoButton.MouseUp += AdjustValueOnMouse;
             BpmButton.MouseUp += AdjustValueOnMouse;
             TrackVolumeButton.MouseUp += AdjustValueOnMouse;
             ToolButton1.MouseUp += AdjustValueOnMouse;
@@ -630,14 +630,14 @@ namespace PlayNow
             CentsBypassCheck.CheckedChanged += OnEffectCheckChanged;
             TempoBypassCheck.CheckedChanged += OnEffectCheckChanged;
             TrackVolumeBypassCheck.CheckedChanged += OnEffectCheckChanged;
-            TempoButton.TextChanged += OnLoadSettingChanged;
+            MixLevelButton.TextChanged += OnMixLevelButtonTextChanged;
             ModeButton.Click += OnModeButtonClick;
             VolumeButton.TextChanged += OnVolumeButtonTextChanged;
             PanButton.TextChanged += OnPanButtonTextChanged;
             PanButton.MouseUp += OnPanButtonMouseUp;
             ChannelModeButton.Click += OnCycleChannelClick;
-            ListModeButton.Click += OnSearchButtonClick;
-            ListModeButton.TextChanged += OnSelectionIndexChanged;
+            ListModeButton.Click += OnListModeButtonClick;
+            ListModeButton.TextChanged += OnListModeTextChanged;
             tenthsButton.Name = StringDecoder.DecodeString("\\ŇɊ");
             tenthsButton.Click += OnSkipForwardClick;
             scaleButton.Name = StringDecoder.DecodeString("\\Ňɋ");
@@ -651,7 +651,7 @@ namespace PlayNow
             hundredsButton.TextChanged += OnLoopChecksChanged;
             tensButton.TextChanged += OnLoopChecksChanged;
             onesButton.TextChanged += OnLoopChecksChanged;
-            actionButton.Name = StringDecoder.DecodeString("\\Ńɉ");
+            countInButton.Name = StringDecoder.DecodeString("\\Ńɉ");
             autoOffsetCheck.Name = "toggleAutoOffset";
             offsetTextBox.Leave += OnOffsetTextLeave;
             offsetTextBox.PreviewKeyDown += HandleEnterKey;
@@ -685,9 +685,9 @@ namespace PlayNow
             overlayPanel.Visible = false;
             overlayPanel.Controls.AddRange(new Control[] { SlotPanel1, SlotPanel2, SlotPanel3, SlotPanel4, SlotPanel5, SlotPanel6, SlotPanel7, SlotPanel8, SlotPanel9, ToggleButton, MergeButton, SyncButton });
             ToggleButton.Name = StringDecoder.DecodeString("\\ŉɏ");
-            ToggleButton.Click += btnEnableAllSrcs_Click;
-            MergeButton.Click += btnDisableOtherSrcs_Click;
-            SyncButton.Click += SetSelfUnique;
+            ToggleButton.Click += OnToggleButtonClick;
+            MergeButton.Click += OnMergeButtonClick;
+            SyncButton.Click += OnInvertSlotsClick;
             SlotPanel1.Size = new Size(110, 60);
             SlotPanel1.Controls.AddRange(new Control[] { SlotCheck1, SlotLabel1 });
             SlotPanel2.Size = new Size(110, 60);

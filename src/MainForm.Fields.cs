@@ -57,15 +57,15 @@ namespace PlayNow
             stemname_effect, vocals_availible_format, instrumental_availible_format;
         private int[] BossKeyVals, ButtonValues, columnIndexes, fft_index, FlatGainList, GroupSizes, ItemMarkers, levelTable, SelectionFlags;
         private bool[] CheckedStates;
-        private double[] equalizerGains;
+        private double[] seekSteps;
         private float[] paramValues;
         private MessageBoxButtons[] buttonsTable;
         private MessageBoxIcon[] iconsTable;
         private MessageBoxDefaultButton[] defaultButtonsTable;
         private Color lineColor, loopBox_SelectedColor, loopEnableColor;
         private Stopwatch TapStopwatch;
-        private int searchBoxMode, ActiveTabIndex, autoOffsetValue, Bpm, cb, channelModeIndex, AppliedTrackVolumePercent, referencePitch, hideCountdown, TrackVolumePercent,
-            MaxRecords, Mode, ModeValue, Offset, playMode, SavedCheckState, savedOffset, StableFrameCount, TapCount, seekDirection, UpdateCounter;
+        private int searchBoxMode, MixPreset, autoOffsetValue, Bpm, cb, channelModeIndex, AppliedTrackVolumePercent, referencePitch, hideCountdown, TrackVolumePercent,
+            MaxRecords, Mode, MixLevel, Offset, playMode, SavedCheckState, savedOffset, StableFrameCount, TapCount, seekDirection, UpdateCounter;
         private long ElapsedTicks, LastPolledPosition, currentSegmentStart, lastSavedSize, projectFileSize, seekPosition, TotalTicks, TrackLength, trackStartPosition;
         private float BaseVolume, CurrentVolume, defaultVolume, effectLevel, LastSeenVolume, LastVolumeReading, lockedTempo, MaxLevel, MinLevel;
         private double TapTotal, TotalSeconds;

@@ -236,7 +236,7 @@ namespace PlayNow
 					if (!IsTextBoxFocused(false))
 					{
 						// Plain key steps by the given amount and Shift by its negative, within
-						// fixed bounds: balance -24 to 36 by 1, tempo 5 to 400 by 5, pitch 20 to
+						// fixed bounds: semitones -24 to 36 by 1, tempo 5 to 400 by 5, track volume 20 to
 						// 200 by 5, BPM 30 to 300 by 1.
 						ApplyNumericText(SemitoneButton, 1, -24, 36, true, StringDecoder.DecodeString(""));
 					}
@@ -256,7 +256,7 @@ namespace PlayNow
 				case Keys.OemQuestion:
 					if (!IsTextBoxFocused(false))
 					{
-						ApplyNumericText(TempoButton2, 5, 5, 400, false, StringDecoder.DecodeString(""));
+						ApplyNumericText(TempoButton, 5, 5, 400, false, StringDecoder.DecodeString(""));
 					}
 					break;
 				case Keys.OemBackslash:
@@ -278,7 +278,7 @@ namespace PlayNow
 				case Keys.F1 | Keys.Shift:
 					if (autoOffsetCheck.Checked)
 					{
-						ApplyNumericText(actionButton, 0, 1, 7, false, buttonLabel);
+						ApplyNumericText(countInButton, 0, 1, 7, false, buttonLabel);
 					}
 					break;
 				case Keys.F2 | Keys.Shift:
@@ -295,9 +295,9 @@ namespace PlayNow
 					}
 					break;
 				case Keys.F9 | Keys.Shift:
-					if (TempoBarStepLabel.Visible)
+					if (MixLevelStepLabel.Visible)
 					{
-						FormatTimeLabel();
+						StepMixLevel();
 					}
 					break;
 				case Keys.F11 | Keys.Shift:
@@ -327,7 +327,7 @@ namespace PlayNow
 				case Keys.OemQuestion | Keys.Shift:
 					if (!IsTextBoxFocused(false))
 					{
-						ApplyNumericText(TempoButton2, -5, 5, 400, false, StringDecoder.DecodeString(""));
+						ApplyNumericText(TempoButton, -5, 5, 400, false, StringDecoder.DecodeString(""));
 					}
 					break;
 				case Keys.OemCloseBrackets | Keys.Shift:
@@ -374,7 +374,7 @@ namespace PlayNow
 					SaveSettingsCheckBox.Checked = !SaveSettingsCheckBox.Checked;
 					break;
 				case Keys.S | Keys.Control:
-					UpdatePlaylistSelection();
+					SaveProject();
 					break;
 				case Keys.W | Keys.Control:
 					ToggleWasapiDevice();
@@ -397,7 +397,7 @@ namespace PlayNow
 						}
 					}
 					break;
-				// Ctrl+plus and Ctrl+period call aqp with the same argument.
+				// Ctrl+plus and Ctrl+period call ResetButtonValue with the same argument.
 				case Keys.Oemplus | Keys.Control:
 					ResetButtonValue(StringDecoder.DecodeString("GŦɬ͵"));
 					break;
@@ -408,7 +408,7 @@ namespace PlayNow
 					SemitoneButton.Text = StringDecoder.DecodeString("1");
 					break;
 				case Keys.OemQuestion | Keys.Control:
-					TempoButton2.Text = StringDecoder.DecodeString("2Ĳȱ");
+					TempoButton.Text = StringDecoder.DecodeString("2Ĳȱ");
 					break;
 				case Keys.OemCloseBrackets | Keys.Control:
 					TrackVolumeButton.Text = StringDecoder.DecodeString("2Ĳȱ");
@@ -425,7 +425,7 @@ namespace PlayNow
 					memoBox.Focus();
 					break;
 				case Keys.R | Keys.Shift | Keys.Control:
-					LoadSavedPlaylist();
+					ReloadTrackFromProject();
 					break;
 				case Keys.Oemcomma | Keys.Shift | Keys.Control:
 					SemitoneBypassCheck.Checked = !SemitoneBypassCheck.Checked;

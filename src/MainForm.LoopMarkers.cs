@@ -231,7 +231,7 @@ namespace PlayNow
 		private string BuildMemoText()
 		{
 			List<string> entries = new List<string>();
-			string first = this.memoLines.FirstOrDefault(new Func<string, bool>(MainForm.DelegateCache.FilterSource.IsFirstMatch));
+			string first = this.memoLines.FirstOrDefault(new Func<string, bool>(MainForm.DelegateCache.FilterSource.IsCommentLine));
 			if (!string.IsNullOrEmpty(first))
 			{
 				entries.Add(first);

@@ -27,7 +27,7 @@ namespace PlayNow
             Button[] valueButtons = new Button[] {
                 SemitoneButton,
                 CentsButton,
-                TempoButton2,
+                TempoButton,
                 BpmButton,
                 TrackVolumeButton,
             };

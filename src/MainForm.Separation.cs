@@ -95,7 +95,7 @@ namespace PlayNow
             if (oldPriority < 3)
                 process.PriorityClass = priorities[3];
 
-            UpdatePlaylistSelection();
+            SaveProject();
             if (IsPlaying())
                 SaveSettingsCheckBox.Checked = true;
 
@@ -137,7 +137,7 @@ namespace PlayNow
 
             GeneralSettings["SeparationRequested"] = 0;
             LoadTracks(false);
-            UpdatePlaylistSelection();
+            SaveProject();
             PlayTrack(0);
         }
 
@@ -383,7 +383,7 @@ namespace PlayNow
                 {
                     string path = dialog.SelectedPath;
                     GeneralSettings["SaveFilesPath"] = path;
-                    UpdatePlaylistSelection();
+                    SaveProject();
                 }
             }
 
@@ -473,7 +473,7 @@ namespace PlayNow
         {
             Label label = (Label)sender;
 
-            SetLabelClick(label);
+            ResetSlotVolume(label);
         }
 
         private void OnLabelMenuOpening(object sender, CancelEventArgs e)

@@ -13,7 +13,7 @@ namespace PlayNow
 {
 	public partial class MainForm : Form
 	{
-		private void RefreshVolumeDisplay()
+		private void RefreshMixDisplay()
 		{
 			string[] modeNames = new string[]
 			{
@@ -25,14 +25,14 @@ namespace PlayNow
 				,StringDecoder.DecodeString("]Ĥɏ̢љ")
 				,StringDecoder.DecodeString("]Ĥɑ̢љ")
 			};
-			ModeButton.Text = modeNames[ActiveTabIndex];
+			ModeButton.Text = modeNames[MixPreset];
 			string levelText = null;
-			switch (ActiveTabIndex)
+			switch (MixPreset)
 			{
 				case 1:
 				{
 					levelText = GeneralSettings[StringDecoder.DecodeString("hŭɻ͝ѹ")].ToString();
-					TempoButton.Text = StringDecoder.DecodeString("") + levelText;
+					MixLevelButton.Text = StringDecoder.DecodeString("") + levelText;
 					if (int.Parse(levelText) <= 50)
 					{
 						ModeButton.Text = StringDecoder.DecodeString("");
@@ -46,24 +46,24 @@ namespace PlayNow
 				case 4:
 				{
 					levelText = GeneralSettings[StringDecoder.DecodeString("hŭɻ͝Ѣ")].ToString();
-					TempoButton.Text = StringDecoder.DecodeString("") + levelText;
+					MixLevelButton.Text = StringDecoder.DecodeString("") + levelText;
 					break;
 				}
 				case 5:
 				{
 					levelText = GeneralSettings[StringDecoder.DecodeString("dƂͯҝ")].ToString();
-					TempoButton.Text = StringDecoder.DecodeString("Mŭɴﰛ") + levelText;
+					MixLevelButton.Text = StringDecoder.DecodeString("Mŭɴﰛ") + levelText;
 					break;
 				}
 				case 6:
 				{
 					levelText = GeneralSettings[StringDecoder.DecodeString("kŬɡͽҵ")].ToString();
-					TempoButton.Text = StringDecoder.DecodeString("Mŭɴﰛ") + levelText;
+					MixLevelButton.Text = StringDecoder.DecodeString("Mŭɴﰛ") + levelText;
 					break;
 				}
 				default:
 				{
-					TempoBarPanel.Visible = false;
+					MixLevelBarPanel.Visible = false;
 					break;
 				}
 			}
@@ -71,9 +71,9 @@ namespace PlayNow
 			if (levelText != null)
 			{
 				float levelFraction = (float.Parse(levelText) / 100f);
-				float fillWidth = levelFraction * TempoBarLabel.Width;
-				TempoBarFill.Width = ClampIndex((int)fillWidth, TempoBarLabel.Width);
-				TempoBarPanel.Visible = true;
+				float fillWidth = levelFraction * MixLevelBarLabel.Width;
+				MixLevelBarFill.Width = ClampIndex((int)fillWidth, MixLevelBarLabel.Width);
+				MixLevelBarPanel.Visible = true;
 			}
 		}
 
@@ -126,61 +126,61 @@ namespace PlayNow
 					}
 					ModeButton.Text = modeNames[newIndex];
 					GeneralSettings[StringDecoder.DecodeString("nūɹ")] = newIndex;
-					ActiveTabIndex = newIndex;
+					MixPreset = newIndex;
 					break;
 				}
 			}
 
-			ModeValue = -1;
-			if (ActiveTabIndex == 1)
+			MixLevel = -1;
+			if (MixPreset == 1)
 			{
-				ModeValue = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝ѹ"));
+				MixLevel = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝ѹ"));
 			}
-			else if (ActiveTabIndex == 4)
+			else if (MixPreset == 4)
 			{
-				ModeValue = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝Ѣ"));
+				MixLevel = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝Ѣ"));
 			}
-			else if (ActiveTabIndex == 5)
+			else if (MixPreset == 5)
 			{
-				ModeValue = GetIntSetting(StringDecoder.DecodeString(""));
+				MixLevel = GetIntSetting(StringDecoder.DecodeString(""));
 			}
-			else if (ActiveTabIndex == 6)
+			else if (MixPreset == 6)
 			{
-				ModeValue = GetIntSetting(StringDecoder.DecodeString(""));
+				MixLevel = GetIntSetting(StringDecoder.DecodeString(""));
 			}
 
-			ApplyChannelMixPreset(ActiveTabIndex, ModeValue, false);
+			ApplyChannelMixPreset(MixPreset, MixLevel, false);
 
-			RefreshVolumeDisplay();
+			RefreshMixDisplay();
 		}
 
-		private void OnFormatLabelClick(object sender, EventArgs e)
+		private void OnMixLevelStepClick(object sender, EventArgs e)
 		{
-			FormatTimeLabel();
+			StepMixLevel();
 		}
 
-		private void FormatTimeLabel()
+		private void StepMixLevel()
 		{
-			string[] parts = TempoButton.Text.Split(new char[] { '：' });
+			string[] parts = MixLevelButton.Text.Split(new char[] { '：' });
 			int level = int.Parse(parts[1]);
 			int nextLevel = 0;
 			if (level != 100)
 			{
 				nextLevel = level + 10 - level % 10;
 			}
-			TempoButton.Text = string.Format(StringDecoder.DecodeString(""), new object[] { parts[0], nextLevel });
+			MixLevelButton.Text = string.Format(StringDecoder.DecodeString(""), new object[] { parts[0], nextLevel });
 		}
 
-		private void OnLoadSettingChanged(object sender, EventArgs e)
+		private void OnMixLevelButtonTextChanged(object sender, EventArgs e)
 		{
-			string[] parts = TempoButton.Text.Split(new char[] { '：' });
+			string[] parts = MixLevelButton.Text.Split(new char[] { '：' });
 			if (parts.Length < 2)
 			{
 				return;
 			}
-			ModeValue = int.Parse(parts[1]);
-			ApplyChannelMixPreset(ActiveTabIndex, ModeValue, false);
-			RefreshVolumeDisplay();
+			MixLevel = int.Parse(parts[1]);
+			ApplyChannelMixPreset(MixPreset, MixLevel, false);
+			RefreshMixDisplay();
 		}
 
 		private void OnVolumeButtonTextChanged(object sender, EventArgs e)
@@ -201,11 +201,11 @@ namespace PlayNow
 			{
 				LastSeenVolume = volume;
 				GeneralSettings[StringDecoder.DecodeString("uŭɭ")] = int.Parse(parts[1]);
-				RefreshGainDisplay();
+				RefreshVolumeDisplay();
 			}
 		}
 
-		private void RefreshGainDisplay()
+		private void RefreshVolumeDisplay()
 		{
 			string volumeText = GeneralSettings[StringDecoder.DecodeString("uŭɭ")].ToString();
 			VolumeButton.Text = StringDecoder.DecodeString("RŬɮﰛ") + volumeText;
@@ -223,7 +223,7 @@ namespace PlayNow
 			{
 				SemitoneButton
 				,CentsButton
-				,TempoButton2
+				,TempoButton
 				,BpmButton
 				,TrackVolumeButton
 			};
@@ -304,7 +304,7 @@ namespace PlayNow
 		private void ApplyTempoSetting()
 		{
 			float tempo;
-			float.TryParse(TempoButton2.Text, out tempo);
+			float.TryParse(TempoButton.Text, out tempo);
 			if (tempo == 100f)
 			{
 				if (OptionsPanel.Visible)
@@ -327,12 +327,12 @@ namespace PlayNow
 			if (bpm == Bpm)
 			{
 				float tempo;
-				float.TryParse(TempoButton2.Text, out tempo);
+				float.TryParse(TempoButton.Text, out tempo);
 				ApplyTempo(tempo);
 			}
 			else
 			{
-				TempoButton2.Text = StringDecoder.DecodeString("2Ĳȱ");
+				TempoButton.Text = StringDecoder.DecodeString("2Ĳȱ");
 				ApplyTargetBpm(bpm);
 			}
 		}
@@ -366,7 +366,7 @@ namespace PlayNow
 			float tempoChange = bpm / Bpm * 100f - 100f;
 			Bass.BASS_ChannelSetAttribute(channelHandle, BASSAttribute.BASS_ATTRIB_TEMPO, tempoChange);
 			WriteNewValue(StringDecoder.DecodeString("wųɝ͵"), bpm.ToString(), 0);
-			WriteNewValue(StringDecoder.DecodeString("wųɝͱ"), TempoButton2.Text, 0);
+			WriteNewValue(StringDecoder.DecodeString("wųɝͱ"), TempoButton.Text, 0);
 		}
 
 		private void ApplyTrackVolume()
@@ -626,14 +626,14 @@ namespace PlayNow
 					}
 				}
 			}
-			UpdatePlaylistSelection();
+			SaveProject();
 			if (privateMode)
 			{
 				ClearTempFiles();
 			}
 		}
 
-		private void UpdatePlaylistSelection()
+		private void SaveProject()
 		{
 			autoSaveTimer.Enabled = false;
 			if (loadLyricsCheck.Checked)
@@ -721,12 +721,12 @@ namespace PlayNow
 			}
 		}
 
-		private void OnSearchButtonClick(object sender, EventArgs e)
+		private void OnListModeButtonClick(object sender, EventArgs e)
 		{
 			SetCyclicItemText(ListModeButton, playModeNames, 0, true, playModePrefix);
 		}
 
-		private void OnSelectionIndexChanged(object sender, EventArgs e)
+		private void OnListModeTextChanged(object sender, EventArgs e)
 		{
 			if (!clickEnabled)
 			{

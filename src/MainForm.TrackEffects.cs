@@ -32,7 +32,7 @@ namespace PlayNow {
             string path = ReadSelectedValue(StringDecoder.DecodeString("tŢɶͩ"));
             if (!File.Exists(path)) {
                 msg(106, path);
-                this.Invoke(new Action<int, JToken[]>(SetMasterCheckState), new object[]{-1, Array.Empty<JToken>()});
+                this.Invoke(new Action<int, JToken[]>(SetCompactCheckState), new object[]{-1, Array.Empty<JToken>()});
                 ResumeWasapi();
                 return;
             }
@@ -59,7 +59,7 @@ namespace PlayNow {
             DataRow row = PlaylistTable.Rows.Cast<DataRow>().FirstOrDefault(IsCurrentTrackRow);
             Tracks = (JToken[])row[StringDecoder.DecodeString("")];
             Mode = int.Parse(ReadSelectedValue(StringDecoder.DecodeString("pŧɱ")));
-            this.Invoke(new Action<int, JToken[]>(SetMasterCheckState), new object[]{Mode, Tracks});
+            this.Invoke(new Action<int, JToken[]>(SetCompactCheckState), new object[]{Mode, Tracks});
             if (Mode > -1) {
                 int mixer = BassMix.BASS_Mixer_StreamCreate(44100, 2, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_SAMPLE_FLOAT);
                 if (Mode == 1) {
@@ -143,7 +143,7 @@ namespace PlayNow {
             this.Invoke(new Action(ApplyTempoSetting));
             this.Invoke(new Action(ApplyBpmSetting));
             this.Invoke(new Action(ApplyTrackVolume));
-            ApplyChannelMixPreset(ActiveTabIndex, ModeValue, true);
+            ApplyChannelMixPreset(MixPreset, MixLevel, true);
             ApplyPan(GetIntSetting(StringDecoder.DecodeString("sţɯ")));
             string generalEq = GeneralSettings[StringDecoder.DecodeString("gŰ")].ToString();
             priv_eq = ReadSelectedValue(StringDecoder.DecodeString("gŰ"));
@@ -233,7 +233,7 @@ namespace PlayNow {
                 }
             }
             CentsButton.Text = gainText;
-            TempoButton2.Text = tempoText;
+            TempoButton.Text = tempoText;
             if (int.Parse(bpmText) < 30) {
                 bpmText = Bpm.ToString();
             }
@@ -315,7 +315,7 @@ namespace PlayNow {
             }
             channelMatrix = matrix;
             GeneralSettings[StringDecoder.DecodeString("nūɹ")] = preset;
-            ActiveTabIndex = preset;
+            MixPreset = preset;
             if (attach) {
                 AttachMatrixDsp();
             }

@@ -217,7 +217,7 @@ namespace PlayNow
             return false;
         }
 
-        private void HandleModifierKeyDown(object sender, EventArgs e)
+        private void OnReloadTrackClick(object sender, EventArgs e)
         {
             if (System.Windows.Forms.Control.ModifierKeys == Keys.Shift)
             {
@@ -231,10 +231,10 @@ namespace PlayNow
                 return;
             }
 
-            LoadSavedPlaylist();
+            ReloadTrackFromProject();
         }
 
-        private void LoadSavedPlaylist()
+        private void ReloadTrackFromProject()
         {
             if (eqForm != null)
             {
@@ -488,7 +488,7 @@ namespace PlayNow
             updateTimer.Interval = interval;
         }
 
-        void LoadEqualizerSettings()
+        void LoadStepSettings()
         {
             if (GeneralSettings[StringDecoder.DecodeString("{űɪ")] == null)
             {
@@ -506,12 +506,12 @@ namespace PlayNow
 
                 if (i < 4)
                 {
-                    equalizerGains[i] = double.Parse(value) * -1d;
-                    equalizerGains[i + 4] = double.Parse(value);
+                    seekSteps[i] = double.Parse(value) * -1d;
+                    seekSteps[i + 4] = double.Parse(value);
                 }
                 else if (i < 6)
                 {
-                    equalizerGains[i + 4] = double.Parse(value);
+                    seekSteps[i + 4] = double.Parse(value);
                 }
                 else if (i < 8)
                 {

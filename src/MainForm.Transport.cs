@@ -226,23 +226,23 @@ namespace PlayNow
             }
             return left;
         }
-        void OnTempoBarMouseDown(object sender, MouseEventArgs e)
+        void OnMixLevelBarMouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Right)
                 return;
-            int width = TempoBarLabel.Width;
+            int width = MixLevelBarLabel.Width;
             int x = e.Location.X;
             if (x < 0)
                 x = 0;
             if (x > width)
                 x = width;
             float percent = (float)x / width * 100;
-            if (ActiveTabIndex == 1)
-                TempoButton.Text = "In " + (int)percent;
-            else if (ActiveTabIndex == 4)
-                TempoButton.Text = "Out " + (int)percent;
-            else if (ActiveTabIndex == 5 || ActiveTabIndex == 6)
-                TempoButton.Text = "Both " + (int)percent;
+            if (MixPreset == 1)
+                MixLevelButton.Text = "In " + (int)percent;
+            else if (MixPreset == 4)
+                MixLevelButton.Text = "Out " + (int)percent;
+            else if (MixPreset == 5 || MixPreset == 6)
+                MixLevelButton.Text = "Both " + (int)percent;
         }
         void OnVolumeBarMouseDown(object sender, MouseEventArgs e)
         {

@@ -70,7 +70,7 @@ namespace PlayNow
             menuLabel = StringDecoder.DecodeString("");
             accumulatedText = StringDecoder.DecodeString("");
             ey = StringDecoder.DecodeString("");
-            equalizerGains = new double[] { -5d, -10d, -0.5, -0.1, 5d, 10d, 0.5, 0.1, 3d, 0.3 };
+            seekSteps = new double[] { -5d, -10d, -0.5, -0.1, 5d, 10d, 0.5, 0.1, 3d, 0.3 };
             ButtonValues = new int[] { 1, 6, -1, -6, 10, 40, -10, -40, 5, 20, -5, -20, 1, 10, -1, -10, 10, -10 };
             progressMessages = new string[5];
             MaxRecords = 1;
@@ -132,7 +132,7 @@ namespace PlayNow
             InitializeComponent();
             devicesMenu.DropDownOpening += new System.EventHandler(PopulateDeviceMenu);
             defaultDeviceItem.Click += new System.EventHandler(OnWasapiDeviceMenuItemClick);
-            System.Windows.Forms.Control[] wheelControls = new System.Windows.Forms.Control[] { SemitoneButton, CentsButton, TempoButton2, BpmButton, TrackVolumeButton, TapTempoButton, tenthsButton, scaleButton, PanButton, ListModeButton, ChannelModeButton, hundredsButton, tensButton, onesButton, actionButton, VolumeButton, offsetTextBox, playButton, TempoButton, ModeButton, VolumeFillLabel, VolumeTrackLabel, TempoBarFill, TempoBarLabel, SliderThumbLabel, SliderTrackLabel, ProgressBarLabel, ProgressBarTrackLabel, ProgressBarBackLabel, ProgressBarBackTrackLabel, TimeLabel, progressLabel, progressTrackLabel };
+            System.Windows.Forms.Control[] wheelControls = new System.Windows.Forms.Control[] { SemitoneButton, CentsButton, TempoButton, BpmButton, TrackVolumeButton, TapTempoButton, tenthsButton, scaleButton, PanButton, ListModeButton, ChannelModeButton, hundredsButton, tensButton, onesButton, countInButton, VolumeButton, offsetTextBox, playButton, MixLevelButton, ModeButton, VolumeFillLabel, VolumeTrackLabel, MixLevelBarFill, MixLevelBarLabel, SliderThumbLabel, SliderTrackLabel, ProgressBarLabel, ProgressBarTrackLabel, ProgressBarBackLabel, ProgressBarBackTrackLabel, TimeLabel, progressLabel, progressTrackLabel };
             for (int i = 0; i < wheelControls.Length; i++)
             {
                 wheelControls[i].MouseWheel += new System.Windows.Forms.MouseEventHandler(OnControlMouseWheel);
@@ -172,7 +172,7 @@ namespace PlayNow
                     StepCents((System.Windows.Forms.Button)sender, delta);
                 }
             }
-            else if (sender.Equals(TempoButton2))
+            else if (sender.Equals(TempoButton))
             {
                 ApplyNumericText((System.Windows.Forms.Button)sender, delta, 5, 400, false, StringDecoder.DecodeString(""));
             }
@@ -230,7 +230,7 @@ namespace PlayNow
                 string prefix = button.Text.Substring(0, button.Text.Length - 1);
                 ApplyNumericText(button, delta, 0, 5, false, prefix);
             }
-            else if (sender.Equals(actionButton))
+            else if (sender.Equals(countInButton))
             {
                 ApplyNumericText((System.Windows.Forms.Button)sender, delta, 1, 7, false, buttonLabel);
             }
@@ -254,7 +254,7 @@ namespace PlayNow
             {
                 CycleMode(delta);
             }
-            else if (sender.Equals(TempoButton))
+            else if (sender.Equals(MixLevelButton))
             {
                 ApplyNumericText((System.Windows.Forms.Button)sender, delta, 0, 100, false, StringDecoder.DecodeString(""));
             }
@@ -262,9 +262,9 @@ namespace PlayNow
             {
                 ApplyNumericText(VolumeButton, delta, 0, 100, false, StringDecoder.DecodeString("RŬɮﰛ"));
             }
-            else if (sender.Equals(TempoBarFill) || sender.Equals(TempoBarLabel))
+            else if (sender.Equals(MixLevelBarFill) || sender.Equals(MixLevelBarLabel))
             {
-                ApplyNumericText(TempoButton, delta, 0, 100, false, StringDecoder.DecodeString(""));
+                ApplyNumericText(MixLevelButton, delta, 0, 100, false, StringDecoder.DecodeString(""));
             }
             else if (sender.Equals(SliderThumbLabel) || sender.Equals(SliderTrackLabel))
             {
@@ -272,11 +272,11 @@ namespace PlayNow
             }
             else if (sender.Equals(ProgressBarLabel) || sender.Equals(ProgressBarTrackLabel))
             {
-                SeekRelative(delta * equalizerGains[8] * seekDirection);
+                SeekRelative(delta * seekSteps[8] * seekDirection);
             }
             else if (sender.Equals(ProgressBarBackLabel) || sender.Equals(ProgressBarBackTrackLabel))
             {
-                SeekRelative(delta * equalizerGains[9] * seekDirection);
+                SeekRelative(delta * seekSteps[9] * seekDirection);
             }
             else if (sender.Equals(progressLabel) || sender.Equals(progressTrackLabel))
             {
@@ -308,7 +308,7 @@ namespace PlayNow
                 if (sender.Equals(boxes[i]))
                 {
                     int markerIndex = i - 1;
-                    EscapeOriginalBlockMemoTemporary(markerIndex);
+                    LoadMarkerMemo(markerIndex);
                     double offsetSeconds = delta * step * seekDirection;
                     ReplaceLoopBar(markerIndex, offsetSeconds, false);
                     break;
@@ -321,7 +321,7 @@ namespace PlayNow
             }
         }
 
-        public void EscapeOriginalBlockMemoTemporary(int index)
+        public void LoadMarkerMemo(int index)
         {
             PositionMatcher matcher = new PositionMatcher();
             long position = MarkerPositions[index];

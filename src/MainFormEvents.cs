@@ -189,7 +189,7 @@ namespace PlayNow
         }
 
         private void OnAutoSaveTimerTick(object s, EventArgs e) {
-            UpdatePlaylistSelection();
+            SaveProject();
         }
 
         private void OnSelectionTimerTick(object s, EventArgs e) {

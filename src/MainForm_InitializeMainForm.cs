@@ -220,7 +220,7 @@ namespace PlayNow {
 
             try { lastDirectory = userConfig[StringDecoder.DecodeString("")].ToString(); } catch (Exception) { }
 
-            LoadEqualizerSettings();
+            LoadStepSettings();
 
             string userTypeCode = Get36baseStr(user_type, 1, false).ToUpper();
             foreach (ToolStripMenuItem item in userTypeMenu.DropDownItems) {
@@ -288,16 +288,16 @@ namespace PlayNow {
             SavedCheckState = GetIntSetting(StringDecoder.DecodeString(""));
             SaveSettingsCheckBox.Checked = CheckedStates[SavedCheckState];
 
-            ActiveTabIndex = GetIntSetting(StringDecoder.DecodeString("nūɹ"));
-            ModeValue = -1;
-            if (ActiveTabIndex == 1) { ModeValue = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝ѹ")); }
-            else if (ActiveTabIndex == 4) { ModeValue = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝Ѣ")); }
-            else if (ActiveTabIndex == 5) { ModeValue = GetIntSetting(StringDecoder.DecodeString("")); }
-            else if (ActiveTabIndex == 6) { ModeValue = GetIntSetting(StringDecoder.DecodeString("")); }
-            RefreshVolumeDisplay();
+            MixPreset = GetIntSetting(StringDecoder.DecodeString("nūɹ"));
+            MixLevel = -1;
+            if (MixPreset == 1) { MixLevel = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝ѹ")); }
+            else if (MixPreset == 4) { MixLevel = GetIntSetting(StringDecoder.DecodeString("hŭɻ͝Ѣ")); }
+            else if (MixPreset == 5) { MixLevel = GetIntSetting(StringDecoder.DecodeString("")); }
+            else if (MixPreset == 6) { MixLevel = GetIntSetting(StringDecoder.DecodeString("")); }
+            RefreshMixDisplay();
 
             LastSeenVolume = float.Parse(GeneralSettings[StringDecoder.DecodeString("uŭɭ")].ToString()) / 100;
-            RefreshGainDisplay();
+            RefreshVolumeDisplay();
 
             settingValue = GetIntSetting(StringDecoder.DecodeString("aŤɧͰ")); if (settingValue > 0) { settingValue *= -1; } SetSliderValue(StringDecoder.DecodeString(""), settingValue);
             
@@ -410,7 +410,7 @@ namespace PlayNow {
                 }
             }
 
-            if (tracksUpgraded) { UpdatePlaylistSelection(); }
+            if (tracksUpgraded) { SaveProject(); }
 
         }
 

@@ -39,7 +39,7 @@ namespace PlayNow
         {
             public static readonly DelegateCache FilterSource = new DelegateCache();
             public static Func<JToken, string> cachedOrderKey;
-            internal bool IsFirstMatch(string s) { return s.StartsWith(StringDecoder.DecodeString("!")); }
+            internal bool IsCommentLine(string s) { return s.StartsWith(StringDecoder.DecodeString("!")); }
             internal bool IsSecondMatch(string s) { return s.StartsWith(StringDecoder.DecodeString("'Ġȡ̡")); }
             internal string OrderKey(JToken track) { return track[StringDecoder.DecodeString("o")].ToString(); }
         }

@@ -236,14 +236,14 @@ namespace PlayNow.Tests
             using (var t = new Track())
             {
                 App.Set(t.Form, "Bpm", 120);
-                t.Get<Button>("TempoButton2").Text = "150";
+                t.Get<Button>("TempoButton").Text = "150";
                 Assert.Equal(50f, t.Attr(BASSAttribute.BASS_ATTRIB_TEMPO));
                 Assert.Equal("150", t.Cell("wųɝͱ"));
                 t.Get<Button>("BpmButton").Text = "90";
                 Assert.Equal(-25f, t.Attr(BASSAttribute.BASS_ATTRIB_TEMPO));
                 Assert.Equal("90", t.Cell("wųɝ͵"));
                 App.Set(t.Form, "tempoLocked", true);
-                t.Get<Button>("TempoButton2").Text = "97.5";
+                t.Get<Button>("TempoButton").Text = "97.5";
                 Assert.Equal(-2.5f, t.Attr(BASSAttribute.BASS_ATTRIB_TEMPO));
                 Assert.Equal(98, (int)t.Form.GeneralSettings[""]);
             }
@@ -327,18 +327,18 @@ namespace PlayNow.Tests
             using (var t = new Track(new JObject { { "hŭɻ͝ѹ", 30 } }))
             {
                 var mode = t.Get<Button>("ModeButton");
-                App.Call(t.Form, "RefreshVolumeDisplay");
+                App.Call(t.Form, "RefreshMixDisplay");
                 App.Call(t.Form, "AttachMatrixDsp");
                 mode.PerformClick();
                 Assert.Equal(1, (int)t.Form.GeneralSettings["nūɹ"]);
                 Assert.Equal(new[] { new[] { 0f, 0.7f, 1f, 0.3f }, new[] { 1f, 0.7f, 0f, 0.3f } }, t.Get<float[][]>("channelMatrix"));
-                Assert.Equal(t.Get<Label>("TempoBarLabel").Width * 3 / 10, t.Get<Label>("TempoBarFill").Width);
+                Assert.Equal(t.Get<Label>("MixLevelBarLabel").Width * 3 / 10, t.Get<Label>("MixLevelBarFill").Width);
                 // source left 1, right 1/2 → left 0.7 + 0.3 × 0.5, right 0.7 × 0.5 + 0.3
                 Assert.Equal(new[] { 0.85f, 0.65f }, Peaks(t.Channel).Select(p => (float)Math.Round(p, 2)));
                 // tab 1 at a level ≤ 50 shows the hidden DS(""), in which CycleMode finds no tab: the next click stays on tab 1
                 mode.PerformClick();
                 Assert.Equal(StringDecoder.DecodeString(""), mode.Text);
-                Assert.Equal(1, t.Get<int>("ActiveTabIndex"));
+                Assert.Equal(1, t.Get<int>("MixPreset"));
             }
         }
 
@@ -473,7 +473,7 @@ namespace PlayNow.Tests
             {
                 App.Set(t.Form, "Bpm", 120);
                 var bar = (Button[])App.Call(t.Form, "GetToolbarButtons");
-                var tempo = t.Get<Button>("TempoButton2");
+                var tempo = t.Get<Button>("TempoButton");
                 Raise(bar[8], "OnMouseUp", Click());
                 Raise(bar[9], "OnMouseUp", Click());
                 Raise(bar[11], "OnMouseUp", Click(MouseButtons.Right));

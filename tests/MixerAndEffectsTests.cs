@@ -270,7 +270,7 @@ namespace PlayNow.Tests
             Assert.True(Slot(form, 6).Checked);
         });
 
-        // SyncButton (SetSelfUnique) inverts the loaded slots; MergeButton keeps the first of several ticked (CountBypass > 1)
+        // SyncButton (OnInvertSlotsClick) inverts the loaded slots; MergeButton keeps the first of several ticked (CountBypass > 1)
         // or moves one to the next; ToggleButton (UpdateSlotPanelsVisibility) flips the "" setting and its text.
         [Fact]
         public void SlotButtons() => WithMixer(form =>

@@ -386,7 +386,7 @@ namespace PlayNow.Tests
         }
 
         // The always-on-top, resume, boss-key and auto-save items toggle what start-up loads for them and write it back in the
-        // form it reads ("wŭɱ", the collapsed key "", the boss key as "flag,a,b"); the auto-save tick saves as UpdatePlaylistSelection
+        // form it reads ("wŭɱ", the collapsed key "", the boss key as "flag,a,b"); the auto-save tick saves as SaveProject
         // does (stopping at the hidden column); Ctrl+T on and off gives the window its compact height back on selectionTimer's tick.
         [Fact]
         public void OptionItemsToggleWhatStartUpLoadsAndTheLayoutAndAutoSaveTimersRun()
@@ -408,7 +408,7 @@ namespace PlayNow.Tests
             Assert.True(Get<bool>("autoSaveEnabled"));
             Assert.Equal(1, (int)Setting(""));
             var error = Assert.Throws<ArgumentException>(() => App.Call(Get<Timer>("autoSaveTimer"), "OnTick", EventArgs.Empty));
-            Assert.Contains("UpdatePlaylistSelection", error.StackTrace);
+            Assert.Contains("SaveProject", error.StackTrace);
             Assert.Contains("SaveAllSettings", error.StackTrace);
 
             Key(Keys.T | Keys.Control);
