@@ -20,10 +20,10 @@ namespace PlayNow { public class Form_Import : Form {
     private void Form_Import_VisibleChanged(object sender, EventArgs e) { //ウィンドウ色に合わせて文字色を変更//
 
         Color backColor = BackColor;
-        Color textColor  = label_QuestionText.ForeColor;
+        Color textColor = label_QuestionText.ForeColor;
 
         double backBrightness = 0.299 * backColor.R + 0.587 * backColor.G + 0.114 * backColor.B;
-        double textBrightness  = 0.299 * textColor.R  + 0.587 * textColor.G  + 0.114 * textColor.B;
+        double textBrightness = 0.299 * textColor.R + 0.587 * textColor.G + 0.114 * textColor.B;
 
          if ( Math.Abs(backBrightness-textBrightness) < 90 ) { textColor = ( backBrightness > 128 ) ? Color.FromArgb(38, 38, 38) : Color.FromArgb(217, 217, 217); }
 
